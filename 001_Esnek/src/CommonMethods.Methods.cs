@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.IO;
+using System.Security.Cryptography;
+using Esnek.BLL;
+using System.Threading;
+
+public static partial class CommonMethods
+{
+    public static Random random = new Random();
+
+    static Dictionary<string, string> captchaKeys = new Dictionary<string, string>();
+    static Dictionary<string, string> TicketKeys = new Dictionary<string, string>();
+
+    static Dictionary<int, Thread> lr = new Dictionary<int, Thread>();
+    static int intMainThreadCounter = 0;
+    static long longLastMainThread;
+    static bool boolProcessing = false;
+
+
+    public static string GenerateCaptchaKey()
+    {
+        string newKey;
+        string key;
+
+        // The key is a GUID, a "|" and the creation ticks. A GUID never contains "|", so after
+        // splitting, index 1 is always the timestamp that the expiry check reads.
+        newKey = Guid.NewGuid().ToString() + "|" + DateTime.Now.Ticks.ToString();
+
+        // Key generation
+        key = "";
+        byte[] buffer = new byte[1];
+        using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+        {
+            for (int i = 0; i < 6; i++)
+            {
+                // Bytes 250 to 255 are redrawn so that each of the 250 accepted values maps to
+                // exactly 25 bytes per digit. This keeps the six digits uniform.
+                do
+                    rng.GetBytes(buffer);
+                while (buffer[0] >= 250);
+                key += (buffer[0] % 10).ToString();
+            }
+        }
+
+        // Add throws on a duplicate key, but the GUID part makes a repeat practically impossible.
+        captchaKeys.Add(newKey, key);
+
+        return newKey;
+    }
+
+    /// <summary>
+    /// Captcha key'e göre değeri okur ve eskimişse sileriz..
+    /// </summary>
+    /// <param name="key"></param>
+    /// <returns></returns>
+    public static string GetCaptchaValue(string key)
+    {
+        List<string> deleteKeys = new List<string>();
+        foreach (string item in captchaKeys.Keys)
+        {
+            string[] data = item.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+            string itemDateTimeStamp = data[1];
+            if (DateTime.Now.Ticks - long.Parse(itemDateTimeStamp) > TimeSpan.FromDays(1).Ticks)
+            {
+                // Eskimiş demektir..
+                deleteKeys.Add(item);
+            }
+        }
+
+
+        // Eskileri silelim..
+        for (int i = 0; i < deleteKeys.Count; i++)
+        {
+            captchaKeys.Remove(deleteKeys[i]);
+        }
+
+        // A null key makes ContainsKey throw.
+        if (!captchaKeys.ContainsKey(key))
+        {
+            return null;
+        }
+        else
+        {
+            return captchaKeys[key];
+        }
+    }
+
+    /// <summary>
+    /// The ticket key has the same GUID|ticks format as captcha keys and expires by the same
+    /// one-day rule in GetTicketValue.
+    /// </summary>
+    public static string GenerateTicket(string value)
+    {
+        string key;
+        // generate a key
+        key = Guid.NewGuid().ToString() + "|" + DateTime.Now.Ticks.ToString();
+
+
+        // try to store a key
+        TicketKeys.Add(key, value);
+
+        return key;
+    }
+
+    /// <summary>
+    /// Lookup does not consume the ticket. Callers must call DeleteTicket for one-time use.
+    /// </summary>
+    public static string GetTicketValue(string key)
+    {
+        List<string> deleteKeys = new List<string>();
+        foreach (string item in TicketKeys.Keys)
+        {
+            string[] data = item.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+            string itemDateTimeStamp = data[1];
+            if (DateTime.Now.Ticks - long.Parse(itemDateTimeStamp) > TimeSpan.FromDays(1).Ticks)
+            {
+                // Eskimiş demektir..
+                deleteKeys.Add(item);
+            }
+        }
+
+        // Eskileri silelim..
+        for (int i = 0; i < deleteKeys.Count; i++)
+        {
+            TicketKeys.Remove(deleteKeys[i]);
+        }
+
+        if (!TicketKeys.ContainsKey(key))
+        {
+            return null;
+        }
+        else
+        {
+            return TicketKeys[key];
+        }
+    }
+
+    public static void DeleteTicket(string key)
+    {
+        if (TicketKeys.ContainsKey(key))
+            TicketKeys.Remove(key);
+    }
+
+    /// <summary>
+    /// The control is rendered into memory only. Its output goes to the returned string, not to the
+    /// response.
+    /// </summary>
+    public static string RenderControl(Control control)
+    {
+        using (StringWriter sWriter = new StringWriter())
+        using (HtmlTextWriter hWriter = new HtmlTextWriter(sWriter))
+        {
+            control.RenderControl(hWriter);
+            return sWriter.ToString();
+        }
+    }
+
+    public static string GetGlobalResource(string ResourceKey)
+    {
+        // Reads from the global resource class "Server". A missing key gives null, not an
+        // exception.
+        object resource = HttpContext.GetGlobalResourceObject("Server", ResourceKey);
+        return resource != null ? resource.ToString() : null;
+    }
+    
+    public static Esnek.BLL.Page LoadPage(string pagePath)
+    {
+        Type loadType;
+
+        loadType = CommonMethods.VirtualPathToType(pagePath);
+        if (loadType == null)      // sayfa bulunamadı
+            throw new ApplicationException("Page not found: '" + pagePath + "'");
+
+        // Sayfayı yüklüyoruz ilgili parametreleri yolluyoruz
+        Esnek.BLL.Page lpage = (Esnek.BLL.Page)Activator.CreateInstance(loadType);
+        return lpage;
+    }
+
+    /// <summary>
+    /// The template's constructor can read the id from HttpContext Items["PageID"]. The outer value
+    /// is saved and put back afterwards, so a nested load does not overwrite the PageID of the page
+    /// that started it.
+    /// </summary>
+    public static Esnek.BLL.Page LoadPage(string pageID, string templateName, string templatesPath)
+    {
+        Esnek.BLL.Page page = null;
+        Type loadType;
+        bool hasPageID;
+
+        loadType = CommonMethods.VirtualPathToType(templatesPath + "/" + templateName + ".ascx");
+
+        hasPageID = HttpContext.Current.Items.Contains("PageID");
+        if (hasPageID)
+            HttpContext.Current.Items["PreviousPageID"] = HttpContext.Current.Items["PageID"];
+        HttpContext.Current.Items["PageID"] = pageID;
+
+        // Sayfayı yüklüyoruz ilgili parametreleri yolluyoruz
+        page = (Esnek.BLL.Page)Activator.CreateInstance(loadType);
+
+        // Restore or remove the id so that Items looks the same after the call as it did before.
+        if (hasPageID)
+        {
+            HttpContext.Current.Items["PageID"] = HttpContext.Current.Items["PreviousPageID"];
+            HttpContext.Current.Items.Remove("PreviousPageID");
+        }
+        else
+            HttpContext.Current.Items.Remove("PageID");
+
+        return page;
+    }
+
+    /// <summary>
+    /// Both sides must agree. The parent must accept the child, and the child must accept the
+    /// parent. On each side an allowed list takes precedence over an excluded list, and having
+    /// neither list means anything is accepted. For example, if the parent allows {"A"} and the
+    /// child named "A" excludes {"P"} while the parent is "P", the result is false.
+    /// </summary>
+    public static bool IsTemplateAllowed(PageTemplateAttribute parentTemplateAttribute, PageTemplateAttribute templateAttribute)
+    {
+        bool baseResult;
+        bool result;
+        string[] parentTemplates, templates;
+        bool parentIncludeMode;
+        bool includeMode;
+
+        // At top level, only templates that list no allowed parents may be used.
+        if (parentTemplateAttribute == null)
+            return templateAttribute.AllowedParentTemplates == null;
+
+        parentTemplates = null;
+        parentIncludeMode = true;
+        templates = null;
+        includeMode = true;
+
+        if (parentTemplateAttribute.AllowedTemplates != null)
+            parentTemplates = parentTemplateAttribute.AllowedTemplates;
+        else if (parentTemplateAttribute.ExcludedTemplates != null)
+        {
+            parentIncludeMode = false;
+            parentTemplates = parentTemplateAttribute.ExcludedTemplates;
+        }
+
+        if (templateAttribute.AllowedParentTemplates != null)
+            templates = templateAttribute.AllowedParentTemplates;
+        else if (templateAttribute.ExcludedParentTemplates != null)
+        {
+            includeMode = false;
+            templates = templateAttribute.ExcludedParentTemplates;
+        }
+
+        baseResult = true;
+        if (parentTemplates != null)
+            baseResult = Array.IndexOf<string>(parentTemplates, templateAttribute.SelfTemplateName) >= 0 == parentIncludeMode;
+
+        result = true;
+        if (templates != null)
+            result = Array.IndexOf<string>(templates, parentTemplateAttribute.SelfTemplateName) >= 0 == includeMode;
+
+        if (baseResult == false || result == false)
+        {
+            return false;
+        }
+
+        return true;
+    }
+
+    // Sanal yolu fiziksele baz!!!
+    public static string VirtualPathToPyhsical(string virtualPath)
+    {
+        // virtual path the physical one
+        string path = HttpContext.Current.Server.MapPath("~" + virtualPath);
+        return path;
+    }
+
+    public static string GetResizedImagePath(string originalPath, int width)
+    {
+        string result = null;
+        result = CommonMethods.ResizeImage(originalPath, width, 0, false);
+        return result;
+    }
+}

@@ -1,0 +1,6 @@
+using System.Web;
+
+namespace Esnek.BLL {
+	public partial class GenericHandler : IHttpHandler, IObjectHandler {
+	}
+}

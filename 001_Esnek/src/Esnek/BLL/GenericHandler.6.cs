@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization.Json;
+using System.Web;
+using System.Web.Profile;
+using System.Web.SessionState;
+using System.Web.UI.HtmlControls;
+using System.Web.Security;
+using System.Web.UI.WebControls;
+using Esnek.BLL.Conversion;
+using Esnek.DAL;
+using System.Web.UI;
+
+namespace Esnek.BLL
+{
+    public partial class GenericHandler : IHttpHandler, IObjectHandler
+    {
+        public GenericHandler()
+        {
+            Ir12i2BVB = new Stack<object>();
+            ft=new ContentDataAccess();
+        }
+
+        public void ChangeZoneLockStatus(HttpContext context, System.Collections.Specialized.NameValueCollection QueryString)
+        {
+            string strLock, ZoneID;
+            strLock = QueryString[eq("eLv3xZkhd")];
+            ZoneID = QueryString[eq("9Z1X0zJ5G")];
+            ft.SetZoneLock(ZoneID, strLock);
+        }
+
+        public System.Web.UI.Control LoadControl(string virtualPath)
+        {
+            System.Web.UI.Control c = new System.Web.UI.UserControl().LoadControl(virtualPath);
+            return c;
+        }
+
+        #region Request Handler
+        public bool IsReusable
+        {
+            get
+            {
+                return false;
+            }
+        }
+        #endregion
+    }
+}

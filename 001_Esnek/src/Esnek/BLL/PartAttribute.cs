@@ -1,0 +1,14 @@
+using System.Web.UI.WebControls.WebParts;
+
+namespace Esnek.BLL
+{
+   /// <summary>
+   /// Describes a page part, its template and the zone it belongs to.
+   /// </summary>
+   public class PartAttribute : DatabaseMappedPropertyAttribute{
+      public PartAttribute() { }      
+      public string PartTemplate { get; set; }
+      public string ZoneID { get; set; }
+      public string ZoneContainerID { get; set; }
+   }
+}

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Data;
+using System.Reflection;
+using System.Web;
+using System.Data.SQLite;
+using Esnek.DAL.SQLiteAccess;
+using Esnek.BLL;
+using System.Xml.XPath;
+using System.Runtime.CompilerServices;
+
+namespace Esnek.DAL
+{
+    public partial class ContentDataAccess
+    {
+
+        #region PAGES
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void AddPage(Esnek.BLL.Page page)
+        {
+            string tableName = GetTableName(ObjectTypes.Page);
+            DataTable dt = GetTable(null, tableName);
+            // AddObject supplies the ID, and every row below is keyed by it, so it must run before
+            // the loop.
+            page.ID = AddObject(Esnek.BLL.ObjectTypes.Page, null, (string)page.ID);
+            // A new page starts with its modified date equal to its creation date.
+            page.DateModified = page.Date;
+            DataRow r2;
+
+            PropertyInfo[] properties = page.GetType().GetProperties();
+            PropertyInfo[] array = properties;
+            for (int j = 0; j < array.Length; j++)
+            {
+                PropertyInfo mappedProperty = array[j];
+                string propertyName = mappedProperty.Name;
+                object[] objArray2 = mappedProperty.GetCustomAttributes(typeof(IDatabaseMappedProperty), false);
+                for (int i = 0; i < objArray2.Length; i++)
+                {
+                    IDatabaseMappedProperty property = (IDatabaseMappedProperty)objArray2[i];
+                    // Properties filled from query results are read back, never stored, so they
+                    // get no row.
+                    if (property.DatabaseResultProperty != null)
+                        continue;
+
+                    object pageObject = mappedProperty.GetValue(page, null);
+                    if (pageObject is IGuestObjectWrapper)
+                        pageObject = ((IGuestObjectWrapper)pageObject).Object;
+                    string dataType = mappedProperty.PropertyType.Name;
+                    // A List<T> is stored under its element type's name, and a PageCollection<>
+                    // under "IPage".
+                    if (mappedProperty.PropertyType.IsGenericType)
+                    {
+                        Type genericDefinition = mappedProperty.PropertyType.GetGenericTypeDefinition();
+                        if (genericDefinition == typeof(List<>))
+                            dataType = mappedProperty.PropertyType.GetGenericArguments()[0].Name;
+                        else if (genericDefinition == typeof(PageCollection<>))
+                            dataType = "IPage";
+                    }
+
+                    r2 = dt.NewRow();
+                    r2["PropertyName"] = propertyName;
+                    r2["PropertyValue"] = pageObject;
+                    r2["DataType"] = dataType;
+                    r2["PageID"] = page.ID;
+                    r2["Date"] = page.Date;
+                    r2["DateModified"] = page.Date;
+                    dt.Rows.Add(r2);
+                }
+            }
+
+            Update(dt, tableName);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SwapPublished(string PageID)
+        {
+            SwapPublished(PageID, true);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SwapPublished(string PageID, bool UpdatePageStatus)
+        {
+            // A page whose ParentID equals its own ID is treated as a root, so there is no parent
+            // to publish first.
+            string parentID = (string)ExecuteScalar("SELECT ParentID FROM Pages WHERE PageID='" + EscapeSqlValue(PageID) + "'");
+            if (parentID != PageID)
+            {
+                string publishedParentID = (string)ExecuteScalar("SELECT PageID FROM PublishedPages WHERE PageID='" + EscapeSqlValue(parentID) + "'");
+                // The parent is published before the child, so a published page never points at an
+                // unpublished parent. This recurses up the tree.
+                if (publishedParentID == "")
+                    Publish(parentID);
+            }
+
+            string publishedID = (string)ExecuteScalar("SELECT PageID FROM PublishedPages WHERE PageID='" + EscapeSqlValue(PageID) + "'");
+            // Any existing live copy is removed first, without a trash copy, so the INSERT below
+            // does not duplicate its rows.
+            if (publishedID != "")
+                DeletePage(PageID, ViewMode.Published, false, false, false);
+
+            string sqlCommand = "INSERT INTO PublishedPages SELECT * FROM Pages WHERE PageID='" + EscapeSqlValue(PageID) + "'";
+            DataTable pageTable = GetTable("SELECT * FROM PageRelations WHERE PageID='" + EscapeSqlValue(PageID) + "'");
+            if (pageTable != null)
+            {
+                // Rows whose PageID or PropertyValue names a related object from PageRelations are
+                // left out of the copy, so related objects are not published along with this page.
+                List<string> objectsToExlude = new List<string>();
+                foreach (DataRow row in pageTable.Rows)
+                {
+                    objectsToExlude.Add("'" + EscapeSqlValue(row["PropertyValue"].ToString()) + "'");
+                }
+
+                string excludedObjects = "(" + string.Join(",", objectsToExlude.ToArray()) + ")";
+                sqlCommand = sqlCommand + " AND NOT PropertyValue IN" + excludedObjects;
+                sqlCommand = sqlCommand + " AND NOT PageID IN" + excludedObjects;
+            }
+            ExecuteNonQuery(sqlCommand);
+
+            if (UpdatePageStatus)
+                ChangePageStatus(PageID, PageStatus.Approved);
+
+            // Guest objects are swapped only when the request has set this flag. This line needs a
+            // live HttpContext.
+            if (HttpContext.Current.Items["SwapGuestObjects"] != null)
+            {
+                Page page = CreatePage(PageID, this.GetPageTemplateName(PageID), this.GetTemplatesPath());
+                if (page is IHasGuestObjects)
+                    ((IHasGuestObjects)page).Swap();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void DeletePage(string ID, ViewMode ViewMode, bool DeleteSubPages)
+        {
+            // By default a deleted page is sent to the trash.
+            this.DeletePage(ID, ViewMode, DeleteSubPages, true, false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void DeletePage(string ID, ViewMode ViewMode, bool DeleteSubPages, bool SendToTrash, bool IsTrashItem)
+        {
+            this.DeletePage(ID, ViewMode, DeleteSubPages, SendToTrash, IsTrashItem, null);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void DeletePage(string ID, ViewMode ViewMode, bool DeleteSubPages, bool SendToTrash, bool IsTrashItem, string SiteID)
+        {
+            // Published rows use an empty scope suffix and draft rows use "_Draft". The same value
+            // is used as the table-name argument below.
+            string viewScope = ViewMode == ViewMode.Published ? string.Empty : "_Draft";
+            string scopeFilter = " AND ViewScope = '" + viewScope + "'";
+            string escapedID = EscapeSqlValue(ID);
+            // The version stamp is 12 digits, two each for year, month, day, hour, minute and
+            // second, so two deletes in the same second share one version.
+            string versionStatement = string.Format(";INSERT INTO Trash (PageID, Version) VALUES ('{0}', '{1}')",
+                escapedID, DateTime.Now.ToString("yyMMddHHmmss"));
+            string trashCleanup = ";DELETE FROM Trash WHERE PageID = '" + escapedID + "'";
+            string deleteQuery;
+            if (DeleteSubPages)
+            {
+                deleteQuery = string.Format("DELETE FROM {0} WHERE (PageID = '{1}' OR PropertyValue LIKE '{1}' OR PropertyValue LIKE '@#{1}-%')" +
+                    "AND (EXISTS (SELECT PageID FROM {0} WHERE PageID = '{1}')){2}{3}{4}",
+                    viewScope, escapedID,
+                    (ViewMode != ViewMode.Published && SendToTrash) ? string.Empty : scopeFilter,
+                    SendToTrash ? versionStatement : string.Empty,
+                    IsTrashItem ? trashCleanup : string.Empty);
+                ExecuteNonQuery(deleteQuery);
+                // The cache is reset only after a subtree delete.
+                this.ResetCache();
+            }
+            else
+            {
+                deleteQuery = string.Format("DELETE FROM {0} WHERE (PageID = '{1}'){2}{3}{4}",
+                    viewScope, escapedID,
+                    (ViewMode != ViewMode.Published && SendToTrash) ? string.Empty : scopeFilter,
+                    SendToTrash ? versionStatement : string.Empty,
+                    IsTrashItem ? trashCleanup : string.Empty);
+                ExecuteNonQuery(deleteQuery);
+            }
+        }
+
+        private static string EscapeSqlValue(string value)
+        {
+            // Quotes are doubled for SQL string literals. A null value is returned as null.
+            return value == null ? null : value.Replace("'", "''");
+        }
+        #endregion PAGES
+    }
+}

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Web.Profile;
+using System.Configuration;
+using System.Diagnostics;
+
+using Esnek.DAL.Membership.Items;
+
+namespace Esnek.DAL.Membership
+{
+	/// <summary>
+	/// Profile provider that keeps profile data on the membership User record; profiles exist only
+	/// for users the membership store knows.
+	/// </summary>
+	public class BriteroProfileProvider : ProfileProvider
+	{
+		#region Privates
+		private string _ApplicationName;
+		#endregion
+
+		public BriteroProfileProvider()
+		{
+			_ApplicationName = Constant.APPLICATION_NAME;
+		}
+
+		#region Implementations
+
+		public override string ApplicationName
+		{
+			get { return _ApplicationName; }
+			set { _ApplicationName = value; }
+		}
+
+		private User GetUser(SettingsContext context)
+		{
+			User result = null;
+			string userName = (string)context[Constant.USER];
+			if (!String.IsNullOrEmpty(userName))
+			{
+				result = (User)BriteroMembershipDataAccess.GetUser(userName);
+				if (null == result)
+				{
+					// A missing user is created only when the context marks the visitor as
+					// authenticated; a null flag counts as anonymous, so anonymous visitors never
+					// get a stored user.
+					bool? authenticated = (bool?)context[Constant.AUTHENTICATED];
+					if (authenticated.GetValueOrDefault())
+					{
+						// Creates the user with empty password, email, question and answer, not
+						// approved, and a null provider key.
+						result = (User)BriteroMembershipDataAccess.CreateUser(userName, String.Empty, String.Empty, String.Empty, String.Empty, false, null);
+					}
+				}
+			}
+			return result;
+		}
+
+		public override SettingsPropertyValueCollection GetPropertyValues(SettingsContext context, SettingsPropertyCollection requestedProperties)
+		{
+			SettingsPropertyValueCollection result = new SettingsPropertyValueCollection();
+
+			if (requestedProperties.Count > 0)
+			{
+				User user = GetUser(context);
+
+				if (user != null)
+				{
+					foreach (SettingsProperty setting in requestedProperties)
+					{
+						// Values are added with their defaults only; nothing is read from the
+						// user, so callers see property defaults.
+						result.Add(new SettingsPropertyValue(setting));
+					}
+				}
+				else
+				{
+					foreach (SettingsProperty setting in requestedProperties)
+					{
+						// A property with no allow-anonymous attribute is treated as not allowed
+						// and is left out of the result.
+						bool? allowAnonymous = (bool?)setting.Attributes[Constant.ALLOW_ANONYMOUS];
+
+						if (!allowAnonymous.GetValueOrDefault())
+							continue;
+
+						result.Add(new SettingsPropertyValue(setting));
+					}
+				}
+			}
+
+			return result;
+		}
+
+		public override void SetPropertyValues(SettingsContext context, SettingsPropertyValueCollection propertiesToChange)
+		{
+			if (propertiesToChange.Count > 0)
+			{
+				User user = GetUser(context);
+
+				if (null != user)
+				{
+					// Saves the whole user record; the individual changed values are not copied
+					// onto it first, and nothing is saved when no user can be found or created.
+					BriteroMembershipDataAccess.SaveUserData(user);
+				}
+			}
+		}
+
+		public override int DeleteInactiveProfiles(ProfileAuthenticationOption authenticationOption, DateTime userInactiveSinceDate)
+		{
+			Trace.TraceWarning(Resources.METODA_NEIMPLEMENTATA);
+			int result = 0;
+			return result;
+		}
+
+		public override int DeleteProfiles(string[] usernames)
+		{
+			int result = 0;
+			for (int i = 0; i < usernames.Length; i++)
+			{
+				String userName = usernames[i];
+				User user = (User)BriteroMembershipDataAccess.GetUser(userName);
+
+				if (null != user)
+				{
+					BriteroMembershipDataAccess.Delete(user);
+					// Counts only names that resolved to a user; unknown names are skipped without
+					// error.
+					result++;
+				}
+			}
+			return result;
+		}
+
+		public override int DeleteProfiles(ProfileInfoCollection profiles)
+		{
+			string[] usernames = new String[profiles.Count];
+			int i = 0;
+			foreach (ProfileInfo item in profiles)
+			{
+				usernames[i++] = item.UserName;
+			}
+			int result = DeleteProfiles(usernames);
+			return result;
+		}
+
+		public override ProfileInfoCollection FindInactiveProfilesByUserName(ProfileAuthenticationOption authenticationOption, string usernameToMatch, DateTime userInactiveSinceDate, int pageIndex, int pageSize, out int totalRecords)
+		{
+			ProfileInfoCollection result = null;
+			Trace.TraceWarning(Resources.METODA_NEIMPLEMENTATA);
+			result = new ProfileInfoCollection();
+			totalRecords = 0;
+			return result;
+		}
+
+		private static ProfileInfo GetProfileInfoFromUser(object o)
+		{
+			User user = (User)o;
+			// Not anonymous and size zero, since the user record does not track either.
+			ProfileInfo result = new ProfileInfo(user.Name, false, user.LastActivityDate, user.Updated, 0);
+			return result;
+		}
+
+		public override ProfileInfoCollection FindProfilesByUserName(ProfileAuthenticationOption authenticationOption, string usernameToMatch, int pageIndex, int pageSize, out int totalRecords)
+		{
+			ProfileInfoCollection result = new ProfileInfoCollection();
+			// The match string is used as an exact user name, so at most one profile is ever
+			// found.
+			User user = (User)BriteroMembershipDataAccess.GetUser(usernameToMatch);
+			if(null == user)
+			{
+				totalRecords = 0;
+			}
+			else
+			{
+				totalRecords = 1;
+				// The single match appears only on page zero with a positive page size;
+				// totalRecords stays 1 on other pages.
+				if (pageSize > 0 && pageIndex == 0)
+				{
+					result.Add(GetProfileInfoFromUser(user));
+				}
+			}
+			return result;
+		}
+
+		public override ProfileInfoCollection GetAllInactiveProfiles(ProfileAuthenticationOption authenticationOption, DateTime userInactiveSinceDate, int pageIndex, int pageSize, out int totalRecords)
+		{
+			ProfileInfoCollection result = null;
+			Trace.TraceWarning(Resources.METODA_NEIMPLEMENTATA);
+			totalRecords = 0;
+			result = new ProfileInfoCollection();
+			return result;
+		}
+
+		public override ProfileInfoCollection GetAllProfiles(ProfileAuthenticationOption authenticationOption, int pageIndex, int pageSize, out int totalRecords)
+		{
+			// Returns an empty page and zero total without logging a warning, unlike the
+			// inactive-profile queries.
+			ProfileInfoCollection result = new ProfileInfoCollection();
+			totalRecords = 0;
+			return result;
+		}
+
+		public override int GetNumberOfInactiveProfiles(ProfileAuthenticationOption authenticationOption, DateTime userInactiveSinceDate)
+		{
+			Trace.TraceWarning(Resources.METODA_NEIMPLEMENTATA);
+			int result = 0;
+			return result;
+		}
+		#endregion
+	}
+}

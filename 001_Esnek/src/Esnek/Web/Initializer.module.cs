@@ -1,0 +1,276 @@
+using System.Data;
+using Esnek.BLL;
+using Esnek.DAL;
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Web;
+using Uri = System.Uri;
+using HtmlAgilityPack;
+namespace Esnek.Web
+{
+    public partial class InitializerModule : IHttpModule
+    {
+        #region LoadTableData
+        /// <summary>
+        /// Fills one row of dt from a comma-separated form value, adding a row when IsNew or when
+        /// no row matches PropertyID, otherwise writing into the first match.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected void LoadTableData(DataTable dt, string formValue, string PropertyID, bool IsNew, bool IsBaseProperty, ObjectTypes ObjectType)
+        {
+            DataRow dr;
+            if (IsNew)
+            {
+                dr = dt.NewRow();
+                // An empty PropertyID leaves the key column of the new row unset.
+                if (PropertyID != "")
+                    dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178234)] = PropertyID;
+                dt.Rows.Add(dr);
+            }
+            else
+            {
+                DataRow[] rows = dt.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178242) + PropertyID);
+                // When no row matches, a new one is added without setting its property column,
+                // unlike the IsNew branch.
+                if (rows.Length <= 0)
+                {
+                    dr = dt.NewRow();
+                    dt.Rows.Add(dr);
+                }
+                else
+                    dr = dt.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178256) + PropertyID)[0];
+            }
+
+            string[] listedPropertyIDs = formValue.Split(',');
+
+            foreach (string propertyItem in listedPropertyIDs)
+            {
+                // Each comma-separated item is either a bare value (one part) or a column=value
+                // pair; an item with several '=' keeps only the first two parts.
+                String[] tmp = propertyItem.Split(new char[] { '=' });
+
+                if (tmp.Length == 1)
+                {
+                    tmp[0] = tmp[0].Trim();
+                    if (tmp[0] == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178270))
+                    {
+                        // A matching bare item hands the row to ju and ends the whole parse, so
+                        // pairs after it in the list are never written.
+                        ju(dr);
+                        return;
+                    }
+
+                    // Base properties take no bare value; only their column=value pairs are
+                    // applied.
+                    if (IsBaseProperty)
+                        continue;
+
+                    // Only the first field list entry with no '=' writes the value column; a later
+                    // bare item with the same text also returns its first index, so it is skipped
+                    // too.
+                    if (Array.IndexOf<string>(listedPropertyIDs, propertyItem) > 0)
+                        continue;
+
+                    if (tmp[0] == "")
+                    {
+                        dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178544)] = string.Empty;
+                        continue;
+                    }
+
+                    tmp[0] = tmp[0].Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178288), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178302));
+                    tmp[0] = tmp[0].Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178308), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178322));
+
+                    // Indexes position 1 of the split list, so a form value with no comma throws
+                    // IndexOutOfRangeException if it reaches this check.
+                    if (listedPropertyIDs[1] == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178328)
+                        && !M0lLRs382rL08PZd6qV(pUOe003gynRO3iy218Z(HttpContext.Current), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178388))
+                        && dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178412)].ToString().IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178426)) >= 0
+                        && tmp[0].IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178450)) < 0)
+                    {
+                        if (tmp[0] == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178474))
+                            tmp[0] = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178480);
+                        else if (tmp[0].Length > 0)
+                            tmp[0] = tmp[0] + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178504);
+                    }
+
+                    dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178530)] = tmp[0];
+                    continue;
+                }
+
+                tmp[0] = tmp[0].Trim();
+                tmp[1] = tmp[1].Trim();
+                string newString = tmp[0];
+                string vvalue = tmp[1];
+
+                // An empty value after '=' leaves the column untouched rather than clearing it.
+                if (vvalue == "")
+                    continue;
+
+                if (newString == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178558))
+                {
+                    bool haschr;
+                    if (vvalue.StartsWith(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178576)))
+                        haschr = false;
+                    else if (!vvalue.StartsWith(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178590)))
+                        haschr = true;
+                    else
+                        haschr = !DQNVmwiOrymHFL5iwuJ(voZ2BtiAMseR2ohHl7d(huYZlX3DCXJaobgthYa(wIaBJLiX6Wp9kfdOdwI(HttpContext.Current)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178604)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178620));
+
+                    // The substring of 5 assumes the matched prefix is five characters long; a
+                    // shorter value throws ArgumentOutOfRangeException.
+                    if (haschr)
+                    {
+                        if (vvalue.StartsWith(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178636)))
+                            vvalue = vvalue.Substring(5);
+                    }
+                    else
+                        vvalue = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178630) + vvalue.Substring(5);
+                }
+
+                // Still checked here because the prefix handling above can reduce the value to
+                // empty; empty is stored as DBNull rather than as an empty string.
+                if (vvalue == "")
+                    dr[newString] = DBNull.Value;
+                else
+                    dr[newString] = vvalue;
+            }
+        }
+        #endregion
+
+        #region CheckFormValue
+        /// <summary>
+        /// Rewrites raw form text so that LoadTableData sees the expected number of comma-separated
+        /// items: six for a new record, five for an existing one.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected string CheckFormValue(string formValue, bool IsNew)
+        {
+            int length = IsNew ? 6 : 5;
+
+            if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178650)) >= 0)
+            {
+                // A failed prefix lookup, such as IndexOf returning -1, is swallowed and the form
+                // value passes through unchanged.
+                try
+                {
+                    String sechand = formValue.Substring(0, formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178676)));
+                    if (sechand != "")
+                    {
+                        String first = sechand;
+                        sechand = sechand.Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178708), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178714));
+                        // Replace acts on every occurrence of the prefix text, not only the
+                        // leading one.
+                        formValue = formValue.Replace(first, sechand);
+                    }
+                }
+                catch
+                {
+                }
+            }
+
+            String[] conts = formValue.Split(new char[] { ',' });
+
+            // Fewer items than expected only get an insertion when the marker checked below is
+            // present; otherwise the text is returned as is.
+            if (conts.Length >= length)
+            {
+                if (conts.Length == length)
+                {
+                    if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178802)) >= 0)
+                    {
+                        if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178830)) != 0)
+                            formValue = formValue.Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178906), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178942));
+                        else
+                            formValue = formValue.Insert(formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178860)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178890));
+                    }
+                }
+                else
+                {
+                    // Here the lookup is outside any try, so a missing marker makes Substring
+                    // throw.
+                    String sechand = formValue.Substring(0, formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178982)));
+
+                    if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179014)) < 0
+                        || sechand != KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179042))
+                    {
+                        if (sechand != string.Empty)
+                        {
+                            String first = sechand;
+                            sechand = sechand.Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179180), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179186));
+                            formValue = formValue.Replace(first, sechand);
+                        }
+                    }
+                    else if (sechand == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179050))
+                    {
+                        formValue = formValue.Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179058), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179094));
+                    }
+                    else if (sechand == string.Empty)
+                    {
+                        formValue = formValue.Insert(formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179134)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179164));
+                    }
+                }
+            }
+            else if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178728)) >= 0)
+            {
+                formValue = formValue.Insert(formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178756)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178786));
+            }
+
+            return formValue;
+        }
+        #endregion
+
+
+        #region GetObjectProperties
+        /// <summary>
+        /// Resolves the CLR type of a page, zone or part and returns its public properties, or null
+        /// when the type name does not resolve.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected PropertyInfo[] GetObjectProperties (ObjectTypes ObjectType, DataTable PropertiesTable)
+        {
+            PropertyInfo[] properties = null;
+            Type objectType = null;
+
+            switch (ObjectType)
+            {
+                case ObjectTypes.Page:
+                    {
+                        // Select(...)[0] throws when PropertiesTable has no matching row.
+                        string valueRule = PropertiesTable.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179200))[0][
+                            KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179262)].ToString();
+                        string typeName = PropertiesTable.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179276))[0][
+                            KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179318)].ToString();
+                        ContentDataAccess da = new ContentDataAccess();
+                        // Type.GetType returns null for an unknown name instead of throwing, so a
+                        // bad name makes the method return null.
+                        objectType = Type.GetType(
+                            H2n5qrQSd0K346TkylH(da, typeName, ObjectType) + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179332) +
+                            valueRule + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179350));
+                        break;
+                    }
+                case ObjectTypes.Zone:
+                    objectType = typeof(Zone);
+                    break;
+                case ObjectTypes.Part:
+                    {
+                        string partName = PropertiesTable.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179364))[0][
+                            KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179418)].ToString();
+                        ContentDataAccess da = new ContentDataAccess();
+                        objectType = Type.GetType(
+                            PDQguw36dPNOMOUNYwq(da) + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179432) +
+                            partName + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179450));
+                        break;
+                    }
+            }
+
+            // An ObjectType outside the three handled cases also leaves objectType null.
+            if (objectType != null)
+                properties = objectType.GetProperties();
+
+            return properties;
+        }
+        #endregion
+
+    }
+}

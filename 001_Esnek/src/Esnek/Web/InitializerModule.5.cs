@@ -1,0 +1,8 @@
+using System.Web;
+
+namespace Esnek.Web
+{
+    public partial class InitializerModule : IHttpModule
+    {
+    }
+}

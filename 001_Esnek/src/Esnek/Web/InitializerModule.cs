@@ -1,0 +1,206 @@
+namespace Esnek.Web
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Runtime.CompilerServices;
+    using System.Web;
+    using Esnek.BLL;
+    using Esnek.DAL;
+
+    public partial class InitializerModule : IHttpModule
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected void HandlePage(string action)
+        {
+            var httpcontext = HttpContext.Current;
+            var httprequest1 = HttpContext.Current.Request;
+            var httpresponse = HttpContext.Current.Response;
+            var cda = new ContentDataAccess();
+            var pagename = string.Empty;
+            if (string.Equals(action, "opendef", StringComparison.InvariantCultureIgnoreCase))
+            {
+                if (this.SaveObject(ObjectTypes.Page, true))
+                {
+                    if (httprequest1.QueryString["returnurl"] != null)
+                    {
+                        httpresponse.Write(this.GetReturnUrl(httprequest1));
+                    }
+                    else
+                    {
+                        var sessionpage = httpcontext.Session["filename"] as string + ".aspx";
+                        var sessionpagename = cda.GetPageName(sessionpage);
+                        var referrer = httprequest1.UrlReferrer.ToString();
+                        var referrerpagename = cda.GetPageName(referrer);
+                        if (sessionpagename == referrerpagename)
+                        {
+                            httpresponse.Write(sessionpage);
+                        }
+                    }
+                }
+            }
+            if (string.Equals(action, "close", StringComparison.InvariantCultureIgnoreCase))
+            {
+                pagename = string.Empty;
+                if (httprequest1.QueryString["filename"] == null)
+                {
+                    pagename = (string)httpcontext.Session["filename"];
+                }
+                else
+                {
+                    pagename = httprequest1.QueryString["filename"];
+                }
+                if (pagename != "default")
+                {
+                    if (!Authorization.HasPermission(ActionTypes.PageDelete.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
+                    {
+                        ((List<string>)httpcontext.Session["Messages"]).Add("You are not allowed to delete this page.");
+                    }
+                    else
+                    {
+                        cda.DeletePage(pagename, ViewMode.Published, true, false, false);
+                        cda.DeleteView(pagename, ViewMode.Preview, true);
+                        cda.DeleteOrphanZones();
+                        cda.ClearCache();
+                        if (httprequest1.QueryString["returnurl"] != null)
+                        {
+                            httpresponse.Write(this.GetReturnUrl(httprequest1));
+                        }
+                        else
+                        {
+                            var redirecturl = string.Empty;
+                            if (!cda.PageExists(httprequest1.UrlReferrer.ToString()))
+                            {
+                                redirecturl = "/";
+                            }
+                            else
+                            {
+                                redirecturl = httprequest1.UrlReferrer.ToString();
+                            }
+                            httpresponse.Write(redirecturl);
+                        }
+                    }
+                }
+            }
+            if (string.Equals(action, "publish", StringComparison.InvariantCultureIgnoreCase))
+            {
+                pagename = (string)httpcontext.Session["filename"];
+                if (!Authorization.HasPermission(ActionTypes.PagePublish.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
+                {
+                    ((List<string>)httpcontext.Session["Messages"]).Add("You are not allowed to publish this page.");
+                }
+                else
+                {
+                    httpcontext.Session["page"] = cda.LoadPage((string)httpcontext.Session["filename"], true, ((UserProfile)httpcontext.Session["UserProfile"]).Id);
+                    cda.PublishPage(pagename);
+                    cda.ClearCache();
+                    httpresponse.Write(httprequest1.UrlReferrer.ToString());
+                }
+            }
+            if (string.Equals(action, "unpublish", StringComparison.InvariantCultureIgnoreCase))
+            {
+                pagename = (string)httpcontext.Session["filename"];
+                if (!Authorization.HasPermission(ActionTypes.PageUnpublish.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
+                {
+                    ((List<string>)httpcontext.Session["Messages"]).Add("You are not allowed to unpublish this page.");
+                }
+                else
+                {
+                    cda.DeletePage((string)httpcontext.Session["filename"], ViewMode.Published, true, false, false);
+                    cda.SetPageStatus((string)httpcontext.Session["filename"], 0);
+                    cda.ClearCache();
+                    httpresponse.Write(httprequest1.UrlReferrer.ToString());
+                }
+            }
+            if (string.Equals(action, "open", StringComparison.InvariantCultureIgnoreCase))
+            {
+                if (this.SaveObject(ObjectTypes.Page, false))
+                {
+                    pagename = string.Empty;
+                    if (httprequest1.QueryString["filename"] == null)
+                    {
+                        pagename = (string)httpcontext.Session["filename"];
+                    }
+                    else
+                    {
+                        pagename = httprequest1.QueryString["filename"];
+                    }
+                    cda.SetPageStatus(pagename, 2);
+                    if (httprequest1.QueryString["returnurl"] != null)
+                    {
+                        httpresponse.Write(this.GetReturnUrl(httprequest1));
+                    }
+                    else
+                    {
+                        var referrer = httprequest1.UrlReferrer.ToString();
+                        var targeturl = referrer.Contains("?") ? referrer.Substring(0, referrer.IndexOf("?")) : referrer;
+                        if (targeturl == "/")
+                        {
+                            targeturl = "/default";
+                        }
+                        var virtualroot = (string)httpcontext.Session["VirtualRoot"];
+                        var siteroot = (string)httpcontext.Session["SiteRoot"];
+                        var redirecturl = string.Empty;
+                        if (virtualroot != siteroot && targeturl.StartsWith(siteroot))
+                        {
+                            redirecturl = virtualroot + targeturl.Remove(0, siteroot.Length);
+                        }
+                        else
+                        {
+                            redirecturl = targeturl;
+                        }
+                        redirecturl = redirecturl + "?saved=true";
+                        httpresponse.Write(redirecturl);
+                    }
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected void HandleZone(string action)
+        {
+            var context = HttpContext.Current;
+            var querystring = context.Request.QueryString;
+            var httpresponse = context.Response;
+            var httprequest = context.Request;
+            var cda = new ContentDataAccess();
+            var pagename = (string)context.Session["filename"];
+            var actiontype = action;
+            if (actiontype == null)
+            {
+                return;
+            }
+            // ZONE EDIT
+            if (actiontype == "edit")
+            {
+                if (this.SaveObject(ObjectTypes.Zone, true))
+                {
+                    cda.SetPageStatus(pagename, 2);
+                    httpresponse.Write(httprequest.UrlReferrer.ToString());
+                }
+            }
+            // ZONE DELETE
+            else if (actiontype == "delete")
+            {
+                if (!Authorization.HasPermission(ActionTypes.ZoneDelete.ToString(), (UserProfile)context.Session["UserProfile"], ObjectTypes.Zone, pagename, querystring["zoneid"]))
+                {
+                    ((List<string>)context.Session["Messages"]).Add("You are not allowed to delete this zone.");
+                }
+                else
+                {
+                    cda.DeleteZone(querystring["zoneid"]);
+                    cda.SetPageStatus(pagename, 2);
+                    httpresponse.Write(httprequest.UrlReferrer.ToString());
+                }
+            }
+            // ZONE CREATE
+            else if (actiontype == "add")
+            {
+                if (this.SaveObject(ObjectTypes.Zone, false))
+                {
+                    cda.SetPageStatus(cda.GetPageNameForZone(querystring["zoneid"]), 2);
+                    httpresponse.Write(httprequest.UrlReferrer.ToString());
+                }
+            }
+        }
+    }
+}

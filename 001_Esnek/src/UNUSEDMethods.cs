@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Web.Security;
+using System.Web.Configuration;
+using System.Data;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+
+using HtmlAgilityPack;
+
+using Esnek.BLL;
+
+/// <summary>
+/// Builds comma-joined column and value lists for an insert.
+/// </summary>
+public class UNUSEDMethods
+{
+    public void PrepareInsert(Zone Zone, ref string Columns, ref string Values)
+    {
+        Columns = "";
+        Values = "";
+
+        List<string> Violations = new List<string>();
+
+        List<string> Their = new List<string>();
+
+        Violations.Add("OwnerID");
+
+        // Values are added in the same order as their columns so that the two lists line up
+        // position by position.
+        Their.Add(Zone.OwnerID.ToString());
+
+        Violations.Add("SortNo");
+
+        Their.Add(Zone.SortNo.ToString());
+
+        Columns = string.Join(",", Violations.ToArray());
+
+        Values = string.Join(",", Their.ToArray());
+    }
+
+    public void PrepareInsert(System.Data.DataRow dr, ref string Columns, ref string Values)
+    {
+        Columns = "";
+        Values = "";
+
+        List<string> Violations = new List<string>();
+
+        List<string> Their = new List<string>();
+
+        // Columns are listed by Caption and cells are read by Caption, so each caption must match
+        // a column name.
+        foreach (DataColumn colm in dr.Table.Columns)
+        {
+            Violations.Add(colm.Caption);
+            // DBNull becomes the text NULL; every other value goes in as its ToString text without
+            // quotes.
+            Their.Add(dr[colm.Caption] is System.DBNull ? "NULL" : dr[colm.Caption].ToString());
+        }
+
+        Columns = string.Join(",", Violations.ToArray());
+
+        Values = string.Join(",", Their.ToArray());
+    }
+
+    public void ViewVersion(string VersionID)
+    {
+    }
+
+    public void DeleteVersion(string VersionID)
+    {
+    }
+
+    public void SaveVersion(string PageID)
+    {
+    }
+
+    public void CancelVersionPreview(string PageID)
+    {
+    }
+}
