@@ -44,7 +44,7 @@ public static partial class CommonMethods
             grPhoto.DrawImage(bmPhoto, 0, 0, bmPhoto.Width, bmPhoto.Height);
 
             //Saves the image with the specific encoder and param
-            System.Drawing.Imaging.ImageCodecInfo jpegEncoder = GetCodecInfo(CommonMethods.GetMemoryStreamBits(dImage) as object);
+            System.Drawing.Imaging.ImageCodecInfo jpegEncoder = GetCodecInfo(dImage);
             System.Drawing.Imaging.EncoderParameters params2;
             params2 = new System.Drawing.Imaging.EncoderParameters();
             params2.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
@@ -92,7 +92,7 @@ public static partial class CommonMethods
             grPhoto.DrawImage(bmPhoto, 0, 0, aspect.Width, aspect.Height);
 
             //Saves the image with the specific encoder and param
-            System.Drawing.Imaging.ImageCodecInfo jpegEncoder = GetCodecInfo(CommonMethods.GetMemoryStreamBits(dImage) as object);
+            System.Drawing.Imaging.ImageCodecInfo jpegEncoder = GetCodecInfo(dImage);
             System.Drawing.Imaging.EncoderParameters params2;
             params2 = new System.Drawing.Imaging.EncoderParameters();
             params2.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
@@ -235,6 +235,49 @@ public static partial class CommonMethods
         catch
         {
             return null;
+        }
+    }
+    /// <summary>
+    /// Gives a gray copy of the bitmap, weighting red, green and blue as the eye does. The bitmap
+    /// passed in is disposed, so callers keep only the returned one.
+    /// </summary>
+    private static Bitmap MakeGrayscale(Bitmap original)
+    {
+        Bitmap grayscale = new Bitmap(original.Width, original.Height);
+        using (Graphics canvas = Graphics.FromImage(grayscale))
+        using (ImageAttributes attributes = new ImageAttributes())
+        {
+            attributes.SetColorMatrix(new ColorMatrix(new float[][]
+            {
+                new float[] { .3f, .3f, .3f, 0, 0 },
+                new float[] { .59f, .59f, .59f, 0, 0 },
+                new float[] { .11f, .11f, .11f, 0, 0 },
+                new float[] { 0, 0, 0, 1, 0 },
+                new float[] { 0, 0, 0, 0, 1 }
+            }));
+            canvas.DrawImage(original, new Rectangle(0, 0, original.Width, original.Height), 0, 0, original.Width, original.Height, GraphicsUnit.Pixel, attributes);
+        }
+        original.Dispose();
+        return grayscale;
+    }
+    /// <summary>
+    /// Rewrites the image file in place as 24-bit RGB (CMYK images among others), keeping the
+    /// format its extension names, at quality 100.
+    /// </summary>
+    private static void ConvertImageToRgb(string absolutePath)
+    {
+        // The file is read into memory first so the bitmap does not hold it open during the save.
+        using (MemoryStream ms = new MemoryStream(File.ReadAllBytes(absolutePath)))
+        using (Bitmap original = new Bitmap(ms))
+        using (Bitmap rgb = new Bitmap(original.Width, original.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+        {
+            using (Graphics canvas = Graphics.FromImage(rgb))
+            {
+                canvas.DrawImage(original, 0, 0, original.Width, original.Height);
+            }
+            EncoderParameters encoderParams = new EncoderParameters();
+            encoderParams.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
+            rgb.Save(absolutePath, GetCodecInfo(Path.GetExtension(absolutePath)), encoderParams);
         }
     }
     public static T ModifyValue<T>(object value)

@@ -10,7 +10,6 @@ using System.Collections;
 using System.Data;
 using System.Web.UI;
 using Esnek.BLL;
-using Esnek.BLL.Controllers;
 using System.Web;
 using System.Runtime.CompilerServices;
 
@@ -322,5 +321,53 @@ public static partial class CommonMethods
         }
 
         return url;
+    }
+
+    /// <summary>
+    /// The address of the site the current request came to, scheme and host (with a non-default
+    /// port) and no trailing slash, e.g. "https://example.com".
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string GetSiteURL(bool useSecureConnection)
+    {
+        return (useSecureConnection ? Uri.UriSchemeHttps : Uri.UriSchemeHttp) + Uri.SchemeDelimiter + HttpContext.Current.Request.Url.Authority;
+    }
+
+    /// <summary>
+    /// True when the current request came over HTTPS.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static bool UseSecureConnection()
+    {
+        return HttpContext.Current != null && HttpContext.Current.Request.IsSecureConnection;
+    }
+
+    /// <summary>
+    /// Removes every HTML tag and comment, keeping the text between them; null gives null.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string StripHtmlTags(string html)
+    {
+        if (html == null)
+            return null;
+        return System.Text.RegularExpressions.Regex.Replace(html, @"<!--.*?-->|<[^>]*>", string.Empty, System.Text.RegularExpressions.RegexOptions.Singleline);
+    }
+
+    /// <summary>
+    /// Puts a page address in one form for comparing: trimmed, lower case, without query string,
+    /// anchor, ".aspx" suffix or trailing slash. "/News/Item.aspx?x=1" gives "/news/item".
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string GetNormalizedUrl(string url)
+    {
+        if (url == null)
+            return null;
+        url = url.Trim().ToLowerInvariant();
+        int end = url.IndexOfAny(new char[] { '?', '#' });
+        if (end >= 0)
+            url = url.Substring(0, end);
+        if (url.EndsWith(".aspx"))
+            url = url.Substring(0, url.Length - ".aspx".Length);
+        return url.TrimEnd('/');
     }
 }

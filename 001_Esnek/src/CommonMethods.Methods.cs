@@ -169,6 +169,55 @@ public static partial class CommonMethods
         return resource != null ? resource.ToString() : null;
     }
     
+    /// <summary>
+    /// The compiled type of a template file such as "~/Templates/Home.aspx", or null when no file
+    /// is at that virtual path.
+    /// </summary>
+    public static Type VirtualPathToType(string virtualPath)
+    {
+        if (!System.Web.Hosting.HostingEnvironment.VirtualPathProvider.FileExists(virtualPath))
+            return null;
+        return System.Web.Compilation.BuildManager.GetCompiledType(virtualPath);
+    }
+
+    /// <summary>
+    /// A copy of a cached zone for one request: the same type with copies of its property bags,
+    /// copied child zones and new instances of its parts, so the cached zone itself is never put
+    /// into a page.
+    /// </summary>
+    public static Zone CloneZone(Zone zone)
+    {
+        Zone clone = (Zone)Activator.CreateInstance(zone.GetType());
+        clone.Properties = new Dictionary<string, object>(zone.Properties);
+        clone.PropertyIDs = new Dictionary<string, int>(zone.PropertyIDs);
+        clone.ParentZone = zone.ParentZone;
+
+        if (zone.ChildZones != null)
+        {
+            clone.ChildZones = new List<Zone>();
+            foreach (Zone childZone in zone.ChildZones)
+            {
+                Zone childClone = CloneZone(childZone);
+                childClone.ParentZone = clone;
+                clone.ChildZones.Add(childClone);
+            }
+        }
+
+        if (zone.Parts != null)
+        {
+            clone.Parts = new List<Part>();
+            foreach (Part part in zone.Parts)
+            {
+                Part partClone = (Part)Activator.CreateInstance(part.GetType());
+                partClone.Properties = new Dictionary<string, object>(part.Properties);
+                partClone.PropertyIDs = new Dictionary<string, int>(part.PropertyIDs);
+                clone.Parts.Add(partClone);
+            }
+        }
+
+        return clone;
+    }
+
     public static Esnek.BLL.Page LoadPage(string pagePath)
     {
         Type loadType;
@@ -231,36 +280,36 @@ public static partial class CommonMethods
 
         // At top level, only templates that list no allowed parents may be used.
         if (parentTemplateAttribute == null)
-            return templateAttribute.AllowedParentTemplates == null;
+            return templateAttribute.AllowedParents == null;
 
         parentTemplates = null;
         parentIncludeMode = true;
         templates = null;
         includeMode = true;
 
-        if (parentTemplateAttribute.AllowedTemplates != null)
-            parentTemplates = parentTemplateAttribute.AllowedTemplates;
-        else if (parentTemplateAttribute.ExcludedTemplates != null)
+        if (parentTemplateAttribute.AllowedChildren != null)
+            parentTemplates = parentTemplateAttribute.AllowedChildren;
+        else if (parentTemplateAttribute.DisallowedChildren != null)
         {
             parentIncludeMode = false;
-            parentTemplates = parentTemplateAttribute.ExcludedTemplates;
+            parentTemplates = parentTemplateAttribute.DisallowedChildren;
         }
 
-        if (templateAttribute.AllowedParentTemplates != null)
-            templates = templateAttribute.AllowedParentTemplates;
-        else if (templateAttribute.ExcludedParentTemplates != null)
+        if (templateAttribute.AllowedParents != null)
+            templates = templateAttribute.AllowedParents;
+        else if (templateAttribute.DisallowedParents != null)
         {
             includeMode = false;
-            templates = templateAttribute.ExcludedParentTemplates;
+            templates = templateAttribute.DisallowedParents;
         }
 
         baseResult = true;
         if (parentTemplates != null)
-            baseResult = Array.IndexOf<string>(parentTemplates, templateAttribute.SelfTemplateName) >= 0 == parentIncludeMode;
+            baseResult = Array.IndexOf<string>(parentTemplates, templateAttribute.TemplateName) >= 0 == parentIncludeMode;
 
         result = true;
         if (templates != null)
-            result = Array.IndexOf<string>(templates, parentTemplateAttribute.SelfTemplateName) >= 0 == includeMode;
+            result = Array.IndexOf<string>(templates, parentTemplateAttribute.TemplateName) >= 0 == includeMode;
 
         if (baseResult == false || result == false)
         {
@@ -278,10 +327,48 @@ public static partial class CommonMethods
         return path;
     }
 
+    /// <summary>
+    /// Deletes the file at the virtual path; a missing file is no error.
+    /// </summary>
+    public static void DeleteFile(string virtualPath)
+    {
+        File.Delete(VirtualPathToPyhsical(virtualPath));
+    }
+
+    /// <summary>
+    /// Moves the file between two virtual paths; the target must not exist yet.
+    /// </summary>
+    public static void MoveFile(string sourceVirtualPath, string targetVirtualPath)
+    {
+        File.Move(VirtualPathToPyhsical(sourceVirtualPath), VirtualPathToPyhsical(targetVirtualPath));
+    }
+
+    /// <summary>
+    /// Gives the file at the virtual path a new name in the same folder: "a/b/c.txt" renamed to
+    /// "d.txt" becomes "a/b/d.txt".
+    /// </summary>
+    public static void RenameFile(string virtualPath, string newName)
+    {
+        MoveFile(virtualPath, virtualPath.Substring(0, virtualPath.LastIndexOf('/') + 1) + newName);
+    }
+
+    /// <summary>
+    /// Copies a folder with all its files and subfolders; both are physical paths and the target
+    /// is created.
+    /// </summary>
+    public static void CopyDirectory(string sourcePath, string targetPath)
+    {
+        Directory.CreateDirectory(targetPath);
+        foreach (string file in Directory.GetFiles(sourcePath))
+            File.Copy(file, Path.Combine(targetPath, Path.GetFileName(file)));
+        foreach (string directory in Directory.GetDirectories(sourcePath))
+            CopyDirectory(directory, Path.Combine(targetPath, Path.GetFileName(directory)));
+    }
+
     public static string GetResizedImagePath(string originalPath, int width)
     {
         string result = null;
-        result = CommonMethods.ResizeImage(originalPath, width, 0, false);
+        result = CommonMethods.GetResizedImagePath(originalPath, width, 0, false);
         return result;
     }
 }

@@ -4,12 +4,12 @@ using Esnek.BLL;
 partial class CommonMethods
 {
     /// <summary>
-    /// Sorts zones in ascending SortOrder. Pass it to List&lt;Zone&gt;.Sort.
+    /// Sorts zones in ascending SortNo. Pass it to List&lt;Zone&gt;.Sort.
     /// </summary>
     static Comparison<Zone> ZoneSortOrder = new Comparison<Zone>(
     delegate(Zone x, Zone y)
     {
-        return x.SortOrder.CompareTo(y.SortOrder);
+        return x.SortNo.CompareTo(y.SortNo);
     });
 
 }

@@ -214,12 +214,12 @@ public static partial class CommonMethods
         {
             Bitmap originalImage = new Bitmap(inputStream);
 
-            // Originals larger than 1680x1260 are shrunk on disk, in place, by ResizeImageFile.
+            // Originals larger than 1680x1260 are shrunk on disk, in place, by ImageResize.
             // The in-memory bitmap still holds the full-size pixels, so this request is resized
             // from them and the cached copy is still produced.
             if (originalImage.Size.Width > 1680 || originalImage.Size.Height > 1260)
             {
-                ResizeImageFile(inputAbsolutePath, 1680, 1260);
+                ImageResize(inputAbsolutePath, 1680, 1260);
             }
             else
             {
@@ -245,7 +245,7 @@ public static partial class CommonMethods
                 }
             }
 
-            Size imageSize = CalculateResizeDimensions(originalImage.Size, width, height, center);
+            Size imageSize = ToAspect(originalImage.Size, width, height, center);
             // Very thin images can round a dimension down to zero, and a zero-sized Bitmap cannot
             // be created.
             if (imageSize.Width < 1)
@@ -292,7 +292,7 @@ public static partial class CommonMethods
             }
 
             // Resized against the cropped image, the centered result matches width by height.
-            imageSize = CalculateResizeDimensions(originalImage.Size, width, height, center);
+            imageSize = ToAspect(originalImage.Size, width, height, center);
 
             Bitmap newImage = new Bitmap(imageSize.Width, imageSize.Height);
             using (Graphics canvas = Graphics.FromImage(newImage))
@@ -309,7 +309,7 @@ public static partial class CommonMethods
             encoderParams.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
             // The encoder is chosen by the original extension, so the cached file keeps the
             // original format.
-            ImageCodecInfo imageCodecInfo = GetEncoderInfo(extension);
+            ImageCodecInfo imageCodecInfo = GetCodecInfo(extension);
 
             if (grayscale)
             {

@@ -25,6 +25,12 @@ public static class SiteGlobals
 
     public static DataTable clone;
 
+    /// <summary>
+    /// The SubSonic provider (connection string name) the zone queries run through, the same one
+    /// CommonMethods.IsUserInRole uses.
+    /// </summary>
+    public const string ProviderName = "sitesqlprovider";
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static DataRow[] GetZoneFromCache(string ZoneID)
     {

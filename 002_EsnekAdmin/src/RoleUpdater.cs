@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Esnek.DAL;
 using Esnek.BLL;
-using Esnek.Xml;
-using Esnek.Diagnostics;
 using SubSonic.Repository;
 
 namespace Esnek.Admin

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Esnek.DAL;
-using Esnek.Diagnostics;
 using SubSonic.Repository;
 
 namespace Esnek.Admin

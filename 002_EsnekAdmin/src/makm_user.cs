@@ -38,6 +38,6 @@ namespace Esnek.Admin
 
         private string authorizedRoles;
         [SubSonicIgnore]
-        public string AuthorizedRoles { set { authorizedRoles = value; } }
+        public string AuthorizedRoles { get { return authorizedRoles; } set { authorizedRoles = value; } }
     }
 }

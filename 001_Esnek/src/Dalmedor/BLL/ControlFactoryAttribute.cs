@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Dalmedor.DAL;
+using Esnek.DAL;
 using System.Data;
 
-namespace Dalmedor.BLL
+namespace Esnek.BLL
 {
     public class ControlFactoryAttribute : DisplayablePropertyAttribute
     {
@@ -29,7 +29,7 @@ namespace Dalmedor.BLL
             System.Web.UI.WebControls.HiddenField hfVal = null;
             List<string> outputTypes = null;
             bool canConfigureOutputs = false;
-            Dalmedor.DAL.ContentDataAccess dao = null;
+            Esnek.DAL.ContentDataAccess dao = null;
             DataTable dtMenu = null;
             System.Web.UI.HtmlControls.HtmlGenericControl divSelectedOutputs = null;
             System.Web.UI.WebControls.Button btnConfigureOutputs = null;
@@ -57,7 +57,7 @@ namespace Dalmedor.BLL
                 {
                     // In preview mode, the container ID from the query string is mapped to its
                     // preview-zone container.
-                    dao = new Dalmedor.DAL.ContentDataAccess();
+                    dao = new Esnek.DAL.ContentDataAccess();
                     cf.ContainerID = dao.GetZoneContainerID(cf.ContainerID, ViewMode.Preview);
                 }
             }
@@ -219,7 +219,7 @@ namespace Dalmedor.BLL
             // Every other type can always be configured.
             if (outputTypes.IndexOf("HyperLink") >= 0)
             {
-                dao = new Dalmedor.DAL.ContentDataAccess();
+                dao = new Esnek.DAL.ContentDataAccess();
                 dtMenu = dao.GetAvailableMenus((PropertyOwner as System.Web.UI.Control).Page.ID);
                 if (dtMenu == null)
                 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Specialized;
 using System.Web;
 using SubSonic;
-using Dalmedor.BLL.WebControls;
+using Esnek.BLL.WebControls;
 
-namespace Dalmedor.BLL
+namespace Esnek.BLL
 {
     public class LinkHandler : IHttpHandler
     {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,9 +9,9 @@ using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Dalmedor.DAL;
+using Esnek.DAL;
 
-namespace Dalmedor.BLL
+namespace Esnek.BLL
 {
     public class Page : System.Web.UI.Page, IObjectType
     {
@@ -36,7 +37,7 @@ namespace Dalmedor.BLL
             {
                 // ID is stored in the property bag, so replacing Properties below discards this
                 // value and takes the ID from the popped bag instead.
-                this.ID = (string)Context.Items["PageTitle"];
+                this.ID = (string)Context.Items["PageID"];
                 this._Url = (string)Context.Items["PageUrl"];
                 // Only requests served by an object handler take the editing path, which reuses
                 // its handed-over data or loads from the database.
@@ -117,7 +118,7 @@ namespace Dalmedor.BLL
         {
             // This is null outside a request, for example when the page is constructed without an
             // HttpContext.
-            get { return Context == null ? null : (Site)Context.Items["Site"]; }
+            get { return Context == null ? null : (Site)Context.Items["CurrentSite"]; }
         }
 
         /// <summary>
@@ -138,6 +139,43 @@ namespace Dalmedor.BLL
         public ObjectTypes ObjectType
         {
             get { return ObjectTypes.Page; }
+        }
+
+        /// <summary>
+        /// When the page was created. A page not stored yet takes the current time on first read.
+        /// </summary>
+        public DateTime Date
+        {
+            get
+            {
+                if (!this._properties.ContainsKey("Date"))
+                    this.SetPropertyValue<DateTime>("Date", DateTime.Now);
+                return this.GetPropertyValue<DateTime>("Date");
+            }
+            set { this.SetPropertyValue<DateTime>("Date", value); }
+        }
+        public DateTime DateModified
+        {
+            get { return this.GetPropertyValue<DateTime>("DateModified", Date); }
+            set { this.SetPropertyValue<DateTime>("DateModified", value); }
+        }
+
+        /// <summary>
+        /// Names used by other data-access versions for members above.
+        /// </summary>
+        public string PageID { get { return ID; } }
+        public string PageTitle { get { return Title; } }
+        public string PageUrl { get { return Path; } }
+        public int PageDisplayOrder { get { return SortNo; } }
+        public ObjectTypes PageType { get { return ObjectType; } }
+        public ObjectTypes WebPageTypeID { get { return ObjectType; } }
+
+        /// <summary>
+        /// How deep the page sits in the site tree, counted from its path: "/a/b" is 2, "/" is 0.
+        /// </summary>
+        public int Depth
+        {
+            get { return Path == null ? 0 : Path.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Length; }
         }
 
         /// <summary>

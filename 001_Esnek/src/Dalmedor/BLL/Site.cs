@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using SubSonic;
 using System.Web;
 
-namespace Dalmedor.BLL
+namespace Esnek.BLL
 {
     public partial class Site : IObjectType
     {
@@ -169,5 +169,22 @@ namespace Dalmedor.BLL
         }
 
         #endregion
+
+        /// <summary>
+        /// Starts the SMTP settings from the application's system.net/mailSettings/smtp section,
+        /// so a site whose stored properties name no mail server still sends through that one.
+        /// </summary>
+        void ReadSettings()
+        {
+            var smtp = System.Configuration.ConfigurationManager.GetSection("system.net/mailSettings/smtp") as System.Net.Configuration.SmtpSection;
+            if (smtp == null || smtp.Network == null)
+                return;
+
+            smtpServer = smtp.Network.Host;
+            smtpPort = smtp.Network.Port;
+            smtpAccount = smtp.Network.UserName;
+            smtpPassword = smtp.Network.Password;
+            smtpEnableSSL = smtp.Network.EnableSsl;
+        }
     }
 }

@@ -6,8 +6,8 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Web;
 using System.Reflection;
-using Dalmedor.BLL;
-namespace Dalmedor.DAL
+using Esnek.BLL;
+namespace Esnek.DAL
 {
     /// <summary>
     /// Contains methods that access and update the database.

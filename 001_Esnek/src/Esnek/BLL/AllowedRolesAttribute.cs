@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using Esnek.BLL;
 using System.Collections.Generic;
 using HtmlAgilityPack;
-using WebControlFactory;
 namespace Esnek.BLL
 {
     public class AllowedRolesAttribute : DisplayablePropertyAttribute , ISecured

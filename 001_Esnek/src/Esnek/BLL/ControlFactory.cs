@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Web.UI;
 using System.Data;
 
@@ -70,6 +71,13 @@ namespace Esnek.BLL
                 Controls.Add(op_inst as Control);
             }
         }
+
+        /// <summary>
+        /// The outputs built into this factory, in control order; both names are read by the data
+        /// layer.
+        /// </summary>
+        public IEnumerable<ControlFactoryOutputBase> Outputs { get { return Controls.OfType<ControlFactoryOutputBase>(); } }
+        public IEnumerable<ControlFactoryOutputBase> Output { get { return Outputs; } }
 
         #region IDatabaseMappedPropertyOwner Members
 

@@ -68,7 +68,7 @@ namespace Esnek.BLL
                 {
                     // GetType returns null for an unknown name, and pType is dereferenced next
                     // without a check.
-                    Type pType = Type.GetType(PTypes.TypeNamePrefix + propertyType);
+                    Type pType = Type.GetType(Esnek.DAL.Constants.PROPERTY_TYPE_PREFIX_NAME + propertyType);
                     if (pType.IsEnum)
                     {
                         ojValue = Enum.Parse(pType, propertyValue);

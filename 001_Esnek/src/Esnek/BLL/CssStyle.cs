@@ -6,6 +6,17 @@ namespace Esnek.BLL
 	{
 		public string Value { get; set; }
 
+		public CssStyle() { }
+
+		/// <summary>
+		/// Takes the style text, such as "width:50px;". A bare property name such as "min-height"
+		/// gives an empty style of that name, "min-height:".
+		/// </summary>
+		public CssStyle(string style)
+		{
+			Value = style != null && style.IndexOf(':') < 0 ? style + ":" : style;
+		}
+
 		protected override object GetValue()
 		{
 			return Value;

@@ -1,6 +1,5 @@
 using System;
 using System.Web.UI;
-using CFG;
 using Esnek.BLL;
 using SubSonic;
 using System.Web.UI.WebControls;

@@ -4,8 +4,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using Esnek.DAL;
-using Esnek.BLL.Articles;
-using Esnek.Presentation.Controls;
 
 
 namespace Esnek.BLL

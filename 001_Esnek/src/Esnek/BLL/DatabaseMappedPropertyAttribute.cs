@@ -19,6 +19,8 @@ namespace Esnek.BLL
         public string ReflectedPropertyName { get; set; }
 
         public string[] AuthorizedRoles { get; set; }
+        public string DatabaseResultProperty { get; set; }
+        public Type MappedType { get; set; }
 
         #endregion
 

@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using System.Drawing.Imaging;
 using Esnek.DAL;
 using Esnek.BLL.Conversion;
-using Esnek.Entities;
 using SubSonic;
 using System.Runtime.CompilerServices;
 

@@ -28,12 +28,6 @@ namespace Esnek.BLL
             ft.SetZoneLock(ZoneID, strLock);
         }
 
-        public System.Web.UI.Control LoadControl(string virtualPath)
-        {
-            System.Web.UI.Control c = new System.Web.UI.UserControl().LoadControl(virtualPath);
-            return c;
-        }
-
         #region Request Handler
         public bool IsReusable
         {

@@ -3,9 +3,7 @@ using System.Web;
 using System.Data.SqlClient;
 using System.Web.SessionState;
 using System.Web.Security;
-using ClientForms;
 using System.Web.UI;
-using Esnek.LIB;
 using Esnek.DAL;
 
 

@@ -1,5 +1,4 @@
 using System;
-using Esnek.BLL.AISData;
 using System.Runtime.CompilerServices;
 
 namespace Esnek.BLL
@@ -27,6 +26,8 @@ namespace Esnek.BLL
         private int? _userId;
 
         public T Get { [MethodImpl(MethodImplOptions.NoInlining)] get { return _guestObject; } }
+
+        public object Object { get { return _guestObject; } }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Set<U>(U item) where U : T 

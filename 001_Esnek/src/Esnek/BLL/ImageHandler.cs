@@ -34,4 +34,4 @@ Write(t);return;}}
 /// </summary>
 public bool IsReusable 
 {get{bool s=false;return s;}}
-public ImageHandler(){Tu1HjI4DqQNBCbaWYr.opy9hufcGmkRdNZV6o.NadmSwYzgvvvf();YvHQu5SvKm4xZKRpx8B(this);}}}
+public ImageHandler(){Tu1HjI4DqQNBCbaWYr.opy9hufcGmkRdNZV6o.NadmSwYzgvvvf();}}}

@@ -21,5 +21,14 @@ namespace Esnek.BLL
             Properties = new Dictionary<string, object>();
             PropertyIDs = new Dictionary<string, int>();
         }
+
+        /// <summary>
+        /// Points the mapping at the stored record with this ID; subclasses read their record
+        /// through ID (as UserBase does) or override this to load more.
+        /// </summary>
+        public virtual void Load(string id)
+        {
+            ID = id;
+        }
     }
 }

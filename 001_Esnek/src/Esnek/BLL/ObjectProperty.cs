@@ -4,4 +4,4 @@ namespace Esnek.BLL
 /// Fields are public and are set directly by callers.
 /// </summary>
 public IDatabaseMappedProperty DBProperty; public int SortNo; public ObjectProperty
-(){Tu1HjI4DqQNBCbaWYr.opy9hufcGmkRdNZV6o.NadmSwYzgvvvf();wq(this);}}}
+(){Tu1HjI4DqQNBCbaWYr.opy9hufcGmkRdNZV6o.NadmSwYzgvvvf();}}}

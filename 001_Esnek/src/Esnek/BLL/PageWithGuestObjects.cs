@@ -31,6 +31,16 @@ namespace Esnek.BLL
 
 		}
 
+		public virtual void RestoreGuestObjects()
+		{
+
+		}
+
+		public virtual void Swap()
+		{
+
+		}
+
 		public virtual string[] CopyGuestObjects(params string[] args)
 		{
 			string[] files = null;

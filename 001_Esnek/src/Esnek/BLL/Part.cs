@@ -4,9 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using SubSonic;
-using Esnek.DAO;
-using Esnek.Security;
-using Esnek.Security.DAO;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Principal;
@@ -63,6 +60,18 @@ namespace Esnek.BLL
         
         public Dictionary<string, object> Properties { get; set; }
         public Dictionary<string, int> PropertyIDs { get; set; }
+
+        /// <summary>
+        /// Names used by other data-access versions for members above.
+        /// </summary>
+        public string PartID { get { return ID; } }
+        public string ObjectID { get { return ID; } set { ID = value; } }
+        public string CacheContainer { get { return ContainerID; } }
+
+        /// <summary>
+        /// Filter that selects the stored rows of this part (its own row and its property rows).
+        /// </summary>
+        public string CacheType { get { return "PartID = '" + (ID ?? string.Empty).Replace("'", "''") + "'"; } }
 
         public ObjectTypes ObjectType
         {

@@ -12,6 +12,10 @@ namespace Esnek.BLL
 
         public virtual void PublishGuestObjects() { }
 
+        public virtual void RestoreGuestObjects() { }
+
+        public virtual void Swap() { }
+
         public virtual void MoveGuestObjects(string NewPath) { }
 
         /// <summary>

@@ -8,7 +8,6 @@ using System.Data.SQLite;
 using Esnek.DAL;
 
 using Esnek.BLL;
-using Esnek.BLL.AISData;
 using System.Data;
 using System.Runtime.CompilerServices;
 

@@ -1,6 +1,5 @@
 using System;
 using Esnek.BLL;
-using Esnek.BLL.Interfaces;
 using System.Web;
 
 namespace Esnek.BLL

@@ -3,8 +3,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Esnek.BLL;
-using Esnek.BLL.Articles;
-using Esnek.Presentation.Controls;
 using Esnek.DAL;
 
 namespace Esnek.BLL

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Reflection;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -41,5 +42,25 @@ namespace Esnek.BLL
         [DBProperty]
         public int SortNo { get; set; }
         #endregion
+
+        /// <summary>
+        /// Gives each editable text property that is still null the DefaultValue of its editor
+        /// attribute, when the attribute has one.
+        /// </summary>
+        private void SetDefaultValues()
+        {
+            foreach (PropertyInfo property in GetType().GetProperties())
+            {
+                if (property.PropertyType != typeof(string) || !property.CanWrite)
+                    continue;
+
+                foreach (object attribute in property.GetCustomAttributes(typeof(DisplayablePropertyAttribute), true))
+                {
+                    PropertyInfo defaultValue = attribute.GetType().GetProperty("DefaultValue");
+                    if (defaultValue != null && defaultValue.PropertyType == typeof(string) && property.GetValue(this, null) == null)
+                        property.SetValue(this, defaultValue.GetValue(attribute, null), null);
+                }
+            }
+        }
     }
 }

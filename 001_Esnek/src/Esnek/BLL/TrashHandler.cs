@@ -12,7 +12,6 @@ using HtmlAgilityPack;
 using Esnek;
 using Esnek.DAL;
 using Esnek.BLL;
-using Esnek.BLL.SearchEngine;
 using Esnek.BLL.WebControls;
 
 namespace Esnek.BLL

@@ -132,6 +132,28 @@ namespace Esnek.BLL
         }
 
         /// <summary>
+        /// CSS class of the page the zone is styled for; read by the style lookup of the data layer.
+        /// </summary>
+        public string PageCssClass
+        {
+            get { return this.GetPropertyValue<string>("PageCssClass"); }
+            set { this.SetPropertyValue<string>("PageCssClass", value); }
+        }
+
+        /// <summary>
+        /// Names used by other data-access versions for members above.
+        /// </summary>
+        public string Name { get { return BlockName; } }
+        public string ZoneID { get { return ID; } }
+        public string PageId { get { return PageID; } }
+        public int RowIndex { get { return SortNo; } }
+        public ObjectTypes TypeDefinition { get { return ObjectType; } }
+        public string ZoneCssClass { get { return CssClass; } }
+        public string OnRegister { get { return ContainerID; } }
+        public int Writable { get { return SortNo; } }
+        public string OnRegisterFilter { get { return ZoneContainerID; } }
+
+        /// <summary>
         /// Loads zone attributes during init without the base pass, so only the mode-dependent and
         /// per-setting attributes are applied here.
         /// </summary>

@@ -6,12 +6,8 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 
 using Esnek.BLL;
-using Esnek.Home;
 using SubSonic;
-using SubSonic.Extensions;
 using Esnek.DAL;
-using Esnek.BLL.Configuration;
-using Esnek.Utilities;
 
 namespace Esnek.DAL {
     public partial class ContentDataAccess {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.SQLite;
-using Esnek.DAL.SQLite;
 using Esnek.BLL;
 using HtmlAgilityPack;
 
@@ -450,8 +449,8 @@ namespace Esnek.DAL
         private System.Collections.Generic.List<Zone> CreateZonesTree(System.Data.DataRow[] rows, System.Collections.Generic.List<System.Data.DataRow> zonesTableList, System.Collections.Generic.List<System.Data.DataRow> partsTableList, System.Data.DataTable PartsTable, ViewMode ViewMode)
         {
             // Builds one Zone per row, then fills each from the shared lists. A null result from
-            // CreateZones is passed on unchanged.
-            System.Collections.Generic.List<Zone> Zones = CreateZones(rows, zonesTableList, ViewMode);
+            // RetrieveChildZoneObjects is passed on unchanged.
+            System.Collections.Generic.List<Zone> Zones = RetrieveChildZoneObjects(rows, zonesTableList, ViewMode);
             if (Zones == null)
             {
                 return null;

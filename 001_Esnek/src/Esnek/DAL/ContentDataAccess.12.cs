@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using Esnek.BLL;
 using SubSonic;
-using Esnek.Caching;
+using SubSonic.Query;
 
 
 namespace Esnek.DAL
@@ -30,7 +30,7 @@ namespace Esnek.DAL
                 {
                     List<DataRow> filteredRows = new List<DataRow>();
                     bool started = false;
-                    for (int i = FindRowIndex(zonesTableList, DatabaseFields.ZoneParentId, Convert.ToInt32(currentId)); i >= 0; i--)
+                    for (int i = BinarySearch(zonesTableList, DatabaseFields.ZoneParentId, Convert.ToInt32(currentId)); i >= 0; i--)
                     {
                         DataRow dataRow = zonesTableList[i];
 
@@ -63,7 +63,7 @@ namespace Esnek.DAL
                     {
                         List<DataRow> filteredRows = new List<DataRow>();
                         bool started = false;
-                        for (int i = FindRowIndex(zonesTableList, DatabaseFields.ZoneParentId, Convert.ToInt32(currentId)); i >= 0; i--)
+                        for (int i = BinarySearch(zonesTableList, DatabaseFields.ZoneParentId, Convert.ToInt32(currentId)); i >= 0; i--)
                         {
                             DataRow dataRow = zonesTableList[i];
 
@@ -305,10 +305,6 @@ namespace Esnek.DAL
             return zoneCopyId;
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         #endregion
 

@@ -305,7 +305,7 @@ namespace Esnek.DAL
 		public void UpdateZoneOwner(Zone zone)
 		{
             TableManager.Execute("update [Zone] set OwnerID=@OwnerID where ID=@ID",
-                Padding.mPropertyManager.GetValue(zone, "OwnerID"),
+                zone.OwnerID,
                 zone.ID);
 		}
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using System.Data;
-using EsnekCMS;
 using System.Web.UI;
 using Esnek.BLL;
-using SQLite;
 using System.Web;
 
 namespace Esnek.DAL
@@ -44,7 +42,7 @@ namespace Esnek.DAL
             if (ztp.Count == 0)
             {
                 string newProperties = "INSERT INTO PROPERTIES(PROPERTIESTYPEID,PROPERTIERSNAME,VALUE) VALUES(4,'Css','" + EscapeSql(StyleName) + ":" + EscapeSql(StyleValue) + ";')";
-                PropertiesId = Esnek.DAL.DataAccessLayer.ExecuteAutoNumberQuery(newProperties);
+                PropertiesId = DataAccessLayer.ExecuteAutoNumberQuery(newProperties);
             }
             else
             {
@@ -255,7 +253,7 @@ namespace Esnek.DAL
         {
             Part res = null;
 
-            string containerID = GetPartSelector(PartID);
+            string containerID = GetZoneIDByPartID(PartID);
 
             IObjectHandler obj = HttpContext.Current.CurrentHandler as IObjectHandler;
 
@@ -263,7 +261,7 @@ namespace Esnek.DAL
             {
                 if (obj == null)
                 {
-                    obj = GetTemplatePage();
+                    obj = new BLL.Templates();
                 }
 
                 containerID = (string)obj.GetType().GetProperty("TemplateID").GetValue(obj, null);
@@ -288,7 +286,7 @@ namespace Esnek.DAL
         {
             Part res = null;
 
-            string containerID = GetPartSelector(PartID);
+            string containerID = GetZoneIDByPartID(PartID);
 
             IObjectHandler obj = HttpContext.Current.CurrentHandler as IObjectHandler;
 
@@ -301,7 +299,7 @@ namespace Esnek.DAL
             }
 
             DataTable dt = new DataTable();
-            dt = GetTabularData("tpl://" + SiteId + "/Controls/Part.SelectOne&PartId=" + PartID);
+            dt = GetTabularData("tpl://" + GetCurrentSite().ID + "/Controls/Part.SelectOne&PartId=" + PartID);
             DataRow[] rows = dt.Select("[ID] = '" + EscapeSql(PartID) + "'");
 
             Dictionary<string, int> pp;
@@ -421,7 +419,7 @@ namespace Esnek.DAL
 
             //Start counting from the last Row.
 
-            int i = FindLastIndex(partsTableList, "ZoneID", Convert.ToInt32(ZoneID));
+            int i = BinarySearch(partsTableList, "ZoneID", Convert.ToInt32(ZoneID));
 
             //Don't start counting from first. We don't have to count all exist Rows bcs maybe some of them is ours, some of them is others'
 

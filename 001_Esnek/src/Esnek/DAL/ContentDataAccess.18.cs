@@ -10,7 +10,6 @@ using HtmlAgilityPack;
 using System.Web.UI.WebControls;
 using Esnek.BLL;
 using System.Web.UI;
-using Esnek.Modules.Sql;
 using System.Web.Management;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

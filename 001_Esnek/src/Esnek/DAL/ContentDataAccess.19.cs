@@ -112,13 +112,13 @@ namespace Esnek.DAL
             {
                 // A cast or cache failure here drops into the catch, which always ends by
                 // returning an empty string.
-                string o = (string)DataCache.GetCache(name);
+                string o = (string)HttpRuntime.Cache.Get(name);
                 if (o != string.Empty) { return o; } else { return string.Empty; };
             }
             catch
             {
                 string Tmp = "PartTypeTempZoneDefaultCache";
-                if ((string)DataCache.GetCache(Tmp) == string.Empty)
+                if ((string)HttpRuntime.Cache.Get(Tmp) == string.Empty)
                 {
                   string s = (string)BusinessController.CreateSettingName("PartTypeTempZoneDefaultCache");
                   s = (string)SerializeObject.doSerializeObject(); BusinessController.UpdateSetting(s);

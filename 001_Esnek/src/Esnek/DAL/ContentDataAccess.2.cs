@@ -5,7 +5,6 @@ using System.Web;
 using System.Data;
 using System.Data.SQLite;
 using Esnek.BLL;
-using Esnek.Resources;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Security;
@@ -13,9 +12,6 @@ using System.Security.Permissions;
 using SubSonic;
 using System.IO;
 using System.Data.Common;
-using Esnek.PageElements;
-using Esnek.Elements;
-using Esnek.Search;
 
 namespace Esnek.DAL
 {
@@ -33,7 +29,7 @@ namespace Esnek.DAL
             string objectID = string.Empty,
                 clipboardData = string.Empty;
 
-            clipboardData = Convert.ToString(Esnek.Data.SQLiteHelper.ExecuteScalar("SELECT ClipboardData FROM UserClipboard WHERE UserName = '" + EscapeSqlValue(UserName) + "'"));
+            clipboardData = Convert.ToString(SQLiteHelper.ExecuteScalar("SELECT ClipboardData FROM UserClipboard WHERE UserName = '" + EscapeSqlValue(UserName) + "'"));
             // Copy is the default, so any entry that starts with neither "Cut" nor "Copy" fails
             // the check below and yields an empty string.
             ClipboardOperationType = ClipboardOperationTypes.Copy;
@@ -131,7 +127,7 @@ namespace Esnek.DAL
                 query = String.Format("SELECT PageTemplatePath FROM PageZone WHERE ID = '{0}'", EscapeSqlValue(ObjectID));
             }
 
-            result = Convert.ToString(Esnek.Data.SQLiteHelper.ExecuteScalar(query));
+            result = Convert.ToString(SQLiteHelper.ExecuteScalar(query));
             return result;
 
         }
@@ -152,7 +148,7 @@ namespace Esnek.DAL
             }
 
             query = String.Format("SELECT ID FROM PageZone WHERE Type = 'Site' AND Path = '{0}'", EscapeSqlValue(requestedPath));
-            result = Convert.ToString(Esnek.Data.SQLiteHelper.ExecuteScalar(query));
+            result = Convert.ToString(SQLiteHelper.ExecuteScalar(query));
             return result;
         }
 
@@ -166,7 +162,7 @@ namespace Esnek.DAL
             }
 
             query = String.Format("SELECT ID FROM PageZone WHERE Type = 'Translation' AND Path = '{0}'", EscapeSqlValue(requestedPath));
-            result = Convert.ToString(Esnek.Data.SQLiteHelper.ExecuteScalar(query));
+            result = Convert.ToString(SQLiteHelper.ExecuteScalar(query));
             return result;
         }
 
@@ -300,7 +296,7 @@ namespace Esnek.DAL
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string GetPagePath(string PageID)
         {
-            var result = Convert.ToString(Esnek.Data.SQLiteHelper.ExecuteScalar(String.Format("SELECT DataPath FROM PageZone WHERE ID = '{0}'{1}", EscapeSqlValue(PageID), cm)));
+            var result = Convert.ToString(SQLiteHelper.ExecuteScalar(String.Format("SELECT DataPath FROM PageZone WHERE ID = '{0}'{1}", EscapeSqlValue(PageID), cm)));
             return result;
 
         }
@@ -316,7 +312,7 @@ namespace Esnek.DAL
 
             // Live mode reads the Property table and every other mode reads PropertyDraft.
             string tableSuffix = viewMode == ViewMode.Live ? string.Empty : "Draft";
-            DataRow[] propertyRows = Esnek.Data.SQLiteHelper.ExecuteTable(String.Format("SELECT * FROM Property{0} WHERE FatherPageZoneID = '{1}'", tableSuffix, EscapeSqlValue(page.ID))).Select();
+            DataRow[] propertyRows = SQLiteHelper.ExecuteTable(String.Format("SELECT * FROM Property{0} WHERE FatherPageZoneID = '{1}'", tableSuffix, EscapeSqlValue(page.ID))).Select();
 
             Dictionary<string, int> propertyIDs;
             Dictionary<string, object> properties = LoadProperties(propertyRows, out propertyIDs);
@@ -336,18 +332,12 @@ namespace Esnek.DAL
         {
             string query; DataTable dt;
             query = String.Format(@"SELECT * FROM Trash WHERE ItemId = '{0}'", EscapeSqlValue(itemID));
-            dt = Esnek.Data.SQLiteHelper.ExecuteTable(query);
+            dt = SQLiteHelper.ExecuteTable(query);
             return dt;
         }
 
         #endregion
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubles single quotes so a value can sit inside a quoted SQL literal, e.g. "it's"
-            // becomes "it''s". Null stays null.
-            return value == null ? null : value.Replace("'", "''");
-        }
 
     }
 }

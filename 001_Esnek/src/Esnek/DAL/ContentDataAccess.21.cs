@@ -25,9 +25,9 @@ namespace Esnek.DAL
                 case 0:
                 case 1:
                     query = "Part.ID=" + ReferenceID;
-                    ContainerID = GlobalObjects.GlobalObjects.DBInterface.ExecuteScalar(query).ToString();
+                    ContainerID = dbAccess.ExecuteScalar(query).ToString();
                     query = "ContainerID=.." + ContainerID;
-                    objectParts = (DataTable)GlobalObjects.GlobalObjects.DBInterface.SelectDataTable(query);
+                    objectParts = (DataTable)dbAccess.ExecuteDataTable(query);
                     DataRow referencePart = objectParts.Select("ID=" + ReferenceID)[0];
                     parentSortNo = referencePart["SortNumber"].ToString();
                     break;
@@ -71,11 +71,11 @@ namespace Esnek.DAL
             string path;
             if (ObjectType == BLL.ObjectTypes.Part)
             {
-                path = (string)GlobalObjects.GlobalObjects.DBInterface.ExecuteScalar("Part.Path.ID=" + ObjectID + cm);
+                path = (string)dbAccess.ExecuteScalar("Part.Path.ID=" + ObjectID + cm);
             }
             else if (ObjectType == BLL.ObjectTypes.Page)
             {
-                path = (string)GlobalObjects.GlobalObjects.DBInterface.ExecuteScalar("Page.Path.ID=" + ObjectID + cm);
+                path = (string)dbAccess.ExecuteScalar("Page.Path.ID=" + ObjectID + cm);
             }
             else
             {
@@ -87,7 +87,7 @@ namespace Esnek.DAL
 
         public string GetPartText(string ID)
         {
-            string partText = (string)GlobalObjects.GlobalObjects.DBInterface.ExecuteScalar("Part.Text.ID=" + ID);
+            string partText = (string)dbAccess.ExecuteScalar("Part.Text.ID=" + ID);
 
             return partText;
         }
@@ -192,7 +192,7 @@ namespace Esnek.DAL
                   tagName,
                   objectType.ToString().ToLower()
             );
-            GlobalObjects.GlobalObjects.DBInterface.ExecuteNonQuery(propertyString);
+            dbAccess.ExecuteNonQuery(propertyString);
         }
     }
 }

@@ -15,7 +15,6 @@ using System.Net.NetworkInformation;
 using System.Runtime.Serialization.Json;
 using HtmlAgilityPack;
 using Esnek.BLL;
-using Esnek.RuleEngine;
 
 namespace Esnek.DAL
 {

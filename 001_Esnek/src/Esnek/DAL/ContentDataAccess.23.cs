@@ -5,8 +5,6 @@ using SubSonic;
 using SubSonic.Query;
 using Esnek.DAL;
 using HtmlAgilityPack;
-using Esnek.DAL.SqlGenerators;
-using Convert = Esnek.BLL.Convert;
 using System.Linq;
 using System.Web.UI;
 using System.Web;
@@ -169,7 +167,7 @@ namespace Esnek.DAL
 
             if (HttpContext.Current.Session[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(122888)] != null)
             {
-                BLL.Page page = new BLL.Page(ID, GetPageTemplateName(ID), GetTemplatesPath());
+                BLL.Page page = CommonMethods.LoadPage(ID, GetPageTemplateName(ID), GetTemplatesPath());
                 if (page is BLL.IHasGuestObjects)
                 {
                     (page as BLL.IHasGuestObjects).RestoreGuestObjects();

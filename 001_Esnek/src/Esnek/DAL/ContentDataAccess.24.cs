@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Data;
-using Esnek.DAL.DO;
 using Esnek.BLL;
 
 using System.Web.Configuration;
@@ -288,13 +287,5 @@ namespace Esnek.DAL
             return dtreturn;
         }
 
-        /// <summary>
-        /// Doubles every single quote so the value can sit inside a quoted SQL literal. Null passes
-        /// through as null.
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -145,23 +145,5 @@ namespace Esnek.DAL
             int secondValue = Convert.ToInt32(second);
             return secondValue.CompareTo(firstValue);
         }
-
-        /// <summary>
-        /// Compares in ascending order of the value each item maps to.
-        /// </summary>
-        private static int CompareItems(object x, object y)
-        {
-            return OWK1d1fQicqOAjPHQF3(x).CompareTo(OWK1d1fQicqOAjPHQF3(y));
-        }
-
-        private static int CompareEntries(object x, object y)
-        {
-            return XIN8LofCwNu7vh0QBJB(x).CompareTo(XIN8LofCwNu7vh0QBJB(y));
-        }
-
-        private static int CompareEntriesAlternate(object x, object y)
-        {
-            return XIN8LofCwNu7vh0QBJB(x).CompareTo(XIN8LofCwNu7vh0QBJB(y));
-        }
     }
 }

@@ -397,10 +397,6 @@ namespace Esnek.DAL
             ((System.Collections.Generic.HashSet<System.String>)set).CopyTo((System.String[])target);
         [System.Runtime.CompilerServices.MethodImpl(
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void InvokeWithFlag(System.Object value, System.Boolean flag) =>
-            Bc1aguriv(value, flag);
-        [System.Runtime.CompilerServices.MethodImpl(
-            System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static System.Boolean IsCacheEnabled() =>
             SiteGlobals.CacheEnabled;
         /// <summary>

@@ -38,7 +38,7 @@ namespace Esnek.DAL
             string absolutePath = properties["AbsolutePath"].ToString();
             string pageFile = string.Concat(GetTemplatesPath(properties["TemplateName"].ToString()), "<page>", absolutePath, "Name");
 
-            Page page = new Page(pageFile);
+            Page page = CommonMethods.LoadPage(pageFile);
 
             if (GetPagesAndZones)
             {
@@ -94,7 +94,7 @@ namespace Esnek.DAL
 
             try
             {
-                row = DataProvider.Instance.CacheQuery(query);
+                row = AdminDa.GetDataRow(query);
             }
             catch
             {
@@ -302,9 +302,5 @@ namespace Esnek.DAL
             return (string)GetValue(query);
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

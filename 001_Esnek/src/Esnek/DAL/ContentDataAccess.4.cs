@@ -97,7 +97,7 @@ namespace Esnek.DAL
 					Page page = GetPage(pageID, templateName, GetTemplatesPath());
 					if (page is IHasGuestObjects)
 					{
-						UpdateGuestObjects(page as IHasGuestObjects);
+						InvokeUpdateReflectedProperties(page as IHasGuestObjects);
 					}
 				}
 			}
@@ -111,7 +111,7 @@ namespace Esnek.DAL
 					Page page = GetPage(pageID, templateName, GetTemplatesPath());
 					if (page is IHasGuestObjects)
 					{
-						UpdateGuestObjects(page as IHasGuestObjects);
+						InvokeUpdateReflectedProperties(page as IHasGuestObjects);
 					}
 				}
 			}
@@ -141,7 +141,7 @@ namespace Esnek.DAL
 			Page page = GetPage(PageID, GetPageTemplateName(PageID), GetTemplatesPath());
 			if (page is IHasGuestObjects)
 			{
-				UpdateGuestObjectsPath(page as IHasGuestObjects, NewPath);
+				InvokeMoveGuestObjects(page as IHasGuestObjects, NewPath);
 			}
 		}
 

@@ -5,7 +5,6 @@ using System.Data;
 using System.Reflection;
 using System.Web;
 using System.Data.SQLite;
-using Esnek.DAL.SQLiteAccess;
 using Esnek.BLL;
 using System.Xml.XPath;
 using System.Runtime.CompilerServices;
@@ -181,11 +180,6 @@ namespace Esnek.DAL
             }
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Quotes are doubled for SQL string literals. A null value is returned as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
         #endregion PAGES
     }
 }

@@ -9,7 +9,6 @@ using System.Web;
 using SubSonic;
 
 using Esnek.BLL;
-using Esnek.ErrorHandling;
 
 namespace Esnek.DAL
 {

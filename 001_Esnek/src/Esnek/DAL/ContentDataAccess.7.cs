@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Web;
 using System.Web.Security;
 using Esnek.BLL;
-using Esnek.BLL.Sitemap;
 
 namespace Esnek.DAL
 {
@@ -27,7 +26,7 @@ namespace Esnek.DAL
 
             string cacheKey = string.Concat(EncodedStrings.Get(29614), kmRevP9jN, EncodedStrings.Get(30296));
             ResetCacheEntry(cacheKey, true);
-            ClearConvertedZones(SiteGlobals.ConvertedZones);
+            ClearZoneDictionary(SiteGlobals.ConvertedZones);
 
             skipReset = !IsResetAllowed();
             if (skipReset)
@@ -129,8 +128,8 @@ namespace Esnek.DAL
 
             if (HttpContext.Current.Session[EncodedStrings.Get(38202)] != null && page is IHasGuestObjects)
             {
-                MoveGuestObjects(page as IHasGuestObjects, PageUrl);
-                SaveGuestObjects(page as IHasGuestObjects);
+                InvokeMoveGuestObjects(page as IHasGuestObjects, PageUrl);
+                InvokeUpdateReflectedProperties(page as IHasGuestObjects);
             }
 
             if (page.ChildPages.Count > 0)

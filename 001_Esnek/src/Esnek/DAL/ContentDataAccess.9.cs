@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Data.SQLite;
 using System.Data;
-using Prilaren;
 using Esnek.BLL;
 using HtmlAgilityPack;
 using System.Web;

@@ -16,7 +16,6 @@ using System.Drawing.Imaging;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using SubSonic;
-using DiffMatchPatch;
 using System.Runtime.CompilerServices;
 
 namespace Esnek.DAL

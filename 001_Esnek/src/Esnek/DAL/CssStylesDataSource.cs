@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 
 namespace Esnek.DAL
 {
-    public class CssStylesDataSource : IDropDownListDataSource, IDataSource
+    public class CssStylesDataSource : IDropDownListDataSource
     {
         #region Constructors 
         private Dictionary<string, object> Parameters;

@@ -12,7 +12,7 @@ namespace Esnek.DAL
     /// Supplies a fixed table of form input types for a dropdown. The rows are built in code and
     /// read no data store.
     /// </summary>
-    public class FormInputTypesDataSource : IDropDownListDataSource, IDataSource
+    public class FormInputTypesDataSource : IDropDownListDataSource
     {
 
         private Dictionary<string, object> _Parameters;

@@ -1,12 +1,12 @@
 using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Dalmedor.DAL;
+using Esnek.DAL;
 using System.Data;
 using System.Web.UI.HtmlControls;
 using System.Web;
 
-namespace Dalmedor.BLL.WebControls
+namespace Esnek.BLL.WebControls
 {
     public class TrashTreeView : Control
     {

@@ -6,9 +6,9 @@ using System.Web.UI.Adapters;
 using System.Collections.Generic;
 using System.Security.Principal;
 using System.Web.UI.HtmlControls;
-using Dalmedor.DAL;
+using Esnek.DAL;
 
-namespace Dalmedor.BLL.WebControls
+namespace Esnek.BLL.WebControls
 {
     public class TreeView
         : System.Web.UI.Control

@@ -3,7 +3,6 @@ using System.Web.UI.HtmlControls;
 using System.Data;
 using Esnek.DAL;
 using System.Collections.Generic;
-using Esnek.Content;
 
 namespace Esnek.BLL.WebControls
 {

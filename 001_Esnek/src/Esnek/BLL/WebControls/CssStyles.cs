@@ -1,5 +1,5 @@
 using System.Data;
-namespace Esnek.BLL.WebControls
+namespace Esnek.BLL
 {
    /// <summary>
    /// Form object for one style entry; its fields render as titled text boxes.

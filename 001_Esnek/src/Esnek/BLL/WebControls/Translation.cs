@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Esnek.BLL.WebControls
+namespace Esnek.BLL
 {
 	public class Translation : IObjectType
 	{
@@ -13,6 +13,7 @@ namespace Esnek.BLL.WebControls
 	 public string ContainerID { get; set; }
 	 public string OwnerID { get; set; }
 	 public string DefaultPageID { get; set; }
+	 public string SiteID { get; set; }
 
 
 	 /// <summary>

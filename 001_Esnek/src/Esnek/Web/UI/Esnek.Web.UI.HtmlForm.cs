@@ -43,7 +43,6 @@ namespace Esnek.Web.UI
 		public HtmlForm()
 		{
 			InitializeRuntime();
-			fwCKBCLDeQS0pjJZdKg(this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

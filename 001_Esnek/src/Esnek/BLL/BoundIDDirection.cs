@@ -1,0 +1,7 @@
+namespace Esnek.BLL
+{
+    public enum BoundIDDirection
+    {
+        Down, Up
+    }
+}

@@ -1,0 +1,7 @@
+namespace Esnek.BLL
+{
+    public enum ClipboardOperationTypes
+    {
+        Copy, Cut
+    }
+}

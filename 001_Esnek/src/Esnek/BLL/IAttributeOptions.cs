@@ -1,0 +1,7 @@
+namespace Esnek.BLL
+{
+    public interface IAttributeOptions
+    {
+        string GetText(int OptionValue);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Esnek.BLL
+{
+    public interface IHasInputProperties
+    {
+        string[] InputProperties { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Esnek.BLL
+{
+    public interface IInheritable
+    {
+        int? Inheritance { get; set; }
+    }
+}

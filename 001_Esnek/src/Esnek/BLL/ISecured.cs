@@ -1,0 +1,7 @@
+namespace Esnek.BLL
+{
+    public interface ISecured
+    {
+        string ActionType { get; }
+    }
+}

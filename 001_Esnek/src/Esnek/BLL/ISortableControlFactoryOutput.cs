@@ -1,0 +1,7 @@
+namespace Esnek.BLL
+{
+    public interface ISortableControlFactoryOutput
+    {
+        int SortNo { get; }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Web.UI;
+
+namespace Esnek.BLL
+{
+    public partial class SharedControlFactory
+    {
+        /// <summary>
+        /// The outputs handed to this factory; InitializeCustomAttributes places them in Controls.
+        /// </summary>
+        public List<IControlFactoryOutput> ParameterInfo { get; set; }
+
+        /// <summary>
+        /// Adds the outputs of ParameterInfo to Controls: those that are not sortable first, in
+        /// list order, then the sortable ones by ascending SortNo, as ControlFactory does.
+        /// </summary>
+        private void InitializeCustomAttributes()
+        {
+            List<ISortableControlFactoryOutput> sortable = new List<ISortableControlFactoryOutput>();
+
+            foreach (IControlFactoryOutput output in ParameterInfo)
+            {
+                if (output is ISortableControlFactoryOutput)
+                    sortable.Add((ISortableControlFactoryOutput)output);
+                else
+                    Controls.Add(output as Control);
+            }
+
+            sortable.Sort(_sort);
+            foreach (ISortableControlFactoryOutput output in sortable)
+                Controls.Add(output as Control);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Esnek.DAL
+{
+    internal static class SessionKeys
+    {
+        public const string UserProfile = "UserProfile";
+    }
+}

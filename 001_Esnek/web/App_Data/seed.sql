@@ -1,0 +1,1 @@
+-- Esnek seed data (filled in later)

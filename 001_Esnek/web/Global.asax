@@ -1,0 +1,1 @@
+<%@ Application Inherits="Esnek.BLL.HttpApplication" Language="C#" %>
