@@ -163,20 +163,9 @@ namespace Esnek.BLL
         /// <summary>
         /// Names used by other data-access versions for members above.
         /// </summary>
-        public string PageID { get { return ID; } }
         public string PageTitle { get { return Title; } }
-        public string PageUrl { get { return Path; } }
         public int PageDisplayOrder { get { return SortNo; } }
         public ObjectTypes PageType { get { return ObjectType; } }
-        public ObjectTypes WebPageTypeID { get { return ObjectType; } }
-
-        /// <summary>
-        /// How deep the page sits in the site tree, counted from its path: "/a/b" is 2, "/" is 0.
-        /// </summary>
-        public int Depth
-        {
-            get { return Path == null ? 0 : Path.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Length; }
-        }
 
         /// <summary>
         /// This is set once in the constructor from Context.Items["PageUrl"] and has no setter.

@@ -97,7 +97,7 @@ namespace Esnek.DAL
         {
             // Each output gets its own data set, and its ID is set before its properties are
             // written, so those rows carry that ID.
-            foreach (ControlFactoryOutputBase controlFactoryoutput in ControlFactory.Output)
+            foreach (ControlFactoryOutputBase controlFactoryoutput in ControlFactory.Outputs)
             {
                 Type t = controlFactoryoutput.GetType();
                 controlFactoryoutput.ID = CreateDataSet(string.Format(EncodedStrings.Get(88668),

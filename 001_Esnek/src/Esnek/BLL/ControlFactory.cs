@@ -73,11 +73,9 @@ namespace Esnek.BLL
         }
 
         /// <summary>
-        /// The outputs built into this factory, in control order; both names are read by the data
-        /// layer.
+        /// The outputs built into this factory, in control order.
         /// </summary>
         public IEnumerable<ControlFactoryOutputBase> Outputs { get { return Controls.OfType<ControlFactoryOutputBase>(); } }
-        public IEnumerable<ControlFactoryOutputBase> Output { get { return Outputs; } }
 
         #region IDatabaseMappedPropertyOwner Members
 

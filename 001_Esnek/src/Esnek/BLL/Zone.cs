@@ -149,9 +149,6 @@ namespace Esnek.BLL
         public int RowIndex { get { return SortNo; } }
         public ObjectTypes TypeDefinition { get { return ObjectType; } }
         public string ZoneCssClass { get { return CssClass; } }
-        public string OnRegister { get { return ContainerID; } }
-        public int Writable { get { return SortNo; } }
-        public string OnRegisterFilter { get { return ZoneContainerID; } }
 
         /// <summary>
         /// Loads zone attributes during init without the base pass, so only the mode-dependent and
