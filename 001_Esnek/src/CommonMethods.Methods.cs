@@ -242,7 +242,7 @@ public static partial class CommonMethods
         Type loadType;
         bool hasPageID;
 
-        loadType = CommonMethods.VirtualPathToType(templatesPath + "/" + templateName + ".ascx");
+        loadType = CommonMethods.VirtualPathToType(templatesPath + "/" + templateName + ".aspx");
 
         hasPageID = HttpContext.Current.Items.Contains("PageID");
         if (hasPageID)

@@ -224,7 +224,7 @@ namespace Esnek.DAL
         public List<Site> GetSites()
         {
             var sites = new List<Site>();
-            var siteTable = GetTabularData("Site");
+            var siteTable = GetTabularData("SELECT * FROM Site");
 
             // Rows with a null ParentID are the site roots. Their settings are the rows whose
             // FatherPageZoneID points at the root's ID.
@@ -268,7 +268,7 @@ namespace Esnek.DAL
         {
             var translations = new List<Translation>();
             var currentSiteID = GetCurrentSite().ID;
-            var translationTable = GetTabularData("Translation");
+            var translationTable = GetTabularData("SELECT * FROM Translation");
             // Only translations of the current site are listed, so this depends on the request
             // context through GetCurrentSite.
             foreach (DataRow translationRow in translationTable.Select(string.Format("SiteID = '{0}'", currentSiteID)))
