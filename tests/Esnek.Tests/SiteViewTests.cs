@@ -14,6 +14,8 @@ namespace Esnek.Tests
             Assert.Contains("<h1>Ana Sayfa</h1>", site.Get("/").Body);
             Assert.Contains("<title>Hakkımızda</title>", site.Get("/hakkimizda.aspx").Body);
             Assert.Equal(404, (int)site.Get("/yok.aspx").Status);
+            // A page whose rights name only roles the visitor lacks is not found for that visitor.
+            Assert.Equal(404, (int)site.Get("/yonetim.aspx").Status);
         }
     }
 }

@@ -8,7 +8,8 @@ INSERT INTO Site (ParentID, FatherPageZoneID, ObjectID, OwnerID, PropertyName, P
 
 INSERT INTO PageZone (ID, ParentID, Type, Name, Title, Path, TemplateName, AggregatedRights, SortNo, Status) VALUES
   (10, 0, 'Page', 'default', 'Ana Sayfa', '/default', 'Default', '*', 1, 1),
-  (11, 10, 'Page', 'hakkimizda', 'Hakkımızda', '/hakkimizda', 'Default', NULL, 2, 1);
+  (11, 10, 'Page', 'hakkimizda', 'Hakkımızda', '/hakkimizda', 'Default', NULL, 2, 1),
+  (12, 10, 'Page', 'yonetim', 'Yönetim', '/yonetim', 'Default', 'Administrators', 3, 1);
 INSERT INTO PageZonePublished SELECT * FROM PageZone;
 
 INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, PropertyValue, DataType) VALUES

@@ -119,7 +119,7 @@ namespace Esnek.DAL
                 }
                 else
                 {
-                    UserProfile profile = (UserProfile)HttpContext.Current.Session[SessionKeys.UserProfile];
+                    UserProfile profile = (UserProfile)HttpContext.Current.Items[SessionKeys.UserProfile];
 
                     if (profile == null)
                     {
