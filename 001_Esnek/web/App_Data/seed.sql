@@ -21,3 +21,10 @@ INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Pr
   (11, 11, 11, 'Path', '/hakkimizda', 'String'),
   (11, 11, 11, 'TemplateName', 'Default', 'String');
 INSERT INTO Property SELECT * FROM PropertyDraft;
+
+-- Pickers and trees: the site's translation (a root row for the site, and its property rows).
+INSERT INTO Translation (ID, SiteID) VALUES (1, 1);
+INSERT INTO Translation (FatherPageZoneID, ObjectID, OwnerID, PropertyName, PropertyValue, DataType) VALUES
+  (1, 1, 1, 'ID', '1', 'String'),
+  (1, 1, 1, 'Name', 'Türkçe', 'String'),
+  (1, 1, 1, 'SiteID', '1', 'String');

@@ -241,7 +241,7 @@ namespace Esnek.DAL
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string GetCurrentTranslationID()
         {
-            var result = Convert.ToString(GetCurrentTranslation());
+            var result = GetCurrentTranslation().ID;
             return result;
 
         }

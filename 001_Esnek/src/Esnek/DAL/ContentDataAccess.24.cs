@@ -17,7 +17,7 @@ namespace Esnek.DAL
 
         public DataTable GetLinksTreeViewItems(string ParentPageID, string[] PageTypesFilter)
         {
-            var dt = GetLinksTreeViewItems(ParentPageID, null, null);
+            var dt = GetLinksTreeViewItems(ParentPageID, PageTypesFilter, null);
 
             return dt;
         }

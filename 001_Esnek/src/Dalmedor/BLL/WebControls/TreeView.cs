@@ -22,7 +22,6 @@ namespace Esnek.BLL.WebControls
         private string _mRootPageID;
 
         private bool _bIsRoot;
-        private string _mCurrentPage;
 
         public string CurrentPageID
         {
@@ -53,7 +52,7 @@ namespace Esnek.BLL.WebControls
         public TreeView(string rootPage, string currentPage)
         {
             _bIsRoot = true;
-            _mCurrentPage = currentPage;
+            _mCurrentPageID = currentPage;
             if (rootPage != null)
                 _mRootPage = rootPage;
             
@@ -177,7 +176,7 @@ namespace Esnek.BLL.WebControls
                 oLi.Controls.Add(oBullet);
 
                 // parentPageID is passed by ref to the nested call below, which overwrites it as
-                // it walks its own rows. The while condition then reads that changed value.
+                // it walks its own rows.
                 parentPageID = rowPages_ChildOf[l]["PageID"].ToString();
 
                 // add new li to root ul
@@ -224,9 +223,9 @@ namespace Esnek.BLL.WebControls
                 bool bChildrenExpanded = false;
                 if (CurrentPageID != null)
                 {
-                    // Each pass adds a nested list and draws that level's children. The current
-                    // page's ancestors are drawn in bold.
-                    while (_dContentDataAccess.IsPageParentOf(parentPageID, CurrentPageID))
+                    // An ancestor of the current page gets a nested list with its children, and is
+                    // drawn in bold.
+                    if (_dContentDataAccess.IsPageParentOf(parentPageID, CurrentPageID))
                     {
                         oA.Attributes["style"] = oA.Attributes["style"] + "font-weight:bold;";
 

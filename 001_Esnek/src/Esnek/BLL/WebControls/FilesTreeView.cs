@@ -25,9 +25,6 @@ namespace Esnek.BLL.WebControls
         /// </summary>
         public FilesTreeView()
         {
-            string userAgent = HttpContext.Current.Request.Headers["User-Agent"];
-            if (userAgent == null || userAgent != "Linux")
-                return;
             isSorted = true;
             this.OnInit(new EventArgs());
         }
@@ -86,7 +83,7 @@ namespace Esnek.BLL.WebControls
                 if (this.CurrentFileOrFolder != null)
                 {
                     string subAdress = directory.FullName.Replace(this.Context.Server.MapPath("~/Files/"), "");
-                    if (subAdress.IndexOf(CurrentFileOrFolder) >= 0 && subAdress != CurrentFileOrFolder)
+                    if (CurrentFileOrFolder.IndexOf(subAdress) >= 0 && subAdress != CurrentFileOrFolder)
                         link.Attributes["class"] = link.Attributes["class"] + " open";
                     if (subAdress == CurrentFileOrFolder)
                         link.Attributes["class"] = link.Attributes["class"] + " selected";
@@ -143,9 +140,9 @@ namespace Esnek.BLL.WebControls
                 return;
             Literal treeViewClear = new Literal();
             #region treeView.css
-            treeViewClear.Text = @"
+            treeViewClear.Text = @"<style type=""text/css"">
 #container{padding-left:20px;width: 200px; background: #eeeeee; font: 12px verdana,arial,sans-serif;}
-";
+</style>";
             #endregion
             this.Controls.Add(treeViewClear);
         }

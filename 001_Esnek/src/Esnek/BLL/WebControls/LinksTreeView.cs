@@ -215,8 +215,8 @@ namespace Esnek.BLL.WebControls
         {
             get
             {
-                // Reading this before any filter is set passes a null array to String.Join.
-                string output = (string)String.Join(",", this._pageTypesFilter);
+                // With no filter set the list is empty.
+                string output = (string)String.Join(",", this._pageTypesFilter ?? new string[0]);
                 return output;
             }
             set
