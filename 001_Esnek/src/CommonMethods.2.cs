@@ -194,7 +194,7 @@ public static partial class CommonMethods
             {
                 extension = filename.ToString();
                 if (extension.Contains(".") == true)
-                    extension = extension.Split('.')[1];
+                    extension = extension.Substring(extension.LastIndexOf('.') + 1);
                 else
                     extension = "";
             }
@@ -293,9 +293,8 @@ public static partial class CommonMethods
     public static System.Web.UI.Control FindControlRecursive(Control Root, string ID)
     {
         System.Web.UI.Control control;
-        // Control.FindControl searches only within Root's naming container and returns null when
-        // nothing matches.
-        control = Root.FindControl(ID);
+        // Searches Root and every control below it by ID, and returns null when nothing matches.
+        control = FindControlRecursive(Root, ID, false);
         return control;
     }
 }

@@ -168,6 +168,16 @@ public static partial class CommonMethods
         object resource = HttpContext.GetGlobalResourceObject("Server", ResourceKey);
         return resource != null ? resource.ToString() : null;
     }
+
+    /// <summary>
+    /// Eval with a format provider: the value of the data-binding expression on the container,
+    /// put into the format as DataBinder.Eval does ("{0:evet}"), through the provider, e.g.
+    /// &lt;%# CommonMethods.EvalWithFormat(Container.DataItem, "Active", "{0:evet}", new BoolFormatProvider()) %&gt;.
+    /// </summary>
+    public static string EvalWithFormat(object container, string expression, string format, IFormatProvider formatProvider)
+    {
+        return string.Format(formatProvider, format, DataBinder.Eval(container, expression));
+    }
     
     /// <summary>
     /// The compiled type of a template file such as "~/Templates/Home.aspx", or null when no file
@@ -241,12 +251,13 @@ public static partial class CommonMethods
         Esnek.BLL.Page page = null;
         Type loadType;
         bool hasPageID;
+        object previousPageID = null;
 
         loadType = CommonMethods.VirtualPathToType(templatesPath + "/" + templateName + ".aspx");
 
         hasPageID = HttpContext.Current.Items.Contains("PageID");
         if (hasPageID)
-            HttpContext.Current.Items["PreviousPageID"] = HttpContext.Current.Items["PageID"];
+            previousPageID = HttpContext.Current.Items["PageID"];
         HttpContext.Current.Items["PageID"] = pageID;
 
         // Sayfayı yüklüyoruz ilgili parametreleri yolluyoruz
@@ -254,10 +265,7 @@ public static partial class CommonMethods
 
         // Restore or remove the id so that Items looks the same after the call as it did before.
         if (hasPageID)
-        {
-            HttpContext.Current.Items["PageID"] = HttpContext.Current.Items["PreviousPageID"];
-            HttpContext.Current.Items.Remove("PreviousPageID");
-        }
+            HttpContext.Current.Items["PageID"] = previousPageID;
         else
             HttpContext.Current.Items.Remove("PageID");
 

@@ -78,10 +78,9 @@ public static partial class CommonMethods
                 return originalPath;
             }
 
-            // Removes the scheme, then every occurrence of the request host, leaving a
-            // root-relative path for MapPath. A host string that also appears later in the path is
-            // removed there as well.
-            originalPath = Regex.Replace(originalPath, @"^https?://", "").Replace(requestMatch.Groups[2].Value, "");
+            // Removes the scheme and the host (with any port), in whatever case they are written,
+            // leaving a root-relative path for MapPath.
+            originalPath = Regex.Replace(originalPath, @"^https?://[^/]*", "", RegexOptions.IgnoreCase);
         }
 
         // A zero dimension means it follows the aspect ratio, so at least one must be given.
@@ -132,16 +131,17 @@ public static partial class CommonMethods
         }
 
         // The cache file name encodes every option. Example: photo.jpg at 200x100 centered becomes
-        // resized\photo_w200_h100_center.jpg beside the original.
+        // resized/photo_w200_h100_center.jpg beside the original.
         string resizedAbsolutePath = string.Format(
-            @"{0}\resized\{1}{2}{3}{4}{5}{6}",
+            "{0}{7}resized{7}{1}{2}{3}{4}{5}{6}",
             inputDirectory,
             inputFilename,
             widthString,
             heightString,
             centerString,
             grayscaleString,
-            extension
+            extension,
+            Path.DirectorySeparatorChar
         );
 
         string virtualDirectory = VirtualPathUtility.GetDirectory(originalPath);
@@ -168,9 +168,9 @@ public static partial class CommonMethods
             return resizedVirtualPath;
         }
 
-        if (!Directory.Exists(inputDirectory + @"\resized"))
+        if (!Directory.Exists(Path.Combine(inputDirectory, "resized")))
         {
-            Directory.CreateDirectory(inputDirectory + @"\resized");
+            Directory.CreateDirectory(Path.Combine(inputDirectory, "resized"));
         }
 
         byte[] imageBytes = null;
@@ -180,13 +180,10 @@ public static partial class CommonMethods
         {
             try
             {
-                BitmapDecoder decoder = BitmapDecoder.Create(inputStream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.None);
-                BitmapFrame firstFrame = decoder.Frames[0];
-                System.Windows.Media.PixelFormat pfKind = firstFrame.Format;
                 // CMYK frames, and files the WPF decoder cannot open at all, are rewritten as RGB
                 // in place on disk before GDI+ reads them. The original file is changed by this
                 // step.
-                bool decodeIssue = (pfKind == PixelFormats.Cmyk32);
+                bool decodeIssue = IsCmyk(inputStream);
                 if (decodeIssue)
                 {
                     ConvertImageToRgb(inputAbsolutePath);
@@ -330,5 +327,19 @@ public static partial class CommonMethods
         }
 
         return resizedVirtualPath;
+    }
+
+    /// <summary>
+    /// True when the first frame of the image is CMYK. It reads the image with WPF, so only this
+    /// method needs WPF's assemblies: where they are missing (Mono), the call throws and the
+    /// caller takes the image as one the decoder cannot open.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static bool IsCmyk(Stream inputStream)
+    {
+        BitmapDecoder decoder = BitmapDecoder.Create(inputStream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.None);
+        BitmapFrame firstFrame = decoder.Frames[0];
+        System.Windows.Media.PixelFormat pfKind = firstFrame.Format;
+        return (pfKind == PixelFormats.Cmyk32);
     }
 }
