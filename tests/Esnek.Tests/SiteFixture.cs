@@ -18,6 +18,7 @@ namespace Esnek.Tests
         readonly Process process;
         readonly StringBuilder output = new StringBuilder();
         public Uri BaseAddress { get; }
+        public string Root { get; }
         public HttpClient Client { get; }
 
         public SiteFixture()
@@ -39,6 +40,7 @@ namespace Esnek.Tests
                 RedirectStandardError = true,
             };
             info.EnvironmentVariables["PORT"] = port.ToString();
+            Root = root;
             process = Process.Start(info);
             process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };

@@ -27,3 +27,9 @@ CREATE TABLE Trash (ID INTEGER PRIMARY KEY, ItemId TEXT, PageID TEXT, Version TE
 CREATE TABLE Objects (ID INTEGER PRIMARY KEY, Type TEXT, OwnerID TEXT, ContainerID TEXT);
 CREATE TABLE DataSets (ID INTEGER PRIMARY KEY, Name TEXT);
 CREATE TABLE UserClipboard (UserName TEXT PRIMARY KEY, ClipboardData TEXT);
+
+-- CommonMethods.IsUserInRole (provider "sitesqlprovider"): users, the roles each has, and the
+-- value that names a role.
+CREATE TABLE [User] (UserID INTEGER PRIMARY KEY);
+CREATE TABLE UserRole (UserID INTEGER, RoleID INTEGER);
+CREATE TABLE Role (RoleID INTEGER PRIMARY KEY, Value TEXT);

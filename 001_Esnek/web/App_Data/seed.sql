@@ -21,3 +21,8 @@ INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Pr
   (11, 11, 11, 'Path', '/hakkimizda', 'String'),
   (11, 11, 11, 'TemplateName', 'Default', 'String');
 INSERT INTO Property SELECT * FROM PropertyDraft;
+
+-- A user with the role "Editor" (CommonMethods.IsUserInRole).
+INSERT INTO [User] (UserID) VALUES (900);
+INSERT INTO Role (RoleID, Value) VALUES (900, 'Editor'), (901, 'Admin');
+INSERT INTO UserRole (UserID, RoleID) VALUES (900, 900);

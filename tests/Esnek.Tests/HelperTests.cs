@@ -1,0 +1,225 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Mail;
+using System.Net.Sockets;
+using System.Threading;
+using System.Web;
+using System.Web.UI.WebControls;
+using Esnek.BLL;
+using Xunit;
+
+namespace Esnek.Tests
+{
+    public class HelperTests
+    {
+        [Fact]
+        public void EvalWithFormat_formats_a_bound_value_through_the_provider()
+        {
+            var item = new { Active = true, Date = new DateTime(2020, 5, 1) };
+            Assert.Equal("Evet", CommonMethods.EvalWithFormat(item, "Active", "{0:evet}", new BoolFormatProvider()));
+            Assert.Equal("2020", CommonMethods.EvalWithFormat(item, "Date", "{0:yyyy}", new BoolFormatProvider()));
+        }
+
+        [Fact]
+        public void Captcha_and_ticket_keys_give_back_their_values_until_deleted()
+        {
+            Assert.Matches("^[0-9]{6}$", CommonMethods.GetCaptchaValue(CommonMethods.GenerateCaptchaKey()));
+            string ticket = CommonMethods.GenerateTicket("user-42");
+            Assert.Equal("user-42", CommonMethods.GetTicketValue(ticket));
+            CommonMethods.DeleteTicket(ticket);
+            Assert.Null(CommonMethods.GetTicketValue(ticket));
+        }
+
+        [Fact]
+        public void RenderControl_and_ModifyValue_serve_the_editors()
+        {
+            var panel = new Panel { CssClass = "box" };
+            panel.Controls.Add(new Literal { Text = "merhaba" });
+            Assert.Matches("^<div class=\"box\">\\s*merhaba\\s*</div>$", CommonMethods.RenderControl(panel));
+            Assert.Equal(42, CommonMethods.ModifyValue<int>("42"));
+        }
+
+        [Fact]
+        public void FindControlRecursive_finds_a_control_below_the_root_by_id_and_by_css_class()
+        {
+            // The two-argument form is what the editor attributes call on a detached container.
+            var root = new Panel();
+            var inner = new Panel();
+            var box = new TextBox { ID = "title", CssClass = "input wide" };
+            inner.Controls.Add(box);
+            root.Controls.Add(inner);
+            Assert.Same(box, CommonMethods.FindControlRecursive(root, "title"));
+            Assert.Same(box, CommonMethods.FindControlRecursive(root, "wide", true));
+        }
+
+        [Fact]
+        public void IsTemplateAllowed_needs_both_parent_and_child_to_accept()
+        {
+            var parent = new PageTemplateAttribute { TemplateName = "P", AllowedChildren = new[] { "A" } };
+            Assert.True(CommonMethods.IsTemplateAllowed(parent, new PageTemplateAttribute { TemplateName = "A" }));
+            Assert.False(CommonMethods.IsTemplateAllowed(parent, new PageTemplateAttribute { TemplateName = "B" }));
+            Assert.False(CommonMethods.IsTemplateAllowed(parent, new PageTemplateAttribute { TemplateName = "A", DisallowedParents = new[] { "P" } }));
+            Assert.False(CommonMethods.IsTemplateAllowed(null, new PageTemplateAttribute { TemplateName = "A", AllowedParents = new[] { "P" } }));
+        }
+
+        [Fact]
+        public void Query_string_helpers_read_and_rewrite_the_request_address()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/haber.aspx", "id=5&q=ara"), new HttpResponse(new StringWriter()));
+            try
+            {
+                Assert.Equal("ara", CommonMethods.QueryString("q"));
+                Assert.Equal(5, CommonMethods.QueryStringInt("id"));
+                Assert.Equal(7, CommonMethods.QueryStringInt("page", 7));
+                Assert.Equal("/haber.aspx?id=5&q=bul&page=2#liste", CommonMethods.ModifyQueryString("/haber.aspx?id=5&q=ara", "q=bul&page=2", "liste"));
+                Assert.Equal("http://127.0.0.1/haber.aspx?id=5&q=ara", CommonMethods.GetThisPageURL(true));
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
+
+        [Fact]
+        public void SendMailMessage_delivers_to_the_smtp_server_the_site_names()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var info = new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + port) { UseShellExecute = false, RedirectStandardOutput = true };
+            info.EnvironmentVariables["PYTHONUNBUFFERED"] = "1";
+            using (var receiver = Process.Start(info))
+            {
+                try
+                {
+                    for (int i = 0; !CanConnect(port); i++)
+                        Assert.True(i < 100 && !receiver.HasExited, "SMTP receiver did not start");
+                    var site = new Site { SmtpServer = "127.0.0.1", SmtpPort = port };
+                    site.SendMailMessage(new MailMessage("site@esnek.test", "editor@esnek.test", "Yeni sayfa", "Sayfa yayında."));
+                }
+                finally
+                {
+                    receiver.Kill();
+                }
+                string received = receiver.StandardOutput.ReadToEnd();
+                Assert.Contains("Subject: Yeni sayfa", received);
+                Assert.Contains("editor@esnek.test", received);
+            }
+        }
+
+        static bool CanConnect(int port)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) return true; }
+            catch (SocketException) { Thread.Sleep(100); return false; }
+        }
+    }
+
+    /// <summary>
+    /// Calls that need the hosting environment, made from a page the test writes into the started
+    /// site's web root (and removes again), as a site template would make them.
+    /// </summary>
+    [Collection("site")]
+    public class HelperSiteTests : IDisposable
+    {
+        readonly SiteFixture site;
+        readonly string folder = "t" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        readonly string directory;
+
+        public HelperSiteTests(SiteFixture site)
+        {
+            this.site = site;
+            directory = Path.Combine(site.Root, "001_Esnek", "web", folder);
+            Directory.CreateDirectory(directory);
+        }
+
+        public void Dispose() => Directory.Delete(directory, true);
+
+        string Run(string code, string host = null)
+        {
+            File.WriteAllText(Path.Combine(directory, "p.aspx"), "<%@ Page Language=\"C#\" %><% " + code + " %>");
+            var request = new HttpRequestMessage(HttpMethod.Get, "/" + folder + "/p.aspx");
+            if (host != null)
+                request.Headers.Host = host;
+            var response = site.Client.SendAsync(request).Result;
+            string body = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, body);
+            return body;
+        }
+
+        void SaveImage(string name, int width, int height, ImageFormat format)
+        {
+            using (var bitmap = new Bitmap(width, height))
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                    g.Clear(Color.Red);
+                bitmap.Save(Path.Combine(directory, name), format);
+            }
+        }
+
+        [Fact]
+        public void GetResizedImagePath_writes_and_returns_the_resized_copy()
+        {
+            SaveImage("foto.jpg", 400, 300, ImageFormat.Jpeg);
+            string v = "/" + folder + "/foto.jpg";
+            Assert.Equal(string.Join("|", "/" + folder + "/resized/foto_w200_h100_center.jpg", "/" + folder + "/resized/foto_w100.jpg", "/" + folder + "/resized/foto_w50_h50_gray.jpg"),
+                Run($"Response.Write(CommonMethods.GetResizedImagePath(\"{v}\", 200, 100) + \"|\" + CommonMethods.GetResizedImagePath(\"{v}\", 100) + \"|\" + CommonMethods.GetResizedImagePath(\"{v}\", 50, 50, false, true));"));
+            using (var centered = new Bitmap(Path.Combine(directory, "resized", "foto_w200_h100_center.jpg")))
+                Assert.Equal(new Size(200, 100), centered.Size);
+            using (var width = new Bitmap(Path.Combine(directory, "resized", "foto_w100.jpg")))
+                Assert.Equal(new Size(100, 75), width.Size);
+            using (var gray = new Bitmap(Path.Combine(directory, "resized", "foto_w50_h50_gray.jpg")))
+            {
+                Color c = gray.GetPixel(25, 20);
+                Assert.True(Math.Abs(c.R - c.G) < 8 && Math.Abs(c.G - c.B) < 8, c.ToString());
+            }
+        }
+
+        [Fact]
+        public void GetResizedImagePath_takes_an_address_of_this_site_written_in_other_case()
+        {
+            SaveImage("foto.jpg", 400, 300, ImageFormat.Jpeg);
+            string host = "LocalHost:" + site.BaseAddress.Port;
+            Assert.Equal("/" + folder + "/resized/foto_w100.jpg", Run($"Response.Write(CommonMethods.GetResizedImagePath(\"HTTP://{host}/{folder}/foto.jpg\", 100));", host));
+        }
+
+        [Fact]
+        public void GetResizedImagePath_shrinks_a_large_original_in_its_own_format_despite_dots_in_its_name()
+        {
+            SaveImage("yaz.2020.png", 2000, 1000, ImageFormat.Png);
+            Run($"CommonMethods.GetResizedImagePath(\"/{folder}/yaz.2020.png\", 100);");
+            using (var original = new Bitmap(Path.Combine(directory, "yaz.2020.png")))
+            {
+                Assert.Equal(ImageFormat.Png.Guid, original.RawFormat.Guid);
+                Assert.Equal(new Size(1680, 840), original.Size);
+            }
+        }
+
+        [Fact]
+        public void LoadPage_inside_a_loading_page_gives_the_outer_page_id_back()
+        {
+            // A template whose construction loads another page, loaded while the request has a PageID.
+            File.WriteAllText(Path.Combine(directory, "Outer.aspx"), "<%@ Page Language=\"C#\" Inherits=\"Esnek.BLL.Page\" %>"
+                + "<script runat=\"server\">Esnek.BLL.Page inner = CommonMethods.LoadPage(\"11\", \"Default\", \"~/Templates\");</script>");
+            Assert.Equal("10|request", Run($"Context.Items[\"PageID\"] = \"request\"; var p = CommonMethods.LoadPage(\"10\", \"Outer\", \"~/{folder}\"); Response.Write(p.ID + \"|\" + Context.Items[\"PageID\"]);"));
+        }
+
+        [Fact]
+        public void IsUserInRole_reads_the_users_roles_through_the_site_provider()
+        {
+            Assert.Equal("True|False", Run("Response.Write(CommonMethods.IsUserInRole(\"900\", \"Editor\") + \"|\" + CommonMethods.IsUserInRole(\"900\", \"Admin\"));"));
+        }
+
+        [Fact]
+        public void The_sites_sqlite_functions_compare_text_the_turkish_way()
+        {
+            // SQLite's own LIKE folds only ASCII letters; match splits its terms on '|'.
+            Assert.Equal("1|0|1|1", Run("Response.Write(string.Join(\"|\", Esnek.DAL.ContentDataAccess.GetTabularData(\"SELECT match('ara|bul', '<p>BUL ve Ara</p>'), match('ara|yok', 'ara'), 'ŞEKER' LIKE 'şeker', 'şeker' = 'ŞEKER' COLLATE turkish_insensitive\").Rows[0].ItemArray));"));
+        }
+    }
+}
