@@ -29,3 +29,8 @@ INSERT INTO Translation (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Prop
   (1, 1, 1, 'ID', '1', 'String'),
   (1, 1, 1, 'Name', 'Türkçe', 'String'),
   (1, 1, 1, 'SiteID', '1', 'String');
+
+-- A user with the role "Editor" (CommonMethods.IsUserInRole).
+INSERT INTO [User] (UserID) VALUES (900);
+INSERT INTO Role (RoleID, Value) VALUES (900, 'Editor'), (901, 'Admin');
+INSERT INTO UserRole (UserID, RoleID) VALUES (900, 900);
