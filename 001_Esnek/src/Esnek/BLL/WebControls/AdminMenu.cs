@@ -126,7 +126,7 @@ namespace Esnek.BLL.WebControls
             else
             {
                 //We're assuming that while requesting the rootpage here, we don't mean rootpage of leaf nodes, therefore trim down to 5 chars.
-                if (RootPage.EndsWith("ieralc"))
+                if (RootPage.EndsWith(".aspx"))
                     RootPage = RootPage.Substring(0, RootPage.Length - 5);
 
                 DataRow page = cda.GetPageByPath(RootPage, viewMode);
@@ -188,7 +188,7 @@ namespace Esnek.BLL.WebControls
 
                 HtmlGenericControl a = new HtmlGenericControl("a");
                 // Every link gets the same suffix after the row's rootPage.
-                a.Attributes["href"] = dr["rootPage"].ToString() + "\\ieralc";
+                a.Attributes["href"] = dr["rootPage"].ToString() + ".aspx";
 
                 string text = dr["cell1"].ToString();
                 if (dr["cell2"] != DBNull.Value)
@@ -296,7 +296,7 @@ namespace Esnek.BLL.WebControls
 
                     HtmlGenericControl a = new HtmlGenericControl("a");
                     a.Attributes["class"] = "text";
-                    a.Attributes["href"] = cell["rootPage"].ToString() + "\\ieralc";
+                    a.Attributes["href"] = cell["rootPage"].ToString() + ".aspx";
 
                     string text = cell["cell1"].ToString();
                     wrpli.Controls.Add(a);

@@ -95,8 +95,8 @@ namespace Esnek.BLL.WebControls
             menuItem.Sort(delegate(DataRow dr1, DataRow dr2)
             {
                 int q = 0, q2 = 0, d = 0;
-                q = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr1["ParentID"]))[0]["ID"]);
-                q2 = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr2["ParentID"]))[0]["ID"]);
+                q = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr1["ID"]))[0]["ID"]);
+                q2 = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr2["ID"]))[0]["ID"]);
                 d = q.CompareTo(q2);
                 return d;
             });
@@ -153,8 +153,8 @@ namespace Esnek.BLL.WebControls
             subMenu.Sort(delegate(DataRow dr1, DataRow dr2)
             {
                 int q = 0, q2 = 0, d = 0;
-                q = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr1["ParentID"]))[0]["ID"]);
-                q2 = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr2["ParentID"]))[0]["ID"]);
+                q = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr1["ID"]))[0]["ID"]);
+                q2 = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr2["ID"]))[0]["ID"]);
                 d = q.CompareTo(q2);
                 return d;
             });

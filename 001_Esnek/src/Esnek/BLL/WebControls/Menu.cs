@@ -79,8 +79,8 @@ namespace Esnek.BLL.WebControls
             }
 
             DataRow[] drs;
-            // An empty RootPage is treated the same as "/", meaning the top of the tree.
-            if (RootPage == string.Empty)
+            // An unset or empty RootPage is treated the same as "/", meaning the top of the tree.
+            if (string.IsNullOrEmpty(RootPage))
                 RootPage = "/";
             if (RootPage == "/")
             {

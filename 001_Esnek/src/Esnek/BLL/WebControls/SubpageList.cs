@@ -95,9 +95,9 @@ namespace Esnek.BLL.WebControls
             allowedLinks = allowedLinks.TrimEnd(',');
             allowedLinks = string.Concat(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218690), allowedLinks, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218718));
 
-            // An empty RootPage falls back to a fixed default. After that, it is compared with the
-            // value that selects the top-level branch.
-            if (RootPage == string.Empty)
+            // An unset or empty RootPage falls back to a fixed default. After that, it is compared
+            // with the value that selects the top-level branch.
+            if (string.IsNullOrEmpty(RootPage))
             {
                 RootPage = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218724);
             }
