@@ -27,3 +27,10 @@ CREATE TABLE Trash (ID INTEGER PRIMARY KEY, ItemId TEXT, PageID TEXT, Version TE
 CREATE TABLE Objects (ID INTEGER PRIMARY KEY, Type TEXT, OwnerID TEXT, ContainerID TEXT);
 CREATE TABLE DataSets (ID INTEGER PRIMARY KEY, Name TEXT);
 CREATE TABLE UserClipboard (UserName TEXT PRIMARY KEY, ClipboardData TEXT);
+
+-- Menu links read by ContentDataAccess.GetMenuItems and GetMenuItemsByRootPage: rows of page type
+-- 'Links' under a menu (ParentPageID, e.g. 'Home'); ConfirmState 1 = published.
+CREATE TABLE bwPageTypes (PageID INTEGER PRIMARY KEY, PageTypeName TEXT);
+CREATE TABLE bwContents (ContentID INTEGER PRIMARY KEY, PageID TEXT, ParentPageID TEXT, PageName TEXT,
+  ConvertToLink INTEGER DEFAULT 0, PageType INTEGER, ConfirmState INTEGER DEFAULT 0, DisplayRank INTEGER DEFAULT 0,
+  CreateDate TEXT, TranslationID TEXT);

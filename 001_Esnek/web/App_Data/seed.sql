@@ -21,3 +21,20 @@ INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Pr
   (11, 11, 11, 'Path', '/hakkimizda', 'String'),
   (11, 11, 11, 'TemplateName', 'Default', 'String');
 INSERT INTO Property SELECT * FROM PropertyDraft;
+
+-- The 'Home' menu: links to the default page and its child page.
+INSERT INTO bwPageTypes (PageID, PageTypeName) VALUES (1, 'Links');
+INSERT INTO bwContents (ContentID, PageID, ParentPageID, PageName, ConvertToLink, PageType, ConfirmState, DisplayRank, CreateDate) VALUES
+  (1, 'Home_00001', 'Home', '/default', 0, 1, 1, 1, '2024-01-01'),
+  (2, 'Home_00002', 'Home', '/hakkimizda', 0, 1, 1, 2, '2024-01-01');
+
+-- A page under the child page, whose path shows a breadcrumb trail of two pages.
+INSERT INTO PageZone (ID, ParentID, Type, Name, Title, Path, TemplateName, AggregatedRights, SortNo, Status) VALUES
+  (1200, 11, 'Page', 'ekibimiz', 'Ekibimiz', '/hakkimizda/ekibimiz', 'Default', NULL, 1, 1);
+INSERT INTO PageZonePublished SELECT * FROM PageZone WHERE ID = 1200;
+INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, PropertyValue, DataType) VALUES
+  (1200, 1200, 1200, 'ID', '1200', 'String'),
+  (1200, 1200, 1200, 'Title', 'Ekibimiz', 'String'),
+  (1200, 1200, 1200, 'Path', '/hakkimizda/ekibimiz', 'String'),
+  (1200, 1200, 1200, 'TemplateName', 'Default', 'String');
+INSERT INTO Property SELECT * FROM PropertyDraft WHERE FatherPageZoneID = 1200;

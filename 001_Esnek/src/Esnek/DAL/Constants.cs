@@ -21,8 +21,9 @@ namespace Esnek.DAL
         public const string BREADCRUMB_ITEM_SUFFIX = "',";
         public const string BREADCRUMB_ITEM_SEPARATOR = ",";
 
-        // {0} is empty for the published view, which lists published pages only.
-        public const string GET_BREADCRUMBS_COMMAND_TEMPLATE = "SELECT * FROM PageZone WHERE Type = 'Page' AND ('{0}' <> '' OR Status = 1) AND Path IN ({1}) ORDER BY LENGTH(Path)";
+        // {0} is empty for the published view, which lists published pages only. A crumb links its
+        // path (Name), is ordered by its path (Rank) and lies as deep as its path has slashes.
+        public const string GET_BREADCRUMBS_COMMAND_TEMPLATE = "SELECT Path AS Name, Title, Path AS Rank, LENGTH(Path) - LENGTH(REPLACE(Path, '/', '')) AS Depth FROM PageZone WHERE Type = 'Page' AND ('{0}' <> '' OR Status = 1) AND Path IN ({1}) ORDER BY LENGTH(Path)";
         public const string SELECT_SUB_PAGES_COMMAND_BASE = "SELECT * FROM PageZone WHERE Type = 'Page' AND ('{0}' <> '' OR Status = 1) AND Path LIKE '{1}' AND Path NOT LIKE '{2}' ORDER BY SortNo";
         public const string GET_LIST_ITEMS_SPECIFIC_TEMPLATE = "SELECT * FROM PageZone WHERE Type = 'Page' AND ('{0}' <> '' OR Status = 1) AND Path LIKE '{1}' ORDER BY SortNo";
 
