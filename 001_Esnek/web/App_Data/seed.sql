@@ -34,3 +34,14 @@ INSERT INTO Translation (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Prop
 INSERT INTO [User] (UserID) VALUES (900);
 INSERT INTO Role (RoleID, Value) VALUES (900, 'Editor'), (901, 'Admin');
 INSERT INTO UserRole (UserID, RoleID) VALUES (900, 900);
+-- The 'Home' menu: links to the default page and its child page.
+-- A page under the child page, whose path shows a breadcrumb trail of two pages.
+INSERT INTO PageZone (ID, ParentID, Type, Name, Title, Path, TemplateName, AggregatedRights, SortNo, Status) VALUES
+  (1200, 11, 'Page', 'ekibimiz', 'Ekibimiz', '/hakkimizda/ekibimiz', 'Default', NULL, 1, 1);
+INSERT INTO PageZonePublished SELECT * FROM PageZone WHERE ID = 1200;
+INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, PropertyValue, DataType) VALUES
+  (1200, 1200, 1200, 'ID', '1200', 'String'),
+  (1200, 1200, 1200, 'Title', 'Ekibimiz', 'String'),
+  (1200, 1200, 1200, 'Path', '/hakkimizda/ekibimiz', 'String'),
+  (1200, 1200, 1200, 'TemplateName', 'Default', 'String');
+INSERT INTO Property SELECT * FROM PropertyDraft WHERE FatherPageZoneID = 1200;
