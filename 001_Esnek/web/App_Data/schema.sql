@@ -27,3 +27,14 @@ CREATE TABLE Trash (ID INTEGER PRIMARY KEY, ItemId TEXT, PageID TEXT, Version TE
 CREATE TABLE Objects (ID INTEGER PRIMARY KEY, Type TEXT, OwnerID TEXT, ContainerID TEXT);
 CREATE TABLE DataSets (ID INTEGER PRIMARY KEY, Name TEXT);
 CREATE TABLE UserClipboard (UserName TEXT PRIMARY KEY, ClipboardData TEXT);
+
+-- Users, roles and role links of the Britero membership, role and profile providers.
+-- Users.title is the user's container: 'britero_users' for users, 'britero_admins' for super users.
+CREATE TABLE Users (id INTEGER PRIMARY KEY, name TEXT, title TEXT, user_name TEXT, password TEXT, Email TEXT,
+  IsApproved BOOLEAN, comment TEXT, LastLoginDate DATETIME, LastActivityDate DATETIME,
+  LastPasswordChangedDate DATETIME, CreationDate DATETIME, LastLockoutDate DATETIME, ViewMode INTEGER,
+  ClipboardData TEXT);
+CREATE TABLE Roles (id INTEGER PRIMARY KEY, title TEXT);
+CREATE TABLE UsersInRoles (memberID INTEGER, roleID INTEGER);
+-- The action names the permission provider (Esnek.Admin.Security) fills in on its first check.
+CREATE TABLE ActionTypes (Value TEXT PRIMARY KEY NOT NULL);

@@ -21,3 +21,7 @@ INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Pr
   (11, 11, 11, 'Path', '/hakkimizda', 'String'),
   (11, 11, 11, 'TemplateName', 'Default', 'String');
 INSERT INTO Property SELECT * FROM PropertyDraft;
+
+-- Roles the code checks (IsInRole, the admin role of Esnek.BLL.Security, the default role list).
+INSERT INTO Roles (title) VALUES ('Administrators'), ('Administrator'), ('Editor'), ('Admins'), ('Management'),
+  ('ContentManagers'), ('TrashManagers'), ('Users'), ('System.Users'), ('KomutApp'), ('edit'), ('template');

@@ -71,12 +71,13 @@ namespace Esnek.DAL.Membership
             item = new Esnek.DAL.Membership.Items.User();
             item.Title = username;
             item.Name = username;
-            item.Password = FormsAuthentication.HashPasswordForStoringInConfigFile(password, "SHA1");
+            item.Password = FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5");
             item.Email = email;
             item.PasswordQuestion = passwordQuestion;
             item.PasswordAnswer = passwordAnswer;
             item.IsApproved = isApproved;
-            queryStr = @"INSERT INTO [Users]([user_name],[password],[Email],[LastLoginDate],[LastActivityDate],[LastPasswordChangedDate],[CreationDate],[LastLockoutDate]) VALUES(@user_name,@password,@Email,@LastLoginDate,@LastActivityDate,@LastPasswordChangedDate,@CreationDate,@LastLockoutDate); SELECT last_insert_rowid();";
+            queryStr = @"INSERT INTO [Users]([title],[name],[user_name],[password],[Email],[LastLoginDate],[LastActivityDate],[LastPasswordChangedDate],[CreationDate],[LastLockoutDate]) VALUES(@title,@user_name,@user_name,@password,@Email,@LastLoginDate,@LastActivityDate,@LastPasswordChangedDate,@CreationDate,@LastLockoutDate); SELECT last_insert_rowid();";
+            parameters.Add(new SQLiteParameter("@title", UserContainerName));
             parameters.Add(new SQLiteParameter("@user_name", username));
             parameters.Add(new SQLiteParameter("@password", item.Password));
             parameters.Add(new SQLiteParameter("@Email", email));
@@ -190,7 +191,7 @@ namespace Esnek.DAL.Membership
             }
             else
             {
-                list = null;
+                list = new List<Esnek.DAL.Membership.Items.User>();
             }
             return list;
         }
@@ -283,7 +284,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
                 item.Password = FormsAuthentication.HashPasswordForStoringInConfigFile(item.Password, "SHA1");
             }
             parameters.Add(new SQLiteParameter("@id", item.ID));
-            parameters.Add(new SQLiteParameter("@title", item.Name));
+            parameters.Add(new SQLiteParameter("@name", item.Name));
             parameters.Add(new SQLiteParameter("@password", item.Password));
             parameters.Add(new SQLiteParameter("@Email", item.Email));
             parameters.Add(new SQLiteParameter("@LastActivityDate", item.LastActivityDate));
@@ -292,7 +293,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
             parameters.Add(new SQLiteParameter("@LastLockoutDate", item.LastLockoutDate));
             parameters.Add(new SQLiteParameter("@ViewMode", item.ViewMode));
             parameters.Add(new SQLiteParameter("@ClipboardData", item.ClipboardData));
-            queryStr = @"UPDATE [Users] SET [title]=@title,[password]=@password,[Email]=@Email,[LastActivityDate]=@LastActivityDate,[LastLoginDate]=@LastLoginDate,[LastPasswordChangedDate]=@LastPasswordChangedDate,[LastLockoutDate]=@LastLockoutDate,[ViewMode]=@ViewMode,[ClipboardData]=@ClipboardData WHERE [id]=@id";
+            queryStr = @"UPDATE [Users] SET [name]=@name,[password]=@password,[Email]=@Email,[LastActivityDate]=@LastActivityDate,[LastLoginDate]=@LastLoginDate,[LastPasswordChangedDate]=@LastPasswordChangedDate,[LastLockoutDate]=@LastLockoutDate,[ViewMode]=@ViewMode,[ClipboardData]=@ClipboardData WHERE [id]=@id";
             ExecuteQuery(queryStr, parameters);
         }
         #endregion
@@ -323,7 +324,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         public static bool IsUserInRole(string username, string roleName)
         {
             string queryStr;
-            queryStr = @"SELECT Roles.[title] from Roles left join UsersInRoles on UsersInRoles.roleId=Roles.id left join Users on Users.id = UsersInRoles.memberid WHERE Users.[user_name]=@username AND Roles.[title]=@roleName AND Users.[title]=@containerUserName And (Roles.[title]='britero_admins')";
+            queryStr = @"SELECT Roles.[title] from Roles left join UsersInRoles on UsersInRoles.roleId=Roles.id left join Users on Users.id = UsersInRoles.memberid WHERE Users.[user_name]=@username AND Roles.[title]=@roleName AND (Users.[title]=@containerUserName Or (Users.[title]='britero_admins'))";
 
             string result= ExecuteScalar(queryStr, new List<SQLiteParameter>() {
                 new SQLiteParameter("@username", username),

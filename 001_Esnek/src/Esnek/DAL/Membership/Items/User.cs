@@ -19,7 +19,6 @@ namespace Esnek.DAL.Membership.Items
         public string PasswordAnswer { get; set; }
         public string ClipboardData { get; set; }
         public bool IsApproved { get; set; }
-        public DateTime CreationDate { get; set; }
         public DateTime LastActivityDate { get; set; }
         public DateTime LastLoginDate { get; set; }
         public DateTime LastPasswordChangedDate { get; set; }
@@ -37,7 +36,7 @@ namespace Esnek.DAL.Membership.Items
         public MembershipUser GetMembershipUser(string providerName)
         {
             return new MembershipUser(providerName, Name, ID, Email, PasswordQuestion, null, IsApproved, false,
-                CreationDate, LastLoginDate, LastActivityDate, LastPasswordChangedDate, LastLockoutDate);
+                DateTime.MinValue, LastLoginDate, LastActivityDate, LastPasswordChangedDate, LastLockoutDate);
         }
 
         public void UpdateFromMembershipUser(MembershipUser user)
