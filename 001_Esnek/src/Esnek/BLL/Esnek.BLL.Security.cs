@@ -47,11 +47,11 @@ namespace Esnek.BLL
                 return true;
             }
 
-            System.Type providerType = System.Type.GetType(PermissionProviderTypeName);
+            System.Type providerType = System.Type.GetType(CommonMethods.GetGlobalResource(PermissionProviderTypeName));
             MethodInfo[] methods = providerType.GetMethods();
             foreach (MethodInfo method in methods)
             {
-                if (method.Name != PermissionMethodName)
+                if (method.Name != CommonMethods.GetGlobalResource(PermissionMethodName))
                 {
                     continue;
                 }
