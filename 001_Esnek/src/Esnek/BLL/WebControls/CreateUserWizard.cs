@@ -164,7 +164,7 @@ namespace Esnek.BLL.WebControls
             else
             {
                 // Otherwise, create user
-                Membership.CreateUser((string)UserName.Value, (string)Password.Value, null, null, null, true, out Status);
+                Membership.CreateUser((string)UserName.Value, (string)Password.Value, (string)Email.Value, null, null, true, out Status);
                 // Roles are added only after a successful create; any other status is passed on
                 // unchanged and no roles are touched.
                 if (Status == MembershipCreateStatus.Success)

@@ -11,5 +11,10 @@ namespace Esnek.BLL.WebControls {
 		public LinkButton Button { get { return mButton; } }
 
 		private LinkButton mButton;
+
+		public SubmitButtonComponent() {
+			mButton = new LinkButton();
+			controlContainer.Controls.Add(mButton);
+		}
 	}
 }

@@ -10,5 +10,10 @@ namespace Esnek.BLL.WebControls {
 		public string Title { get { return label.InnerText; } set { label.InnerText = value; } }
 
 		protected HtmlGenericControl label;
+
+		public TitledFormComponent() {
+			label = new HtmlGenericControl("label");
+			controlContainer.Controls.Add(label);
+		}
 	}
 }

@@ -10,5 +10,10 @@ namespace Esnek.BLL.WebControls {
 		public string Value { get { return mInput.Text; } set { mInput.Text = value; } }
 
 		private TextBox mInput;
+
+		public UserNameComponent() {
+			mInput = new TextBox();
+			controlContainer.Controls.Add(mInput);
+		}
 	}
 }

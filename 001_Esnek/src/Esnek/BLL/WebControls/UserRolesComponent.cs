@@ -1,12 +1,24 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
+using System.Web.Security;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 namespace Esnek.BLL.WebControls {
     public class UserRolesComponent : TitledFormComponent {
         private CheckBoxList mRoleSelector;
+
+		/// <summary>
+		/// Offers every role the role provider knows.
+		/// </summary>
+		public UserRolesComponent() {
+			mRoleSelector = new CheckBoxList();
+			foreach (string role in Roles.GetAllRoles()) {
+				mRoleSelector.Items.Add(role);
+			}
+			controlContainer.Controls.Add(mRoleSelector);
+		}
 
 		/// <summary>
 		/// Builds a new array on each read holding the Values of ticked items in list order, or an
