@@ -36,15 +36,6 @@ namespace Esnek.Tests
         }
 
         [Fact]
-        public void RenderControl_and_ModifyValue_serve_the_editors()
-        {
-            var panel = new Panel { CssClass = "box" };
-            panel.Controls.Add(new Literal { Text = "merhaba" });
-            Assert.Matches("^<div class=\"box\">\\s*merhaba\\s*</div>$", CommonMethods.RenderControl(panel));
-            Assert.Equal(42, CommonMethods.ModifyValue<int>("42"));
-        }
-
-        [Fact]
         public void FindControlRecursive_finds_a_control_below_the_root_by_id_and_by_css_class()
         {
             // The two-argument form is what the editor attributes call on a detached container.
@@ -65,24 +56,6 @@ namespace Esnek.Tests
             Assert.False(CommonMethods.IsTemplateAllowed(parent, new PageTemplateAttribute { TemplateName = "B" }));
             Assert.False(CommonMethods.IsTemplateAllowed(parent, new PageTemplateAttribute { TemplateName = "A", DisallowedParents = new[] { "P" } }));
             Assert.False(CommonMethods.IsTemplateAllowed(null, new PageTemplateAttribute { TemplateName = "A", AllowedParents = new[] { "P" } }));
-        }
-
-        [Fact]
-        public void Query_string_helpers_read_and_rewrite_the_request_address()
-        {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/haber.aspx", "id=5&q=ara"), new HttpResponse(new StringWriter()));
-            try
-            {
-                Assert.Equal("ara", CommonMethods.QueryString("q"));
-                Assert.Equal(5, CommonMethods.QueryStringInt("id"));
-                Assert.Equal(7, CommonMethods.QueryStringInt("page", 7));
-                Assert.Equal("/haber.aspx?id=5&q=bul&page=2#liste", CommonMethods.ModifyQueryString("/haber.aspx?id=5&q=ara", "q=bul&page=2", "liste"));
-                Assert.Equal("http://127.0.0.1/haber.aspx?id=5&q=ara", CommonMethods.GetThisPageURL(true));
-            }
-            finally
-            {
-                HttpContext.Current = null;
-            }
         }
 
         [Fact]
@@ -140,10 +113,10 @@ namespace Esnek.Tests
 
         public void Dispose() => Directory.Delete(directory, true);
 
-        string Run(string code, string host = null)
+        string Run(string code, string host = null, string query = "")
         {
             File.WriteAllText(Path.Combine(directory, "p.aspx"), "<%@ Page Language=\"C#\" %><% " + code + " %>");
-            var request = new HttpRequestMessage(HttpMethod.Get, "/" + folder + "/p.aspx");
+            var request = new HttpRequestMessage(HttpMethod.Get, "/" + folder + "/p.aspx" + query);
             if (host != null)
                 request.Headers.Host = host;
             var response = site.Client.SendAsync(request).Result;
@@ -207,6 +180,22 @@ namespace Esnek.Tests
             File.WriteAllText(Path.Combine(directory, "Outer.aspx"), "<%@ Page Language=\"C#\" Inherits=\"Esnek.BLL.Page\" %>"
                 + "<script runat=\"server\">Esnek.BLL.Page inner = CommonMethods.LoadPage(\"11\", \"Default\", \"~/Templates\");</script>");
             Assert.Equal("10|request", Run($"Context.Items[\"PageID\"] = \"request\"; var p = CommonMethods.LoadPage(\"10\", \"Outer\", \"~/{folder}\"); Response.Write(p.ID + \"|\" + Context.Items[\"PageID\"]);"));
+        }
+
+        [Fact]
+        public void RenderControl_and_ModifyValue_serve_the_editors()
+        {
+            Assert.Matches("^<div class=\"box\">\\s*merhaba\\s*</div>\\|42$",
+                Run("var panel = new Panel { CssClass = \"box\" }; panel.Controls.Add(new Literal { Text = \"merhaba\" }); "
+                    + "Response.Write(CommonMethods.RenderControl(panel) + \"|\" + CommonMethods.ModifyValue<int>(\"42\"));"));
+        }
+
+        [Fact]
+        public void Query_string_helpers_read_and_rewrite_the_request_address()
+        {
+            Assert.Equal("ara|5|7|/haber.aspx?id=5&q=bul&page=2#liste|" + site.BaseAddress + folder + "/p.aspx?id=5&q=ara",
+                Run("Response.Write(string.Join(\"|\", CommonMethods.QueryString(\"q\"), CommonMethods.QueryStringInt(\"id\"), CommonMethods.QueryStringInt(\"page\", 7), "
+                    + "CommonMethods.ModifyQueryString(\"/haber.aspx?id=5&q=ara\", \"q=bul&page=2\", \"liste\"), CommonMethods.GetThisPageURL(true)));", query: "?id=5&q=ara"));
         }
 
         [Fact]

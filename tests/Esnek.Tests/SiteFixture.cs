@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -71,6 +74,51 @@ namespace Esnek.Tests
         {
             var response = Client.GetAsync(path).Result;
             return (response.StatusCode, response.Content.ReadAsStringAsync().Result, response);
+        }
+
+        /// <summary>A client that keeps its cookies and does not follow redirects.</summary>
+        public HttpClient NewClient() =>
+            new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() }) { BaseAddress = BaseAddress };
+
+        /// <summary>Posts the page's form back with its hidden fields and the given values, as a browser does.</summary>
+        public HttpResponseMessage PostBack(HttpClient client, string path, Func<string, Dictionary<string, string>> fields)
+        {
+            string page = client.GetStringAsync(path).Result;
+            var form = Regex.Matches(page, "type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]+\" value=\"([^\"]*)\"").Cast<Match>()
+                .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
+            foreach (var f in fields(page)) form[f.Key] = f.Value;
+            return client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+        }
+
+        /// <summary>Registers a new user with the given roles through Register.aspx; its password is "Gizli-1".</summary>
+        public string Register(HttpClient client, params string[] roles)
+        {
+            string name = "w" + DateTime.Now.Ticks;
+            PostBack(client, "/Register.aspx", page =>
+            {
+                var inputs = Regex.Matches(page, "type=\"(?:text|password)\" name=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+                var values = new Dictionary<string, string>
+                {
+                    ["__EVENTTARGET"] = Regex.Match(page, "__doPostBack\\(&#39;([^&]+)&#39;").Groups[1].Value,
+                    [inputs[0]] = name, [inputs[1]] = "Ayşe", [inputs[2]] = "Kaya", [inputs[3]] = name + "@example.org", [inputs[4]] = "Gizli-1",
+                };
+                foreach (string role in roles)
+                    values[Regex.Match(page, "name=\"([^\"]+)\" value=\"" + role + "\"").Groups[1].Value] = role;
+                return values;
+            });
+            return name;
+        }
+
+        public HttpResponseMessage SignIn(HttpClient client, string name, string password) =>
+            PostBack(client, "/Login.aspx?ReturnUrl=%2fhakkimizda.aspx", page => new Dictionary<string, string>
+                { ["SignIn$UserName"] = name, ["SignIn$Password"] = password, ["SignIn$LoginButton"] = "Log In" });
+
+        /// <summary>A client signed in as a new user who has the given roles.</summary>
+        public HttpClient SignedIn(params string[] roles)
+        {
+            var client = NewClient();
+            SignIn(client, Register(client, roles), "Gizli-1");
+            return client;
         }
 
         public void Dispose()

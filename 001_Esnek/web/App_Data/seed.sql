@@ -34,7 +34,7 @@ INSERT INTO Translation (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Prop
 INSERT INTO [User] (UserID) VALUES (900);
 INSERT INTO Role (RoleID, Value) VALUES (900, 'Editor'), (901, 'Admin');
 INSERT INTO UserRole (UserID, RoleID) VALUES (900, 900);
--- The 'Home' menu: links to the default page and its child page.
+
 -- A page under the child page, whose path shows a breadcrumb trail of two pages.
 INSERT INTO PageZone (ID, ParentID, Type, Name, Title, Path, TemplateName, AggregatedRights, SortNo, Status) VALUES
   (1200, 11, 'Page', 'ekibimiz', 'Ekibimiz', '/hakkimizda/ekibimiz', 'Default', NULL, 1, 1);
@@ -45,3 +45,7 @@ INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Pr
   (1200, 1200, 1200, 'Path', '/hakkimizda/ekibimiz', 'String'),
   (1200, 1200, 1200, 'TemplateName', 'Default', 'String');
 INSERT INTO Property SELECT * FROM PropertyDraft WHERE FatherPageZoneID = 1200;
+
+-- Roles the code checks (IsInRole, the admin role of Esnek.BLL.Security, the default role list).
+INSERT INTO Roles (title) VALUES ('Administrators'), ('Administrator'), ('Editor'), ('Admins'), ('Management'),
+  ('ContentManagers'), ('TrashManagers'), ('Users'), ('System.Users'), ('KomutApp'), ('edit'), ('template');
