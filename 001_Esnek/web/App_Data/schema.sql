@@ -27,3 +27,33 @@ CREATE TABLE Trash (ID INTEGER PRIMARY KEY, ItemId TEXT, PageID TEXT, Version TE
 CREATE TABLE Objects (ID INTEGER PRIMARY KEY, Type TEXT, OwnerID TEXT, ContainerID TEXT);
 CREATE TABLE DataSets (ID INTEGER PRIMARY KEY, Name TEXT);
 CREATE TABLE UserClipboard (UserName TEXT PRIMARY KEY, ClipboardData TEXT);
+
+-- Zones and parts of the pages (ContentDataAccess.GetZonesRecursively). The published view reads
+-- Zone and ZoneParts; the other views read ZonePublished and ZonePublishedParts.
+-- Zone holds two kinds of rows:
+--  * a binding row (ID NULL) puts zone TargetZoneID, at RowIndex, into container
+--    ParentPageContainerID of page ParentPageID; nested zones are bound to their top zone's container;
+--  * a property row holds one property of a zone: ID, FatherPageZoneID, ObjectID and OwnerID are the
+--    zone's ID, ParentPageID its page. On the zone's 'ID' row, ParentID is the parent zone of a nested
+--    zone, and TargetPageID equals ParentPageID for a zone lying directly in the container; other rows
+--    have TargetPageID 0. ParentPageContainerID, the tenth column (read by position), is NULL on them.
+CREATE TABLE Zone (ID INTEGER, ParentID INTEGER, FatherPageZoneID INTEGER, ObjectID INTEGER, OwnerID INTEGER,
+  PropertyName TEXT, PropertyValue TEXT, DataType TEXT, ParentPageID INTEGER, ParentPageContainerID INTEGER,
+  TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT);
+CREATE TABLE ZonePublished (ID INTEGER, ParentID INTEGER, FatherPageZoneID INTEGER, ObjectID INTEGER, OwnerID INTEGER,
+  PropertyName TEXT, PropertyValue TEXT, DataType TEXT, ParentPageID INTEGER, ParentPageContainerID INTEGER,
+  TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT);
+-- A part row (Type '38') puts part ChildID into zone ZoneID (its ContainerID); the part's property
+-- rows have ContainerID, ObjectID and OwnerID = the part's ID. Property 'Factories_BLL_Part_Type'
+-- names its template (<TemplatesPath>/<type>.ascx). A part with a role row (Type '39', ParentID = ID,
+-- ChildID = role IDs joined by '$', '7501' for everyone) is shown only to those roles.
+CREATE TABLE ZoneParts (ID INTEGER PRIMARY KEY, ZoneID INTEGER, Type TEXT, ChildID INTEGER, ContainerID INTEGER,
+  ParentID INTEGER, ObjectID INTEGER, OwnerID INTEGER, PropertyName TEXT, PropertyValue TEXT, DataType TEXT,
+  EventDateTime TEXT);
+CREATE TABLE ZonePublishedParts (ID INTEGER PRIMARY KEY, ZoneID INTEGER, Type TEXT, ChildID INTEGER, ContainerID INTEGER,
+  ParentID INTEGER, ObjectID INTEGER, OwnerID INTEGER, PropertyName TEXT, PropertyValue TEXT, DataType TEXT,
+  EventDateTime TEXT);
+-- Pages whose zones another page shows too (ContentDataAccess.GetBoundIDs); no rows: none.
+CREATE TABLE McRelations (MemoryID INTEGER, MemoryRecordParentID INTEGER, AttributeString TEXT);
+CREATE TABLE PageAssets (MemoryRecordID INTEGER, MemoryID INTEGER, MemoryRecordParentID INTEGER, Type TEXT);
+CREATE TABLE McMemories (MemoryRecordID INTEGER, Type TEXT);

@@ -21,3 +21,51 @@ INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Pr
   (11, 11, 11, 'Path', '/hakkimizda', 'String'),
   (11, 11, 11, 'TemplateName', 'Default', 'String');
 INSERT INTO Property SELECT * FROM PropertyDraft;
+
+-- Zones and parts. Default page, container 1: zone 100 (header, part 1000) and zone 101 (content)
+-- holding zone 102 (parts 1001, 1002). Child page, container 1: zone 110 (part 1010).
+INSERT INTO Zone (ParentPageID, ParentPageContainerID, TargetPageID, TargetZoneID, RowIndex) VALUES
+  (10, 1, 10, 100, 1), (10, 1, 10, 101, 2), (10, 1, 10, 102, 3), (11, 1, 11, 110, 1);
+INSERT INTO Zone (ID, ParentID, FatherPageZoneID, ObjectID, OwnerID, PropertyName, PropertyValue, DataType,
+  ParentPageID, TargetPageID, EventDateTime) VALUES
+  (100, NULL, 100, 100, 100, 'ID', '100', 'String', 10, 10, '2026-01-01 10:00:00'),
+  (100, NULL, 100, 100, 100, 'SortNo', '1', 'Int32', 10, 0, '2026-01-01 10:00:00'),
+  (100, NULL, 100, 100, 100, 'CssClass', 'header', 'String', 10, 0, '2026-01-01 10:00:00'),
+  (100, NULL, 100, 100, 100, 'PageID', '10', 'String', 10, 0, '2026-01-01 10:00:00'),
+  (101, NULL, 101, 101, 101, 'ID', '101', 'String', 10, 10, '2026-01-01 10:00:01'),
+  (101, NULL, 101, 101, 101, 'SortNo', '2', 'Int32', 10, 0, '2026-01-01 10:00:01'),
+  (101, NULL, 101, 101, 101, 'CssClass', 'content', 'String', 10, 0, '2026-01-01 10:00:01'),
+  (101, NULL, 101, 101, 101, 'PageID', '10', 'String', 10, 0, '2026-01-01 10:00:01'),
+  (102, 101, 102, 102, 102, 'ID', '102', 'String', 10, 0, '2026-01-01 10:00:02'),
+  (102, NULL, 102, 102, 102, 'SortNo', '1', 'Int32', 10, 0, '2026-01-01 10:00:02'),
+  (102, NULL, 102, 102, 102, 'CssClass', 'column', 'String', 10, 0, '2026-01-01 10:00:02'),
+  (102, NULL, 102, 102, 102, 'PageID', '10', 'String', 10, 0, '2026-01-01 10:00:02'),
+  (110, NULL, 110, 110, 110, 'ID', '110', 'String', 11, 11, '2026-01-01 10:00:03'),
+  (110, NULL, 110, 110, 110, 'SortNo', '1', 'Int32', 11, 0, '2026-01-01 10:00:03'),
+  (110, NULL, 110, 110, 110, 'CssClass', 'content', 'String', 11, 0, '2026-01-01 10:00:03'),
+  (110, NULL, 110, 110, 110, 'PageID', '11', 'String', 11, 0, '2026-01-01 10:00:03');
+INSERT INTO ZonePublished SELECT * FROM Zone;
+
+INSERT INTO ZoneParts (ZoneID, Type, ChildID, ContainerID, EventDateTime) VALUES
+  (100, '38', 1000, 100, '2026-01-01 10:00:00'), (102, '38', 1001, 102, '2026-01-01 10:00:02'),
+  (102, '38', 1002, 102, '2026-01-01 10:00:02'), (110, '38', 1010, 110, '2026-01-01 10:00:03');
+INSERT INTO ZoneParts (ZoneID, ContainerID, ObjectID, OwnerID, PropertyName, PropertyValue, DataType, EventDateTime) VALUES
+  (100, 1000, 1000, 1000, 'ID', '1000', 'String', '2026-01-01 10:00:00'),
+  (100, 1000, 1000, 1000, 'Factories_BLL_Part_Type', 'BasicContent', 'String', '2026-01-01 10:00:00'),
+  (100, 1000, 1000, 1000, 'PartType', 'BasicContent', 'String', '2026-01-01 10:00:00'),
+  (100, 1000, 1000, 1000, 'ContentText', '<p>Esnek''e hoş geldiniz.</p>', 'String', '2026-01-01 10:00:00'),
+  (102, 1001, 1001, 1001, 'ID', '1001', 'String', '2026-01-01 10:00:02'),
+  (102, 1001, 1001, 1001, 'Factories_BLL_Part_Type', 'BasicContent', 'String', '2026-01-01 10:00:02'),
+  (102, 1001, 1001, 1001, 'PartType', 'BasicContent', 'String', '2026-01-01 10:00:02'),
+  (102, 1001, 1001, 1001, 'SortNo', '2', 'Int32', '2026-01-01 10:00:02'),
+  (102, 1001, 1001, 1001, 'ContentText', '<p>İkinci parça</p>', 'String', '2026-01-01 10:00:02'),
+  (102, 1002, 1002, 1002, 'ID', '1002', 'String', '2026-01-01 10:00:02'),
+  (102, 1002, 1002, 1002, 'Factories_BLL_Part_Type', 'BasicContent', 'String', '2026-01-01 10:00:02'),
+  (102, 1002, 1002, 1002, 'PartType', 'BasicContent', 'String', '2026-01-01 10:00:02'),
+  (102, 1002, 1002, 1002, 'SortNo', '1', 'Int32', '2026-01-01 10:00:02'),
+  (102, 1002, 1002, 1002, 'ContentText', '<p>Birinci parça</p>', 'String', '2026-01-01 10:00:02'),
+  (110, 1010, 1010, 1010, 'ID', '1010', 'String', '2026-01-01 10:00:03'),
+  (110, 1010, 1010, 1010, 'Factories_BLL_Part_Type', 'BasicContent', 'String', '2026-01-01 10:00:03'),
+  (110, 1010, 1010, 1010, 'PartType', 'BasicContent', 'String', '2026-01-01 10:00:03'),
+  (110, 1010, 1010, 1010, 'ContentText', '<p>Biz kimiz?</p>', 'String', '2026-01-01 10:00:03');
+INSERT INTO ZonePublishedParts SELECT * FROM ZoneParts;

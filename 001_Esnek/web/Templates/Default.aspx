@@ -1,10 +1,22 @@
 <%@ Page Language="C#" Inherits="Esnek.BLL.Page" %>
+<script runat="server">
+    // The zones of container 1 go into Zones1: the template names the container id itself, since
+    // GetZoneContainerID (an HTML id to its container id) reads hidden strings.
+    void Page_Init(object sender, EventArgs e)
+    {
+        System.Collections.Generic.List<Esnek.BLL.Zone> zones = new Esnek.DAL.ContentDataAccess().GetZonesRecursively("1", ID, UserProfile.ViewMode);
+        if (zones != null)
+            foreach (Esnek.BLL.Zone zone in zones)
+                Zones1.Controls.Add(zone);
+    }
+</script>
 <!DOCTYPE html>
 <html>
 <head><title><%= Title %></title></head>
 <body>
 <form runat="server">
 <h1><%= Title %></h1>
+<asp:PlaceHolder ID="Zones1" runat="server" />
 </form>
 </body>
 </html>

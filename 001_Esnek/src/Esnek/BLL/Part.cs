@@ -58,8 +58,9 @@ namespace Esnek.BLL
             set { this.SetPropertyValue<string>("AuthorizedRoles", value); }
         }
         
-        public Dictionary<string, object> Properties { get; set; }
-        public Dictionary<string, int> PropertyIDs { get; set; }
+        // Set before the base constructor runs Construct, which may replace them with the handed-over bags.
+        public Dictionary<string, object> Properties { get; set; } = new Dictionary<string, object>();
+        public Dictionary<string, int> PropertyIDs { get; set; } = new Dictionary<string, int>();
 
         /// <summary>
         /// Names used by other data-access versions for members above.
@@ -84,7 +85,7 @@ namespace Esnek.BLL
         /// <summary>
         /// Takes the settings its creator left on the handler's UserControlDataStack. Properties is
         /// popped before PropertyIDs, so the creator must push PropertyIDs first. With an empty
-        /// stack the constructor's empty dictionaries stay in place.
+        /// stack the initial empty dictionaries stay in place.
         /// </summary>
         protected override void Construct()
         {
@@ -155,11 +156,6 @@ namespace Esnek.BLL
                 writer.Write("</div>");
             }
             
-        }
-        public Part()
-        {
-            Properties = new Dictionary<string, object>();
-            PropertyIDs = new Dictionary<string, int>();
         }
         /// <summary>
         /// A missing key gives default(T). A stored value is unboxed directly, so its type must

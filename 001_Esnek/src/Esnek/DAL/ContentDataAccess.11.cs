@@ -425,7 +425,8 @@ namespace Esnek.DAL
             System.Collections.Generic.List<System.Data.DataRow> zonesTableList = new System.Collections.Generic.List<System.Data.DataRow>();
             zonesTableList.AddRange(ZonesTable.Select()); zonesTableList.Sort(delegate(System.Data.DataRow DataRow1, System.Data.DataRow DataRow2)
             {
-                return DataRow1["EventDateTime"].ToString().CompareTo(DataRow2["EventDateTime"].ToString());
+                // Descending on the column BinarySearch looks the zone's rows up by.
+                return Convert.ToInt32(DataRow2[DatabaseFields.ZoneParentId]).CompareTo(Convert.ToInt32(DataRow1[DatabaseFields.ZoneParentId]));
             });
 
 
@@ -436,7 +437,8 @@ namespace Esnek.DAL
                 System.Web.HttpContext.Current.Items["SortedZoneParts"] = PartsTable.Select("");
                 partsTableList.Sort(delegate(System.Data.DataRow DataRow1, System.Data.DataRow DataRow2)
                 {
-                    return DataRow1["EventDateTime"].ToString().CompareTo(DataRow2["EventDateTime"].ToString());
+                    // Descending on ZoneID, the column GetParts looks a zone's parts up by.
+                    return Convert.ToInt32(DataRow2["ZoneID"]).CompareTo(Convert.ToInt32(DataRow1["ZoneID"]));
                 });
             }
 
@@ -478,7 +480,7 @@ namespace Esnek.DAL
                             found = true;
                             if (row["ParentID"].ToString() == Zn.ID)
                             {
-                                if (row["ParentID"].ToString() != Zn.ID)
+                                if (row["ID"].ToString() != Zn.ID)
                                 {
                                     rowsLevelNPlusOneList.Add(row);
                                 }
@@ -517,10 +519,9 @@ namespace Esnek.DAL
 
         #endregion
         /// <summary>
-        /// Expects the list ordered ascending by ColumnName. It returns the index just after the
-        /// last row whose value equals SearchID, or the last index when matches run to the end, or
-        /// -1 when nothing is found. When Count is 2 or less the loop never runs and the result is
-        /// -1.
+        /// Expects the list ordered descending by ColumnName, DBNull first. It returns the index
+        /// just after the last row whose value equals SearchID, or the last index when matches run
+        /// to the end, or -1 when nothing is found.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private int BinarySearch(System.Collections.Generic.List<System.Data.DataRow> DataRowList, string ColumnName, int SearchID)
@@ -530,8 +531,9 @@ namespace Esnek.DAL
             int index = 0;
             bool CanSearch = false;
 
-            while (lowerBound >= 1)
+            while (index <= upperBound)
             {
+                lowerBound = index + (upperBound - index) / 2;
                 System.Data.DataRow Dr = DataRowList[lowerBound];
 
                 object Value = Dr[ColumnName];
@@ -561,30 +563,20 @@ namespace Esnek.DAL
                 }
 
 
-                // If a probe lands on the same index twice, or the bounds meet, the search gives
-                // up with -1.
-                if (index != lowerBound && upperBound != lowerBound)
-                {
-                    if (!CanSearch)
-                        if (CanStop)
-                        {
-                            index = lowerBound;
-                            lowerBound += (upperBound - lowerBound) / 2;
-                        }
-                        else
-                        {
-                            upperBound = lowerBound;
-                            lowerBound = (lowerBound - index) / 2;
-                        }
-
+                // A larger value (or DBNull) lies before the match, a smaller one after it.
+                if (!CanSearch)
+                    if (CanStop)
+                    {
+                        index = lowerBound + 1;
+                    }
                     else
                     {
-                        break;
+                        upperBound = lowerBound - 1;
                     }
-                }
+
                 else
                 {
-                    return -1;
+                    break;
                 }
 
             }

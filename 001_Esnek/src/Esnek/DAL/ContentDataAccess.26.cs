@@ -76,6 +76,7 @@ namespace Esnek.DAL
 				" WHERE [PageAssets].[Type] = '{2}' AND [PageAssets].{1} <> 0 AND [McRelations].[AttributeString] IN (" +
 				"SELECT [MemoryRecordID] from [McMemories] where [Type] = '{3}')", PrimaryKey, TargetKey, Filter, ObjectType.ToString());
 			System.Data.DataTable AssetTable = GetTabularData(Query);
+			if (AssetTable == null) { return new List<int>(); } // No rows: no bindings
 
 			// Build a dictionary of Targets that have binding objects; stored as Parent->Child
 			Dictionary<int, List<int>> BoundObjectsDict = new Dictionary<int, List<int>>();

@@ -7,7 +7,9 @@ namespace Esnek.DAL
     {
         public const string ZoneTable = "Zone";
         public const string ZoneId = "ID";
-        public const string ZoneParentId = "ParentID";
+        // The zone a zone-table row belongs to (a property row's father zone, as in the page and
+        // site property tables); a nested zone's parent zone is in ParentID.
+        public const string ZoneParentId = "FatherPageZoneID";
         public const string ZoneContainerId = "ZoneContainerID";
         public const string ContainerId = "ContainerID";
         public const string PropertyName = "PropertyName";
