@@ -27,3 +27,15 @@ CREATE TABLE Trash (ID INTEGER PRIMARY KEY, ItemId TEXT, PageID TEXT, Version TE
 CREATE TABLE Objects (ID INTEGER PRIMARY KEY, Type TEXT, OwnerID TEXT, ContainerID TEXT);
 CREATE TABLE DataSets (ID INTEGER PRIMARY KEY, Name TEXT);
 CREATE TABLE UserClipboard (UserName TEXT PRIMARY KEY, ClipboardData TEXT);
+
+-- Live edit (the module's page, zone, part and version actions).
+-- Zones as DeleteZone2 keeps them: Location is the zone a zone sits in, OwnerID its page region
+-- (a row of Type 'Page'); ReferenceID and CreationDate are set when it goes to the trash. PageID
+-- is the PageZone page the zone shows on.
+CREATE TABLE Zone (ID INTEGER PRIMARY KEY, PageID INTEGER, Type TEXT, ReferenceID TEXT, OwnerID TEXT,
+  Location TEXT, SortNo INTEGER, CreationDate TEXT);
+-- Parts as DeletePart keeps them: a set trashDate puts a part in the trash, status 'locked' keeps
+-- a trash item. The parts of one CollectionKey are the versions of one part; Owner is its user.
+CREATE TABLE parts (controlID TEXT PRIMARY KEY, CollectionKey TEXT, Owner TEXT, status TEXT, trashDate TEXT);
+-- A user's editing state (2: changes not yet published).
+CREATE TABLE UserState (UserName TEXT PRIMARY KEY, State INTEGER);

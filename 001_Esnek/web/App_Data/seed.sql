@@ -21,3 +21,10 @@ INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Pr
   (11, 11, 11, 'Path', '/hakkimizda', 'String'),
   (11, 11, 11, 'TemplateName', 'Default', 'String');
 INSERT INTO Property SELECT * FROM PropertyDraft;
+
+-- Live edit tests: zones of the child page (4101 sits in 4100), a zone of a page that no longer
+-- exists, and parts (le-1 and le-2 are two versions of one part).
+INSERT INTO Zone (ID, PageID, Type, Location, SortNo) VALUES
+  (4100, 11, 'Zone', NULL, 1), (4101, 11, 'Zone', '4100', 1), (4102, 99, 'Zone', NULL, 1);
+INSERT INTO parts (controlID, CollectionKey, Owner) VALUES
+  ('le-1', 'le-1', 'editor'), ('le-2', 'le-1', 'editor'), ('le-3', 'le-3', 'editor');

@@ -67,6 +67,10 @@ namespace Esnek.BLL
         public string PartID { get { return ID; } }
         public string ObjectID { get { return ID; } set { ID = value; } }
         public string CacheContainer { get { return ContainerID; } }
+        public string ZoneID { get { return ContainerID; } set { ContainerID = value; } }
+        public int Ordering { get { return SortNo; } set { SortNo = value; } }
+        public string Name { get { return PartType; } set { PartType = value; } }
+        public string CssID { get { return this.GetPropertyValue<string>("CssID"); } set { this.SetPropertyValue<string>("CssID", value); } }
 
         /// <summary>
         /// Filter that selects the stored rows of this part (its own row and its property rows).

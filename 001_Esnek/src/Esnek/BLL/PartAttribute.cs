@@ -10,5 +10,9 @@ namespace Esnek.BLL
       public string PartTemplate { get; set; }
       public string ZoneID { get; set; }
       public string ZoneContainerID { get; set; }
+      public string ZoneName { get; set; }
+      public string BoundObjectName { get; set; }
+      public string Title { get; set; }
+      public string Name { get { return PartTemplate; } set { PartTemplate = value; } }
    }
 }

@@ -143,7 +143,11 @@ namespace Esnek.BLL
         /// <summary>
         /// Names used by other data-access versions for members above.
         /// </summary>
-        public string Name { get { return BlockName; } }
+        public string Name { get { return BlockName; } set { BlockName = value; } }
+        public string Path { get { return PageID; } set { PageID = value; } }
+        public string Title { get { return this.GetPropertyValue<string>("Title"); } set { this.SetPropertyValue<string>("Title", value); } }
+        public string Description { get { return this.GetPropertyValue<string>("Description"); } set { this.SetPropertyValue<string>("Description", value); } }
+        public List<CssStyle> Styles { get; } = new List<CssStyle>();
         public string ZoneID { get { return ID; } }
         public string PageId { get { return PageID; } }
         public int RowIndex { get { return SortNo; } }

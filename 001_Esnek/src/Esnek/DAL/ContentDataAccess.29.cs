@@ -60,7 +60,7 @@ namespace Esnek.DAL
 
         private static object ExecuteDataTable(string query) => AdminDa.GetData(query);
 
-        private static object ExecuteDataTable(string query, string tableName)
+        public DataTable ExecuteDataTable(string query, string tableName)
         {
             DataTable table = AdminDa.GetData(query);
             table.TableName = tableName;

@@ -41,7 +41,7 @@ namespace Esnek.Web
             }
             else if (action == ActionTypes.PartDelete.ToString())
             {
-                bool ok = HasPermission(ActionTypes.PartDelete.ToString(), (UserProfile)HttpContext.Current.Session["UserProfile"], ObjectTypes.Part, userName, requestParams[PartsTable.Name.CollectionKey]);
+                bool ok = Security.UserHasPermission(ActionTypes.PartDelete.ToString(), (UserProfile)HttpContext.Current.Session["UserProfile"], ObjectTypes.Part, userName, requestParams[PartsTable.Name.CollectionKey]);
 
                 if (!ok)
                 {
@@ -165,7 +165,7 @@ namespace Esnek.Web
 
             if (viewMode != ViewMode.Published || dal.HasKeepOnSiteFlag(Request.Url.ToString(), ViewMode.Published))
             {
-                dal.SaveViewMode(viewMode, userProfile);
+                dal.SetViewMode(viewMode, userProfile);
                 HttpContext.Current.Response.Redirect(Request.Url.ToString());
             }
             else
@@ -193,7 +193,7 @@ namespace Esnek.Web
                 {
                     if (key.StartsWith("PF-") || key.StartsWith("UP-"))
                     {
-                        string column = key.Substring(5);
+                        string column = key.Substring(3);
                         if (Regex.IsMatch(column, @"^\w+$"))
                         {
                             temp.Add(column);
@@ -209,7 +209,7 @@ namespace Esnek.Web
 
             if (objectType == ObjectTypes.Page || objectType == ObjectTypes.Zone || objectType == ObjectTypes.Part)
             {
-                string tableName = (string)dal.GetEtxraName(objectType);
+                string tableName = (string)dal.GetTableName(objectType);
 
                 result = dal.ExecuteDataTable(sql, tableName);
                 result.TableName = tableName;

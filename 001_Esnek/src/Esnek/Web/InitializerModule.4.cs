@@ -162,9 +162,9 @@ namespace Esnek.Web
 			row = (DataRow)((object[])SelectRows(table, StringTable.Get(174398)))[0];
 			SetRowValue(row, StringTable.Get(174458), location);
 			DataRow[] rows = (DataRow[])SelectRows(table, StringTable.Get(174472));
-			// With several matching rows, the first one whose field is DBNull receives the
-			// details; if none qualifies, the row from line 151 is reused.
-			if (rows.Length <= 1)
+			// With one matching row it receives the details; with several, the first one whose
+			// field is DBNull; if none qualifies, the row selected above is reused.
+			if (rows.Length == 1)
 			{
 				row = rows[0];
 			}

@@ -72,7 +72,7 @@ namespace Esnek.Web
                                     string key = typeDefinitions[index];
                                     if (index != (typeDefinitions.Length - 1))
                                     {
-                                        container = (((container[key] as Dictionary<string, object>)["Value"]) as Dictionary<string, object>);
+                                        container = (((container[key] as Dictionary<string, object>)["Source"]) as Dictionary<string, object>);
                                     }
                                     else
                                     {
@@ -135,7 +135,7 @@ namespace Esnek.Web
                 if (property.PropertyType.IsGenericType)
                 {
                     Type gType = property.PropertyType.GetGenericTypeDefinition();
-                    if (gType == typeof(GuestObjectWrapper<>))
+                    if (gType == typeof(GuestObject<>))
                     {
                         object[] PartAttributes = property.GetCustomAttributes(typeof(PartAttribute), false);
                         foreach (PartAttribute PartAttribute in PartAttributes)
@@ -172,12 +172,12 @@ namespace Esnek.Web
                             zone.Description = _NewValue;
                             zone.Styles.Add(new CssStyle("display:block"));
                             zone.Inheritance = 0; // the zone doesn't get inherited from it's parents
-                            zone.Width = 1;
-                            dao.SaveZone(zone);
+                            zone.Width = new CssStyle("width:1");
+                            dao.AddZone(zone);
 
                             //handle parts
                             Part part = new Part();
-                            part = (Part)part.Load(string.Concat(dao.GetPath(Path, ObjectTypes.Page), ":", PartAttribute.Name, ":"));
+                            part = dao.GetPart(string.Concat(dao.GetPagePath(Path), ":", PartAttribute.Name, ":"));
                             part.ZoneID = zone.ID;
                             part.Ordering = 1;
                             part.CssID = "part";
@@ -185,7 +185,7 @@ namespace Esnek.Web
                             object PropertyValue = Activator.CreateInstance(property.PropertyType);
                             (PropertyValue as IGuestObjectWrapper).ID = actualID;
                             part.GetType().GetProperty(property.Name).SetValue(part, PropertyValue, null);
-                            dao.SavePart(part);
+                            dao.AddPart(part);
                         }
                     }
                 }
@@ -224,7 +224,7 @@ namespace Esnek.Web
                 {
                     instance = Activator.CreateInstance(guestObjectType);
                 }
-                SetObjectProperties(instance, (GuestProperties[guid] as Dictionary<string, object>)["Properties"] as Dictionary<string, object>);
+                SetObjectProperties(instance, (GuestProperties[guid] as Dictionary<string, object>)["Source"] as Dictionary<string, object>);
                 if (guestObjectType.FullName == "Esnek.BLL.ZallevelUser")
                 {
                     PropertyInfo currentPasswordProperty = guestObjectType.GetProperty("Password");
@@ -326,7 +326,7 @@ namespace Esnek.Web
                 {
                     if (PropertyType.GetConstructor(new Type[] { typeof(IList<ISharedControlFactoryOutput>) }) != null)
                     {
-                        Dictionary<string, object> ControlFactoriesValues = (Items[name] as Dictionary<string, object>)["Value"] as Dictionary<string, object>;
+                        Dictionary<string, object> ControlFactoriesValues = (Items[name] as Dictionary<string, object>)["Source"] as Dictionary<string, object>;
                         List<ISharedControlFactoryOutput> ControlFactories = new List<ISharedControlFactoryOutput>();
                         foreach (string ControlFactoryID in ControlFactoriesValues.Keys)
                         {

@@ -51,7 +51,7 @@ namespace Esnek.Web
                 }
                 if (pagename != "default")
                 {
-                    if (!Authorization.HasPermission(ActionTypes.PageDelete.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
+                    if (!Security.UserHasPermission(ActionTypes.PageDelete.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
                     {
                         ((List<string>)httpcontext.Session["Messages"]).Add("You are not allowed to delete this page.");
                     }
@@ -60,7 +60,7 @@ namespace Esnek.Web
                         cda.DeletePage(pagename, ViewMode.Published, true, false, false);
                         cda.DeleteView(pagename, ViewMode.Preview, true);
                         cda.DeleteOrphanZones();
-                        cda.ClearCache();
+                        cda.ResetCache();
                         if (httprequest1.QueryString["returnurl"] != null)
                         {
                             httpresponse.Write(this.GetReturnUrl(httprequest1));
@@ -84,30 +84,30 @@ namespace Esnek.Web
             if (string.Equals(action, "publish", StringComparison.InvariantCultureIgnoreCase))
             {
                 pagename = (string)httpcontext.Session["filename"];
-                if (!Authorization.HasPermission(ActionTypes.PagePublish.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
+                if (!Security.UserHasPermission(ActionTypes.PagePublish.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
                 {
                     ((List<string>)httpcontext.Session["Messages"]).Add("You are not allowed to publish this page.");
                 }
                 else
                 {
-                    httpcontext.Session["page"] = cda.LoadPage((string)httpcontext.Session["filename"], true, ((UserProfile)httpcontext.Session["UserProfile"]).Id);
-                    cda.PublishPage(pagename);
-                    cda.ClearCache();
+                    httpcontext.Session["page"] = cda.GetPage((string)httpcontext.Session["filename"], true);
+                    cda.Publish(pagename);
+                    cda.ResetCache();
                     httpresponse.Write(httprequest1.UrlReferrer.ToString());
                 }
             }
             if (string.Equals(action, "unpublish", StringComparison.InvariantCultureIgnoreCase))
             {
                 pagename = (string)httpcontext.Session["filename"];
-                if (!Authorization.HasPermission(ActionTypes.PageUnpublish.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
+                if (!Security.UserHasPermission(ActionTypes.PageUnpublish.ToString(), (UserProfile)httpcontext.Session["UserProfile"], ObjectTypes.Page, null, pagename))
                 {
                     ((List<string>)httpcontext.Session["Messages"]).Add("You are not allowed to unpublish this page.");
                 }
                 else
                 {
                     cda.DeletePage((string)httpcontext.Session["filename"], ViewMode.Published, true, false, false);
-                    cda.SetPageStatus((string)httpcontext.Session["filename"], 0);
-                    cda.ClearCache();
+                    cda.ChangePageStatus((string)httpcontext.Session["filename"], 0);
+                    cda.ResetCache();
                     httpresponse.Write(httprequest1.UrlReferrer.ToString());
                 }
             }
@@ -124,14 +124,14 @@ namespace Esnek.Web
                     {
                         pagename = httprequest1.QueryString["filename"];
                     }
-                    cda.SetPageStatus(pagename, 2);
+                    cda.ChangePageStatus(pagename, 2);
                     if (httprequest1.QueryString["returnurl"] != null)
                     {
                         httpresponse.Write(this.GetReturnUrl(httprequest1));
                     }
                     else
                     {
-                        var referrer = httprequest1.UrlReferrer.ToString();
+                        var referrer = httprequest1.UrlReferrer.PathAndQuery;
                         var targeturl = referrer.Contains("?") ? referrer.Substring(0, referrer.IndexOf("?")) : referrer;
                         if (targeturl == "/")
                         {
@@ -174,21 +174,21 @@ namespace Esnek.Web
             {
                 if (this.SaveObject(ObjectTypes.Zone, true))
                 {
-                    cda.SetPageStatus(pagename, 2);
+                    cda.ChangePageStatus(pagename, 2);
                     httpresponse.Write(httprequest.UrlReferrer.ToString());
                 }
             }
             // ZONE DELETE
             else if (actiontype == "delete")
             {
-                if (!Authorization.HasPermission(ActionTypes.ZoneDelete.ToString(), (UserProfile)context.Session["UserProfile"], ObjectTypes.Zone, pagename, querystring["zoneid"]))
+                if (!Security.UserHasPermission(ActionTypes.ZoneDelete.ToString(), (UserProfile)context.Session["UserProfile"], ObjectTypes.Zone, pagename, querystring["zoneid"]))
                 {
                     ((List<string>)context.Session["Messages"]).Add("You are not allowed to delete this zone.");
                 }
                 else
                 {
-                    cda.DeleteZone(querystring["zoneid"]);
-                    cda.SetPageStatus(pagename, 2);
+                    cda.DeleteZone2(querystring["zoneid"], true, false);
+                    cda.ChangePageStatus(pagename, 2);
                     httpresponse.Write(httprequest.UrlReferrer.ToString());
                 }
             }
@@ -197,7 +197,7 @@ namespace Esnek.Web
             {
                 if (this.SaveObject(ObjectTypes.Zone, false))
                 {
-                    cda.SetPageStatus(cda.GetPageNameForZone(querystring["zoneid"]), 2);
+                    cda.ChangePageStatus(cda.GetPageIDByZoneID(querystring["zoneid"]), 2);
                     httpresponse.Write(httprequest.UrlReferrer.ToString());
                 }
             }

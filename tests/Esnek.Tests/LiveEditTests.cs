@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using Xunit;
+
+namespace Esnek.Tests
+{
+    [Collection("site")]
+    public class LiveEditTests
+    {
+        readonly SiteFixture site;
+        public LiveEditTests(SiteFixture site) { this.site = site; }
+
+        string Post(string url, string referrer, params string[] form)
+        {
+            var fields = new Dictionary<string, string>();
+            for (int i = 0; i < form.Length; i += 2)
+                fields[form[i]] = form[i + 1];
+            var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(fields) };
+            if (referrer != null)
+                request.Headers.Referrer = new Uri(site.BaseAddress, referrer);
+            return site.Client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        static string Sql(string query)
+        {
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "start.sh")))
+                root = Path.GetDirectoryName(root.TrimEnd('/'));
+            var info = new ProcessStartInfo("sqlite3", "001_Esnek/web/App_Data/Esnek.db \"" + query + "\"")
+            { WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true };
+            using (var p = Process.Start(info))
+                return p.StandardOutput.ReadToEnd().Trim();
+        }
+
+        [Fact]
+        public void Zone_delete_sends_the_zone_and_the_zones_in_it_to_the_trash()
+        {
+            var body = Post("/hakkimizda.aspx?zoneid=4100", "/hakkimizda.aspx", "objectType", "Zone", "action", "delete");
+            Assert.Equal(new Uri(site.BaseAddress, "/hakkimizda.aspx").ToString(), body);
+            Assert.Equal("4100\n4100", Sql("SELECT ReferenceID FROM Zone WHERE ID IN (4100, 4101) AND CreationDate IS NOT NULL"));
+        }
+
+        [Fact]
+        public void Page_close_removes_zones_of_missing_pages_and_answers_the_return_address()
+        {
+            Assert.Equal("/hakkimizda.aspx", Post("/hakkimizda.aspx?returnurl=/hakkimizda.aspx", "/hakkimizda.aspx", "objectType", "Page", "action", "close"));
+            Assert.Equal("0", Sql("SELECT COUNT(*) FROM Zone WHERE ID = 4102"));
+        }
+
+        [Fact]
+        public void Part_delete_sends_the_part_to_the_trash()
+        {
+            Post("/hakkimizda.aspx?CollectionKey=le-3", null, "objectType", "Part", "action", "PartDelete");
+            Assert.Equal("1", Sql("SELECT COUNT(*) FROM parts WHERE controlID = 'le-3' AND trashDate IS NOT NULL"));
+        }
+
+        [Fact]
+        public void Version_save_keeps_one_version_and_restore_brings_the_others_back()
+        {
+            Post("/hakkimizda.aspx", null, "objectType", "Version", "action", "VersionSave", "CollectionKey", "le-1", "ObjectId", "le-2");
+            Assert.Equal("le-1", Sql("SELECT controlID FROM parts WHERE CollectionKey = 'le-1' AND trashDate IS NOT NULL"));
+            Post("/hakkimizda.aspx", null, "objectType", "Version", "action", "VersionRestore", "CollectionKey", "le-1");
+            Assert.Equal("0", Sql("SELECT COUNT(*) FROM parts WHERE CollectionKey = 'le-1' AND trashDate IS NOT NULL"));
+        }
+    }
+}
