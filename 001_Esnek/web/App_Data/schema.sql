@@ -57,10 +57,12 @@ CREATE TABLE ActionTypes (Value TEXT PRIMARY KEY NOT NULL);
 --    have TargetPageID 0. ParentPageContainerID, the tenth column (read by position), is NULL on them.
 CREATE TABLE Zone (ID INTEGER, ParentID INTEGER, FatherPageZoneID INTEGER, ObjectID INTEGER, OwnerID INTEGER,
   PropertyName TEXT, PropertyValue TEXT, DataType TEXT, ParentPageID INTEGER, ParentPageContainerID INTEGER,
-  TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT);
+  TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT,
+  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT);
 CREATE TABLE ZonePublished (ID INTEGER, ParentID INTEGER, FatherPageZoneID INTEGER, ObjectID INTEGER, OwnerID INTEGER,
   PropertyName TEXT, PropertyValue TEXT, DataType TEXT, ParentPageID INTEGER, ParentPageContainerID INTEGER,
-  TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT);
+  TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT,
+  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT);
 -- A part row (Type '38') puts part ChildID into zone ZoneID (its ContainerID); the part's property
 -- rows have ContainerID, ObjectID and OwnerID = the part's ID. Property 'Factories_BLL_Part_Type'
 -- names its template (<TemplatesPath>/<type>.ascx). A part with a role row (Type '39', ParentID = ID,
@@ -75,3 +77,13 @@ CREATE TABLE ZonePublishedParts (ID INTEGER PRIMARY KEY, ZoneID INTEGER, Type TE
 CREATE TABLE McRelations (MemoryID INTEGER, MemoryRecordParentID INTEGER, AttributeString TEXT);
 CREATE TABLE PageAssets (MemoryRecordID INTEGER, MemoryID INTEGER, MemoryRecordParentID INTEGER, Type TEXT);
 CREATE TABLE McMemories (MemoryRecordID INTEGER, Type TEXT);
+
+-- Live edit (the module's page, zone, part and version actions).
+-- Zones as DeleteZone2 keeps them are Zone rows too (columns at the end of Zone): Location is the
+-- zone a zone sits in, OwnerID its page region (a row of Type 'Page'); ReferenceID and CreationDate
+-- are set when it goes to the trash. PageID is the PageZone page the zone shows on.
+-- Parts as DeletePart keeps them: a set trashDate puts a part in the trash, status 'locked' keeps
+-- a trash item. The parts of one CollectionKey are the versions of one part; Owner is its user.
+CREATE TABLE parts (controlID TEXT PRIMARY KEY, CollectionKey TEXT, Owner TEXT, status TEXT, trashDate TEXT);
+-- A user's editing state (2: changes not yet published).
+CREATE TABLE UserState (UserName TEXT PRIMARY KEY, State INTEGER);
