@@ -293,9 +293,8 @@ public static partial class CommonMethods
     public static System.Web.UI.Control FindControlRecursive(Control Root, string ID)
     {
         System.Web.UI.Control control;
-        // Control.FindControl searches only within Root's naming container and returns null when
-        // nothing matches.
-        control = Root.FindControl(ID);
+        // Searches Root and its descendants by ID; null when nothing matches.
+        control = FindControlRecursive(Root, ID, false);
         return control;
     }
 }

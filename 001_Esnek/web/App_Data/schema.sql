@@ -27,3 +27,14 @@ CREATE TABLE Trash (ID INTEGER PRIMARY KEY, ItemId TEXT, PageID TEXT, Version TE
 CREATE TABLE Objects (ID INTEGER PRIMARY KEY, Type TEXT, OwnerID TEXT, ContainerID TEXT);
 CREATE TABLE DataSets (ID INTEGER PRIMARY KEY, Name TEXT);
 CREATE TABLE UserClipboard (UserName TEXT PRIMARY KEY, ClipboardData TEXT);
+
+-- Editing handlers: the zone and part rows the edit forms load. A zone is stored as property rows
+-- (ID = the zone's ID, one row a property, OwnerID = ObjectID for its own properties), with its
+-- page (PageID), parent (ParentID, ParentModule 'ZoneModule' under a zone) and time of change
+-- (EventDateTime, which orders the rows). ZoneStructure is the name GetZone reads them under.
+-- ZoneParts places parts in zones; Part gives a part's page.
+CREATE TABLE IF NOT EXISTS Zone (ID INTEGER, ParentID INTEGER, ParentModule TEXT, PageID INTEGER, EventDateTime TEXT,
+  ObjectID INTEGER, OwnerID INTEGER, PropertyName TEXT, PropertyValue TEXT, DataType TEXT);
+CREATE VIEW IF NOT EXISTS ZoneStructure AS SELECT * FROM Zone;
+CREATE TABLE IF NOT EXISTS ZoneParts (ZoneID TEXT, PartID TEXT, SortNo INTEGER DEFAULT 0, EventDateTime TEXT);
+CREATE TABLE IF NOT EXISTS Part (ID INTEGER PRIMARY KEY, PageID INTEGER);

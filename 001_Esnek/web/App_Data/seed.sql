@@ -21,3 +21,12 @@ INSERT INTO PropertyDraft (FatherPageZoneID, ObjectID, OwnerID, PropertyName, Pr
   (11, 11, 11, 'Path', '/hakkimizda', 'String'),
   (11, 11, 11, 'TemplateName', 'Default', 'String');
 INSERT INTO Property SELECT * FROM PropertyDraft;
+
+-- Editing handlers: zone 20 on the default page, holding the text part 30.
+INSERT INTO Zone (ID, ParentID, ParentModule, PageID, EventDateTime, ObjectID, OwnerID, PropertyName, PropertyValue, DataType) VALUES
+  (20, NULL, 'PageModule', 10, '2026-01-01 00:00:00', 20, 20, 'ID', '20', 'String'),
+  (20, NULL, 'PageModule', 10, '2026-01-01 00:00:00', 20, 20, 'PageID', '10', 'String'),
+  (20, NULL, 'PageModule', 10, '2026-01-01 00:00:00', 20, 20, 'HtmlID', 'icerik', 'String'),
+  (20, NULL, 'PageModule', 10, '2026-01-01 00:00:00', 20, 20, 'CssClass', 'ana-bolge', 'String');
+INSERT INTO ZoneParts (ZoneID, PartID, SortNo, EventDateTime) VALUES (20, 30, 1, '2026-01-01 00:00:00');
+INSERT INTO Part (ID, PageID) VALUES (30, 10);

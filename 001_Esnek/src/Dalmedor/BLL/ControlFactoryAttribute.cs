@@ -150,13 +150,13 @@ namespace Esnek.BLL
                     object propValue = pi.GetValue(output, null);
 
                     // Controls that need several inputs receive a dictionary. It holds the
-                    // property's own value under "propertyValue" and each named input property's
+                    // property's own value under "Value" and each named input property's
                     // value under that property's name. Every input name must be a property of the
                     // output type.
                     if (dbProp is IHasInputProperties)
                     {
                         Dictionary<string, object> dicPropValues = new Dictionary<string, object>();
-                        dicPropValues["propertyValue"] = propValue; // prop value of the actual object
+                        dicPropValues["Value"] = propValue; // prop value of the actual object
                         foreach (string inputName in (dbProp as IHasInputProperties).InputProperties)
                         {
                             PropertyInfo piHasIP = outputType.GetProperty(inputName);

@@ -23,7 +23,7 @@ namespace Esnek.BLL
 
             ID = CustomProperty["ID"].ToString();
             ContainerID = CustomProperty["ControlID"].ToString();
-            trTypes = CustomProperty.Table.Select("ControlID='" + this.ID);
+            trTypes = CustomProperty.Table.Select("ControlID='" + this.ID + "'");
             outputs = new List<ISortableControlFactoryOutput>();
 
             for (int i = 0; i < trTypes.Length; i++)

@@ -67,7 +67,7 @@ namespace Esnek.BLL
 
             foreach (PropertyInfo prop in properties)
             {
-                object[] attributes = prop.GetCustomAttributes(typeof(DatabaseMappedObjectProperty), false);
+                object[] attributes = prop.GetCustomAttributes(typeof(IDatabaseMappedProperty), false);
 
                 foreach (object attribute in attributes)
                 {
@@ -123,7 +123,7 @@ namespace Esnek.BLL
                 if (p is IHasInputProperties)
                 {
                     Dictionary<string, object> inputs = new Dictionary<string, object>();
-                    inputs["value"] = value;
+                    inputs["Value"] = value;
 
                     IHasInputProperties hasInputs = p as IHasInputProperties;
 
@@ -144,7 +144,7 @@ namespace Esnek.BLL
 
                     if (definition == typeof(Nullable<>))
                         typeOfProperty = prop.PropertyType.GetGenericArguments()[0].Name;
-                    else if (definition == typeof(DatabaseMappedObjects<, , , , , , ,>))
+                    else if (definition == typeof(ObjectCollection<>))
                         typeOfProperty = "DatabaseMappedObjectProperties";
                 }
 

@@ -146,7 +146,7 @@ namespace Esnek.BLL
                     ContentDataAccess db = new ContentDataAccess();
                     // A profile cached in the request items is reused; otherwise it is loaded by
                     // the current identity name for this property only.
-                    object profileObject = (UserProfile)System.Web.HttpContext.Current.Items["Userprofile"];    // local variables for holding temporary profile objects
+                    object profileObject = (UserProfile)System.Web.HttpContext.Current.Items["UserProfile"];    // local variables for holding temporary profile objects
                     // Populate the userprofile if necessary.
                     if (profileObject == null)
                     {

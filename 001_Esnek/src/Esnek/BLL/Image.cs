@@ -68,5 +68,8 @@ namespace Esnek.BLL
                 _SortNo = value;
             }
         }
+
+        public Image() : base() { }
+        public Image(System.Data.DataRow CustomProperty) : base(CustomProperty) { }
     }
 }

@@ -65,7 +65,7 @@ namespace Esnek.BLL
 					ownerPage = contentDataAccess.GetPage(currentPage.OwnerID);
 
 				RadioButtonsAttribute radioButtons = new RadioButtonsAttribute();
-				radioButtons.OptionsStructName = "PageLocation";
+				radioButtons.OptionsStructName = "PageLocationOptions";
 
 				if (!string.IsNullOrEmpty(queryStrings["option"]))
 					radioButtons.DefaultOption = Convert.ToInt32(queryStrings["option"]);
@@ -157,7 +157,7 @@ namespace Esnek.BLL
 				}
 
 				RadioButtonsAttribute radioButtons = new RadioButtonsAttribute();
-				radioButtons.OptionsStructName = "ZoneLocation";
+				radioButtons.OptionsStructName = "ZoneLocationOptions";
 				List<int> options = new List<int>();
 
 				// "before" and "after" offer all three zone locations, "top" and "bottom" offer
@@ -195,7 +195,7 @@ namespace Esnek.BLL
 				UserProfile userProfile = contentDataAccess.GetUserProfile(context.User.Identity.Name);
 				string templatesPath = contentDataAccess.GetTemplatesPath(theme);
 
-				Part part = (Part)new UserControl().LoadControl(templatesPath + "Parts/" + partType + ".ascx");
+				Part part = (Part)new UserControl().LoadControl(templatesPath + "/Parts/" + partType + ".ascx");
 				part.PartType = partType;
 				part.ContainerID = queryStrings["container_id"];
 
@@ -233,7 +233,7 @@ namespace Esnek.BLL
 
 				string partLocation = queryStrings["part_location"];
 				RadioButtonsAttribute radioButtons = new RadioButtonsAttribute();
-				radioButtons.OptionsStructName = "PartLocation";
+				radioButtons.OptionsStructName = "PartLocationOptions";
 				List<int> options = new List<int>();
 
 				if (partLocation == "before")

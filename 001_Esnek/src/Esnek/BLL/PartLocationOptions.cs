@@ -6,7 +6,7 @@ namespace Esnek.BLL
         public const int Before = 1;
         public const int Below = 2;
 
-        public static string Title
+        public static string Text
         {
             get { return (string)CommonMethods.GetGlobalResource("PartLocationView_AttributeName_PartLocationOption"); }
         }

@@ -47,8 +47,9 @@ namespace Esnek.BLL
                         //try to save the newly created or changed part text
                         string result = dataAccess.SavePartText(partName, content, context);
 
-                        // A non-null result is an error message written back for the client to
-                        // show; success writes nothing.
+                        // SavePartText gives the text back only when it rewrote it (its embedded
+                        // images were stored as files), so the editor gets the new text; a plain
+                        // save writes nothing.
                         if (result != null)
                         {
                             //if the operation is failed, show with a message box

@@ -131,9 +131,9 @@ namespace Esnek.BLL
                     if (mappedProperty is IHasInputProperties)
                     {
                         var inputValues = new Dictionary<string, object>();
-                        // The property's own value is stored under "ObjectType". An input property
-                        // with that same name would overwrite it.
-                        inputValues["ObjectType"] = propertyValue;
+                        // The property's own value is stored under "Value". An input property with
+                        // that same name would overwrite it.
+                        inputValues["Value"] = propertyValue;
 
                         var inputSource = mappedProperty as IHasInputProperties;
                         var inputProperties = inputSource.InputProperties;

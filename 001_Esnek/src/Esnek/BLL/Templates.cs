@@ -58,7 +58,7 @@ namespace Esnek.BLL
                     ownerPage = db.GetPage(page.OwnerID);
 
                 string template = query["template"];
-                string templatesPath = db.GetTemplatesPath(template) + "\\pages";
+                string templatesPath = db.GetTemplatesPath(template) + "\\Pages";
 
                 DirectoryInfo di = new DirectoryInfo(context.Server.MapPath(templatesPath));
                 FileInfo[] fi = di.GetFiles();
@@ -144,9 +144,8 @@ namespace Esnek.BLL
 
                 foreach (var o in pageTemplateAttributeList)
                 {
-                    templateList.Add(new ButtonListItem(o.Name,
-                                                        "editpage.aspx?template=" + o.TemplateName,
-                                                        "", o.TemplateName));
+                    templateList.Add(new ButtonListItem(o.Name, "", "", o.TemplateName)
+                                     { ButtonUrl = "editpage.aspx?template=" + o.TemplateName });
                 }
 
                 StringBuilder stringBuilderPage = new StringBuilder();
@@ -164,7 +163,7 @@ namespace Esnek.BLL
                 string template = query["template"];
                 var bl = new ButtonList();
 
-                string templatesPath = db.GetTemplatesPath(template) + "\\parts";
+                string templatesPath = db.GetTemplatesPath(template) + "\\Parts";
 
                 DirectoryInfo partsDi = new DirectoryInfo(context.Server.MapPath(templatesPath));
                 FileInfo[] partsFi = partsDi.GetFiles();
@@ -196,9 +195,8 @@ namespace Esnek.BLL
 
                 foreach (var o in partTemplateAttributeList)
                 {
-                    bl.Add(new ButtonListItem(o.Name,
-                                        "addpuc.aspx?addPart=" + o.TemplateName,
-                                        "cmsEdit", o.TemplateName));
+                    bl.Add(new ButtonListItem(o.Name, "", "cmsEdit", o.TemplateName)
+                           { ButtonUrl = "addpuc.aspx?addPart=" + o.TemplateName });
                 }
 
                 // Block layouts stored in the database follow the file-based ones and are not
@@ -207,9 +205,9 @@ namespace Esnek.BLL
 
                 foreach (DataRow part in dt.Rows)
                 {
-                    bl.Add(new ButtonListItem(part["Name"].ToString(),
-                                        "addpuc.aspx?addPart=" + part["NodeName"].ToString(),
-                                        "cmsEdit", part["NodeName"].ToString() + "," + part["PartGuid"].ToString()));
+                    bl.Add(new ButtonListItem(part["Name"].ToString(), "",
+                                        "cmsEdit", part["NodeName"].ToString() + "," + part["PartGuid"].ToString())
+                           { ButtonUrl = "addpuc.aspx?addPart=" + part["NodeName"].ToString() });
                 }
 
                 StringBuilder stringBuilderPart = new StringBuilder();

@@ -5,7 +5,7 @@ namespace Esnek.BLL
         public const int After = 0;
         public const int Before = 1;
         public const int Below = 2;
-        public static string Title
+        public static string Text
         {
             get { return (string)CommonMethods.GetGlobalResource("ZoneLocationView_AttributeName_ZoneLocationOption"); }
         }

@@ -11,6 +11,7 @@ namespace Esnek.BLL.WebControls
 		public string ButtonImageClass; 
 		public string ButtonTextClass;
 		public string ButtonArgument;
+		public string ButtonUrl;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ButtonListItem(string buttonText, string buttonImageClass, string buttonTextClass, string buttonArgument)
@@ -49,9 +50,9 @@ namespace Esnek.BLL.WebControls
 			foreach (var item in Items)
 			{
 				HtmlGenericControl link = new HtmlGenericControl("a");
-				// The href is only a placeholder; the button's meaning travels in data-argument,
-				// which client script is expected to read.
-				link.Attributes.Add("href","#");
+				// The href is the button's address, or a placeholder when it has none; its meaning
+				// also travels in data-argument, which client script is expected to read.
+				link.Attributes.Add("href", item.ButtonUrl ?? "#");
 				link.Attributes.Add("data-argument", item.ButtonArgument);
 				
 				HtmlGenericControl image = new HtmlGenericControl("img");

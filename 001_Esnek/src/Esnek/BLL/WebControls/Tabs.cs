@@ -73,7 +73,7 @@ namespace Esnek.BLL.WebControls
             }
             writer.Write("<div id=\"" + this.ID + "\">");
             this.RenderChildren(writer);
-            writer.Write("<div style=\"clear:both\"></div>");
+            writer.Write("<div style=\"clear:both\"></div></div>");
             // Needs jQuery and an Opentabs plugin loaded on the page before this script runs.
             writer.Write(string.Format("<script type=\"text/javascript\"  >$(document).ready(function(){{$('#{0}').Opentabs();}});</script>", this.ID));
         }

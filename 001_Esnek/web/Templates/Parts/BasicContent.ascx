@@ -1,0 +1,2 @@
+<%@ Control Language="C#" CodeFile="BasicContent.ascx.cs" Inherits="Esnek.Templates.Parts.BasicContent" %>
+<%= ContentText %>
