@@ -58,21 +58,21 @@ CREATE TABLE ActionTypes (Value TEXT PRIMARY KEY NOT NULL);
 CREATE TABLE Zone (ID INTEGER, ParentID INTEGER, FatherPageZoneID INTEGER, ObjectID INTEGER, OwnerID INTEGER,
   PropertyName TEXT, PropertyValue TEXT, DataType TEXT, ParentPageID INTEGER, ParentPageContainerID INTEGER,
   TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT,
-  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT);
+  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT, ParentModule TEXT);
 CREATE TABLE ZonePublished (ID INTEGER, ParentID INTEGER, FatherPageZoneID INTEGER, ObjectID INTEGER, OwnerID INTEGER,
   PropertyName TEXT, PropertyValue TEXT, DataType TEXT, ParentPageID INTEGER, ParentPageContainerID INTEGER,
   TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT,
-  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT);
+  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT, ParentModule TEXT);
 -- A part row (Type '38') puts part ChildID into zone ZoneID (its ContainerID); the part's property
 -- rows have ContainerID, ObjectID and OwnerID = the part's ID. Property 'Factories_BLL_Part_Type'
 -- names its template (<TemplatesPath>/<type>.ascx). A part with a role row (Type '39', ParentID = ID,
 -- ChildID = role IDs joined by '$', '7501' for everyone) is shown only to those roles.
 CREATE TABLE ZoneParts (ID INTEGER PRIMARY KEY, ZoneID INTEGER, Type TEXT, ChildID INTEGER, ContainerID INTEGER,
   ParentID INTEGER, ObjectID INTEGER, OwnerID INTEGER, PropertyName TEXT, PropertyValue TEXT, DataType TEXT,
-  EventDateTime TEXT);
+  EventDateTime TEXT, PartID TEXT, SortNo INTEGER DEFAULT 0);
 CREATE TABLE ZonePublishedParts (ID INTEGER PRIMARY KEY, ZoneID INTEGER, Type TEXT, ChildID INTEGER, ContainerID INTEGER,
   ParentID INTEGER, ObjectID INTEGER, OwnerID INTEGER, PropertyName TEXT, PropertyValue TEXT, DataType TEXT,
-  EventDateTime TEXT);
+  EventDateTime TEXT, PartID TEXT, SortNo INTEGER DEFAULT 0);
 -- Pages whose zones another page shows too (ContentDataAccess.GetBoundIDs); no rows: none.
 CREATE TABLE McRelations (MemoryID INTEGER, MemoryRecordParentID INTEGER, AttributeString TEXT);
 CREATE TABLE PageAssets (MemoryRecordID INTEGER, MemoryID INTEGER, MemoryRecordParentID INTEGER, Type TEXT);
@@ -87,3 +87,11 @@ CREATE TABLE McMemories (MemoryRecordID INTEGER, Type TEXT);
 CREATE TABLE parts (controlID TEXT PRIMARY KEY, CollectionKey TEXT, Owner TEXT, status TEXT, trashDate TEXT);
 -- A user's editing state (2: changes not yet published).
 CREATE TABLE UserState (UserName TEXT PRIMARY KEY, State INTEGER);
+
+-- Editing handlers: the zone and part rows the edit forms load. A zone is stored as property rows
+-- (ID = the zone's ID, one row a property, OwnerID = ObjectID for its own properties), with its
+-- page (PageID), parent (ParentID, ParentModule 'ZoneModule' under a zone) and time of change
+-- (EventDateTime, which orders the rows): the Zone rows above. ZoneStructure is the name GetZone
+-- reads them under. ZoneParts rows with a PartID place that part in zone ZoneID; Part gives a part's page.
+CREATE VIEW IF NOT EXISTS ZoneStructure AS SELECT * FROM Zone;
+CREATE TABLE IF NOT EXISTS Part (ID INTEGER PRIMARY KEY, PageID INTEGER);

@@ -103,3 +103,12 @@ INSERT INTO Zone (ID, PageID, Type, Location, SortNo) VALUES
   (4100, 11, 'Zone', NULL, 1), (4101, 11, 'Zone', '4100', 1), (4102, 99, 'Zone', NULL, 1);
 INSERT INTO parts (controlID, CollectionKey, Owner) VALUES
   ('le-1', 'le-1', 'editor'), ('le-2', 'le-1', 'editor'), ('le-3', 'le-3', 'editor');
+
+-- Editing handlers: zone 20 on the default page, holding the text part 30.
+INSERT INTO Zone (ID, ParentID, ParentModule, PageID, EventDateTime, ObjectID, OwnerID, PropertyName, PropertyValue, DataType) VALUES
+  (20, NULL, 'PageModule', 10, '2026-01-01 00:00:00', 20, 20, 'ID', '20', 'String'),
+  (20, NULL, 'PageModule', 10, '2026-01-01 00:00:00', 20, 20, 'PageID', '10', 'String'),
+  (20, NULL, 'PageModule', 10, '2026-01-01 00:00:00', 20, 20, 'HtmlID', 'icerik', 'String'),
+  (20, NULL, 'PageModule', 10, '2026-01-01 00:00:00', 20, 20, 'CssClass', 'ana-bolge', 'String');
+INSERT INTO ZoneParts (ZoneID, PartID, SortNo, EventDateTime) VALUES (20, 30, 1, '2026-01-01 00:00:00');
+INSERT INTO Part (ID, PageID) VALUES (30, 10);
