@@ -112,6 +112,17 @@ namespace SubSonic.Repository
             return count;
         }
 
+        public int Delete<T>(object key) where T : class, new()
+        {
+            TableMap map = TableMap.For(typeof(T));
+            using (SQLiteConnection connection = Open(map))
+            using (var command = new SQLiteCommand("DELETE FROM [" + map.Name + "] WHERE [" + map.RequireKey().Name + "] = @key", connection))
+            {
+                command.Parameters.AddWithValue("@key", TableMap.ToDb(key));
+                return command.ExecuteNonQuery();
+            }
+        }
+
         private SQLiteConnection Open(TableMap map)
         {
             SQLiteConnection connection = provider.Open();

@@ -152,7 +152,7 @@ namespace Esnek.DAL
         public void DeleteZone(string ID)
         {
             // Deleting by ID alone sends the zone to the trash rather than removing it.
-            DeleteZone(ID, true, false);
+            DeleteZone2(ID, true, false);
         }
 
         public void DeleteZone(string ID, bool SendToTrash, bool IsTrashItem)

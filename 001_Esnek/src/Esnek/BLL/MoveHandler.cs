@@ -75,15 +75,15 @@ namespace Esnek.BLL
                             ViewMode.Preview);
                     string afterPartID = qs["AfterID"];
                     int destination = 0;
-                    // Position codes are Before 0, After 1, Inside 2; a missing or unknown value
-                    // keeps 0 and so is handled as Before.
+                    // Position codes are After 0, Before 1, Inside 2, as the data layer reads them;
+                    // a missing or unknown value keeps 0 and so is handled as After.
                     switch (position)
                     {
                         case "After":
-                            destination = 1;
+                            destination = 0;
                             break;
                         case "Before":
-                            destination = 0;
+                            destination = 1;
                             break;
                         case "Inside":
                             destination = 2;
@@ -96,7 +96,7 @@ namespace Esnek.BLL
                                            ;
                     // A failed zone move throws instead of writing "false", so the client gets no
                     // plain-text answer for it.
-                    if (!dal.MoveZone(zone, location, postPart, destinationZoneID, afterPartID))
+                    if (!dal.MoveZone(zone, location, postPart, destinationZoneID, zone.PageID))
                     {
                         throw new Exception("404");
                     }
@@ -112,10 +112,10 @@ namespace Esnek.BLL
                     switch (position)
                     {
                         case "After":
-                            destination = 1;
+                            destination = 0;
                             break;
                         case "Before":
-                            destination = 0;
+                            destination = 1;
                             break;
                         case "Inside":
                             destination = 2;

@@ -346,7 +346,8 @@ namespace Esnek.BLL
 
                 if (clipboardOperation == ClipboardOperationTypes.Copy)
                 {
-                    dataAccess.CopyZone(zone, destLocationID, destZoneLocationID, containerID, pageID);
+                    Dictionary<string, string> inheritanceRoots = null;
+                    dataAccess.CopyZone2(zone, destLocationID, destZoneLocationID, containerID, pageID, true, ref inheritanceRoots);
                 }
                 else if (clipboardOperation == ClipboardOperationTypes.Cut)
                 {
@@ -509,7 +510,7 @@ namespace Esnek.BLL
                 dataAccess.SetPartLocation(targetID, partLocationOption, out destLocationID, out destZoneLocationID);
 
                 if (clipboardOperation == ClipboardOperationTypes.Copy)
-                    dataAccess.CopyPart(clipboardPart, destLocationID, destZoneLocationID);
+                    dataAccess.CopyPart2(clipboardPart, destLocationID, destZoneLocationID);
                 else if (clipboardOperation == ClipboardOperationTypes.Cut)
                     dataAccess.MovePart(clipboardPart, destLocationID, destZoneLocationID);
 

@@ -224,7 +224,7 @@ namespace Esnek.DAL
 
                                 // Parts are attached to the new zone's top-level row. Select
                                 // throws if no row has a null ParentID.
-                                CopyPart(part, TargetSource.Select("ParentID IS NULL")[0]["ID"].ToString(), part.ID.ToString());
+                                CopyPart2(part, TargetSource.Select("ParentID IS NULL")[0]["ID"].ToString(), part.SortNo.ToString());
 
                             }
                         }
@@ -236,7 +236,7 @@ namespace Esnek.DAL
                         foreach (Zone childzone in zone.ChildZones)
                         {
 
-                            CopyZone(childzone, TargetSource.Select("ParentID IS NULL")[0]["ID"].ToString(), childzone.SortNo.ToString(),
+                            CopyZone2(childzone, TargetSource.Select("ParentID IS NULL")[0]["ID"].ToString(), childzone.SortNo.ToString(),
                                 ZoneContainerID, PageID, IgnoreInheritance, ref InheritanceRoots);
 
                         }

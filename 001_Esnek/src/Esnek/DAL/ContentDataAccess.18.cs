@@ -235,9 +235,6 @@ namespace Esnek.DAL
 
 
                     table.Dispose();
-                    cmdBuilder.Parameters.Clear();
-                    cmdBuilder.CommandText = "DELETE FROM " + TableName + " WHERE ID NOT IN (SELECT ID FROM " + TableName + " WHERE ContainerID = 'ST13' OR ParentID = 'ST13')";
-                    cmdBuilder.ExecuteNonQuery();
 
                     // guest objects
                     if (CacheRead() != null && part is IHasGuestObjects)

@@ -193,7 +193,7 @@ namespace Esnek.DAL
                     DeletePart(ID, false, true);
                     break;
                 case BLL.ObjectTypes.Zone:
-                    DeleteZone(ID, false, true);
+                    DeleteZone2(ID, false, true);
                     break;
                 case BLL.ObjectTypes.Page:
                     DeletePage(ID, BLL.ViewMode.Preview, true, false, true);

@@ -112,7 +112,7 @@ namespace Esnek.DAL
 
         public static void DeleteObject(object instance)
         {
-            MethodInfo meth = typeof(DBMapper).GetMethod("UpdateObj");
+            MethodInfo meth = typeof(DBMapper).GetMethod("DeleteObj");
             meth = (MethodInfo)meth.MakeGenericMethod(new Type[] { instance.GetType() });
             meth.Invoke(null, new object[] { instance });
         }
@@ -136,6 +136,18 @@ namespace Esnek.DAL
             repo.Update(item);
         }
 
+
+        public static T GetObj<T>(int ID) where T : class, Esnek.BLL.IGuestObject, new()
+        {
+            SubSonic.Repository.SimpleRepository repo = new SimpleRepository("EsnekDB", SimpleRepositoryOptions.RunMigrations);
+            return repo.Single<T>(ID);
+        }
+
+        public static void DeleteObj<T>(T item) where T : class, Esnek.BLL.IGuestObject, new()
+        {
+            SubSonic.Repository.SimpleRepository repo = new SimpleRepository("EsnekDB", SimpleRepositoryOptions.RunMigrations);
+            repo.Delete<T>(item.ID);
+        }
 
         public static void UpdateManyObj<T>(IEnumerable<T> item) where T : class, Esnek.BLL.IGuestObject, new()
         {
