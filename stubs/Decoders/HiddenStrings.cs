@@ -27,3 +27,21 @@ public static class EncodedStrings
 {
     public static string Get(int id) { return ""; }
 }
+
+namespace Sabit
+{
+    public static class Values
+    {
+        public static string Text(int id) { return ""; }
+        public static bool Flag(int id) { return false; }
+    }
+}
+
+namespace Esnek.BLL
+{
+    // GenericHandler reads its lock-command form keys through this decoder.
+    public partial class GenericHandler
+    {
+        private static string eq(string id) { return ""; }
+    }
+}

@@ -117,73 +117,73 @@ namespace Esnek.BLL
                 bool hasMargin = false;
                 bool hasPadding = false;
 
-                foreach (CssStyles cs in tb.Zone.StyleSet.Items)
+                foreach (CssStyles cs in tb.Zone.CssStyles.Controls)
                 {
-                    if (cs.Name == Sabit.Values.Text(150934))
+                    if (cs.StyleName == Sabit.Values.Text(150934))
                     {
                         hasWidth = true;
-                        if (cs.Value != tb.Width)
-                            repository.UpdateStyle(cs.Id, Sabit.Values.Text(150958), tb.Width);
+                        if (cs.StyleValue != tb.Width)
+                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(150958), tb.Width);
                     }
-                    else if (cs.Name == Sabit.Values.Text(150982))
+                    else if (cs.StyleName == Sabit.Values.Text(150982))
                     {
                         hasHeight = true;
-                        if (cs.Value != tb.Height)
-                            repository.UpdateStyle(cs.Id, Sabit.Values.Text(151012), tb.Height);
+                        if (cs.StyleValue != tb.Height)
+                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151012), tb.Height);
                     }
-                    else if (cs.Name == Sabit.Values.Text(151036))
+                    else if (cs.StyleName == Sabit.Values.Text(151036))
                     {
                         hasMargin = true;
-                        if (cs.Value != tb.Margin)
-                            repository.UpdateStyle(cs.Id, Sabit.Values.Text(151062), tb.Margin);
+                        if (cs.StyleValue != tb.Margin)
+                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151062), tb.Margin);
                     }
-                    else if (cs.Name == Sabit.Values.Text(151086))
+                    else if (cs.StyleName == Sabit.Values.Text(151086))
                     {
                         hasPadding = true;
-                        if (cs.Value != tb.Padding)
-                            repository.UpdateStyle(cs.Id, Sabit.Values.Text(151114), tb.Padding);
+                        if (cs.StyleValue != tb.Padding)
+                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151114), tb.Padding);
                     }
-                    else if (cs.Name == Sabit.Values.Text(151138) && tb.CssClass != string.Empty && tb.CssClass != Sabit.Values.Text(151152))
+                    else if (cs.StyleName == Sabit.Values.Text(151138) && tb.CssClass != string.Empty && tb.CssClass != Sabit.Values.Text(151152))
                     {
-                        repository.DeleteStyle(cs.Id);
+                        repository.RemoveControlFactoryProperty(cs.ID);
                     }
-                    else if (cs.Name == Sabit.Values.Text(151158) && tb.Skin != string.Empty)
+                    else if (cs.StyleName == Sabit.Values.Text(151158) && tb.Skin != string.Empty)
                     {
-                        repository.DeleteStyle(cs.Id);
+                        repository.RemoveControlFactoryProperty(cs.ID);
                     }
-                    else if (cs.Name == Sabit.Values.Text(151182))
+                    else if (cs.StyleName == Sabit.Values.Text(151182))
                     {
                         int level = 0;
-                        int.TryParse(cs.Value, out level);
+                        int.TryParse(cs.StyleValue, out level);
                         if (level > maxLevel) maxLevel = level;
                     }
                 }
 
                 if (!hasWidth && tb.Width != Sabit.Values.Text(151200))
-                    repository.AddStyle(tb.Zone, tb.Zone.StyleSet.Id, Sabit.Values.Text(151206), tb.Width);
+                    repository.AddCssStyle(tb.Zone, tb.Zone.CssStyles.ID, Sabit.Values.Text(151206), tb.Width);
 
                 if (!hasHeight && tb.Height != Sabit.Values.Text(151230))
-                    repository.AddStyle(tb.Zone, tb.Zone.StyleSet.Id, Sabit.Values.Text(151236), tb.Height);
+                    repository.AddCssStyle(tb.Zone, tb.Zone.CssStyles.ID, Sabit.Values.Text(151236), tb.Height);
 
                 if (!hasMargin && tb.Margin != Sabit.Values.Text(151266))
-                    repository.AddStyle(tb.Zone, tb.Zone.StyleSet.Id, Sabit.Values.Text(151272), tb.Margin);
+                    repository.AddCssStyle(tb.Zone, tb.Zone.CssStyles.ID, Sabit.Values.Text(151272), tb.Margin);
 
                 if (!hasPadding && tb.Padding != Sabit.Values.Text(151298))
-                    repository.AddStyle(tb.Zone, tb.Zone.StyleSet.Id, Sabit.Values.Text(151304), tb.Padding);
+                    repository.AddCssStyle(tb.Zone, tb.Zone.CssStyles.ID, Sabit.Values.Text(151304), tb.Padding);
 
                 if (Convert.ToString(tb.Zone.CssClass) != tb.CssClass + Sabit.Values.Text(151332) && tb.CssClass != Sabit.Values.Text(151340) && tb.CssClass != string.Empty)
-                    repository.SetProperty(tb.Zone.Id, Sabit.Values.Text(151346), Sabit.Values.Text(151360) + tb.CssClass, ObjectTypes.Zone);
+                    repository.UpdateObjectProperty(tb.Zone.ID, Sabit.Values.Text(151346), Sabit.Values.Text(151360) + tb.CssClass, ObjectTypes.Zone);
 
                 if (Convert.ToString(tb.Zone.Skin) != tb.Skin && tb.Skin != string.Empty)
                 {
                     try
                     {
-                        repository.SetProperty(tb.Zone.Id, Sabit.Values.Text(151376), Sabit.Values.Text(151398) + tb.Skin, ObjectTypes.Zone);
+                        repository.UpdateObjectProperty(tb.Zone.ID, Sabit.Values.Text(151376), Sabit.Values.Text(151398) + tb.Skin, ObjectTypes.Zone);
                     }
                     catch
                     {
-                        if (!repository.PropertyExists(tb.Zone.Id, Sabit.Values.Text(151424), ObjectTypes.Zone))
-                            repository.AddProperty(tb.Zone.Id, Sabit.Values.Text(151446), Sabit.Values.Text(151468) + tb.Skin, ObjectTypes.Zone, Sabit.Values.Text(151494), tb.Zone.PageId, tb.Zone.Id);
+                        if (!repository.ObjectPropertyExists(tb.Zone.ID, Sabit.Values.Text(151424), ObjectTypes.Zone))
+                            repository.InsertObjectProperty(tb.Zone.ID, Sabit.Values.Text(151446), Sabit.Values.Text(151468) + tb.Skin, ObjectTypes.Zone, Sabit.Values.Text(151494), tb.Zone.PageID, tb.Zone.ID);
                     }
                 }
             }
@@ -194,60 +194,60 @@ namespace Esnek.BLL
             ZoneItem first = lt[1];
 
             wrapper.Zone = new Zone();
-            wrapper.Zone.ParentId = first.Zone.ParentId;
-            wrapper.Zone.PageId = first.Zone.PageId;
-            wrapper.Zone.Title = first.Zone.Title;
-            wrapper.Zone.Order = first.Zone.Order;
+            wrapper.Zone.OwnerID = first.Zone.OwnerID;
+            wrapper.Zone.PageID = first.Zone.PageID;
+            wrapper.Zone.BlockName = first.Zone.BlockName;
+            wrapper.Zone.SortNo = first.Zone.SortNo;
             ((ZoneBase)wrapper.Zone).Inheritance = ((ZoneBase)first.Zone).Inheritance;
-            wrapper.Zone.Placeholder = first.Zone.Placeholder;
+            wrapper.Zone.ZoneContainerID = first.Zone.ZoneContainerID;
             wrapper.Zone.IsSystem = false;
             wrapper.Zone.IsActive = true;
-            wrapper.Zone.Factory = new ControlFactory();
+            wrapper.Zone.CssStyles = new ControlFactory();
 
             CssStyles cssTemp;
             if (wrapper.Width != Sabit.Values.Text(151514))
             {
                 cssTemp = new CssStyles();
-                cssTemp.Name = Sabit.Values.Text(151520);
-                cssTemp.Value = wrapper.Width;
-                wrapper.Zone.StyleSet.Items.Add(cssTemp);
+                cssTemp.StyleName = Sabit.Values.Text(151520);
+                cssTemp.StyleValue = wrapper.Width;
+                wrapper.Zone.CssStyles.Controls.Add(cssTemp);
             }
 
             if (wrapper.Margin != Sabit.Values.Text(151544))
             {
                 cssTemp = new CssStyles();
-                cssTemp.Name = Sabit.Values.Text(151550);
-                cssTemp.Value = wrapper.Margin;
-                wrapper.Zone.StyleSet.Items.Add(cssTemp);
+                cssTemp.StyleName = Sabit.Values.Text(151550);
+                cssTemp.StyleValue = wrapper.Margin;
+                wrapper.Zone.CssStyles.Controls.Add(cssTemp);
             }
 
             if (wrapper.Padding != Sabit.Values.Text(151576))
             {
                 cssTemp = new CssStyles();
-                cssTemp.Name = Sabit.Values.Text(151582);
-                cssTemp.Value = wrapper.Padding;
-                wrapper.Zone.StyleSet.Items.Add(cssTemp);
+                cssTemp.StyleName = Sabit.Values.Text(151582);
+                cssTemp.StyleValue = wrapper.Padding;
+                wrapper.Zone.CssStyles.Controls.Add(cssTemp);
             }
 
             if (maxLevel > 0)
             {
                 cssTemp = new CssStyles();
-                cssTemp.Name = Sabit.Values.Text(151610);
-                cssTemp.Value = maxLevel.ToString();
-                wrapper.Zone.StyleSet.Items.Add(cssTemp);
+                cssTemp.StyleName = Sabit.Values.Text(151610);
+                cssTemp.StyleValue = maxLevel.ToString();
+                wrapper.Zone.CssStyles.Controls.Add(cssTemp);
             }
 
-            wrapper.Zone.CssClassStyle = new CssStyle(Sabit.Values.Text(151628) + wrapper.CssClass);
-            wrapper.Zone.SkinStyle = new CssStyle(Sabit.Values.Text(151644) + wrapper.Skin);
+            wrapper.Zone.CssClass = Sabit.Values.Text(151628) + wrapper.CssClass;
+            wrapper.Zone.Skin = Sabit.Values.Text(151644) + wrapper.Skin;
 
-            repository.InsertZone(wrapper.Zone);
+            repository.AddZone(wrapper.Zone);
             #endregion
 
             for (index = 1; index < lt.Count; index++)
             {
                 ZoneItem tbCopy = lt[index];
-                tbCopy.Zone.ParentId = wrapper.Zone.Id;
-                repository.UpdateZone(tbCopy.Zone);
+                tbCopy.Zone.OwnerID = wrapper.Zone.ID;
+                repository.UpdateZoneOwner(tbCopy.Zone);
             }
 
             context.Response.Write(Sabit.Values.Text(151670));

@@ -76,27 +76,27 @@ namespace Esnek.BLL
 			}
 
 			Zone orgZone = (Zone)wtzs[0].wt;
-			Zone parentZone = (Zone)ft.LoadZone(orgZone.ParentKey, false);
+			Zone parentZone = (Zone)ft.GetZone(orgZone.OwnerID, false);
 
 			for (i = 1; i < wtzs.Count; i++)
 			{
 				WTZ wtz = wtzs[i];
-				((Zone)wtz.wt).ParentKey = parentZone.Key;
-				ft.UpdateZone(wtz.wt);
+				((Zone)wtz.wt).OwnerID = parentZone.ID;
+				ft.UpdateZoneOwner(wtz.wt);
 				if (i != 1)
 				{
 					string left = null;
 					string top = null;
-					ft.SetZoneLocation((string)((Zone)wtzs[i - 1].wt).Key, 0, out left, out top);
-					ft.SetZoneTop(((Zone)wtz.wt).Key, Int32.Parse(top));
+					ft.SetZoneLocation((string)((Zone)wtzs[i - 1].wt).ID, 0, out left, out top);
+					ft.UpdateZoneSortNo(((Zone)wtz.wt).ID, Int32.Parse(top));
 				}
 				else
 				{
-					ft.SetZoneTop(((Zone)wtz.wt).Key, orgZone.Top);
+					ft.UpdateZoneSortNo(((Zone)wtz.wt).ID, orgZone.SortNo);
 				}
 			}
 
-			ft.CreateZone(((Zone)wtzs[0].wt).Key, false, false);
+			ft.DeleteZone2(((Zone)wtzs[0].wt).ID, false, false);
 
 			for (i = 1; i < wtzs.Count; i++)
 			{
@@ -107,83 +107,83 @@ namespace Esnek.BLL
 				bool transparencyFound = false;
 				bool colsFound = false;
 
-				foreach (CssStyles cs in zone.StyleSheet.Styles)
+				foreach (CssStyles cs in zone.CssStyles.Controls)
 				{
-					if (cs.Name == "y")
+					if (cs.StyleName == "y")
 					{
 						yFound = true;
-						if (cs.Value != wtz.y)
+						if (cs.StyleValue != wtz.y)
 						{
-							ft.UpdateStyle(cs.Key, "y", wtz.y);
+							ft.UpdateControlFactoryProperty(cs.ID, "y", wtz.y);
 						}
 					}
-					else if (cs.Name == "height")
+					else if (cs.StyleName == "height")
 					{
 						heightFound = true;
-						if (cs.Value != wtz.height)
+						if (cs.StyleValue != wtz.height)
 						{
-							ft.UpdateStyle(cs.Key, "height", wtz.height);
+							ft.UpdateControlFactoryProperty(cs.ID, "height", wtz.height);
 						}
 					}
-					else if (cs.Name == "transparency")
+					else if (cs.StyleName == "transparency")
 					{
 						transparencyFound = true;
-						if (cs.Value != wtz.transparency)
+						if (cs.StyleValue != wtz.transparency)
 						{
-							ft.UpdateStyle(cs.Key, "transparency", wtz.transparency);
+							ft.UpdateControlFactoryProperty(cs.ID, "transparency", wtz.transparency);
 						}
 					}
-					else if (cs.Name == "cols")
+					else if (cs.StyleName == "cols")
 					{
 						colsFound = true;
-						if (cs.Value != wtz.cols)
+						if (cs.StyleValue != wtz.cols)
 						{
-							ft.UpdateStyle(cs.Key, "cols", wtz.cols);
+							ft.UpdateControlFactoryProperty(cs.ID, "cols", wtz.cols);
 						}
 					}
-					else if (cs.Name == "width" && wtz.width != string.Empty && wtz.width != "default")
+					else if (cs.StyleName == "width" && wtz.width != string.Empty && wtz.width != "default")
 					{
-						ft.DeleteStyle(cs.Key);
+						ft.RemoveControlFactoryProperty(cs.ID);
 					}
-					else if (cs.Name == "rows" && wtz.rows != string.Empty)
+					else if (cs.StyleName == "rows" && wtz.rows != string.Empty)
 					{
-						ft.DeleteStyle(cs.Key);
+						ft.RemoveControlFactoryProperty(cs.ID);
 					}
 				}
 
 				if (!yFound && wtz.y != "default")
 				{
-					ft.AddStyle(wtz.wt, zone.StyleSheet.Key, "y", wtz.y);
+					ft.AddCssStyle(wtz.wt, zone.CssStyles.ID, "y", wtz.y);
 				}
 				if (!heightFound && wtz.height != "default")
 				{
-					ft.AddStyle(wtz.wt, zone.StyleSheet.Key, "height", wtz.height);
+					ft.AddCssStyle(wtz.wt, zone.CssStyles.ID, "height", wtz.height);
 				}
 				if (!transparencyFound && wtz.transparency != "default")
 				{
-					ft.AddStyle(wtz.wt, zone.StyleSheet.Key, "transparency", wtz.transparency);
+					ft.AddCssStyle(wtz.wt, zone.CssStyles.ID, "transparency", wtz.transparency);
 				}
 				if (!colsFound && wtz.cols != "default")
 				{
-					ft.AddStyle(wtz.wt, zone.StyleSheet.Key, "cols", wtz.cols);
+					ft.AddCssStyle(wtz.wt, zone.CssStyles.ID, "cols", wtz.cols);
 				}
 
-				if (zone.WidthProperty.Value != wtz.width && wtz.width != "default" && wtz.width != string.Empty)
+				if (zone.Width.Value != wtz.width && wtz.width != "default" && wtz.width != string.Empty)
 				{
-					ft.UpdateProperty(zone.Key, "width", String.Concat("width:", wtz.width), ObjectTypes.Zone);
+					ft.UpdateObjectProperty(zone.ID, "width", String.Concat("width:", wtz.width), ObjectTypes.Zone);
 				}
 
 				if (zone.RowsProperty.Value != wtz.rows && wtz.rows != string.Empty)
 				{
 					try
 					{
-						ft.UpdateProperty(zone.Key, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone);
+						ft.UpdateObjectProperty(zone.ID, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone);
 					}
 					catch
 					{
-						if (!ft.PropertyExists(zone.Key, "rows", ObjectTypes.Zone))
+						if (!ft.ObjectPropertyExists(zone.ID, "rows", ObjectTypes.Zone))
 						{
-							ft.AddProperty(zone.Key, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone, "Zone", zone.PageKey, zone.Key);
+							ft.InsertObjectProperty(zone.ID, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone, "Zone", zone.PageID, zone.ID);
 						}
 					}
 				}

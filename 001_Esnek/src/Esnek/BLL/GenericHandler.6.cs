@@ -14,6 +14,11 @@ namespace Esnek.BLL
 {
     public partial class GenericHandler : IHttpHandler, IObjectHandler
     {
+        // The names the other pieces give the data layer and the control stack of GenericHandler.cs.
+        private ContentDataAccess ft { get => contentAccess; set => contentAccess = value; }
+        private ContentDataAccess repository => contentAccess;
+        private Stack<object> Ir12i2BVB { get => userControlDataStack; set => userControlDataStack = value; }
+
         public GenericHandler()
         {
             Ir12i2BVB = new Stack<object>();
@@ -25,7 +30,13 @@ namespace Esnek.BLL
             string strLock, ZoneID;
             strLock = QueryString[eq("eLv3xZkhd")];
             ZoneID = QueryString[eq("9Z1X0zJ5G")];
-            ft.SetZoneLock(ZoneID, strLock);
+            ft.ChangeZoneLockStatus(ZoneID, strLock);
+        }
+
+        public System.Web.UI.Control LoadControl(string virtualPath)
+        {
+            System.Web.UI.Control c = new System.Web.UI.UserControl().LoadControl(virtualPath);
+            return c;
         }
 
         #region Request Handler

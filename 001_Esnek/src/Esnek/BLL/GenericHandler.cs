@@ -96,7 +96,8 @@ namespace Esnek.BLL
             }
             else if (Command.Equals("sync_page"))
             {
-                string[] toSync = Directory.GetFiles(context.Server.MapPath("~/_sync"), "*.*");
+                // Files a sync left behind, "_<name>" and "bak_<name>", are not synced again.
+                string[] toSync = Array.FindAll(Directory.GetFiles(context.Server.MapPath("~/_sync"), "*.*"), f => !Path.GetFileName(f).StartsWith("_") && !Path.GetFileName(f).StartsWith("bak_"));
 
                 // An empty sync folder stops here, before any file is copied or renamed.
                 if (toSync == null || toSync.Length <= 0)
@@ -122,9 +123,9 @@ namespace Esnek.BLL
                     // The backup name drops the extension, so "a.htm" is saved as "bak_a".
                     File.Copy(item, Path.Combine(Path.GetDirectoryName(item), "bak_" + Path.GetFileNameWithoutExtension(item)));
                     string synced = Path.Combine(Path.GetDirectoryName(item), Path.GetFileName(item));
-                    // An underscore goes after the last backslash: "...\_sync\a.htm" becomes
-                    // "...\_sync\_a.htm", which still matches "*.*" on the next sync.
-                    string renamed = synced.Insert(synced.LastIndexOf("\\") + 1, "_");
+                    // An underscore goes before the file name: "..._sync/a.htm" becomes
+                    // "..._sync/_a.htm".
+                    string renamed = synced.Insert(synced.LastIndexOf(Path.DirectorySeparatorChar) + 1, "_");
                     File.Move(synced, renamed);
                 }
 
@@ -189,31 +190,31 @@ namespace Esnek.BLL
             }
 
             BoxedImage inst = new Esnek.BLL.Conversion.BoxedImage();
-            inst.Type = "image";
+            inst.PartType = "image";
 
             int width = 0;
             // Height must be a whole pixel value; " 120px" gives 120, and any other unit makes
             // int.Parse throw.
-            int hght = int.Parse(zon.Height.ToString().Replace("px", "").Replace(" ", ""));
+            int hght = int.Parse(zon.MinHeight.ToString().Replace("px", "").Replace(" ", ""));
 
             string src = null;
 
-            foreach (object contI in zon.Box.Controls)
+            foreach (object contI in zon.CssStyles.Controls)
             {
                 // Every control in the box is assumed to be a CssStyles; any other type throws
                 // here.
                 CssStyles cssString = (CssStyles)contI;
-                if (cssString.Name.Equals("width"))
+                if (cssString.StyleName.Equals("width"))
                 {
                     // Splitting on "px" keeps the leading number, so "300px" gives 300.
-                    width = int.Parse(cssString.Value.Split(new[] { "px" }, StringSplitOptions.RemoveEmptyEntries)[0]);
+                    width = int.Parse(cssString.StyleValue.Split(new[] { "px" }, StringSplitOptions.RemoveEmptyEntries)[0]);
                 }
-                else if (cssString.Name.Equals("background-image"))
+                else if (cssString.StyleName.Equals("background-image"))
                 {
                     // Takes the text between the first pair of single quotes, so url('img/a.png')
                     // gives img/a.png; a value without quotes throws.
-                    src = cssString.Value.Split('\'')[1];
-                    this.contentAccess.DeleteItemOnUrl(cssString.ID);
+                    src = cssString.StyleValue.Split('\'')[1];
+                    this.contentAccess.RemoveControlFactoryProperty(cssString.ID);
                 }
             }
 
@@ -223,14 +224,14 @@ namespace Esnek.BLL
                 width = int.Parse(zon.Width.ToString().Replace("px", "").Replace(" ", ""));
             }
 
-            inst.Width = width.ToString();
-            inst.Height = hght.ToString();
+            inst.ImageWidth = width.ToString();
+            inst.ImageHeight = hght.ToString();
 
-            inst.ImageURL = src;
-            inst.ZoneId = allStyle;
+            inst.ImageUrl = src;
+            inst.ContainerID = allStyle;
             inst.Boundaries = "0";
 
-            this.contentAccess.UpdateZone(inst);
+            this.contentAccess.AddPart(inst);
 
         }
 

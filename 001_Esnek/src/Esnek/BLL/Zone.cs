@@ -15,7 +15,7 @@ namespace Esnek.BLL
     /// LoadZoneData runs; the class list is only appended to, so repeated runs add duplicate
     /// markers.
     /// </summary>
-    public class Zone : ZoneBase
+    public partial class Zone : ZoneBase
     {
         [CssStyleProperty(CssStyleName = "width", Title = "Genişlik :", DefaultValue = "50px", SortNo = 100)]
         public CssStyle Width

@@ -92,6 +92,15 @@ namespace Esnek.BLL.Conversion
             set { SetPropertyValue<bool>("ImageAlignLeft", value); }
         }
 
+        /// <summary>
+        /// The box's border setting; a zone converted to an image box gets "0".
+        /// </summary>
+        public string Boundaries
+        {
+            get { return GetPropertyValue<string>("Boundaries"); }
+            set { SetPropertyValue<string>("Boundaries", value); }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public BoxedImage()
         {
