@@ -27,3 +27,25 @@ CREATE TABLE Trash (ID INTEGER PRIMARY KEY, ItemId TEXT, PageID TEXT, Version TE
 CREATE TABLE Objects (ID INTEGER PRIMARY KEY, Type TEXT, OwnerID TEXT, ContainerID TEXT);
 CREATE TABLE DataSets (ID INTEGER PRIMARY KEY, Name TEXT);
 CREATE TABLE UserClipboard (UserName TEXT PRIMARY KEY, ClipboardData TEXT);
+
+-- Object operations (GenericHandler, MoveHandler, TrashHandler, BulkHandler): the zone rows
+-- DeleteZone2 and SetZoneLocation work on (a zone is a child of the zone in OwnerID; one in the
+-- trash carries the trashed root's ID in ReferenceID), the property rows of zones and control
+-- factories, the part rows DeletePart and the page look-ups read, and the zone and part property
+-- tables named by GetTableName ("Mc" + type).
+CREATE TABLE Zone (ID INTEGER PRIMARY KEY, PageID INTEGER, Type TEXT, ReferenceID TEXT, OwnerID INTEGER,
+  Location INTEGER, SortNo INTEGER, CreationDate TEXT);
+CREATE TABLE Zone_Property (Name TEXT, Value TEXT, ValueType TEXT, ContainerID TEXT, OwnerID TEXT, ObjectID TEXT);
+CREATE TABLE ControlFactory_Property (ID INTEGER PRIMARY KEY, Value TEXT);
+CREATE TABLE Part (ID INTEGER PRIMARY KEY, PageID INTEGER);
+CREATE TABLE parts (controlID TEXT, status TEXT, trashDate TEXT);
+ALTER TABLE Trash ADD COLUMN controlID TEXT;
+-- The draft and published page rows the bulk publish copies between (SwapPublished), and the
+-- related objects left out of a copy.
+CREATE TABLE Pages (PageID TEXT, ParentID TEXT, PropertyName TEXT, PropertyValue TEXT, ViewScope TEXT);
+CREATE TABLE PublishedPages (PageID TEXT, ParentID TEXT, PropertyName TEXT, PropertyValue TEXT, ViewScope TEXT);
+CREATE TABLE PageRelations (PageID TEXT, PropertyValue TEXT);
+CREATE TABLE McZone (ID INTEGER PRIMARY KEY, PartID TEXT, NewPartID TEXT, DataType TEXT, ParentID TEXT,
+  ContainerID TEXT, SortNo INTEGER, PropertyName TEXT, PropertyValue TEXT, GuestObjectID TEXT);
+CREATE TABLE McPart (ID INTEGER PRIMARY KEY, PartID TEXT, NewPartID TEXT, DataType TEXT, ParentID TEXT,
+  ContainerID TEXT, SortNo INTEGER, PropertyName TEXT, PropertyValue TEXT, GuestObjectID TEXT);
