@@ -95,3 +95,21 @@ CREATE TABLE UserState (UserName TEXT PRIMARY KEY, State INTEGER);
 -- reads them under. ZoneParts rows with a PartID place that part in zone ZoneID; Part gives a part's page.
 CREATE VIEW IF NOT EXISTS ZoneStructure AS SELECT * FROM Zone;
 CREATE TABLE IF NOT EXISTS Part (ID INTEGER PRIMARY KEY, PageID INTEGER);
+
+-- Object operations (GenericHandler, MoveHandler, TrashHandler, BulkHandler) work on the Zone rows
+-- DeleteZone2 and SetZoneLocation keep (a zone is a child of the zone in OwnerID; one in the trash
+-- carries the trashed root's ID in ReferenceID), the Part and parts rows above, the property rows of
+-- zones and control factories, and the zone and part property tables named by GetTableName
+-- ("Mc" + type).
+CREATE TABLE Zone_Property (Name TEXT, Value TEXT, ValueType TEXT, ContainerID TEXT, OwnerID TEXT, ObjectID TEXT);
+CREATE TABLE ControlFactory_Property (ID INTEGER PRIMARY KEY, Value TEXT);
+ALTER TABLE Trash ADD COLUMN controlID TEXT;
+-- The draft and published page rows the bulk publish copies between (SwapPublished), and the
+-- related objects left out of a copy.
+CREATE TABLE Pages (PageID TEXT, ParentID TEXT, PropertyName TEXT, PropertyValue TEXT, ViewScope TEXT);
+CREATE TABLE PublishedPages (PageID TEXT, ParentID TEXT, PropertyName TEXT, PropertyValue TEXT, ViewScope TEXT);
+CREATE TABLE PageRelations (PageID TEXT, PropertyValue TEXT);
+CREATE TABLE McZone (ID INTEGER PRIMARY KEY, PartID TEXT, NewPartID TEXT, DataType TEXT, ParentID TEXT,
+  ContainerID TEXT, SortNo INTEGER, PropertyName TEXT, PropertyValue TEXT, GuestObjectID TEXT);
+CREATE TABLE McPart (ID INTEGER PRIMARY KEY, PartID TEXT, NewPartID TEXT, DataType TEXT, ParentID TEXT,
+  ContainerID TEXT, SortNo INTEGER, PropertyName TEXT, PropertyValue TEXT, GuestObjectID TEXT);
