@@ -24,7 +24,7 @@ namespace Esnek.Tests
             return site.Client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
         }
 
-        static string Sql(string query)
+        internal static string Sql(string query)
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "start.sh")))

@@ -16,5 +16,21 @@ namespace Esnek.Tests
             // Zone 102 lies in zone 101; its parts come in their SortNo order.
             Assert.Matches("<div class=\" zone content\"><div class=\" zone column\"><div id='1002'[^>]*><p>Birinci parça</p>\\s*</div><div id='1001'", body);
         }
+
+        [Fact]
+        public void The_published_view_serves_a_zone_from_the_zone_cache()
+        {
+            // Server.resx turns caching on: once loaded, a zone's rows come from SiteGlobals' cache.
+            Assert.Contains("zone header", site.Get("/").Body);
+            LiveEditTests.Sql("UPDATE Zone SET PropertyValue = 'ust' WHERE ID = 100 AND PropertyName = 'CssClass'");
+            try
+            {
+                Assert.Contains("zone header", site.Get("/").Body);
+            }
+            finally
+            {
+                LiveEditTests.Sql("UPDATE Zone SET PropertyValue = 'header' WHERE ID = 100 AND PropertyName = 'CssClass'");
+            }
+        }
     }
 }
