@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Net.Http;
 using Xunit;
 
@@ -24,16 +22,7 @@ namespace Esnek.Tests
             return site.Client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
         }
 
-        internal static string Sql(string query)
-        {
-            var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "start.sh")))
-                root = Path.GetDirectoryName(root.TrimEnd('/'));
-            var info = new ProcessStartInfo("sqlite3", "001_Esnek/web/App_Data/Esnek.db \"" + query + "\"")
-            { WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true };
-            using (var p = Process.Start(info))
-                return p.StandardOutput.ReadToEnd().Trim();
-        }
+        string Sql(string query) => site.Sql(query);
 
         [Fact]
         public void An_action_the_permission_check_refuses_changes_nothing()

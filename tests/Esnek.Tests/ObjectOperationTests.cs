@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Esnek.Tests
@@ -29,14 +26,7 @@ namespace Esnek.Tests
             web = Path.Combine(root, "001_Esnek", "web");
         }
 
-        string Sql(string sql)
-        {
-            var p = Process.Start(new ProcessStartInfo("sqlite3", "\"" + Path.Combine(web, "App_Data", "Esnek.db") + "\" \"" + sql + "\"")
-                { UseShellExecute = false, RedirectStandardOutput = true });
-            string output = p.StandardOutput.ReadToEnd().Trim();
-            p.WaitForExit();
-            return output;
-        }
+        string Sql(string sql) => site.Sql(sql);
 
         HttpClient SignIn() => site.SignedIn("Administrators", "Administrator", "Management", "TrashManagers", "ContentManagers");
 

@@ -76,6 +76,19 @@ namespace Esnek.Tests
             return (response.StatusCode, response.Content.ReadAsStringAsync().Result, response);
         }
 
+        /// <summary>Runs SQL on the site's database with the sqlite3 command and gives its output.</summary>
+        public string Sql(string sql)
+        {
+            var info = new ProcessStartInfo("sqlite3", "001_Esnek/web/App_Data/Esnek.db \"" + sql + "\"")
+                { WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true };
+            using (var p = Process.Start(info))
+            {
+                string output = p.StandardOutput.ReadToEnd().Trim();
+                p.WaitForExit();
+                return output;
+            }
+        }
+
         /// <summary>A client that keeps its cookies and does not follow redirects.</summary>
         public HttpClient NewClient() =>
             new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() }) { BaseAddress = BaseAddress };

@@ -22,14 +22,14 @@ namespace Esnek.Tests
         {
             // Server.resx turns caching on: once loaded, a zone's rows come from SiteGlobals' cache.
             Assert.Contains("zone header", site.Get("/").Body);
-            LiveEditTests.Sql("UPDATE Zone SET PropertyValue = 'ust' WHERE ID = 100 AND PropertyName = 'CssClass'");
+            site.Sql("UPDATE Zone SET PropertyValue = 'ust' WHERE ID = 100 AND PropertyName = 'CssClass'");
             try
             {
                 Assert.Contains("zone header", site.Get("/").Body);
             }
             finally
             {
-                LiveEditTests.Sql("UPDATE Zone SET PropertyValue = 'header' WHERE ID = 100 AND PropertyName = 'CssClass'");
+                site.Sql("UPDATE Zone SET PropertyValue = 'header' WHERE ID = 100 AND PropertyName = 'CssClass'");
             }
         }
     }
