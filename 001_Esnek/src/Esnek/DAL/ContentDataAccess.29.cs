@@ -168,7 +168,7 @@ namespace Esnek.DAL
             /// <summary>
             /// The rows of a query; an empty table, never null, when there are none.
             /// </summary>
-            public DataTable GetData(string query) => GetTabularData(query) ?? Query(query);
+            public DataTable GetData(string query) => Query(query);
 
             public DataTable Query(string query, params object[] args)
             {
