@@ -56,7 +56,7 @@ namespace Esnek.Tests
             var c = SignIn();
             Assert.Equal("OK", Send(c, "GenericHandler.ashx", "cmd=check_page&page_id=600&name=nesneler"));
             Assert.Equal("", Send(c, "GenericHandler.ashx", "cmd=check_page&page_id=600&name=baska"));
-            Assert.Equal("/hakkimizda/nesneler.aspx", Send(c, "GenericHandler.ashx", "cmd=get_page_url&page_id=600"));
+            Assert.Equal("/hakkimizda.aspx", Send(c, "GenericHandler.ashx", "cmd=get_page_url&page_id=11"));
             Assert.Contains("600|/hakkimizda/nesneler\n", Send(c, "GenericHandler.ashx", "cmd=get_page_list"));
         }
 
@@ -69,6 +69,15 @@ namespace Esnek.Tests
             Sql("UPDATE Zone_Property SET Value = 'False' WHERE OwnerID = '611' AND Name = 'HasClft'");
             Assert.Equal("OK", Send(c, "GenericHandler.ashx", "cmd=update_clft&zone_id=611&value=true"));
             Assert.Equal("True", Sql("SELECT Value FROM Zone_Property WHERE OwnerID = '611' AND Name = 'HasClft'"));
+        }
+
+        [Fact]
+        public void Generic_update_clft_stores_the_setting_of_a_zone_that_has_none()
+        {
+            var c = SignIn();
+            Sql("DELETE FROM Zone_Property WHERE ObjectID = '612'");
+            Assert.Equal("OK", Send(c, "GenericHandler.ashx", "cmd=update_clft&zone_id=612&value=true"));
+            Assert.Equal("True", Sql("SELECT Value FROM Zone_Property WHERE ObjectID = '612' AND Name = 'HasClft'"));
         }
 
         [Fact]

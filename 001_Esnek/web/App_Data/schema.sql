@@ -58,11 +58,13 @@ CREATE TABLE ActionTypes (Value TEXT PRIMARY KEY NOT NULL);
 CREATE TABLE Zone (ID INTEGER, ParentID INTEGER, FatherPageZoneID INTEGER, ObjectID INTEGER, OwnerID INTEGER,
   PropertyName TEXT, PropertyValue TEXT, DataType TEXT, ParentPageID INTEGER, ParentPageContainerID INTEGER,
   TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT,
-  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT, ParentModule TEXT);
+  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT, ParentModule TEXT,
+  ContainerID INTEGER);
 CREATE TABLE ZonePublished (ID INTEGER, ParentID INTEGER, FatherPageZoneID INTEGER, ObjectID INTEGER, OwnerID INTEGER,
   PropertyName TEXT, PropertyValue TEXT, DataType TEXT, ParentPageID INTEGER, ParentPageContainerID INTEGER,
   TargetPageID INTEGER DEFAULT 0, TargetZoneID INTEGER, RowIndex INTEGER, EventDateTime TEXT,
-  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT, ParentModule TEXT);
+  PageID INTEGER, Type TEXT, ReferenceID TEXT, Location TEXT, SortNo INTEGER, CreationDate TEXT, ParentModule TEXT,
+  ContainerID INTEGER);
 -- A part row (Type '38') puts part ChildID into zone ZoneID (its ContainerID); the part's property
 -- rows have ContainerID, ObjectID and OwnerID = the part's ID. Property 'Factories_BLL_Part_Type'
 -- names its template (<TemplatesPath>/<type>.ascx). A part with a role row (Type '39', ParentID = ID,
@@ -98,7 +100,8 @@ CREATE TABLE IF NOT EXISTS Part (ID INTEGER PRIMARY KEY, PageID INTEGER);
 
 -- Object operations (GenericHandler, MoveHandler, TrashHandler, BulkHandler) work on the Zone rows
 -- DeleteZone2 and SetZoneLocation keep (a zone is a child of the zone in OwnerID; one in the trash
--- carries the trashed root's ID in ReferenceID), the Part and parts rows above, the property rows of
+-- carries the trashed root's ID in ReferenceID; ContainerID is its page region, which a property
+-- UpdateInsertObjectProperty adds takes), the Part and parts rows above, the property rows of
 -- zones and control factories, and the zone and part property tables named by GetTableName
 -- ("Mc" + type).
 CREATE TABLE Zone_Property (Name TEXT, Value TEXT, ValueType TEXT, ContainerID TEXT, OwnerID TEXT, ObjectID TEXT);

@@ -107,7 +107,7 @@ namespace Esnek.DAL
         public string GetZoneIDByPartID(string PartID)
         {
             string sqlquery = string.Format(DatabaseFields.PartFieldName, EscapeSqlValue(PartID));
-            string zoneID = (string)DataService.ExecuteScalar(new QueryCommand(sqlquery, SiteGlobals.ProviderName));
+            string zoneID = DataService.ExecuteScalar(new QueryCommand(sqlquery, SiteGlobals.ProviderName))?.ToString();
             return zoneID;
         }
 
@@ -173,7 +173,7 @@ namespace Esnek.DAL
             if (childZoneID == "") return false;
             if (parentZoneID == childZoneID) return false;
 
-            string containerID = (string)DataService.ExecuteScalar(new QueryCommand(DatabaseFields.ParentItemQuery + EscapeSqlValue(childZoneID) + DatabaseFields.ParentItemQuery2, SiteGlobals.ProviderName));
+            string containerID = DataService.ExecuteScalar(new QueryCommand(DatabaseFields.ParentItemQuery + EscapeSqlValue(childZoneID) + DatabaseFields.ParentItemQuery2, SiteGlobals.ProviderName))?.ToString();
 
             if (containerID == childZoneID) return false;
             if (parentZoneID == containerID) return true;

@@ -119,9 +119,9 @@ namespace Esnek.DAL
                     // Seçilen model için bilgi alalım
                     query = "select OwnerID from [Zone] where ID=@ID";
                     owner = TableManager.QueryScalar(query, ReferenceID).ToString();
-                    // Siblings are read by OwnerID only when the owner equals the region's own ID;
-                    // otherwise the top-level regions (OwnerID null) are used.
-                    if (owner == ReferenceID)
+                    // A region with an owner has its siblings read by that OwnerID; one without
+                    // is among the top-level regions (OwnerID null).
+                    if (owner != String.Empty)
                     {
                         query = "select ID, SortNo from Zone where OwnerID=@OwnerID";
                         OwnerID = owner;
@@ -134,16 +134,15 @@ namespace Esnek.DAL
                         dt = TableManager.Query(query);
                     }
                     drs = dt.Select("ID='" + ReferenceID.Replace("'", "''") + "'");
-                    // Throws if ReferenceID is not among the rows read, because drs would be
-                    // empty.
                     dr = drs[0];
                     start = dr["SortNo"].ToString();
                     break;
                 case 2:
                     query = "select MAX(SortNo) from Zone where OwnerID=@OwnerID";
-                    // With no children, MAX returns DBNull and Convert.ToInt32 gives 0, so the
-                    // first child gets SortNo 1.
-                    m = Convert.ToInt32(TableManager.QueryScalar(query, ReferenceID));
+                    // With no children, MAX returns DBNull, taken as 0, so the first child gets
+                    // SortNo 1.
+                    object max = TableManager.QueryScalar(query, ReferenceID);
+                    m = max is DBNull ? 0 : Convert.ToInt32(max);
                     SortNo = (m + 1).ToString();
                     OwnerID = ReferenceID;
                     break;
@@ -195,31 +194,23 @@ namespace Esnek.DAL
             // * Eleman "Update" edilirse ve eleman henüz veritabanına eklenmemişse
             // propertyleri kaydedemiyor. Bu metot, o hatayı engeleyen yeni bir Insert metodudur.
 
-            try
-            {
-                // The update throws when the row cannot be written; only then is an insert tried.
-                // An update that matches no row does not throw here, so no insert happens in that
-                // case.
-                UpdateObjectProperty(ObjectID, PropertyName, Value, (ObjectTypes)ObjectType);
-            }
-            catch
-            {
-                // Bu noktada bu özelliğin var olup olmadığını kontrol edelim
-                bool isExists = ObjectPropertyExists(ObjectID, PropertyName, (ObjectTypes)ObjectType);
-                if (isExists == false) // Eğer bu özellik yoksa
-                {
-                    // Eğer ContainerID ve OwnerID değeri girilmemişse otomatik olarak hesapla
-                    if (ContainerID == null || OwnerID == null)
-                    {
-                        // Fills ContainerID and OwnerID from the object's own row; throws if that
-                        // row does not exist.
-                        DataRow dr = TableManager.Query("select * from " + ObjectType.ToString() + " where ID=@ID", ObjectID).Rows[0];
-                        ContainerID = dr["ContainerID"].ToString();
-                        OwnerID = dr["OwnerID"].ToString();
-                    }
+            UpdateObjectProperty(ObjectID, PropertyName, Value, (ObjectTypes)ObjectType);
 
-                    InsertObjectProperty(ObjectID, PropertyName, Value, (ObjectTypes)ObjectType, DataType, ContainerID, OwnerID);
+            // Bu noktada bu özelliğin var olup olmadığını kontrol edelim
+            bool isExists = ObjectPropertyExists(ObjectID, PropertyName, (ObjectTypes)ObjectType);
+            if (isExists == false) // Eğer bu özellik yoksa
+            {
+                // Eğer ContainerID ve OwnerID değeri girilmemişse otomatik olarak hesapla
+                if (ContainerID == null || OwnerID == null)
+                {
+                    // Fills ContainerID and OwnerID from the object's own row; throws if that
+                    // row does not exist.
+                    DataRow dr = TableManager.Query("select * from " + ObjectType.ToString() + " where ID=@ID", ObjectID).Rows[0];
+                    ContainerID = dr["ContainerID"].ToString();
+                    OwnerID = dr["OwnerID"].ToString();
                 }
+
+                InsertObjectProperty(ObjectID, PropertyName, Value, (ObjectTypes)ObjectType, DataType, ContainerID, OwnerID);
             }
         }
 
