@@ -56,6 +56,14 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void NewHandler_writes_the_form_of_a_part_with_zones_for_its_zone()
+        {
+            var body = AsEditor("/NewHandler.ashx?mode=part&partType=PartWithZones&zone_id=102&container_id=20&ctx=c&oid=o");
+            Assert.Contains("value=\"ZoneID|20|String|||102\"", body);
+            Assert.Contains("value=\"PartType|20|String|||PartWithZones\"", body);
+        }
+
+        [Fact]
         public void EditHandler_writes_the_form_of_a_stored_zone()
         {
             var body = AsEditor("/EditHandler.ashx?action=edit&objectType=2&ID=20&containerID=c&objectID=20");

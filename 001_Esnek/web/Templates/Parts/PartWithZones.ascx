@@ -1,0 +1,1 @@
+<%@ Control Language="C#" CodeFile="PartWithZones.ascx.cs" Inherits="Esnek.Templates.Parts.PartWithZones" %>
