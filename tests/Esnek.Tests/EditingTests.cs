@@ -41,6 +41,10 @@ namespace Esnek.Tests
         {
             var body = AsEditor("/NewHandler.ashx?mode=zone&zone_container_id=20&location=before&ctx=c&oid=o");
             Assert.Contains("<input type=\"radio\" value=\"1\" name=\"Zone\" checked=\"checked\"></input>", body);
+            // Tab captions and option labels come from App_GlobalResources/Server.resx.
+            Assert.Contains("<caption: for=\"#c_o_0\">Genel</caption:>", body);
+            Assert.Contains("<span class=\"radiobuttons-title\">Alan Konumu :</span><div class=\"radiobutton\"><span>Sonrasına</span>", body);
+            Assert.Contains("<span class=\"radiobuttons-title\">Devralma :</span><div class=\"radiobutton\"><span>Devralma Yok</span>", body);
             Assert.Contains("value=\"ZoneContainerID||String|||20\"", body);
             Assert.Contains("<input type=\"hidden\" id=\"objectType\" value=\"zone\" />", body);
             Assert.Contains("<div style=\"clear:both\"></div></div>", body);
@@ -50,7 +54,7 @@ namespace Esnek.Tests
         public void NewHandler_writes_the_new_part_form_from_its_template()
         {
             var body = AsEditor("/NewHandler.ashx?mode=part&partType=BasicContent&container_id=20&ctx=c&oid=o");
-            Assert.Contains("<input type=\"radio\" value=\"2\" name=\"Part\" checked=\"checked\"></input>", body);
+            Assert.Contains("<span class=\"radiobuttons-title\">Parça Konumu :</span><div class=\"radiobutton\"><span>Alanın İçine</span><input type=\"radio\" value=\"2\" name=\"Part\" checked=\"checked\"></input>", body);
             Assert.Contains("value=\"PartType|20|String|||BasicContent\"", body);
             Assert.Contains("value=\"ContentText|20|String||\"", body);
         }

@@ -24,7 +24,7 @@ namespace Esnek.Tests
         public void Image_picker_shows_the_files_folder_in_a_tab()
         {
             string html = AsAdmin("/ImageUrlPropertyHandler.ashx?update=tabs&controlID=resimler");
-            Assert.StartsWith("<div id=\"resimler\"><otabs>", html);
+            Assert.StartsWith("<div id=\"resimler\"><otabs><label><caption: for=\"#resimler_6\">Dosyalar</caption:></label>", html);
             Assert.Contains("<a class=\"trunk\" href=\"?page=/belgeler\">+ belgeler</a>", html);
             Assert.Contains("<a class=\"fruit\" href=\"?page=/hosgeldiniz.txt\" title=\"/hosgeldiniz.txt\">- hosgeldiniz.txt</a>", html);
             Assert.Contains("<style type=\"text/css\">", html);
