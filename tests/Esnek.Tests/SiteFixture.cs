@@ -107,6 +107,12 @@ namespace Esnek.Tests
         public string Register(HttpClient client, params string[] roles)
         {
             string name = "w" + DateTime.Now.Ticks;
+            RegisterAs(client, name, roles);
+            return name;
+        }
+
+        /// <summary>Registers the named user with the given roles and gives the page Register.aspx answers.</summary>
+        public string RegisterAs(HttpClient client, string name, params string[] roles) =>
             PostBack(client, "/Register.aspx", page =>
             {
                 var inputs = Regex.Matches(page, "type=\"(?:text|password)\" name=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
@@ -118,9 +124,7 @@ namespace Esnek.Tests
                 foreach (string role in roles)
                     values[Regex.Match(page, "name=\"([^\"]+)\" value=\"" + role + "\"").Groups[1].Value] = role;
                 return values;
-            });
-            return name;
-        }
+            }).Content.ReadAsStringAsync().Result;
 
         public HttpResponseMessage SignIn(HttpClient client, string name, string password) =>
             PostBack(client, "/Login.aspx?ReturnUrl=%2fhakkimizda.aspx", page => new Dictionary<string, string>

@@ -65,6 +65,14 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void The_registration_page_tells_of_success_and_of_a_taken_name()
+        {
+            string name = "w" + DateTime.Now.Ticks;
+            Assert.Contains("Kaydınız yapıldı.", site.RegisterAs(client, name));
+            Assert.Contains("<ul><li>Bu kullanıcı adı alınmış.</li></ul>", site.RegisterAs(client, name));
+        }
+
+        [Fact]
         public void Sign_in_accepts_only_the_right_password()
         {
             string name = Register("Users");
