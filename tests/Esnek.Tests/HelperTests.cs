@@ -205,6 +205,16 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void Signing_in_and_updating_a_user_keep_its_stored_dates_and_it_counts_as_online()
+        {
+            var client = site.NewClient();
+            string name = site.Register(client, "Users");
+            site.SignIn(client, name, "Gizli-1");
+            Assert.NotEqual("0", Run($"Membership.UpdateUser(Membership.GetUser(\"{name}\", false)); Response.Write(Membership.GetNumberOfUsersOnline());"));
+            Assert.Equal("1|1", site.Sql($"SELECT LastPasswordChangedDate = CreationDate, LastLoginDate > CreationDate FROM Users WHERE user_name = '{name}'"));
+        }
+
+        [Fact]
         public void The_sites_sqlite_functions_compare_text_the_turkish_way()
         {
             // SQLite's own LIKE folds only ASCII letters; match splits its terms on '|'.

@@ -114,6 +114,9 @@ namespace Esnek.DAL.Membership
                 item.Email = dr["Email"].ToString();
                 item.Password = dr["password"].ToString();
                 item.LastActivityDate = Convert.ToDateTime(dr["LastActivityDate"]);
+                item.LastLoginDate = Convert.ToDateTime(dr["LastLoginDate"]);
+                item.LastPasswordChangedDate = Convert.ToDateTime(dr["LastPasswordChangedDate"]);
+                item.LastLockoutDate = Convert.ToDateTime(dr["LastLockoutDate"]);
                 queryStr = @"SELECT Roles.*, user_name, [password] FROM UsersInRoles LEFT JOIN Roles ON Roles.id=UsersInRoles.roleID LEFT JOIN Users ON Users.id=UsersInRoles.memberID WHERE Users.id=@id";
                 parameters = new List<SQLiteParameter>();
                 parameters.Add(new SQLiteParameter("@id", item.ID));
@@ -145,6 +148,10 @@ namespace Esnek.DAL.Membership
                 item.Name = dr["name"].ToString();
                 item.Email = dr["Email"].ToString();
                 item.Password = dr["password"].ToString();
+                item.LastActivityDate = Convert.ToDateTime(dr["LastActivityDate"]);
+                item.LastLoginDate = Convert.ToDateTime(dr["LastLoginDate"]);
+                item.LastPasswordChangedDate = Convert.ToDateTime(dr["LastPasswordChangedDate"]);
+                item.LastLockoutDate = Convert.ToDateTime(dr["LastLockoutDate"]);
                 queryStr = @"SELECT Roles.*, user_name, [password] FROM UsersInRoles LEFT JOIN Roles ON Roles.id=UsersInRoles.roleID LEFT JOIN Users ON Users.id=UsersInRoles.memberID WHERE Users.id=@_userId";
                 parameters = new List<SQLiteParameter>();
                 parameters.Add(new SQLiteParameter("@_userId", item.ID));
@@ -214,6 +221,9 @@ LastLoginDate, LastActivityDate, CreationDate, [password], Email,Users.lastlocko
                     user.Name = dr["user_name"].ToString();
                     user.Email = dr["Email"].ToString();
                     user.Password = dr["password"].ToString();
+                    user.LastLoginDate = Convert.ToDateTime(dr["LastLoginDate"]);
+                    user.LastActivityDate = Convert.ToDateTime(dr["LastActivityDate"]);
+                    user.LastLockoutDate = Convert.ToDateTime(dr["LastLockoutDate"]);
                     users.Add(user.GetMembershipUser(providerName));
                 }
             }
