@@ -218,7 +218,9 @@ namespace Esnek.Tests
         public void The_sites_sqlite_functions_compare_text_the_turkish_way()
         {
             // SQLite's own LIKE folds only ASCII letters; match splits its terms on '|'.
-            Assert.Equal("1|0|1|1", Run("Response.Write(string.Join(\"|\", Esnek.DAL.ContentDataAccess.GetTabularData(\"SELECT match('ara|bul', '<p>BUL ve Ara</p>'), match('ara|yok', 'ara'), 'ŞEKER' LIKE 'şeker', 'şeker' = 'ŞEKER' COLLATE turkish_insensitive\").Rows[0].ItemArray));"));
+            // I pairs with ı and İ with i, so 'istanbul' is not 'ISTANBUL' (ıstanbul).
+            Assert.Equal("1|0|1|1|1|1|1|1|0", Run("Response.Write(string.Join(\"|\", Esnek.DAL.ContentDataAccess.GetTabularData(\"SELECT match('ara|bul', '<p>BUL ve Ara</p>'), match('ara|yok', 'ara'), 'ŞEKER' LIKE 'şeker', 'şeker' = 'ŞEKER' COLLATE turkish_insensitive, "
+                + "'Istanbul' LIKE 'ıstanbul', 'İzmir' LIKE 'izmir%', 'ılık' = 'ILIK' COLLATE turkish_insensitive, match('izmir|ılık', '<b>İZMİR</b> ILIK'), 'istanbul' LIKE 'ISTANBUL'\").Rows[0].ItemArray));"));
         }
     }
 }

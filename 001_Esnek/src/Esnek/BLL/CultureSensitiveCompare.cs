@@ -14,7 +14,7 @@ namespace Esnek.BLL
             int result;
 
             // Passing true ignores case, and the comparison uses the Turkish culture.
-            result = String.Compare(x, y, true, this._turkish);
+            result = String.Compare(this._turkish.TextInfo.ToLower(x), this._turkish.TextInfo.ToLower(y), true, this._turkish);
 
             return result;
 

@@ -22,8 +22,8 @@ namespace Esnek.BLL
             string lval, rval;
             bool beginPertinent, endPertinent;
 
-            rval = args[0].ToString();
-            lval = args[1].ToString();
+            rval = this.turkish.TextInfo.ToLower(args[0].ToString());
+            lval = this.turkish.TextInfo.ToLower(args[1].ToString());
 
             // With no %, the whole value must equal the pattern, ignoring case under Turkish
             // rules.

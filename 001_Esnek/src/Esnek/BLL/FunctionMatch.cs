@@ -19,7 +19,7 @@ namespace Esnek.BLL
         {
             // Every pipe-delimited value must occur in the text
             bool found = false;
-            string str = CommonMethods.StripHtmlTags(args[1].ToString());
+            string str = this.turkish.TextInfo.ToLower(CommonMethods.StripHtmlTags(args[1].ToString()));
             string[] split={"|"};
 
             // A value with no pipe is searched as a single term. For "a|b", both "a" and "b" must
@@ -29,14 +29,14 @@ namespace Esnek.BLL
                 string[] lst = args[0].ToString().Split(split, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < lst.Length; i++)
                 {
-                    found = this.turkish.CompareInfo.IndexOf(str, lst[i], CompareOptions.IgnoreCase) > -1;
+                    found = this.turkish.CompareInfo.IndexOf(str, this.turkish.TextInfo.ToLower(lst[i]), CompareOptions.IgnoreCase) > -1;
                     // Stops at the first missing term.
                     if (!found)
                         return false;
                 }
             }
             else
-                found = this.turkish.CompareInfo.IndexOf(str, args[0].ToString(), CompareOptions.IgnoreCase) > -1;
+                found = this.turkish.CompareInfo.IndexOf(str, this.turkish.TextInfo.ToLower(args[0].ToString()), CompareOptions.IgnoreCase) > -1;
 
             return found;
         }
