@@ -96,19 +96,19 @@ namespace Esnek.BLL.WebControls
                     string parentPageID = null;
                     // Each language section starts from the top level, with a null parent, and is
                     // filtered by that translation's ID.
-                    CreateTreeBranches(oTreeDiv, viewMode, ref parentPageID, loTranslation.ID);
+                    CreateTreeBranches(oTreeDiv, viewMode, parentPageID, loTranslation.ID);
                 }
             }
             else
-                CreateTreeBranches(this, viewMode, ref this._mRootPage);
+                CreateTreeBranches(this, viewMode, this._mRootPage);
         }
 
-        protected void CreateTreeBranches(System.Web.UI.Control ul, ViewMode ViewMode, ref string parentPageID)
+        protected void CreateTreeBranches(System.Web.UI.Control ul, ViewMode ViewMode, string parentPageID)
         {
-            CreateTreeBranches(ul, ViewMode, ref parentPageID, null);
+            CreateTreeBranches(ul, ViewMode, parentPageID, null);
         }
 
-        protected void CreateTreeBranches(System.Web.UI.Control ul, ViewMode ViewMode, ref string parentPageID, string translationID)
+        protected void CreateTreeBranches(System.Web.UI.Control ul, ViewMode ViewMode, string parentPageID, string translationID)
         {
             // A null table means no menu data, so this level stays empty.
             DataTable MenuItems = _dContentDataAccess.GetTreeViewItems(ViewMode, parentPageID, translationID);
@@ -175,8 +175,8 @@ namespace Esnek.BLL.WebControls
                 oBullet.Attributes["class"] = "bullet";
                 oLi.Controls.Add(oBullet);
 
-                // parentPageID is passed by ref to the nested call below, which overwrites it as
-                // it walks its own rows.
+                // parentPageID is a copy, so the nested call below leaves this row's ID and the
+                // caller's root as they are.
                 parentPageID = rowPages_ChildOf[l]["PageID"].ToString();
 
                 // add new li to root ul
@@ -232,7 +232,7 @@ namespace Esnek.BLL.WebControls
                         HtmlGenericControl oSubUl = new HtmlGenericControl("ul");
                         oLi.Controls.Add(oSubUl);
 
-                        CreateTreeBranches(oSubUl, ViewMode, ref parentPageID);
+                        CreateTreeBranches(oSubUl, ViewMode, parentPageID);
                         bChildrenExpanded = true;
                     }
                 }
