@@ -183,6 +183,15 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void A_tree_built_by_its_constructor_renders_once_when_added_to_a_page()
+        {
+            File.WriteAllText(Path.Combine(directory, "Tree.aspx"), "<%@ Page Language=\"C#\" %><script runat=\"server\">"
+                + "void Page_Load(object s, EventArgs e) { Controls.Add(new Esnek.BLL.WebControls.FilesTreeView(\"belgeler\", null)); }</script>");
+            Assert.Equal("<div><span></span><a class=\"fruit\" href=\"?page=belgeler/ornek.txt\" title=\"belgeler/ornek.txt\">- ornek.txt</a></div>",
+                site.Get("/" + folder + "/Tree.aspx").Body);
+        }
+
+        [Fact]
         public void RenderControl_and_ModifyValue_serve_the_editors()
         {
             Assert.Matches("^<div class=\"box\">\\s*merhaba\\s*</div>\\|42$",

@@ -24,6 +24,8 @@ namespace Esnek.BLL.WebControls
             set { _ObjectType = value; }
         }
 
+        private bool _Built;
+
         public TrashTreeView()
         {
         }
@@ -48,6 +50,10 @@ namespace Esnek.BLL.WebControls
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
+            // A tree already built by a constructor is not built again when it joins a page.
+            if (_Built)
+                return;
+            _Built = true;
 
             ContentDataAccess dal = new ContentDataAccess();
             DataTable dt = dal.GetTrashItems(RootID, ObjectType);

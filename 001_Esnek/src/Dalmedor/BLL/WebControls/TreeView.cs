@@ -22,6 +22,7 @@ namespace Esnek.BLL.WebControls
         private string _mRootPageID;
 
         private bool _bIsRoot;
+        private bool _bBuilt;
 
         public string CurrentPageID
         {
@@ -62,6 +63,10 @@ namespace Esnek.BLL.WebControls
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
+            // A tree already built by a constructor is not built again when it joins a page.
+            if (_bBuilt)
+                return;
+            _bBuilt = true;
 
             ViewMode viewMode;
             UserProfile user = null;

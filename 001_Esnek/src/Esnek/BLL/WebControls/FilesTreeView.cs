@@ -20,6 +20,7 @@ namespace Esnek.BLL.WebControls
         /// </summary>
         private string _currentFileOrFolder;
         private bool isSorted = false;
+        private bool isBuilt = false;
         /// <summary>
         /// Ağacın oluştuğu metoddur
         /// </summary>
@@ -46,6 +47,10 @@ namespace Esnek.BLL.WebControls
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
+            //kurucuda oluşturulan ağaç sayfaya eklenince yeniden oluşturulmaz
+            if (isBuilt)
+                return;
+            isBuilt = true;
             DirectoryInfo rootDirectory = null;
             if (this.FolderName == null)
             {

@@ -23,6 +23,7 @@ namespace Esnek.BLL.WebControls
         private bool _cached = false;
         private string[] _pageTypesFilter = null;
         private string _translationID;
+        private bool _built = false;
 
         public LinksTreeView()
             : base()
@@ -59,6 +60,10 @@ namespace Esnek.BLL.WebControls
             Literal l;
 
             base.OnInit(e);
+            // A tree already built by a constructor is not built again when it joins a page.
+            if (_built)
+                return;
+            _built = true;
 
             ContentDataAccess dac = new ContentDataAccess();
             // The query runs when OnInit is called, so RootID, PageTypes and TranslationID must
