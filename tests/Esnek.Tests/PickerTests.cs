@@ -38,10 +38,17 @@ namespace Esnek.Tests
         }
 
         [Fact]
-        public void Link_picker_opens_the_folder_that_holds_the_current_file()
+        public void Link_picker_opens_the_folder_that_holds_the_current_file_and_no_other()
         {
-            string html = AsAdmin("/LinkHandler.ashx?t=file&tn=belgeler/ornek.txt");
-            Assert.Contains("<a class=\"trunk open\" href=\"?page=/belgeler\">", html);
+            string other = System.IO.Path.Combine(site.Root, "001_Esnek", "web", "Files", "belge");
+            System.IO.Directory.CreateDirectory(other);
+            try
+            {
+                string html = AsAdmin("/LinkHandler.ashx?t=file&tn=belgeler/ornek.txt");
+                Assert.Contains("<a class=\"trunk open\" href=\"?page=/belgeler\">", html);
+                Assert.Contains("<a class=\"trunk\" href=\"?page=/belge\">", html);
+            }
+            finally { System.IO.Directory.Delete(other); }
         }
     }
 }

@@ -88,7 +88,7 @@ namespace Esnek.BLL.WebControls
                 if (this.CurrentFileOrFolder != null)
                 {
                     string subAdress = directory.FullName.Replace(this.Context.Server.MapPath("~/Files/"), "");
-                    if (CurrentFileOrFolder.IndexOf(subAdress) >= 0 && subAdress != CurrentFileOrFolder)
+                    if (CurrentFileOrFolder.TrimStart('/').StartsWith(subAdress + "/") && subAdress != CurrentFileOrFolder)
                         link.Attributes["class"] = link.Attributes["class"] + " open";
                     if (subAdress == CurrentFileOrFolder)
                         link.Attributes["class"] = link.Attributes["class"] + " selected";
