@@ -97,7 +97,7 @@ namespace Esnek.BLL.WebControls
                 // is kept for a user holding only role B.
                 foreach (string code in codes.Split(new char[] { '$' }))
                 {
-                    if (userProfile.Roles.ContainsKey(code))
+                    if (userProfile != null && userProfile.Roles.ContainsKey(code))
                     {
                         hasRole = true;
                         break;
@@ -204,12 +204,10 @@ namespace Esnek.BLL.WebControls
                     l.Text = l.Text + text;
                     a.Controls.Add(l);
                 }
-
-                // Setting InnerText or InnerHtml replaces the anchor's child controls, including
-                // the icon literal above. InnerText HTML-encodes the text, so the title span
-                // markup appears as text.
-                if (dr["X3"] != DBNull.Value)
-                    a.InnerText = text;
+                // The icon literal already holds the title; without an icon the title, with its
+                // span markup, is set as the link's HTML.
+                else if (dr["X3"] != DBNull.Value)
+                    a.InnerHtml = text;
                 else if (dr["viewPage"] == DBNull.Value)
                     a.InnerHtml = text;
 
@@ -307,11 +305,11 @@ namespace Esnek.BLL.WebControls
                         text = "<span class='title'>" + text + "</span>" + subTitle;
                     }
 
-                    // Markup in the title is only rendered for rows without X3.
+                    // The title's span markup is rendered, as at the top level.
                     if (cell["X3"] == DBNull.Value)
                         a.InnerHtml = text;
                     else
-                        a.InnerText = text;
+                        a.InnerHtml = text;
 
                     if (BackgroundElements)
                     {

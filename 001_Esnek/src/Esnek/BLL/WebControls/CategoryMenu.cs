@@ -27,10 +27,9 @@ namespace Esnek.BLL.WebControls
             if (menuItems == null)
                 return;
 
-            // Visibility is decided only from top-level rows. The resulting ID list is then also
-            // used to filter every deeper level, so a child row appears only if its own ID is in
-            // this list.
-            DataRow[] drows = menuItems.Select("ParentId='0'");
+            // Visibility is decided for every row. The resulting ID list is then used to filter
+            // every level, so a row appears only if its own ID is in this list.
+            DataRow[] drows = menuItems.Select();
 
             String ids = String.Empty;
             for (int r = 0; r < drows.Length; r++)
@@ -58,7 +57,7 @@ namespace Esnek.BLL.WebControls
                 }
             }
 
-            // If no top-level entry is visible, nothing is rendered, not even the empty container.
+            // If no entry is visible, nothing is rendered, not even the empty container.
             if (ids.Length <= 0)
                 return;
 

@@ -100,17 +100,16 @@ namespace Esnek.BLL.WebControls
             }
 
             List<DataRow> drCol = new List<DataRow>(drs);
-            // Rank sorts ascending. The null test catches only a missing reference, not DBNull; a
-            // DBNull Rank turns into an empty string that Convert.ToInt32 will not parse.
+            // Rank sorts ascending; a DBNull Rank counts as 0.
             drCol.Sort(new Comparison<DataRow>(delegate(DataRow a, DataRow b)
             {
                 int f = 0;
                 int g = 0;
-                if (a["Rank"] == null)
+                if (a["Rank"] == DBNull.Value)
                     f = 0;
                 else
                     f = Convert.ToInt32(a["Rank"].ToString());
-                if (b["Rank"] == null)
+                if (b["Rank"] == DBNull.Value)
                     g = 0;
                 else
                     g = Convert.ToInt32(b["Rank"].ToString());
@@ -228,11 +227,11 @@ namespace Esnek.BLL.WebControls
             {
                 int f = 0;
                 int g = 0;
-                if (a["Rank"] == null)
+                if (a["Rank"] == DBNull.Value)
                     f = 0;
                 else
                     f = Convert.ToInt32(a["Rank"].ToString());
-                if (b["Rank"] == null)
+                if (b["Rank"] == DBNull.Value)
                     g = 0;
                 else
                     g = Convert.ToInt32(b["Rank"].ToString());
@@ -294,14 +293,13 @@ namespace Esnek.BLL.WebControls
                     if (dr["Note"] != DBNull.Value)
                     {
                         string note = dr["Note"].ToString();
-                        // Unlike the top level, here the text is not encoded. The span markup goes
-                        // through InnerText, so it is HTML-encoded and shows as literal text.
-                        text = "<span class=\"smltxt\">" + text + "</span>" + note;
+                        // As at the top level, the text is encoded and the note is raw markup.
+                        text = "<span class=\"smltxt\">" + HttpUtility.HtmlEncode(text) + "</span>" + note;
                     }
                     if (dr["Note"] == DBNull.Value)
                         imgTagLiink.InnerText = text;
                     else
-                        imgTagLiink.InnerText = text;
+                        imgTagLiink.InnerHtml = text;
 
                     HtmlGenericControl innerSpan = new HtmlGenericControl("span");
                     innerSpan.Attributes["class"] = "bg-left";
@@ -323,12 +321,12 @@ namespace Esnek.BLL.WebControls
                     if (dr["Note"] != DBNull.Value)
                     {
                         string note = dr["Note"].ToString();
-                        text = "<span class=\"smltxt\">" + text + "</span>" + note;
+                        text = "<span class=\"smltxt\">" + HttpUtility.HtmlEncode(text) + "</span>" + note;
                     }
                     if (dr["Note"] == DBNull.Value)
                         imgTagLiink.InnerText = text;
                     else
-                        imgTagLiink.InnerText = text;
+                        imgTagLiink.InnerHtml = text;
 
                     HtmlGenericControl rightSpan = new HtmlGenericControl("span");
                     rightSpan.Attributes["class"] = "bg-right";
