@@ -215,6 +215,24 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void DeletePage_removes_the_published_and_then_the_draft_rows_of_a_page()
+        {
+            site.Sql("INSERT INTO PublishedPages VALUES ('7200', '11', 'Title', 'Deneme', ''); INSERT INTO Pages VALUES ('7200', '11', 'Title', 'Deneme', '_Draft')");
+            string counts = "SELECT (SELECT COUNT(*) FROM PublishedPages WHERE PageID = '7200'), (SELECT COUNT(*) FROM Pages WHERE PageID = '7200')";
+            try
+            {
+                Run("new Esnek.DAL.ContentDataAccess().DeletePage(\"7200\", Esnek.BLL.ViewMode.Published, false, false, false);");
+                Assert.Equal("0|1", site.Sql(counts));
+                Run("new Esnek.DAL.ContentDataAccess().DeletePage(\"7200\", Esnek.BLL.ViewMode.Preview, false, false, false);");
+                Assert.Equal("0|0", site.Sql(counts));
+            }
+            finally
+            {
+                site.Sql("DELETE FROM PublishedPages WHERE PageID = '7200'; DELETE FROM Pages WHERE PageID = '7200'");
+            }
+        }
+
+        [Fact]
         public void The_sites_sqlite_functions_compare_text_the_turkish_way()
         {
             // SQLite's own LIKE folds only ASCII letters; match splits its terms on '|'.

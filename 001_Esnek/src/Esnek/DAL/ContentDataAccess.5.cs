@@ -146,9 +146,10 @@ namespace Esnek.DAL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DeletePage(string ID, ViewMode ViewMode, bool DeleteSubPages, bool SendToTrash, bool IsTrashItem, string SiteID)
         {
-            // Published rows use an empty scope suffix and draft rows use "_Draft". The same value
-            // is used as the table-name argument below.
+            // Published rows use an empty scope suffix and draft rows use "_Draft". They live in
+            // PublishedPages and Pages, the tables SwapPublished copies between.
             string viewScope = ViewMode == ViewMode.Published ? string.Empty : "_Draft";
+            string tableName = ViewMode == ViewMode.Published ? "PublishedPages" : "Pages";
             string scopeFilter = " AND ViewScope = '" + viewScope + "'";
             string escapedID = EscapeSqlValue(ID);
             // The version stamp is 12 digits, two each for year, month, day, hour, minute and
@@ -161,7 +162,7 @@ namespace Esnek.DAL
             {
                 deleteQuery = string.Format("DELETE FROM {0} WHERE (PageID = '{1}' OR PropertyValue LIKE '{1}' OR PropertyValue LIKE '@#{1}-%')" +
                     "AND (EXISTS (SELECT PageID FROM {0} WHERE PageID = '{1}')){2}{3}{4}",
-                    viewScope, escapedID,
+                    tableName, escapedID,
                     (ViewMode != ViewMode.Published && SendToTrash) ? string.Empty : scopeFilter,
                     SendToTrash ? versionStatement : string.Empty,
                     IsTrashItem ? trashCleanup : string.Empty);
@@ -172,7 +173,7 @@ namespace Esnek.DAL
             else
             {
                 deleteQuery = string.Format("DELETE FROM {0} WHERE (PageID = '{1}'){2}{3}{4}",
-                    viewScope, escapedID,
+                    tableName, escapedID,
                     (ViewMode != ViewMode.Published && SendToTrash) ? string.Empty : scopeFilter,
                     SendToTrash ? versionStatement : string.Empty,
                     IsTrashItem ? trashCleanup : string.Empty);
