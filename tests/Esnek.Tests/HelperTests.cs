@@ -215,6 +215,22 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void GetZone_with_descendants_builds_each_child_zone_from_its_own_rows()
+        {
+            // Zone 7100 holds zone 7101.
+            site.Sql("INSERT INTO Zone (ID, ParentID, ParentModule, ObjectID, OwnerID, PropertyName, PropertyValue, DataType, EventDateTime) VALUES "
+                + "(7100, NULL, 'PageModule', 7100, 7100, 'ID', '7100', 'String', '2026-02-01 10:00:00'), (7101, 7100, 'ZoneModule', 7101, 7101, 'ID', '7101', 'String', '2026-02-01 10:00:01')");
+            try
+            {
+                Assert.Equal("7101", Run("Response.Write(new Esnek.DAL.ContentDataAccess().GetZone(\"7100\", true).ChildZones[0].ID);"));
+            }
+            finally
+            {
+                site.Sql("DELETE FROM Zone WHERE ID IN (7100, 7101)");
+            }
+        }
+
+        [Fact]
         public void DeletePage_removes_the_published_and_then_the_draft_rows_of_a_page()
         {
             site.Sql("INSERT INTO PublishedPages VALUES ('7200', '11', 'Title', 'Deneme', ''); INSERT INTO Pages VALUES ('7200', '11', 'Title', 'Deneme', '_Draft')");

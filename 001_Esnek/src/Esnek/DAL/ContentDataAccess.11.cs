@@ -90,16 +90,16 @@ namespace Esnek.DAL
                     Zones = new System.Collections.Generic.List<System.Data.DataRow>(ZonesTable.Select());
                     Zones.Sort(delegate(System.Data.DataRow DataRow1, System.Data.DataRow DataRow2)
                     {
-                        // EventDateTime is compared as text. The order is chronological only if
-                        // the stored text sorts that way.
-                        return DataRow1["EventDateTime"].ToString().CompareTo(DataRow2["EventDateTime"].ToString());
+                        // Descending on ID, the column the recursive calls' BinarySearch looks a
+                        // zone's rows up by.
+                        return System.Convert.ToInt32(DataRow2["ID"]).CompareTo(System.Convert.ToInt32(DataRow1["ID"]));
                     });
 
                     System.Data.DataRow[] rowsLevelNPlusOne = null;
                     System.Collections.Generic.List<System.Data.DataRow> rowsLevelNPlusOneList = new System.Collections.Generic.List<System.Data.DataRow>();
 
-                    // Walks the ascending list backwards, so children are collected latest first.
-                    // The final order at this level is not re-sorted.
+                    // Walks the descending list backwards, so children are collected lowest ID
+                    // first. The final order at this level is not re-sorted.
                     for (int index = Zones.Count - 1; index >= 0; index--)
                     {
                         System.Data.DataRow row = Zones[index];
@@ -295,7 +295,8 @@ namespace Esnek.DAL
             System.Collections.Generic.List<System.Data.DataRow> zonesTableList = new System.Collections.Generic.List<System.Data.DataRow>();
             zonesTableList.AddRange(ZonesTable.Select()); zonesTableList.Sort(delegate(System.Data.DataRow DataRow1, System.Data.DataRow DataRow2)
             {
-                return DataRow1["EventDateTime"].ToString().CompareTo(DataRow2["EventDateTime"].ToString());
+                // Descending on the column BinarySearch looks the zone's rows up by.
+                return Convert.ToInt32(DataRow2[DatabaseFields.ZoneParentId]).CompareTo(Convert.ToInt32(DataRow1[DatabaseFields.ZoneParentId]));
             });
 
 
@@ -304,11 +305,12 @@ namespace Esnek.DAL
             {
                 partsTableList.AddRange(PartsTable.Select());
                 // This stores the rows in table order, which is the query's EventDateTime DESC,
-                // not the ascending order the list gets below.
+                // not the ZoneID order the list gets below.
                 System.Web.HttpContext.Current.Items["SortedZoneParts"] = PartsTable.Select("");
                 partsTableList.Sort(delegate(System.Data.DataRow DataRow1, System.Data.DataRow DataRow2)
                 {
-                    return DataRow1["EventDateTime"].ToString().CompareTo(DataRow2["EventDateTime"].ToString());
+                    // Descending on ZoneID, the column GetParts looks a zone's parts up by.
+                    return Convert.ToInt32(DataRow2["ZoneID"]).CompareTo(Convert.ToInt32(DataRow1["ZoneID"]));
                 });
 
             }
