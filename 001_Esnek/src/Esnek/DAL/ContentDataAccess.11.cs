@@ -352,7 +352,7 @@ namespace Esnek.DAL
             // on this page and container are returned.
             if (Filter != string.Empty)
             {
-                BoundPagesFilter = string.Format("AND ({0}) OR TargetPageID={1}", Filter, ToSqlInteger(ContainerID));
+                BoundPagesFilter = string.Format("AND ({0} OR TargetPageID={1})", Filter, ToSqlInteger(PageID));
             }
 
             
