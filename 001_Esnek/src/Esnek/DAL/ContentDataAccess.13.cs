@@ -17,7 +17,7 @@ namespace Esnek.DAL
             string SPRocString = string.Format("INS_ZONE_DATA '{0}', '{1}', '{2}', {3}, '{4}'", new object[] {
                 SqlQuote(zone.ID), SqlQuote(PageID),
                 (ContainerID == null ? "-1" : SqlQuote(ContainerID)),
-                (ContainerID == null ? "NULL" : ("'" + SqlQuote(ContainerID) + "'")),
+                (ZoneContainerID == null ? "NULL" : ("'" + SqlQuote(ZoneContainerID) + "'")),
                 SqlQuote(SortNo) });
 
             string InfoText = ExecuteSProc(SPRocString);
@@ -48,8 +48,8 @@ namespace Esnek.DAL
             string[] PropertyIDs = Array.ConvertAll<int, string>(ZonePropertyIDs.ToArray(), Convert.ToString);
 
             // The zone's own row and every mapped property row are fetched together. With no
-            // property IDs the list begins with ", @ZoneID".
-            string WhereClause = "id IN (" + string.Join(", ", PropertyIDs) + ", @ZoneID)";
+            // property IDs the list holds @ZoneID alone.
+            string WhereClause = "id IN (" + string.Join(", ", PropertyIDs) + (PropertyIDs.Length > 0 ? ", " : "") + "@ZoneID)";
 
             string strTableName = this.GetTableName((zone.TypeDefinition));
 
@@ -111,9 +111,10 @@ namespace Esnek.DAL
                                 }
                             }
 
-                            // Overwrite inherits when the zone's page is an ancestor of the target
-                            // page; otherwise the copy becomes a new inheritance root.
-                            if (this.IsPageParentOf(zone.PageId, PageID) == true)
+                            // Overwrite inherits when the page of the zone, or of the root
+                            // registered for it above, is an ancestor of the target page;
+                            // otherwise the copy becomes a new inheritance root.
+                            if (this.IsPageParentOf(sourcezone.PageId, PageID) == true)
                             {
 
                                 TargetSource = DataSource;
