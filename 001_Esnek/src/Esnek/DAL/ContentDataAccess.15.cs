@@ -55,7 +55,7 @@ namespace Esnek.DAL
                         // the first id above the existing ones.
                         category = maxCategoryId - minImportedCategoryId + 1;
 
-                        tempDt = CloneImportedZone(tempDt, category, "CategoryID", 0, PageID, ContainerID);
+                        tempDt = CloneImportedZone(tempDt, category, ContainerID, 0, PageID, ContainerID);
 
                         // Accepting changes marks the cloned rows unchanged before they are edited
                         // and inserted.

@@ -69,13 +69,13 @@ namespace Esnek.DAL
                     }
 
                     SQLiteCommand Command = conn.CreateCommand();
-                    Command.CommandText = "SELECT COUNT(*) FROM " + tableName + ";";
+                    Command.CommandText = "SELECT IFNULL(MAX(PageID), 0) FROM " + tableName + ";";
                     string LodgementID1 = Command.ExecuteScalar().ToString();
                     // The builder derives the INSERT command from query1's single-table SELECT, so
                     // query1 must stay a plain select on tableName.
                     SQLiteCommandBuilder commandBuilder = new SQLiteCommandBuilder(dataAdapter);
-                    // Every id is shifted by the table's current row count. For example, PageID 12
-                    // with 40 rows becomes 52, and LodgementID and OwnerID move by the same 40.
+                    // Every id is shifted by the table's highest PageID. For example, PageID 12 with a
+                    // highest PageID of 40 becomes 52, and LodgementID and OwnerID move by the same 40.
                     dataTable = ClonePage(dataTable, page.PageID, Convert.ToInt32(LodgementID1), OwnerID, SortNo, PageTitle, PageUrl);
                     dataAdapter.Update(dataTable);
                     CleanRow(dataTable);
