@@ -49,7 +49,8 @@ public static partial class CommonMethods
         }
 
         // Add throws on a duplicate key, but the GUID part makes a repeat practically impossible.
-        captchaKeys.Add(newKey, key);
+        lock (captchaKeys)
+            captchaKeys.Add(newKey, key);
 
         return newKey;
     }
@@ -61,33 +62,36 @@ public static partial class CommonMethods
     /// <returns></returns>
     public static string GetCaptchaValue(string key)
     {
-        List<string> deleteKeys = new List<string>();
-        foreach (string item in captchaKeys.Keys)
+        lock (captchaKeys)
         {
-            string[] data = item.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
-            string itemDateTimeStamp = data[1];
-            if (DateTime.Now.Ticks - long.Parse(itemDateTimeStamp) > TimeSpan.FromDays(1).Ticks)
+            List<string> deleteKeys = new List<string>();
+            foreach (string item in captchaKeys.Keys)
             {
-                // Eskimiş demektir..
-                deleteKeys.Add(item);
+                string[] data = item.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+                string itemDateTimeStamp = data[1];
+                if (DateTime.Now.Ticks - long.Parse(itemDateTimeStamp) > TimeSpan.FromDays(1).Ticks)
+                {
+                    // Eskimiş demektir..
+                    deleteKeys.Add(item);
+                }
             }
-        }
 
 
-        // Eskileri silelim..
-        for (int i = 0; i < deleteKeys.Count; i++)
-        {
-            captchaKeys.Remove(deleteKeys[i]);
-        }
+            // Eskileri silelim..
+            for (int i = 0; i < deleteKeys.Count; i++)
+            {
+                captchaKeys.Remove(deleteKeys[i]);
+            }
 
-        // A null key makes ContainsKey throw.
-        if (!captchaKeys.ContainsKey(key))
-        {
-            return null;
-        }
-        else
-        {
-            return captchaKeys[key];
+            // A null key makes ContainsKey throw.
+            if (!captchaKeys.ContainsKey(key))
+            {
+                return null;
+            }
+            else
+            {
+                return captchaKeys[key];
+            }
         }
     }
 
@@ -103,7 +107,8 @@ public static partial class CommonMethods
 
 
         // try to store a key
-        TicketKeys.Add(key, value);
+        lock (TicketKeys)
+            TicketKeys.Add(key, value);
 
         return key;
     }
@@ -113,38 +118,42 @@ public static partial class CommonMethods
     /// </summary>
     public static string GetTicketValue(string key)
     {
-        List<string> deleteKeys = new List<string>();
-        foreach (string item in TicketKeys.Keys)
+        lock (TicketKeys)
         {
-            string[] data = item.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
-            string itemDateTimeStamp = data[1];
-            if (DateTime.Now.Ticks - long.Parse(itemDateTimeStamp) > TimeSpan.FromDays(1).Ticks)
+            List<string> deleteKeys = new List<string>();
+            foreach (string item in TicketKeys.Keys)
             {
-                // Eskimiş demektir..
-                deleteKeys.Add(item);
+                string[] data = item.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+                string itemDateTimeStamp = data[1];
+                if (DateTime.Now.Ticks - long.Parse(itemDateTimeStamp) > TimeSpan.FromDays(1).Ticks)
+                {
+                    // Eskimiş demektir..
+                    deleteKeys.Add(item);
+                }
             }
-        }
 
-        // Eskileri silelim..
-        for (int i = 0; i < deleteKeys.Count; i++)
-        {
-            TicketKeys.Remove(deleteKeys[i]);
-        }
+            // Eskileri silelim..
+            for (int i = 0; i < deleteKeys.Count; i++)
+            {
+                TicketKeys.Remove(deleteKeys[i]);
+            }
 
-        if (!TicketKeys.ContainsKey(key))
-        {
-            return null;
-        }
-        else
-        {
-            return TicketKeys[key];
+            if (!TicketKeys.ContainsKey(key))
+            {
+                return null;
+            }
+            else
+            {
+                return TicketKeys[key];
+            }
         }
     }
 
     public static void DeleteTicket(string key)
     {
-        if (TicketKeys.ContainsKey(key))
-            TicketKeys.Remove(key);
+        lock (TicketKeys)
+            if (TicketKeys.ContainsKey(key))
+                TicketKeys.Remove(key);
     }
 
     /// <summary>

@@ -4,8 +4,8 @@ using System.Data;
 using System.Runtime.CompilerServices;
 
 /// <summary>
-/// Process-wide caches shared by every request. The dictionaries have no locking, and entries are
-/// never removed in the code shown.
+/// Process-wide caches shared by every request. Each dictionary is read and written under a lock
+/// on itself, and entries are never removed in the code shown.
 /// </summary>
 public static class SiteGlobals
 {
@@ -38,13 +38,16 @@ public static class SiteGlobals
 
         // A missing key gives null, not an exception. Callers have to treat null as a cache miss
         // and load the data themselves.
-        if (ZoneCache.ContainsKey(ZoneID) == false)
+        lock (ZoneCache)
         {
-            zone = null;
-        }
-        else
-        {
-            zone = ZoneCache[ZoneID].Zone;
+            if (ZoneCache.ContainsKey(ZoneID) == false)
+            {
+                zone = null;
+            }
+            else
+            {
+                zone = ZoneCache[ZoneID].Zone;
+            }
         }
 
         return zone;
@@ -61,9 +64,10 @@ public static class SiteGlobals
         newZoneCache.LastAccess = DateTime.Now.Ticks;
         newZoneCache.Zone = zone;
 
-        // Dictionary.Add throws ArgumentException when the key is already there. Callers must
-        // check Get first, and two requests adding the same zone at once can collide.
-        ZoneCache.Add(ZoneID, newZoneCache);
+        // Two requests that both missed the same zone both add it; the later entry replaces the
+        // earlier one.
+        lock (ZoneCache)
+            ZoneCache[ZoneID] = newZoneCache;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -71,13 +75,16 @@ public static class SiteGlobals
     {
         DataRow[] ChildZones = null;
 
-        if (ChildZonesCache.ContainsKey(ZoneID) == false)
+        lock (ChildZonesCache)
         {
-            ChildZones = null;
-        }
-        else
-        {
-            ChildZones = ChildZonesCache[ZoneID].ChildZones;
+            if (ChildZonesCache.ContainsKey(ZoneID) == false)
+            {
+                ChildZones = null;
+            }
+            else
+            {
+                ChildZones = ChildZonesCache[ZoneID].ChildZones;
+            }
         }
 
         return ChildZones;
@@ -93,8 +100,9 @@ public static class SiteGlobals
         NewChildZonesCache.LastAccess = DateTime.Now.Ticks;
         NewChildZonesCache.ChildZones = childZones;
 
-        // This also throws on a duplicate ZoneID, as AddToZoneCache does.
-        ChildZonesCache.Add(ZoneID, NewChildZonesCache);
+        // A second add of the same ZoneID replaces the entry, as in AddToZoneCache.
+        lock (ChildZonesCache)
+            ChildZonesCache[ZoneID] = NewChildZonesCache;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -107,9 +115,10 @@ public static class SiteGlobals
         NewBoundIDCache.LastAccess = DateTime.Now.Ticks;
         NewBoundIDCache.BoundIDs = boundIDs;
 
-        // This also throws on a duplicate pageID. The entry stores the bound IDs as one string, so
-        // the value is kept exactly as passed.
-        BoundIDCache.Add(pageID, NewBoundIDCache);
+        // A second add of the same pageID replaces the entry. The entry stores the bound IDs as
+        // one string, so the value is kept exactly as passed.
+        lock (BoundIDCache)
+            BoundIDCache[pageID] = NewBoundIDCache;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -117,13 +126,16 @@ public static class SiteGlobals
     {
         string boundIDs = null;
 
-        if (BoundIDCache.ContainsKey(PageID) == false)
+        lock (BoundIDCache)
         {
-            boundIDs = null;
-        }
-        else
-        {
-            boundIDs = BoundIDCache[PageID].BoundIDs;
+            if (BoundIDCache.ContainsKey(PageID) == false)
+            {
+                boundIDs = null;
+            }
+            else
+            {
+                boundIDs = BoundIDCache[PageID].BoundIDs;
+            }
         }
 
         return boundIDs;

@@ -1,4 +1,7 @@
 using System;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -33,6 +36,50 @@ namespace Esnek.Tests
             Assert.Equal("user-42", CommonMethods.GetTicketValue(ticket));
             CommonMethods.DeleteTicket(ticket);
             Assert.Null(CommonMethods.GetTicketValue(ticket));
+        }
+
+        /// <summary>Runs the body on four threads at once, as concurrent requests do, and gives the first error.</summary>
+        static void AtOnce(Action<int> body)
+        {
+            var start = new ManualResetEventSlim();
+            var tasks = Enumerable.Range(0, 4).Select(t => Task.Factory.StartNew(() => { start.Wait(); body(t); }, TaskCreationOptions.LongRunning)).ToArray();
+            start.Set();
+            Task.WaitAll(tasks);
+        }
+
+        [Fact]
+        public void Captcha_keys_and_tickets_serve_concurrent_requests()
+        {
+            AtOnce(t =>
+            {
+                for (int i = 0; i < 300; i++)
+                {
+                    Assert.NotNull(CommonMethods.GetCaptchaValue(CommonMethods.GenerateCaptchaKey()));
+                    string ticket = CommonMethods.GenerateTicket("user-" + i);
+                    Assert.Equal("user-" + i, CommonMethods.GetTicketValue(ticket));
+                    CommonMethods.DeleteTicket(ticket);
+                }
+            });
+        }
+
+        [Fact]
+        public void The_zone_caches_take_what_concurrent_requests_fill()
+        {
+            // Each request that finds a zone or page missing loads it and adds it.
+            AtOnce(t =>
+            {
+                for (int i = 0; i < 20000; i++)
+                {
+                    string id = "c" + i;
+                    if (SiteGlobals.GetZoneFromCache(id) == null)
+                        SiteGlobals.AddToZoneCache(id, new DataRow[0]);
+                    if (SiteGlobals.GetChildZonesFromCache(id) == null)
+                        SiteGlobals.AddToChildZonesCache(id, new DataRow[0]);
+                    if (SiteGlobals.GetBoundIDsFromCache(id) == null)
+                        SiteGlobals.AddToBoundIDsCache(id, "1," + i);
+                    Assert.Equal("1," + i, SiteGlobals.GetBoundIDsFromCache(id));
+                }
+            });
         }
 
         [Fact]

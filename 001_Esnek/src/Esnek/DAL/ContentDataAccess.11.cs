@@ -23,10 +23,11 @@ namespace Esnek.DAL
         {
             // In published view, a zone already converted is served from the cache through
             // CloneZone, not as the cached instance itself, and no query is run.
-            if ((viewMode == ViewMode.Published && SiteGlobals.ConvertedZones.ContainsKey(ZoneID)))
-            {
-                return CommonMethods.CloneZone(SiteGlobals.ConvertedZones[ZoneID]);
-            }
+            lock (SiteGlobals.ConvertedZones)
+                if ((viewMode == ViewMode.Published && SiteGlobals.ConvertedZones.ContainsKey(ZoneID)))
+                {
+                    return CommonMethods.CloneZone(SiteGlobals.ConvertedZones[ZoneID]);
+                }
 
 
             // Child calls and later calls in the same request share the row list kept in the
@@ -151,10 +152,11 @@ namespace Esnek.DAL
                 }
                 // Only zones loaded from the database are cached here. The first zone cached under
                 // an ID stays; later loads never replace it.
-                if (IsConvertedZone && !SiteGlobals.ConvertedZones.ContainsKey(ZoneID))
-                {
-                    SiteGlobals.ConvertedZones[ZoneID] = zoneN;
-                }
+                lock (SiteGlobals.ConvertedZones)
+                    if (IsConvertedZone && !SiteGlobals.ConvertedZones.ContainsKey(ZoneID))
+                    {
+                        SiteGlobals.ConvertedZones[ZoneID] = zoneN;
+                    }
                 return zoneN;
             }
 

@@ -400,25 +400,36 @@ namespace Esnek.DAL
         internal static System.Boolean IsCacheEnabled() =>
             SiteGlobals.CacheEnabled;
         /// <summary>
-        /// The cache dictionary is not synchronised, so clearing it while another request reads it
-        /// can corrupt lookups or throw.
+        /// The caches are cleared under the lock SiteGlobals reads and fills them under.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void ClearZoneCache(System.Object cache) =>
-            ((System.Collections.Generic.Dictionary<System.String, ZoneCache>)cache).Clear();
+        internal static void ClearZoneCache(System.Object cache)
+        {
+            lock (cache)
+                ((System.Collections.Generic.Dictionary<System.String, ZoneCache>)cache).Clear();
+        }
         [System.Runtime.CompilerServices.MethodImpl(
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void ClearChildZonesCache(System.Object cache) =>
-            ((System.Collections.Generic.Dictionary<System.String, ChildZonesCache>)cache).Clear();
+        internal static void ClearChildZonesCache(System.Object cache)
+        {
+            lock (cache)
+                ((System.Collections.Generic.Dictionary<System.String, ChildZonesCache>)cache).Clear();
+        }
         [System.Runtime.CompilerServices.MethodImpl(
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void ClearBoundIDCache(System.Object cache) =>
-            ((System.Collections.Generic.Dictionary<System.String, BoundIDCache>)cache).Clear();
+        internal static void ClearBoundIDCache(System.Object cache)
+        {
+            lock (cache)
+                ((System.Collections.Generic.Dictionary<System.String, BoundIDCache>)cache).Clear();
+        }
         [System.Runtime.CompilerServices.MethodImpl(
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void ClearZoneDictionary(System.Object zones) =>
-            ((System.Collections.Generic.Dictionary<System.String, global::Esnek.BLL.Zone>)zones).Clear();
+        internal static void ClearZoneDictionary(System.Object zones)
+        {
+            lock (zones)
+                ((System.Collections.Generic.Dictionary<System.String, global::Esnek.BLL.Zone>)zones).Clear();
+        }
         [System.Runtime.CompilerServices.MethodImpl(
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static System.Object GetUriLeftPart(System.Object uri,
