@@ -230,6 +230,20 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void A_zone_on_a_page_inits_once_keeps_its_position_and_places_text_after_other_parts()
+        {
+            // A zone of two parts; a zone's stored width; then a zone of the drag template, whose text part follows an ordinary part.
+            File.WriteAllText(Path.Combine(directory, "z.aspx"), "<%@ Page Language=\"C#\" Inherits=\"Esnek.BLL.Page\" %><%@ Import Namespace=\"System.Collections.Generic\" %><% "
+                + "int inits = 0; var zone = new Esnek.BLL.Zone { Parts = new List<Esnek.BLL.Part> { new Esnek.BLL.Part(), new Esnek.BLL.Part() } }; zone.Init += (s, e) => inits++; Controls.Add(zone); "
+                + "var sized = new Esnek.BLL.Zone(); sized.Width = new Esnek.BLL.CssStyle(\"width:100px\"); sized.LoadZoneData(true); "
+                + "TemplateName = \"DrageZoneControl\"; var drag = new Esnek.BLL.Zone { FormatText = \"<%metin\", Parts = new List<Esnek.BLL.Part> { new Esnek.BLL.Part(), "
+                + "new Esnek.BLL.BasicContent { PartType = \"BasicContent\", ContentText = \"<b>Ali'nin yazısı</b>\" } } }; Controls.Add(drag); "
+                + "Response.Write(inits + \"|\" + sized.Container.Attributes[\"style\"] + \"|\" + drag.Container.Controls.Count + \"|\" + ((LiteralControl)drag.Container.Controls[1]).Text); %>");
+            var response = site.Get("/" + folder + "/z.aspx");
+            Assert.Equal("1|position:relative;width:100px;|2|Ali'nin yazısı", response.Body);
+        }
+
+        [Fact]
         public void RenderControl_and_ModifyValue_serve_the_editors()
         {
             Assert.Matches("^<div class=\"box\">\\s*merhaba\\s*</div>\\|42$",

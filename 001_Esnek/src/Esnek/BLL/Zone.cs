@@ -212,10 +212,8 @@ namespace Esnek.BLL
                 }
                 if (totalstyle.Trim() != string.Empty)
                 {
-                    // Attributes.Add overwrites the "style" value, so this replaces the
-                    // "position:relative;" written above rather than joining it whenever any
-                    // CssStyle has a value.
-                    Container.Attributes.Add("style", totalstyle);
+                    // Joined after the "position:relative;" written above.
+                    Container.Attributes["style"] = Container.Attributes["style"] + totalstyle;
                 }
             }
 

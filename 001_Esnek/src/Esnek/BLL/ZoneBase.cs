@@ -100,7 +100,6 @@ namespace Esnek.BLL
             {
                 foreach (Part item in Parts)
                 {
-                    base.OnInit(e);
                     if (Page != null && (Page as Page).TemplateName == "DrageZoneControl" && item.PartType == "BasicContent" &&
                         (this as Zone).FormatText != null)
                     {
@@ -142,9 +141,8 @@ namespace Esnek.BLL
                                     HttpUtility.HtmlDecode(htmlDoc.DocumentNode.FirstChild.Attributes["z" + "ConnectorID"].Value), contentText);
                             }
                         }
-                        // The markup is appended as raw HTML to the container instead of being
-                        // added as a control.
-                        Container.InnerHtml += openTag;
+                        // The markup is added as a literal after the parts already in the container.
+                        Container.Controls.Add(new LiteralControl(openTag));
                     }
                     else
                         Container.Controls.Add(item);
