@@ -33,6 +33,14 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void User_save_takes_guest_values_without_brackets_and_with_several_plain_items()
+        {
+            // The guest object's value names its type and id; plain items go to its Value.
+            Assert.Equal("", Post("/hakkimizda.aspx", null, "objectType", "User", "action", "UserSave", "gues_x-g", "Type=System.Object,ActualID=-1"));
+            Assert.Equal("", Post("/hakkimizda.aspx", null, "objectType", "User", "action", "UserSave", "gues_x-g", "Type=System.Object,ActualID=-1,Ali,Veli"));
+        }
+
+        [Fact]
         public void Version_save_keeps_one_version_and_restore_brings_the_others_back()
         {
             Post("/hakkimizda.aspx", null, "objectType", "Version", "action", "VersionSave", "CollectionKey", "le-1", "ObjectId", "le-2");

@@ -79,7 +79,7 @@ namespace Esnek.Web
                             {
                                 // A value such as "[Name]:x" loses its brackets only in the text
                                 // before the first colon, giving "Name:x".
-                                if (!value.StartsWith("["))
+                                if (value.StartsWith("[") && value.Contains(":"))
                                 {
                                     string property = value.Substring(0, value.IndexOf(":")); // [DataField] : value , value
                                     if (property != string.Empty)
@@ -99,13 +99,12 @@ namespace Esnek.Web
                                     string[] keypair = data.Split('=');
                                     if (keypair.Length == 2)
                                     {
-                                        // Dictionary.Add throws on a duplicate key, so a repeated
-                                        // name within one value fails.
-                                        lastDataProperty.Add(keypair[0], keypair[1].Replace("[", "").Replace("]", ""));
+                                        // A repeated name within one value keeps its last entry.
+                                        lastDataProperty[keypair[0]] = keypair[1].Replace("[", "").Replace("]", "");
                                     }
                                     else if (keypair.Length == 1)
                                     {
-                                        lastDataProperty.Add("Value", keypair[0].Trim().Replace("[", "").Replace("]", ""));
+                                        lastDataProperty["Value"] = keypair[0].Trim().Replace("[", "").Replace("]", "");
                                     }
                                 }
                             }

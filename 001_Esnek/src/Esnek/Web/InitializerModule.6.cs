@@ -99,7 +99,7 @@ namespace Esnek.Web
                             {
                                 // Examine whether a ConstraintMessage has been specified so that we can display it in case of a violation 
                                 PropertyInfo _ConstraintPropertyMessage = DatabaseMappedPropertyAttribute.GetType().GetProperty("ConstraintMessage");
-                                if (_ConstraintPropertyMessage != null)
+                                if (_ConstraintPropertyMessage != null && _ConstraintPropertyMessage.GetValue(DatabaseMappedPropertyAttribute, null) != null)
                                 {
                                     object ConstraintPropertyMessage = _ConstraintPropertyMessage.GetValue(DatabaseMappedPropertyAttribute, null);
                                     error = ConstraintPropertyMessage.ToString() + ".";
