@@ -1,4 +1,7 @@
 using System;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -33,6 +36,50 @@ namespace Esnek.Tests
             Assert.Equal("user-42", CommonMethods.GetTicketValue(ticket));
             CommonMethods.DeleteTicket(ticket);
             Assert.Null(CommonMethods.GetTicketValue(ticket));
+        }
+
+        /// <summary>Runs the body on four threads at once, as concurrent requests do, and gives the first error.</summary>
+        static void AtOnce(Action<int> body)
+        {
+            var start = new ManualResetEventSlim();
+            var tasks = Enumerable.Range(0, 4).Select(t => Task.Factory.StartNew(() => { start.Wait(); body(t); }, TaskCreationOptions.LongRunning)).ToArray();
+            start.Set();
+            Task.WaitAll(tasks);
+        }
+
+        [Fact]
+        public void Captcha_keys_and_tickets_serve_concurrent_requests()
+        {
+            AtOnce(t =>
+            {
+                for (int i = 0; i < 300; i++)
+                {
+                    Assert.NotNull(CommonMethods.GetCaptchaValue(CommonMethods.GenerateCaptchaKey()));
+                    string ticket = CommonMethods.GenerateTicket("user-" + i);
+                    Assert.Equal("user-" + i, CommonMethods.GetTicketValue(ticket));
+                    CommonMethods.DeleteTicket(ticket);
+                }
+            });
+        }
+
+        [Fact]
+        public void The_zone_caches_take_what_concurrent_requests_fill()
+        {
+            // Each request that finds a zone or page missing loads it and adds it.
+            AtOnce(t =>
+            {
+                for (int i = 0; i < 20000; i++)
+                {
+                    string id = "c" + i;
+                    if (SiteGlobals.GetZoneFromCache(id) == null)
+                        SiteGlobals.AddToZoneCache(id, new DataRow[0]);
+                    if (SiteGlobals.GetChildZonesFromCache(id) == null)
+                        SiteGlobals.AddToChildZonesCache(id, new DataRow[0]);
+                    if (SiteGlobals.GetBoundIDsFromCache(id) == null)
+                        SiteGlobals.AddToBoundIDsCache(id, "1," + i);
+                    Assert.Equal("1," + i, SiteGlobals.GetBoundIDsFromCache(id));
+                }
+            });
         }
 
         [Fact]
@@ -189,6 +236,20 @@ namespace Esnek.Tests
                 + "void Page_Load(object s, EventArgs e) { Controls.Add(new Esnek.BLL.WebControls.FilesTreeView(\"belgeler\", null)); }</script>");
             Assert.Equal("<div><span></span><a class=\"fruit\" href=\"?page=belgeler/ornek.txt\" title=\"belgeler/ornek.txt\">- ornek.txt</a></div>",
                 site.Get("/" + folder + "/Tree.aspx").Body);
+        }
+
+        [Fact]
+        public void A_zone_on_a_page_inits_once_keeps_its_position_and_places_text_after_other_parts()
+        {
+            // A zone of two parts; a zone's stored width; then a zone of the drag template, whose text part follows an ordinary part.
+            File.WriteAllText(Path.Combine(directory, "z.aspx"), "<%@ Page Language=\"C#\" Inherits=\"Esnek.BLL.Page\" %><%@ Import Namespace=\"System.Collections.Generic\" %><% "
+                + "int inits = 0; var zone = new Esnek.BLL.Zone { Parts = new List<Esnek.BLL.Part> { new Esnek.BLL.Part(), new Esnek.BLL.Part() } }; zone.Init += (s, e) => inits++; Controls.Add(zone); "
+                + "var sized = new Esnek.BLL.Zone(); sized.Width = new Esnek.BLL.CssStyle(\"width:100px\"); sized.LoadZoneData(true); "
+                + "TemplateName = \"DrageZoneControl\"; var drag = new Esnek.BLL.Zone { FormatText = \"<%metin\", Parts = new List<Esnek.BLL.Part> { new Esnek.BLL.Part(), "
+                + "new Esnek.BLL.BasicContent { PartType = \"BasicContent\", ContentText = \"<b>Ali'nin yazısı</b>\" } } }; Controls.Add(drag); "
+                + "Response.Write(inits + \"|\" + sized.Container.Attributes[\"style\"] + \"|\" + drag.Container.Controls.Count + \"|\" + ((LiteralControl)drag.Container.Controls[1]).Text); %>");
+            var response = site.Get("/" + folder + "/z.aspx");
+            Assert.Equal("1|position:relative;width:100px;|2|Ali'nin yazısı", response.Body);
         }
 
         [Fact]
