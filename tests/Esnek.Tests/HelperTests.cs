@@ -23,6 +23,13 @@ namespace Esnek.Tests
             var item = new { Active = true, Date = new DateTime(2020, 5, 1) };
             Assert.Equal("Evet", CommonMethods.EvalWithFormat(item, "Active", "{0:evet}", new BoolFormatProvider()));
             Assert.Equal("2020", CommonMethods.EvalWithFormat(item, "Date", "{0:yyyy}", new BoolFormatProvider()));
+            Assert.Equal("", CommonMethods.EvalWithFormat(new { Note = (string)null }, "Note", "{0}", new BoolFormatProvider()));
+        }
+
+        [Fact]
+        public void A_stored_style_refuses_conversion_to_a_type_its_text_cannot_become()
+        {
+            Assert.Throws<InvalidCastException>(() => Convert.ChangeType(new CssStyle("width:12px;"), typeof(Guid)));
         }
 
         [Fact]
@@ -196,6 +203,32 @@ namespace Esnek.Tests
             Assert.Equal("ara|5|7|/haber.aspx?id=5&q=bul&page=2#liste|" + site.BaseAddress + folder + "/p.aspx?id=5&q=ara",
                 Run("Response.Write(string.Join(\"|\", CommonMethods.QueryString(\"q\"), CommonMethods.QueryStringInt(\"id\"), CommonMethods.QueryStringInt(\"page\", 7), "
                     + "CommonMethods.ModifyQueryString(\"/haber.aspx?id=5&q=ara\", \"q=bul&page=2\", \"liste\"), CommonMethods.GetThisPageURL(true)));", query: "?id=5&q=ara"));
+        }
+
+        [Fact]
+        public void Css_style_editor_shows_the_stored_number_and_posts_the_stored_style_back_unchanged()
+        {
+            string html = Run("var e = new Esnek.BLL.CssStylePropertyAttribute { CssStyleName = \"width\", ScriptBag = new System.Collections.Generic.List<string>() }; "
+                + "Response.Write(CommonMethods.RenderControl(e.CreateControl(null, new Esnek.BLL.CssStyle(\"width:12px;\"), \"prop_7\")));");
+            Assert.Contains("value=\"12\" name=\"txtprop_7\"", html);
+            Assert.Contains("id=\"prop_7\" name=\"prop_7\" value=\"width:12px;\"", html);
+        }
+
+        [Fact]
+        public void Page_path_editor_encodes_the_folder_and_writes_a_valid_call()
+        {
+            string html = Run("var e = new Esnek.BLL.PagePathAttribute { ScriptBag = new System.Collections.Generic.List<string>() }; "
+                + "Response.Write(CommonMethods.RenderControl(e.CreateControl(null, \"~/ali'nin-sayfasi/haber.aspx\", \"Path\")) + e.ScriptBag[1]);");
+            Assert.Contains("~/ali&#39;nin-sayfasi/&nbsp;", html);
+            Assert.Contains("getPageEditButton('DESC','',", html);
+            Assert.Contains("\"~/ali\\u0027nin-sayfasi/\"", html);
+        }
+
+        [Fact]
+        public void HtmlForm_writes_the_requested_address_attribute_encoded()
+        {
+            File.WriteAllText(Path.Combine(directory, "f.aspx"), "<%@ Page Language=\"C#\" %><%@ Register TagPrefix=\"e\" Namespace=\"Esnek.Web.UI\" Assembly=\"Esnek\" %><e:HtmlForm runat=\"server\" ID=\"main\" />");
+            Assert.Contains("\"/" + folder + "/f.aspx?x=1&amp;y=2\"", site.Client.GetStringAsync("/" + folder + "/f.aspx?x=1&y=2").Result);
         }
 
         [Fact]

@@ -72,9 +72,9 @@ namespace Esnek.BLL
 
 		object IConvertible.ToType(Type type, IFormatProvider provider)
 		{
-			// This passes the object itself, not GetValue(), so the conversion is routed back
-			// through this class's own IConvertible members.
-			return Convert.ChangeType(this, type, provider);
+			// Converts the stored value, as the members above do; a type it cannot become throws
+			// InvalidCastException.
+			return Convert.ChangeType(GetValue(), type, provider);
 		}
 
 		ushort IConvertible.ToUInt16(IFormatProvider provider)

@@ -18,8 +18,8 @@ namespace Esnek.BLL {
             if(boolFormat!="evet") {
                 if (arg is IFormattable)                
                     return ((IFormattable)arg).ToString(format, formatProvider);
-                // A null arg that is not IFormattable throws here.
-                value = arg.ToString();
+                // A null arg gives empty text.
+                value = Convert.ToString(arg);
                 return value;
             }
 

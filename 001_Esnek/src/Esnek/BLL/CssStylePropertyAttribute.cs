@@ -19,14 +19,16 @@ namespace Esnek.BLL
         public override Control CreateControl(object PropertyOwner, object value, string name)
         {
             #region specialHandling-Css Properties
+            object style = value;
             if (value != null)
             {
-                // Stored values look like "name:value"; splitting at most once keeps any later
-                // colons, so "width:12" shows "12" in the text box.
+                // Stored values look like "name:Npx;"; splitting at most once keeps any later
+                // colons, and the unit and semicolon the script adds back are dropped, so
+                // "width:12px;" shows "12" in the text box.
                 string[] values = value.ToString().Split(new char[] { ':' }, 2);
                 if (values.Length > 1)
                 {
-                    value = values[1];
+                    value = values[1].TrimEnd(';').Replace("px", "");
                 }
             }
             #endregion
@@ -40,8 +42,9 @@ namespace Esnek.BLL
             Control tb = CommonMethods.FindControlRecursive(control, name);
 
             // The hidden field takes the property name and the text box is renamed, so the posted
-            // value is the rebuilt "name:Npx;" string.
+            // value is the rebuilt "name:Npx;" string, or the stored style while the box is unchanged.
             hide.ID = name;
+            hide.Value = Convert.ToString(style);
             tb.ID = "txt" + name;
 
             string cssName = CssStyleName;

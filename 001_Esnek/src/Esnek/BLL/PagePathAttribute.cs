@@ -39,7 +39,7 @@ namespace Esnek.BLL
             string PagePath = url.Substring(0, url.LastIndexOf('/') + 1);
 
             Literal ltr = new Literal();
-            ltr.Text = PagePath + "&nbsp;";
+            ltr.Text = HttpUtility.HtmlEncode(PagePath) + "&nbsp;";
             // Inserting at the text box's index places the folder text directly before the box.
             ctrl.Controls.AddAt(ctrl.Controls.IndexOf(tb), ltr);
 
@@ -66,9 +66,8 @@ namespace Esnek.BLL
             StringBuilder callbackScript = new StringBuilder("GetScriptEditor().getService().getPageEditButton(");
             foreach (PatternValueElement i in ele.Replacements)
             {
-                // The builder already holds the call prefix, so its length is always above 1 and
-                // every pair, the first included, gets a leading comma.
-                if (callbackScript.Length > 1)
+                // A comma goes before every pair but the first, which follows the call's "(".
+                if (callbackScript[callbackScript.Length - 1] != '(')
                     callbackScript.Append(",");
                 callbackScript.AppendFormat("'{0}','{1}'", i.Pattern, i.Value);
             }
@@ -91,7 +90,7 @@ namespace Esnek.BLL
                 }});", tb.ID, tb.ID, "title", "Page file name", "spellcheck"));
             ScriptBag.Add(String.Format(@"$(document).ready(function() {{
                     $(""[id$='{1}']"").data(""{0}"", ""{2}"");
-                }});", name, tb.ID, PagePath));
+                }});", name, tb.ID, HttpUtility.JavaScriptStringEncode(PagePath)));
             ScriptBag.Add(String.Format(@"$(document).ready(function() {{
                     $(""[id$='{1}']"").data(""{0}-label"", ""{2}"").data(""{0}-hint"", ""{3}"");
                 }});", name, tb.ID, HttpUtility.JavaScriptStringEncode("Page"), HttpUtility.JavaScriptStringEncode("The file name of the page.")));

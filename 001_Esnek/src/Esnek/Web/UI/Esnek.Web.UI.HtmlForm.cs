@@ -25,8 +25,9 @@ namespace Esnek.Web.UI
 			WriteWriterAttribute(writer, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192564), GetFormMethod(this));
 			RemoveAttribute(GetAttributes(this), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192580));
 			// RawUrl is the path and query exactly as the visitor requested them, so a rewritten
-			// address posts back to itself rather than to the physical page.
-			WriteWriterAttribute(writer, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192596), GetRawUrl(GetRequest(GetCurrentContext())));
+			// address posts back to itself rather than to the physical page. It is attribute-encoded,
+			// so "&" comes out as "&amp;" and a quote cannot end the attribute.
+			WriteWriterAttribute(writer, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192596), HttpUtility.HtmlAttributeEncode((string)GetRawUrl(GetRequest(GetCurrentContext()))));
 			RemoveAttribute(GetAttributes(this), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192612));
 			// Remaining custom attributes are rendered only after the keys above are removed;
 			// moving this call earlier would let them be written twice.
