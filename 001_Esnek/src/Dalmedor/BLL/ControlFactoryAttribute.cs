@@ -194,7 +194,7 @@ namespace Esnek.BLL
                         // Non-displayable properties carry six fields, with the value first.
                         // Displayable ones carry five fields and no value. The client tells the
                         // two layouts apart by this field order.
-                        hfWrapper.Value = string.Format("{0}|{1}|{2}|{3}|{4}|{5}", propValue.ToString(), propName, cf.ContainerID, type, output.ID, (PropertyOwner as IObjectType).ID);
+                        hfWrapper.Value = string.Format("{0}|{1}|{2}|{3}|{4}|{5}", Convert.ToString(propValue), propName, cf.ContainerID, type, output.ID, (PropertyOwner as IObjectType).ID);
                         divBox.Controls.Add(hfWrapper);
                     }
                 }
@@ -225,7 +225,8 @@ namespace Esnek.BLL
                 {
                     canConfigureOutputs = false;
                 }
-                else if (dtMenu.Rows.Count == divOutputs.Controls.Count)
+                // The required title, when shown, is a child of divOutputs too and is no output.
+                else if (dtMenu.Rows.Count == divOutputs.Controls.Count - (IsRequired ? 1 : 0))
                 {
                     canConfigureOutputs = false;
                 }

@@ -164,7 +164,7 @@ namespace Esnek.BLL
                     {
                         HiddenField valueField = new HiddenField();
                         valueField.ID = controlID;
-                        valueField.Value = value.ToString();
+                        valueField.Value = Convert.ToString(value);
 
                         container.Controls.Add(valueField);
                     }
@@ -195,7 +195,7 @@ namespace Esnek.BLL
                 {
                     HiddenField valueField = new HiddenField();
                     valueField.ID = "ValueOf_" + num.ToString();
-                    valueField.Value = string.Format("{0};{1};{2};{3};{4};{5}", value.ToString(), propertyName, containerID, typeOfProperty, ctrl.ID, objectID);
+                    valueField.Value = string.Format("{0};{1};{2};{3};{4};{5}", Convert.ToString(value), propertyName, containerID, typeOfProperty, ctrl.ID, objectID);
 
                     container.Controls.Add(valueField);
                 }

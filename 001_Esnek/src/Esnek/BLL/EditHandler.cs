@@ -262,9 +262,8 @@ namespace Esnek.BLL
                     {
                         HiddenField label = new HiddenField();
                         label.ID = fieldID;
-                        // The value is appended after a pipe; value.ToString() throws when the
-                        // property value is null.
-                        label.Value = string.Format("{0}, {1}|{2}", propType.FullName.Replace(":", "%3A").Replace("|", "%7C"), propType.Assembly.GetName().Name, value.ToString().Replace(":", "%3A").Replace("|", "%7C"));
+                        // The value is appended after a pipe; a null value gives empty text.
+                        label.Value = string.Format("{0}, {1}|{2}", propType.FullName.Replace(":", "%3A").Replace("|", "%7C"), propType.Assembly.GetName().Name, Convert.ToString(value).Replace(":", "%3A").Replace("|", "%7C"));
                         if (attributeSet.BoundPropertyName == null)
                         {
                             // The owner ID is appended after a colon only for properties that have
