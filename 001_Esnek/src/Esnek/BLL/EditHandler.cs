@@ -82,8 +82,8 @@ namespace Esnek.BLL
 
                     contentZonePath = "/" + querystr["partID"];
                     path = context.Server.MapPath(contentZonePath);
-                    // The mapping is looked up by ZID, even though the check above is on ID.
-                    Mapping mapping = db.GetMappedPart(querystr["ZID"], "ID");
+                    // The mapping is loaded by the requested ID, the one checked above.
+                    Mapping mapping = db.GetMappedPart(querystr["ID"], "ID");
                     CreateForm(mapping, tabs);
                 }
             }

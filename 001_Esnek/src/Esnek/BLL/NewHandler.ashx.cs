@@ -107,6 +107,10 @@ namespace Esnek.BLL
 				}
 				else if (allowedUnderOwner)
 				{
+					// Only options 0 and 1 are offered here, so a default of 2 from the query
+					// falls back to 0.
+					if (radioButtons.DefaultOption == 2)
+						radioButtons.DefaultOption = 0;
 					options.AddRange(new int[] { 0, 1 });
 				}
 

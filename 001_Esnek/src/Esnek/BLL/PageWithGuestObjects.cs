@@ -79,9 +79,8 @@ namespace Esnek.BLL
 					if (pr == string.Empty)
 						continue;
 
-					// The value is read through this instance's type but from the page argument,
-					// so a property named by ReflectedPropertyName must exist on both types.
-					object val = this.GetType().GetProperty(dbp.ReflectedPropertyName).GetValue(page, null);
+					// The value is read from the page argument through the page's own type.
+					object val = ThisType.GetProperty(dbp.ReflectedPropertyName).GetValue(page, null);
 					object obj = ThisType.GetProperty(dbp.BoundPropertyName).GetValue(page, null);
 					// Each bound property must expose a non-null object with a GuestObject
 					// property; a missing one throws here.

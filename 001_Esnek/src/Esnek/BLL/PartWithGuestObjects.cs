@@ -62,7 +62,7 @@ namespace Esnek.BLL
                         continue;
 
                     // ReflectedPropertyName isimli özelliğin değerini reflection ile al.
-                    objValue = this.GetType().GetProperty(dbp.ReflectedPropertyName).GetValue(page, null);
+                    objValue = pageType.GetProperty(dbp.ReflectedPropertyName).GetValue(page, null);
 
                     // Bağlı özelliğin taşıdığı nesneyi al.
                     value = pageType.GetProperty(dbp.BoundPropertyName).GetValue(page, null);
