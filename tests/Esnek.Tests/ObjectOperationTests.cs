@@ -92,7 +92,7 @@ namespace Esnek.Tests
         }
 
         [Fact]
-        public void Generic_sync_page_keeps_each_file_once_copies_it_live_and_skips_it_next_time()
+        public void Generic_sync_page_keeps_each_file_once_copies_it_live_skips_it_next_time_and_takes_a_new_version()
         {
             var c = SignIn();
             string sync = Path.Combine(web, "_sync");
@@ -103,13 +103,20 @@ namespace Esnek.Tests
                 Assert.Equal("OK", Send(c, "GenericHandler.ashx", "cmd=sync_page&id=600&target=Govde"));
                 Assert.Equal("<p>senk</p>", Sql("SELECT PropertyValue FROM PropertyDraft WHERE FatherPageZoneID = 600 AND PropertyName = 'Govde'"));
                 Assert.True(File.Exists(Path.Combine(web, "nesne-senk.htm")));
-                Assert.Equal(new[] { "_nesne-senk.htm", "bak_nesne-senk" }, Directory.GetFiles(sync).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.Equal(new[] { "_nesne-senk.htm", "bak_nesne-senk.htm" }, Directory.GetFiles(sync).Select(Path.GetFileName).OrderBy(n => n));
                 Assert.Equal("NO_FILES", Send(c, "GenericHandler.ashx", "cmd=sync_page&id=600&target=Govde"));
+                // A new version of the same page, with a style sheet of the same base name.
+                File.WriteAllText(Path.Combine(sync, "nesne-senk.htm"), "<p>yeni</p>");
+                File.WriteAllText(Path.Combine(sync, "nesne-senk.css"), "p { }");
+                Assert.Equal("OK", Send(c, "GenericHandler.ashx", "cmd=sync_page&id=600&target=Govde"));
+                Assert.Equal("<p>yeni</p>", File.ReadAllText(Path.Combine(web, "nesne-senk.htm")));
+                Assert.Equal(new[] { "_nesne-senk.css", "_nesne-senk.htm", "bak_nesne-senk.css", "bak_nesne-senk.htm" }, Directory.GetFiles(sync).Select(Path.GetFileName).OrderBy(n => n));
             }
             finally
             {
                 Directory.Delete(sync, true);
                 File.Delete(Path.Combine(web, "nesne-senk.htm"));
+                File.Delete(Path.Combine(web, "nesne-senk.css"));
             }
         }
 

@@ -106,26 +106,27 @@ namespace Esnek.BLL
                     return;
                 }
 
-                // Each file is recorded and copied into the site root first; File.Copy without
-                // overwrite throws if the root already holds that name, which ends the request
-                // part-way.
+                // Each file is recorded and copied into the site root first, replacing the copy a
+                // sync of the same name left there before.
                 foreach (var item in toSync)
                 {
                     this.contentAccess.SyncPage(content["id"], content["target"], item);
                     string source = Path.Combine(Path.GetDirectoryName(item), Path.GetFileName(item));
-                    File.Copy(source, Path.Combine(context.Server.MapPath("~/"), Path.GetFileName(item)));
+                    File.Copy(source, Path.Combine(context.Server.MapPath("~/"), Path.GetFileName(item)), true);
                 }
 
                 // Backup and rename run only after every file has been copied live, so a failed
                 // copy leaves no file renamed.
                 foreach (var item in toSync)
                 {
-                    // The backup name drops the extension, so "a.htm" is saved as "bak_a".
-                    File.Copy(item, Path.Combine(Path.GetDirectoryName(item), "bak_" + Path.GetFileNameWithoutExtension(item)));
+                    // The backup keeps the extension, so "a.htm" and "a.css" are saved as "bak_a.htm"
+                    // and "bak_a.css"; the backup and the renamed file of an earlier sync are replaced.
+                    File.Copy(item, Path.Combine(Path.GetDirectoryName(item), "bak_" + Path.GetFileName(item)), true);
                     string synced = Path.Combine(Path.GetDirectoryName(item), Path.GetFileName(item));
                     // An underscore goes before the file name: "..._sync/a.htm" becomes
                     // "..._sync/_a.htm".
                     string renamed = synced.Insert(synced.LastIndexOf(Path.DirectorySeparatorChar) + 1, "_");
+                    File.Delete(renamed);
                     File.Move(synced, renamed);
                 }
 
