@@ -56,6 +56,11 @@ namespace Esnek.BLL
                 }
                 else if (type == Text(195722))
                 {
+                    // An empty path names the base folder itself, which is never deleted.
+                    if (string.IsNullOrEmpty(path))
+                    {
+                        return;
+                    }
                     // Passing true deletes the folder together with everything under it.
                     Directory.Delete(context.Server.MapPath(Text(195738) + path), true);
                 }

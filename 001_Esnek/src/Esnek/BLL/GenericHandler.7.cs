@@ -92,15 +92,5 @@ namespace Esnek.BLL
             // Ownerlık şartı bulunmuyor, bu metodu istediği locklar için herkes kullanabilmeli
             ContentDataAccess.ChangeZoneLockStatus(ZoneID, LockKey);
         }
-
-        public Control LoadControl(string ControlFilePath)
-        {
-            Page page1 = new Page();
-            Control control1 = page1.LoadControl(ControlFilePath);
-            UserControl control2 = ((UserControl)control1);
-            control2.EnableViewState = false;
-            Control control3 = control1;
-            return control3;
-        }
     }
 }
