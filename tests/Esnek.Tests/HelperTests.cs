@@ -215,6 +215,13 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void GetObjectProperty_gives_the_stored_value_of_a_property()
+        {
+            Assert.Equal(site.Sql("SELECT Value FROM Zone_Property WHERE OwnerID = '611' AND Name = 'HasClft'"),
+                Run("Response.Write(new Esnek.DAL.ContentDataAccess().GetObjectProperty(\"611\", \"HasClft\", Esnek.BLL.ObjectTypes.Zone));"));
+        }
+
+        [Fact]
         public void The_sites_sqlite_functions_compare_text_the_turkish_way()
         {
             // SQLite's own LIKE folds only ASCII letters; match splits its terms on '|'.

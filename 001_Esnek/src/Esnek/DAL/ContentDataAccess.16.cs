@@ -268,10 +268,8 @@ namespace Esnek.DAL
             string sql;
 
             table = ObjectType.ToString() + "_Property";
-            sql = "select * from " + table + " where OwnerID=@ObjectID and Name=@PropertyName";
+            sql = "select Value from " + table + " where OwnerID=@ObjectID and Name=@PropertyName";
 
-            // Returns the first column of the match, the same column ObjectPropertyExists compares
-            // with the name.
             return (string)TableManager.QueryScalar(sql, ObjectID, PropertyName);
 
             #endregion
