@@ -222,6 +222,13 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void SaveBase64String_passes_over_an_image_without_src()
+        {
+            Assert.Equal("<p><img alt=\"logo\"></p>|False", Run("bool changed; Response.Write(new Esnek.DAL.ContentDataAccess().SaveBase64String(null, Esnek.BLL.ObjectTypes.GuestObject, "
+                + "\"<p><img alt=\\\"logo\\\"></p>\", Context, out changed) + \"|\" + changed);"));
+        }
+
+        [Fact]
         public void The_sites_sqlite_functions_compare_text_the_turkish_way()
         {
             // SQLite's own LIKE folds only ASCII letters; match splits its terms on '|'.

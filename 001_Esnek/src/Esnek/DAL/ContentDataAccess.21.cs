@@ -105,7 +105,7 @@ namespace Esnek.DAL
             }
             foreach (HtmlNode item in imgInputNodes)
             {
-                if (!item.Attributes["src"].Value.StartsWith("data:image/"))
+                if (item.Attributes["src"] == null || !item.Attributes["src"].Value.StartsWith("data:image/"))
                     continue;
 
                 string extension = item.Attributes["src"].Value.Substring(0, item.Attributes["src"].Value.IndexOf(";"));
@@ -137,8 +137,8 @@ namespace Esnek.DAL
                 fullname = dir + fullname;
                 while (File.Exists(fullname))
                 {
-                    int start = fullname.IndexOf("image") + 5;
-                    int length = fullname.IndexOf("." + extension) - start;
+                    int start = fullname.LastIndexOf("image") + 5;
+                    int length = fullname.LastIndexOf("." + extension) - start;
                     int number = int.Parse(fullname.Substring(start, length));
                     fullname = fullname.Replace("image" + number.ToString() + "." + extension, "image" + (number + 1).ToString() + "." + extension);
                 }
