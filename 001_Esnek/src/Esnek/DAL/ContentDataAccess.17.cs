@@ -87,7 +87,7 @@ namespace Esnek.DAL
                     else
                     {
                         //property is exist need to update
-                        PropertiesId = Convert.ToInt32(styleProp.Rows[0]["ID"].ToString());
+                        PropertiesId = Convert.ToInt32(styleProp.Rows[0]["PROPERTIESID"].ToString());
                     }
                 }
             }
@@ -323,10 +323,10 @@ namespace Esnek.DAL
                 if (res == null)
                 {
                     type = dr["Type"].ToString();
-                    type = "BLL.Part," + type;
-                    if (type != "")
+                    Type partType = Type.GetType("BLL.Part," + type);
+                    if (partType != null)
                     {
-                        res = System.Activator.CreateInstance(Type.GetType(type)) as Part;
+                        res = System.Activator.CreateInstance(partType) as Part;
                     }
                     if (res == null)
                     {
