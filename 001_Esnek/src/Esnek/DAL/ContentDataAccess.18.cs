@@ -124,12 +124,13 @@ namespace Esnek.DAL
 
             DataTable dt = GetTable(part.CacheType, TableName);
 
-            // Ability rows are reparented and Part rows moved to the target container; any other
-            // row gets the new SortNo only if its ID belongs to this part.
+            // Ability rows (the part's directives) stay linked to the part and Part rows move to
+            // the target container; any other row gets the new SortNo only if its ID belongs to
+            // this part.
             foreach (DataRow dr in dt.Rows)
             {
                 if (Convert.ToString(dr["DataType"]) == "Ability")
-                    dr["ParentID"] = ContainerID;
+                    continue;
 
                 else if (Convert.ToString(dr["DataType"]) == "Part")
                     dr["ContainerID"] = ContainerID;
