@@ -229,6 +229,21 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void GetBoundIDs_takes_two_pages_bound_to_each_other_once()
+        {
+            site.Sql("INSERT INTO McMemories VALUES (1, 'Page'); INSERT INTO McRelations VALUES (50, 0, '1'); "
+                + "INSERT INTO PageAssets VALUES (50, 701, 702, 'Scope_Page'), (50, 702, 701, 'Scope_Page');");
+            try
+            {
+                Assert.Equal("702", Run("Response.Write(string.Join(\",\", new Esnek.DAL.ContentDataAccess().GetBoundIDs(701, Esnek.BLL.ObjectTypes.Page, Esnek.BLL.BoundIDDirection.Down, Esnek.BLL.ViewMode.Published)));"));
+            }
+            finally
+            {
+                site.Sql("DELETE FROM McMemories WHERE MemoryRecordID = 1; DELETE FROM McRelations WHERE MemoryID = 50; DELETE FROM PageAssets WHERE MemoryRecordID = 50;");
+            }
+        }
+
+        [Fact]
         public void The_sites_sqlite_functions_compare_text_the_turkish_way()
         {
             // SQLite's own LIKE folds only ASCII letters; match splits its terms on '|'.

@@ -43,7 +43,7 @@ namespace Esnek.DAL
 				MenuIDHierarchy[i] = "(MenuIDHierarchy LIKE '%" + Level + "%' OR MenuIDHierarchy = '" + Level + "')";
 			}
 
-			Query = "SELECT * FROM [Menus] WHERE " + string.Join(" AND ", MenuIDHierarchy);
+			Query = "SELECT * FROM [Menus] WHERE " + string.Join(" OR ", MenuIDHierarchy);
 			return GetTabularData(Query);
 		}
 
@@ -82,8 +82,8 @@ namespace Esnek.DAL
 			Dictionary<int, List<int>> BoundObjectsDict = new Dictionary<int, List<int>>();
 			foreach (System.Data.DataRow TableRow in AssetTable.Rows)
 			{
-				int PrimaryID = Convert.ToInt32(TableRow[PrimaryKey]);
-				int TargetID = Convert.ToInt32(TableRow[TargetKey]);
+				int PrimaryID = Convert.ToInt32(TableRow[PrimaryKey.Trim('[', ']')]);
+				int TargetID = Convert.ToInt32(TableRow[TargetKey.Trim('[', ']')]);
 				// A record that binds to itself would otherwise be appended as its own child.
 				if (PrimaryID == TargetID) { continue; } // Ignore self-referencing records
 
@@ -122,6 +122,8 @@ namespace Esnek.DAL
 					List<int> Bindings = BoundObjectsDict[CurrentFocus[Node]];
 					foreach (int ID in Bindings)
 					{
+						// An ID met before (a cycle in the bindings) is not walked again.
+						if (ID == EID || CurrentFocus.Contains(ID)) { continue; }
 						// Appends go to the list held in the dictionary, so later lookups of EID
 						// see the expanded list.
 						CurrentFocus.Add(ID);
