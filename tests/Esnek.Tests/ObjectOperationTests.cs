@@ -134,6 +134,13 @@ namespace Esnek.Tests
         }
 
         [Fact]
+        public void CopyHandler_does_not_answer_OK_when_the_clipboard_is_not_written()
+        {
+            // SetClipboardData's SQL is hidden, so the write fails.
+            Assert.Equal(HttpStatusCode.InternalServerError, SignIn().GetAsync("CopyHandler.ashx?path=620&destination=611").Result.StatusCode);
+        }
+
+        [Fact]
         public void MoveHandler_answers_false_without_a_part_id()
         {
             var c = SignIn();

@@ -261,7 +261,7 @@ namespace Esnek.DAL
 		private static void ExecuteIndependendSingleSQLUpdate(object Query, bool refreshTableCache)
 		{
 			// Without a refresh, the update must affect a row or it throws. With a refresh, errors
-			// from the statement are caught and not rethrown.
+			// from the statement close the connection and are rethrown.
 			if (!refreshTableCache)
 			{
 				ExecuteIndependendSingleSQLOperation(Query);
@@ -280,6 +280,7 @@ namespace Esnek.DAL
 				catch
 				{
 					cnn.Close();
+					throw;
 				}
 				cnn.Close();
 			}
