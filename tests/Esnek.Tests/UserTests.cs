@@ -137,7 +137,23 @@ namespace Esnek.Tests
         {
             Assert.True(membership.ValidateUser(name, "Parola.1"));
             Assert.False(membership.ValidateUser(name, "parola.1"));
+            Assert.False(membership.ValidateUser(name, BriteroMembershipDataAccess.GetUser(name).Password));
             Assert.Equal(name, membership.GetUser(name, false).UserName);
+        }
+
+        [Fact]
+        public void Sign_in_is_refused_after_the_allowed_failures()
+        {
+            for (int i = 0; i < membership.MaxInvalidPasswordAttempts; i++)
+                Assert.False(membership.ValidateUser(name, "yanlis"));
+            Assert.False(membership.ValidateUser(name, "Parola.1"));
+        }
+
+        [Fact]
+        public void Passwords_are_neither_retrieved_nor_reset()
+        {
+            Assert.Throws<NotSupportedException>(() => membership.GetPassword(name, null));
+            Assert.Throws<NotSupportedException>(() => membership.ResetPassword(name, "cevap"));
         }
 
         [Fact]
@@ -146,6 +162,11 @@ namespace Esnek.Tests
             Assert.True(membership.ChangePassword(name, "Parola.1", "Yeni-2"));
             Assert.False(membership.ValidateUser(name, "Parola.1"));
             Assert.True(membership.ValidateUser(name, "Yeni-2"));
+            Assert.False(membership.ChangePassword(name, BriteroMembershipDataAccess.GetUser(name).Password, "Yeni-3"));
+            var user = BriteroMembershipDataAccess.GetUser(name);
+            user.Password = "Yeni3";
+            BriteroMembershipDataAccess.SaveUserData(user);
+            Assert.True(membership.ValidateUser(name, "Yeni3"));
         }
 
         [Fact]

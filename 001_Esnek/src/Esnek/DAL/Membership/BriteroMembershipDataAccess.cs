@@ -288,10 +288,10 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         public static void SaveUserData(Esnek.DAL.Membership.Items.User item)
         {
             List<SQLiteParameter> parameters = new List<SQLiteParameter>(); string queryStr; Regex r;
-            r = new Regex(@"^[a-zA-Z0-9]+$");
+            r = new Regex(@"^[0-9a-fA-F]{32}$");
             if (!r.IsMatch(item.Password))
             {
-                item.Password = FormsAuthentication.HashPasswordForStoringInConfigFile(item.Password, "SHA1");
+                item.Password = FormsAuthentication.HashPasswordForStoringInConfigFile(item.Password, "MD5");
             }
             parameters.Add(new SQLiteParameter("@id", item.ID));
             parameters.Add(new SQLiteParameter("@name", item.Name));

@@ -10,6 +10,7 @@ namespace Esnek.DAL.Membership {
         #region Private Members
 
         private string _applicationName;
+        private static readonly Dictionary<string, List<DateTime>> _failedAttempts = new Dictionary<string, List<DateTime>>();
 
         #endregion
 
@@ -42,7 +43,7 @@ namespace Esnek.DAL.Membership {
             bool result;
 
             if (user != null)
-                result = user.Password == oldPassword || user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(oldPassword, "MD5");
+                result = user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(oldPassword, "MD5");
             else
                 result = false;
 
@@ -73,7 +74,7 @@ namespace Esnek.DAL.Membership {
             user = (User)BriteroMembershipDataAccess.GetUser(oldUsername);
 
             if (user != null)
-                result = user.Password == password || user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5");
+                result = user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5");
             else
                 result = false;
 
@@ -95,7 +96,7 @@ namespace Esnek.DAL.Membership {
             bool result;
 
             if (user != null)
-                result = user.Password == password || user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5");
+                result = user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5");
             else
                 result = false;
 
@@ -265,6 +266,8 @@ namespace Esnek.DAL.Membership {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetPassword(string username, string answer) {
+            if (!EnablePasswordRetrieval)
+                throw new NotSupportedException("Password retrieval is not enabled.");
             User user = (User)BriteroMembershipDataAccess.GetUser(username);
             string password;
             bool result;
@@ -385,6 +388,8 @@ namespace Esnek.DAL.Membership {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ResetPassword(string username, string answer) {
+            if (!EnablePasswordReset)
+                throw new NotSupportedException("Password reset is not enabled.");
             User user = (User)BriteroMembershipDataAccess.GetUser(username);
             string password;
             if (user != null)
@@ -432,9 +437,26 @@ namespace Esnek.DAL.Membership {
 
             bool result;
             if (user != null)
-                result = user.Password == password || user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5");
+                result = user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5");
             else
                 result = false;
+
+            if (user != null)
+                lock (_failedAttempts)
+                {
+                    // Failures older than the attempt window are dropped; while the window holds the
+                    // maximum number of failures, every attempt is refused.
+                    List<DateTime> failures;
+                    if (!_failedAttempts.TryGetValue(user.ID, out failures))
+                        _failedAttempts[user.ID] = failures = new List<DateTime>();
+                    failures.RemoveAll(t => t < DateTime.Now.AddMinutes(-PasswordAttemptWindow));
+                    if (failures.Count >= MaxInvalidPasswordAttempts)
+                        result = false;
+                    else if (result)
+                        failures.Clear();
+                    else
+                        failures.Add(DateTime.Now);
+                }
 
             if (result)
             {
