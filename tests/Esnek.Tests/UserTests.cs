@@ -92,6 +92,14 @@ namespace Esnek.Tests
                 client.GetStringAsync("/BulkHandler.ashx?NewSelection=ActiveFilePageDelete&GuidList=99999").Result);
             Assert.Equal((long)Enum.GetNames(typeof(BLL.ActionTypes)).Length, UserDb.Scalar(db, "SELECT count(*) FROM ActionTypes"));
         }
+
+        [Fact]
+        public void The_registration_page_opens_with_no_roles_stored()
+        {
+            site.Sql("CREATE TABLE RolesKept AS SELECT * FROM Roles; DELETE FROM Roles;");
+            try { Assert.Equal(HttpStatusCode.OK, client.GetAsync("/Register.aspx").Result.StatusCode); }
+            finally { site.Sql("INSERT INTO Roles SELECT * FROM RolesKept; DROP TABLE RolesKept;"); }
+        }
     }
 
     // A fresh database from the shipped schema and seed, for the jobs that need no request; the
@@ -187,6 +195,15 @@ namespace Esnek.Tests
             Assert.True(roles.IsUserInRole(name, "Editor"));
             Assert.False(roles.IsUserInRole(name, "Users"));
             Assert.Contains(name, roles.GetUsersInRole("Editor"));
+            UserDb.Scalar(Path.Combine((string)AppDomain.CurrentDomain.GetData("DataDirectory"), "Esnek.db"), "UPDATE Users SET title='britero_admins' WHERE user_name=@v", name);
+            Assert.Contains(name, roles.GetUsersInRole("Editor"));
+        }
+
+        [Fact]
+        public void The_hash_helpers_give_the_hex_digest()
+        {
+            Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", BriteroMembershipDataAccess.HashStringSHA1("abc"));
+            Assert.Equal("BA7816BF8F01CFEA414140DE5DAE2223B00361A396177A9CB410FF61F20015AD", BriteroMembershipDataAccess.HashStringSHA256("abc"));
         }
 
         [Fact]

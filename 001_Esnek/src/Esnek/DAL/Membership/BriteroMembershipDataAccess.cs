@@ -42,7 +42,7 @@ namespace Esnek.DAL.Membership
                 string[] result; DataTable dt;
                 if (CommonMethods.GetGlobalResource("UseDatabaseRoles") != null)
                 {
-                    dt = ExecuteTable(@"SELECT Roles.[title] FROM Roles");
+                    dt = ExecuteTable(@"SELECT Roles.[title] FROM Roles") ?? new DataTable();
                     result = new string[dt.Rows.Count];
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
@@ -252,7 +252,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         {
             List<string> item; string queryStr; string[] list; DataTable dt; List<SQLiteParameter> parameters = new List<SQLiteParameter>();
             item = new List<string>();
-            queryStr = @"SELECT Users.user_name FROM UsersInRoles INNER JOIN Roles ON Roles.ID = UsersInRoles.roleid INNER JOIN Users ON Users.ID = UsersInRoles.memberid WHERE ((Roles.title =@roleName)) AND ((Users.[title]=@containerUserName) OR ((Roles.[title]='britero_admins')))";
+            queryStr = @"SELECT Users.user_name FROM UsersInRoles INNER JOIN Roles ON Roles.ID = UsersInRoles.roleid INNER JOIN Users ON Users.ID = UsersInRoles.memberid WHERE ((Roles.title =@roleName)) AND ((Users.[title]=@containerUserName) OR ((Users.[title]='britero_admins')))";
             parameters.Add(new SQLiteParameter("@roleName", roleName));
             parameters.Add(new SQLiteParameter("@containerUserName", UserContainerName));
             dt = ExecuteTable(queryStr, parameters);
@@ -383,7 +383,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
             HashAlgorithm hash = new SHA1CryptoServiceProvider();
             b = Encoding.UTF8.GetBytes(plainText);
             b = hash.ComputeHash(b);
-            result = Encoding.UTF8.GetString(b);
+            result = BitConverter.ToString(b).Replace("-", "");
             return result;
         }
         public static String HashStringSHA256(String plainText)
@@ -392,7 +392,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
             HashAlgorithm hash = new SHA256Managed();
             b = Encoding.UTF8.GetBytes(plainText);
             b = hash.ComputeHash(b);
-            result = Encoding.UTF8.GetString(b);
+            result = BitConverter.ToString(b).Replace("-", "");
             return result;
         }
         static string[] GetStringArray(StringCollection col)
