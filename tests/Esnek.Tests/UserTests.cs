@@ -7,9 +7,11 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Configuration;
 using System.Web.Profile;
 using System.Web.Security;
 using Esnek.Admin;
+using Esnek.BLL;
 using Esnek.DAL;
 using Esnek.DAL.Membership;
 using Xunit;
@@ -197,6 +199,21 @@ namespace Esnek.Tests
             Assert.Contains(name, roles.GetUsersInRole("Editor"));
             UserDb.Scalar(Path.Combine((string)AppDomain.CurrentDomain.GetData("DataDirectory"), "Esnek.db"), "UPDATE Users SET title='britero_admins' WHERE user_name=@v", name);
             Assert.Contains(name, roles.GetUsersInRole("Editor"));
+        }
+
+        [Fact]
+        public void A_profile_reads_and_saves_the_users_own_values()
+        {
+            membership.ValidateUser(name, "Parola.1");
+            var context = new SettingsContext { ["UserName"] = name, ["IsAuthenticated"] = true };
+            var properties = new SettingsPropertyCollection { new SettingsProperty("Email") { PropertyType = typeof(string) },
+                new SettingsProperty("ViewMode") { PropertyType = typeof(ViewMode) } };
+            var values = profiles.GetPropertyValues(context, properties);
+            Assert.Equal(name + "@example.org", values["Email"].PropertyValue);
+            Assert.Equal(ViewMode.Part, values["ViewMode"].PropertyValue);
+            values["Email"].PropertyValue = "yeni-" + name + "@example.org";
+            profiles.SetPropertyValues(context, values);
+            Assert.Equal("yeni-" + name + "@example.org", membership.GetUser(name, false).Email);
         }
 
         [Fact]

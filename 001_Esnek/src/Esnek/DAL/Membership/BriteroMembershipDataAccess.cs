@@ -117,6 +117,8 @@ namespace Esnek.DAL.Membership
                 item.LastLoginDate = Convert.ToDateTime(dr["LastLoginDate"]);
                 item.LastPasswordChangedDate = Convert.ToDateTime(dr["LastPasswordChangedDate"]);
                 item.LastLockoutDate = Convert.ToDateTime(dr["LastLockoutDate"]);
+                item.ViewMode = dr["ViewMode"] == DBNull.Value ? ViewMode.Published : (ViewMode)Convert.ToInt32(dr["ViewMode"]);
+                item.ClipboardData = dr["ClipboardData"].ToString();
                 queryStr = @"SELECT Roles.*, user_name, [password] FROM UsersInRoles LEFT JOIN Roles ON Roles.id=UsersInRoles.roleID LEFT JOIN Users ON Users.id=UsersInRoles.memberID WHERE Users.id=@id";
                 parameters = new List<SQLiteParameter>();
                 parameters.Add(new SQLiteParameter("@id", item.ID));

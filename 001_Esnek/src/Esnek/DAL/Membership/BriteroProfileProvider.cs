@@ -4,6 +4,7 @@ using System.Web;
 using System.Web.Profile;
 using System.Configuration;
 using System.Diagnostics;
+using System.Reflection;
 
 using Esnek.DAL.Membership.Items;
 
@@ -68,9 +69,16 @@ namespace Esnek.DAL.Membership
 				{
 					foreach (SettingsProperty setting in requestedProperties)
 					{
-						// Values are added with their defaults only; nothing is read from the
-						// user, so callers see property defaults.
-						result.Add(new SettingsPropertyValue(setting));
+						// A value is read from the user's property of the same name; a property the
+						// user does not have keeps its default.
+						SettingsPropertyValue value = new SettingsPropertyValue(setting);
+						PropertyInfo member = typeof(User).GetProperty(setting.Name);
+						if (member != null)
+						{
+							value.PropertyValue = member.GetValue(user, null);
+							value.IsDirty = false;
+						}
+						result.Add(value);
 					}
 				}
 				else
@@ -100,8 +108,14 @@ namespace Esnek.DAL.Membership
 
 				if (null != user)
 				{
-					// Saves the whole user record; the individual changed values are not copied
-					// onto it first, and nothing is saved when no user can be found or created.
+					// Changed values are copied onto the user's properties of the same name, then the
+					// whole user record is saved; nothing is saved when no user can be found or created.
+					foreach (SettingsPropertyValue value in propertiesToChange)
+					{
+						PropertyInfo member = typeof(User).GetProperty(value.Name);
+						if (value.IsDirty && member != null)
+							member.SetValue(user, value.PropertyValue, null);
+					}
 					BriteroMembershipDataAccess.SaveUserData(user);
 				}
 			}
