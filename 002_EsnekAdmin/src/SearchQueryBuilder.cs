@@ -37,8 +37,8 @@ namespace Esnek.Admin
             for (int i = 0; i < items.Count; i++)
             {
                 SearchCriteria c = items[i];
-                if (c.LogicalOperator != null)
-                    this.LogicalOperator = c.LogicalOperator;
+                if (i < items.Count - 1 && items[i + 1].LogicalOperator != null)
+                    this.LogicalOperator = items[i + 1].LogicalOperator;
 
                 if (c.OpenParenthesis)
                     sb.Append("(");

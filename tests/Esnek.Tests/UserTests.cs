@@ -14,6 +14,7 @@ using Esnek.Admin;
 using Esnek.BLL;
 using Esnek.DAL;
 using Esnek.DAL.Membership;
+using SubSonic.Query;
 using Xunit;
 
 namespace Esnek.Tests
@@ -221,6 +222,16 @@ namespace Esnek.Tests
         {
             Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", BriteroMembershipDataAccess.HashStringSHA1("abc"));
             Assert.Equal("BA7816BF8F01CFEA414140DE5DAE2223B00361A396177A9CB410FF61F20015AD", BriteroMembershipDataAccess.HashStringSHA256("abc"));
+        }
+
+        [Fact]
+        public void Search_criteria_join_the_previous_one_with_their_own_operator()
+        {
+            var builder = new SearchQueryBuilder();
+            builder.Add(new SearchCriteria("Name", "Ali"));
+            builder.Add(new SearchCriteria("Surname", "Veli", ComparisonType.Eq, null, LogicalOperator.Or));
+            builder.Add(new SearchCriteria("Email", "ali@example.org", ComparisonType.Eq, null, LogicalOperator.And));
+            Assert.Equal("Name = @Name0 or Surname = @Surname1 and Email = @Email2", builder.GetQuery(new QueryCommand("", (SubSonic.DataProviders.IDataProvider)null)));
         }
 
         [Fact]
