@@ -7,11 +7,14 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Configuration;
 using System.Web.Profile;
 using System.Web.Security;
 using Esnek.Admin;
+using Esnek.BLL;
 using Esnek.DAL;
 using Esnek.DAL.Membership;
+using SubSonic.Query;
 using Xunit;
 
 namespace Esnek.Tests
@@ -92,6 +95,14 @@ namespace Esnek.Tests
                 client.GetStringAsync("/BulkHandler.ashx?NewSelection=ActiveFilePageDelete&GuidList=99999").Result);
             Assert.Equal((long)Enum.GetNames(typeof(BLL.ActionTypes)).Length, UserDb.Scalar(db, "SELECT count(*) FROM ActionTypes"));
         }
+
+        [Fact]
+        public void The_registration_page_opens_with_no_roles_stored()
+        {
+            site.Sql("CREATE TABLE RolesKept AS SELECT * FROM Roles; DELETE FROM Roles;");
+            try { Assert.Equal(HttpStatusCode.OK, client.GetAsync("/Register.aspx").Result.StatusCode); }
+            finally { site.Sql("INSERT INTO Roles SELECT * FROM RolesKept; DROP TABLE RolesKept;"); }
+        }
     }
 
     // A fresh database from the shipped schema and seed, for the jobs that need no request; the
@@ -137,7 +148,23 @@ namespace Esnek.Tests
         {
             Assert.True(membership.ValidateUser(name, "Parola.1"));
             Assert.False(membership.ValidateUser(name, "parola.1"));
+            Assert.False(membership.ValidateUser(name, BriteroMembershipDataAccess.GetUser(name).Password));
             Assert.Equal(name, membership.GetUser(name, false).UserName);
+        }
+
+        [Fact]
+        public void Sign_in_is_refused_after_the_allowed_failures()
+        {
+            for (int i = 0; i < membership.MaxInvalidPasswordAttempts; i++)
+                Assert.False(membership.ValidateUser(name, "yanlis"));
+            Assert.False(membership.ValidateUser(name, "Parola.1"));
+        }
+
+        [Fact]
+        public void Passwords_are_neither_retrieved_nor_reset()
+        {
+            Assert.Throws<NotSupportedException>(() => membership.GetPassword(name, null));
+            Assert.Throws<NotSupportedException>(() => membership.ResetPassword(name, "cevap"));
         }
 
         [Fact]
@@ -146,6 +173,11 @@ namespace Esnek.Tests
             Assert.True(membership.ChangePassword(name, "Parola.1", "Yeni-2"));
             Assert.False(membership.ValidateUser(name, "Parola.1"));
             Assert.True(membership.ValidateUser(name, "Yeni-2"));
+            Assert.False(membership.ChangePassword(name, BriteroMembershipDataAccess.GetUser(name).Password, "Yeni-3"));
+            var user = BriteroMembershipDataAccess.GetUser(name);
+            user.Password = "Yeni3";
+            BriteroMembershipDataAccess.SaveUserData(user);
+            Assert.True(membership.ValidateUser(name, "Yeni3"));
         }
 
         [Fact]
@@ -166,6 +198,40 @@ namespace Esnek.Tests
             Assert.True(roles.IsUserInRole(name, "Editor"));
             Assert.False(roles.IsUserInRole(name, "Users"));
             Assert.Contains(name, roles.GetUsersInRole("Editor"));
+            UserDb.Scalar(Path.Combine((string)AppDomain.CurrentDomain.GetData("DataDirectory"), "Esnek.db"), "UPDATE Users SET title='britero_admins' WHERE user_name=@v", name);
+            Assert.Contains(name, roles.GetUsersInRole("Editor"));
+        }
+
+        [Fact]
+        public void A_profile_reads_and_saves_the_users_own_values()
+        {
+            membership.ValidateUser(name, "Parola.1");
+            var context = new SettingsContext { ["UserName"] = name, ["IsAuthenticated"] = true };
+            var properties = new SettingsPropertyCollection { new SettingsProperty("Email") { PropertyType = typeof(string) },
+                new SettingsProperty("ViewMode") { PropertyType = typeof(ViewMode) } };
+            var values = profiles.GetPropertyValues(context, properties);
+            Assert.Equal(name + "@example.org", values["Email"].PropertyValue);
+            Assert.Equal(ViewMode.Part, values["ViewMode"].PropertyValue);
+            values["Email"].PropertyValue = "yeni-" + name + "@example.org";
+            profiles.SetPropertyValues(context, values);
+            Assert.Equal("yeni-" + name + "@example.org", membership.GetUser(name, false).Email);
+        }
+
+        [Fact]
+        public void The_hash_helpers_give_the_hex_digest()
+        {
+            Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", BriteroMembershipDataAccess.HashStringSHA1("abc"));
+            Assert.Equal("BA7816BF8F01CFEA414140DE5DAE2223B00361A396177A9CB410FF61F20015AD", BriteroMembershipDataAccess.HashStringSHA256("abc"));
+        }
+
+        [Fact]
+        public void Search_criteria_join_the_previous_one_with_their_own_operator()
+        {
+            var builder = new SearchQueryBuilder();
+            builder.Add(new SearchCriteria("Name", "Ali"));
+            builder.Add(new SearchCriteria("Surname", "Veli", ComparisonType.Eq, null, LogicalOperator.Or));
+            builder.Add(new SearchCriteria("Email", "ali@example.org", ComparisonType.Eq, null, LogicalOperator.And));
+            Assert.Equal("Name = @Name0 or Surname = @Surname1 and Email = @Email2", builder.GetQuery(new QueryCommand("", (SubSonic.DataProviders.IDataProvider)null)));
         }
 
         [Fact]

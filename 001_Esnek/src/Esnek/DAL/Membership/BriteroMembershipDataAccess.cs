@@ -42,7 +42,7 @@ namespace Esnek.DAL.Membership
                 string[] result; DataTable dt;
                 if (CommonMethods.GetGlobalResource("UseDatabaseRoles") != null)
                 {
-                    dt = ExecuteTable(@"SELECT Roles.[title] FROM Roles");
+                    dt = ExecuteTable(@"SELECT Roles.[title] FROM Roles") ?? new DataTable();
                     result = new string[dt.Rows.Count];
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
@@ -117,6 +117,8 @@ namespace Esnek.DAL.Membership
                 item.LastLoginDate = Convert.ToDateTime(dr["LastLoginDate"]);
                 item.LastPasswordChangedDate = Convert.ToDateTime(dr["LastPasswordChangedDate"]);
                 item.LastLockoutDate = Convert.ToDateTime(dr["LastLockoutDate"]);
+                item.ViewMode = dr["ViewMode"] == DBNull.Value ? ViewMode.Published : (ViewMode)Convert.ToInt32(dr["ViewMode"]);
+                item.ClipboardData = dr["ClipboardData"].ToString();
                 queryStr = @"SELECT Roles.*, user_name, [password] FROM UsersInRoles LEFT JOIN Roles ON Roles.id=UsersInRoles.roleID LEFT JOIN Users ON Users.id=UsersInRoles.memberID WHERE Users.id=@id";
                 parameters = new List<SQLiteParameter>();
                 parameters.Add(new SQLiteParameter("@id", item.ID));
@@ -252,7 +254,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         {
             List<string> item; string queryStr; string[] list; DataTable dt; List<SQLiteParameter> parameters = new List<SQLiteParameter>();
             item = new List<string>();
-            queryStr = @"SELECT Users.user_name FROM UsersInRoles INNER JOIN Roles ON Roles.ID = UsersInRoles.roleid INNER JOIN Users ON Users.ID = UsersInRoles.memberid WHERE ((Roles.title =@roleName)) AND ((Users.[title]=@containerUserName) OR ((Roles.[title]='britero_admins')))";
+            queryStr = @"SELECT Users.user_name FROM UsersInRoles INNER JOIN Roles ON Roles.ID = UsersInRoles.roleid INNER JOIN Users ON Users.ID = UsersInRoles.memberid WHERE ((Roles.title =@roleName)) AND ((Users.[title]=@containerUserName) OR ((Users.[title]='britero_admins')))";
             parameters.Add(new SQLiteParameter("@roleName", roleName));
             parameters.Add(new SQLiteParameter("@containerUserName", UserContainerName));
             dt = ExecuteTable(queryStr, parameters);
@@ -288,10 +290,10 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         public static void SaveUserData(Esnek.DAL.Membership.Items.User item)
         {
             List<SQLiteParameter> parameters = new List<SQLiteParameter>(); string queryStr; Regex r;
-            r = new Regex(@"^[a-zA-Z0-9]+$");
+            r = new Regex(@"^[0-9a-fA-F]{32}$");
             if (!r.IsMatch(item.Password))
             {
-                item.Password = FormsAuthentication.HashPasswordForStoringInConfigFile(item.Password, "SHA1");
+                item.Password = FormsAuthentication.HashPasswordForStoringInConfigFile(item.Password, "MD5");
             }
             parameters.Add(new SQLiteParameter("@id", item.ID));
             parameters.Add(new SQLiteParameter("@name", item.Name));
@@ -383,7 +385,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
             HashAlgorithm hash = new SHA1CryptoServiceProvider();
             b = Encoding.UTF8.GetBytes(plainText);
             b = hash.ComputeHash(b);
-            result = Encoding.UTF8.GetString(b);
+            result = BitConverter.ToString(b).Replace("-", "");
             return result;
         }
         public static String HashStringSHA256(String plainText)
@@ -392,7 +394,7 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
             HashAlgorithm hash = new SHA256Managed();
             b = Encoding.UTF8.GetBytes(plainText);
             b = hash.ComputeHash(b);
-            result = Encoding.UTF8.GetString(b);
+            result = BitConverter.ToString(b).Replace("-", "");
             return result;
         }
         static string[] GetStringArray(StringCollection col)
