@@ -50,11 +50,11 @@ namespace Esnek.DAL
             string condition;
             if (userProfile.UserID == null)
             {
-                condition = string.Format(EncodedStrings.Get(37814), userProfile.UserName);
+                condition = string.Format(EncodedStrings.Get(37814), EscapeSqlValue(userProfile.UserName));
             }
             else
             {
-                condition = string.Format(EncodedStrings.Get(37794), userProfile.UserID);
+                condition = string.Format(EncodedStrings.Get(37794), EscapeSqlValue(userProfile.UserID));
             }
 
             string command = string.Format(EncodedStrings.Get(37850), Convert.ToInt32(viewMode).ToString(), condition);
@@ -156,8 +156,8 @@ namespace Esnek.DAL
             string command = string.Format(EncodedStrings.Get(38250), new object[]
             {
                 page.ID,
-                PageUrl,
-                PageTitle,
+                EscapeSqlValue(PageUrl),
+                EscapeSqlValue(PageTitle),
                 SortNo,
                 OwnerID != null ? OwnerID : EncodedStrings.Get(55646),
                 OwnerID != null ? string.Concat(EncodedStrings.Get(55670), OwnerID, EncodedStrings.Get(55676)) : EncodedStrings.Get(55658)
