@@ -306,10 +306,7 @@ namespace Esnek.BLL.WebControls
                     }
 
                     // The title's span markup is rendered, as at the top level.
-                    if (cell["X3"] == DBNull.Value)
-                        a.InnerHtml = text;
-                    else
-                        a.InnerHtml = text;
+                    a.InnerHtml = text;
 
                     if (BackgroundElements)
                     {
