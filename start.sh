@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
-# Builds if needed, creates the database if missing, and serves 001_Esnek/web on 127.0.0.1:${PORT:-8080}.
+# Builds if needed, creates the database if missing, and serves Esnek/web on 127.0.0.1:${PORT:-8080}.
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
-WEB=$ROOT/001_Esnek/web
+WEB=$ROOT/Esnek/web
 PORT=${PORT:-8080}
 FCGI_PORT=$((PORT + 1000))
 RUN=$ROOT/.run/$PORT

@@ -161,7 +161,7 @@ namespace Esnek.Tests
         public HelperSiteTests(SiteFixture site)
         {
             this.site = site;
-            directory = Path.Combine(site.Root, "001_Esnek", "web", folder);
+            directory = Path.Combine(site.Root, "Esnek", "web", folder);
             Directory.CreateDirectory(directory);
         }
 

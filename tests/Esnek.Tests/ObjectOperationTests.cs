@@ -23,7 +23,7 @@ namespace Esnek.Tests
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "start.sh")))
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
-            web = Path.Combine(root, "001_Esnek", "web");
+            web = Path.Combine(root, "Esnek", "web");
         }
 
         string Sql(string sql) => site.Sql(sql);

@@ -40,7 +40,7 @@ namespace Esnek.Tests
         [Fact]
         public void Link_picker_opens_the_folder_that_holds_the_current_file_and_no_other()
         {
-            string other = System.IO.Path.Combine(site.Root, "001_Esnek", "web", "Files", "belge");
+            string other = System.IO.Path.Combine(site.Root, "Esnek", "web", "Files", "belge");
             System.IO.Directory.CreateDirectory(other);
             try
             {

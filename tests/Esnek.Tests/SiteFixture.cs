@@ -79,7 +79,7 @@ namespace Esnek.Tests
         /// <summary>Runs SQL on the site's database with the sqlite3 command and gives its output.</summary>
         public string Sql(string sql)
         {
-            var info = new ProcessStartInfo("sqlite3", "001_Esnek/web/App_Data/Esnek.db \"" + sql + "\"")
+            var info = new ProcessStartInfo("sqlite3", "Esnek/web/App_Data/Esnek.db \"" + sql + "\"")
                 { WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true };
             using (var p = Process.Start(info))
             {

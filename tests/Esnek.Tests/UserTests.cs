@@ -47,7 +47,7 @@ namespace Esnek.Tests
     {
         readonly SiteFixture site;
         readonly HttpClient client;
-        readonly string db = Path.Combine(UserDb.Root(), "001_Esnek/web/App_Data/Esnek.db");
+        readonly string db = Path.Combine(UserDb.Root(), "Esnek/web/App_Data/Esnek.db");
         public UserSiteTests(SiteFixture site)
         {
             this.site = site;
@@ -114,7 +114,7 @@ namespace Esnek.Tests
         public UserDatabase()
         {
             Directory.CreateDirectory(dir);
-            string data = Path.Combine(UserDb.Root(), "001_Esnek/web/App_Data");
+            string data = Path.Combine(UserDb.Root(), "Esnek/web/App_Data");
             using (var c = new SQLiteConnection("Data Source=" + Path.Combine(dir, "Esnek.db")))
             using (var cmd = new SQLiteCommand(File.ReadAllText(Path.Combine(data, "schema.sql")) + File.ReadAllText(Path.Combine(data, "seed.sql")), c))
             {
