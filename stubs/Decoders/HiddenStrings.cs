@@ -1,13 +1,10 @@
 // Stand-ins for the string decoders and the start-up call that an obfuscator added to Esnek.
 // The hidden strings are not decoded here: every decoder returns an empty string (the bool one
 // returns false), and the start-up call does nothing. A job that reaches one stops there.
-namespace KH19QiBoCV3hAZ5mO5
+public static class HiddenStrings
 {
-    public static class EQ2oMY7mYVUla3QrdQ
-    {
-        public static string d0CIq0oAG(int id) { return ""; }
-        public static bool VYk2dPDNc(int id) { return false; }
-    }
+    public static string Get(int id) { return ""; }
+    public static bool GetFlag(int id) { return false; }
 }
 
 namespace Tu1HjI4DqQNBCbaWYr

@@ -230,7 +230,7 @@ namespace Esnek.BLL
 
         private static string Text(int id)
         {
-            return KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(id);
+            return HiddenStrings.Get(id);
         }
     }
 }

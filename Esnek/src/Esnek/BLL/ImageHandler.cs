@@ -7,26 +7,21 @@ public partial class ImageHandler:IHttpHandler {
 /// </summary>
 public void ProcessRequest(HttpContext context) {var d=context.Response;
   // Caching is turned off so each request renders the panel or tree afresh.
-  d.ContentType=KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227010);var j=d.Cache;j.SetCacheability
+  d.ContentType=HiddenStrings.Get(227010);var j=d.Cache;j.SetCacheability
  (System.Web.HttpCacheability.NoCache);var i=
-context.User.IsInRole(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227034
-));if(!i){return;}var f=context.Request.QueryString;string q=(string)f[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(
+context.User.IsInRole(HiddenStrings.Get(227034
+));if(!i){return;}var f=context.Request.QueryString;string q=(string)f[HiddenStrings.Get(
 227068)]; Esnek.BLL.WebControls.FilesTreeView r;var g=(string)f[
-KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227084)];var o=(string)f[
-KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227100)];if(q==KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.
-d0CIq0oAG(227114)){System.Web.
-UI.Control h;Label k=new Label(); TextBox p; Literal litDummyHolder; k.CssClass=KH19QiBoCV3hAZ5mO5.
-EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227136);k.Text=KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227150);(h=new System.Web.UI.Control()).Controls
-.Add(k);p=new System.Web.UI.WebControls.TextBox(); p.ID=KH19QiBoCV3hAZ5mO5.
-EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227182);h.Controls.Add(p);litDummyHolder = new Literal(); litDummyHolder.Text=string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.
-d0CIq0oAG(227192),HttpUtility.HtmlEncode(o));h.Controls.Add(litDummyHolder);h.Controls.Add(new Esnek.BLL.WebControls.FilesTreeView());
+HiddenStrings.Get(227084)];var o=(string)f[
+HiddenStrings.Get(227100)];if(q==HiddenStrings.Get(227114)){System.Web.
+UI.Control h;Label k=new Label(); TextBox p; Literal litDummyHolder; k.CssClass=HiddenStrings.Get(227136);k.Text=HiddenStrings.Get(227150);(h=new System.Web.UI.Control()).Controls
+.Add(k);p=new System.Web.UI.WebControls.TextBox(); p.ID=HiddenStrings.Get(227182);h.Controls.Add(p);litDummyHolder = new Literal(); litDummyHolder.Text=string.Format(HiddenStrings.Get(227192),HttpUtility.HtmlEncode(o));h.Controls.Add(litDummyHolder);h.Controls.Add(new Esnek.BLL.WebControls.FilesTreeView());
 // The closing fragment is added after the tree so the rendered string keeps the label, text box,
 // encoded value and tree in this order.
-litDummyHolder = new Literal(); litDummyHolder.Text=KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227414);h.Controls.Add(litDummyHolder);string s=(string)
-CommonMethods.RenderControl(h);d.Write(s);return;}if(q==KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.
-d0CIq0oAG(227452)){r=new Esnek.BLL.WebControls.FilesTreeView(
-(string)f[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227472)],(string)f[
-KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(227496)]);var t=(string)CommonMethods.RenderControl(r); d.
+litDummyHolder = new Literal(); litDummyHolder.Text=HiddenStrings.Get(227414);h.Controls.Add(litDummyHolder);string s=(string)
+CommonMethods.RenderControl(h);d.Write(s);return;}if(q==HiddenStrings.Get(227452)){r=new Esnek.BLL.WebControls.FilesTreeView(
+(string)f[HiddenStrings.Get(227472)],(string)f[
+HiddenStrings.Get(227496)]);var t=(string)CommonMethods.RenderControl(r); d.
 Write(t);return;}}
 /// <summary>
 /// Returning false makes ASP.NET create a fresh handler for each request, so no state is shared

@@ -38,14 +38,14 @@ namespace Esnek.DAL
                 if (j == i) { break; }
                 ParentTemplate = Parents[j];
 
-                dt = dbAccess.ExecuteDataTable(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(119978), ParentTemplate));
+                dt = dbAccess.ExecuteDataTable(string.Format(HiddenStrings.Get(119978), ParentTemplate));
                 if (dt != null)
                 {
                     foreach (DataRow dr2 in dt.Rows)
                     {
-                        if (dr2[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(120128)].ToString() == ParentTemplate)
+                        if (dr2[HiddenStrings.Get(120128)].ToString() == ParentTemplate)
                         {
-                            Parents.Add(dr2[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(120136)].ToString());
+                            Parents.Add(dr2[HiddenStrings.Get(120136)].ToString());
                             i++;
                         }
                     }
@@ -54,9 +54,9 @@ namespace Esnek.DAL
                 j++;
             }
 
-            string ParentsCSV = String.Join(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(120144), Parents.ToArray());
+            string ParentsCSV = String.Join(HiddenStrings.Get(120144), Parents.ToArray());
 
-            dbAccess.ExecuteNonQuery(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(120152), ID, ParentsCSV));
+            dbAccess.ExecuteNonQuery(string.Format(HiddenStrings.Get(120152), ID, ParentsCSV));
 
             HashSet<string> PageIDs = new HashSet<string>();
             foreach (string ZoneID in Parents)
@@ -73,7 +73,7 @@ namespace Esnek.DAL
                 ChangePageStatus(PageID, 2);
             }
 
-            string RetVal = (string)dbAccess.ExecuteScalar(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(120952), ID, cm));
+            string RetVal = (string)dbAccess.ExecuteScalar(string.Format(HiddenStrings.Get(120952), ID, cm));
             return RetVal;
 
         }
@@ -91,7 +91,7 @@ namespace Esnek.DAL
             string ParentTemplate;
             DataTable dt;
 
-            Parents.Add(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121212) + ID + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121218));
+            Parents.Add(HiddenStrings.Get(121212) + ID + HiddenStrings.Get(121218));
             i = Parents.Count;
 
             while (true)
@@ -101,28 +101,28 @@ namespace Esnek.DAL
                 ParentTemplate = Parents[j].Trim('\'');
                 j++;
 
-                dt = dbAccess.ExecuteDataTable(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121224), ParentTemplate));
+                dt = dbAccess.ExecuteDataTable(string.Format(HiddenStrings.Get(121224), ParentTemplate));
                 if (dt == null) continue;
 
                 foreach (DataRow item in dt.Rows)
                 {
-                    if (item[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121374)].ToString() != ParentTemplate) continue;
+                    if (item[HiddenStrings.Get(121374)].ToString() != ParentTemplate) continue;
 
-                    Parents.Add(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121382) + item[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121388)].ToString() + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121396));
+                    Parents.Add(HiddenStrings.Get(121382) + item[HiddenStrings.Get(121388)].ToString() + HiddenStrings.Get(121396));
                     i++;
                 }
             }
 
-            string ParentsCSV = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121402) + String.Join(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121408), Parents.ToArray()) + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121416);
+            string ParentsCSV = HiddenStrings.Get(121402) + String.Join(HiddenStrings.Get(121408), Parents.ToArray()) + HiddenStrings.Get(121416);
 
             List<string> PageIDs = new List<string>();
-            dt = dbAccess.ExecuteDataTable(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121422), ParentsCSV));
+            dt = dbAccess.ExecuteDataTable(string.Format(HiddenStrings.Get(121422), ParentsCSV));
 
             if (dt != null)
             {
                 foreach (DataRow DR in dt.Rows)
                 {
-                    PageIDs.Add(DR[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121596)].ToString());
+                    PageIDs.Add(DR[HiddenStrings.Get(121596)].ToString());
                 }
             }
 
@@ -131,14 +131,14 @@ namespace Esnek.DAL
             {
                 string PageID = PageIDs[k];
 
-                dt = dbAccess.ExecuteDataTable(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121616), PageID));
+                dt = dbAccess.ExecuteDataTable(string.Format(HiddenStrings.Get(121616), PageID));
                 if (dt == null) continue;
 
                 foreach (DataRow row in dt.Rows)
                 {
-                    if (row[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121766)].ToString() != PageID) continue;
+                    if (row[HiddenStrings.Get(121766)].ToString() != PageID) continue;
 
-                    PageIDs.Add(row[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121774)].ToString());
+                    PageIDs.Add(row[HiddenStrings.Get(121774)].ToString());
                     PageCount++;
                 }
             }
@@ -155,9 +155,9 @@ namespace Esnek.DAL
             string[] PageIDArray = new string[UniquePageIDs.Count];
             UniquePageIDs.CopyTo(PageIDArray);
 
-            string CSV = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121782) + String.Join(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121788), PageIDArray) + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121796);
+            string CSV = HiddenStrings.Get(121782) + String.Join(HiddenStrings.Get(121788), PageIDArray) + HiddenStrings.Get(121796);
 
-            string sql = string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(121802), ID, ParentsCSV, CSV);
+            string sql = string.Format(HiddenStrings.Get(121802), ID, ParentsCSV, CSV);
             dbAccess.ExecuteNonQuery(sql, true);
 
             foreach (string ParentID in Parents)
@@ -165,7 +165,7 @@ namespace Esnek.DAL
                 ChangePageStatus(ParentID, 0);
             }
 
-            if (HttpContext.Current.Session[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(122888)] != null)
+            if (HttpContext.Current.Session[HiddenStrings.Get(122888)] != null)
             {
                 BLL.Page page = CommonMethods.LoadPage(ID, GetPageTemplateName(ID), GetTemplatesPath());
                 if (page is BLL.IHasGuestObjects)
@@ -174,7 +174,7 @@ namespace Esnek.DAL
                 }
             }
 
-            string RetVal = (string)dbAccess.ExecuteScalar(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(122936), ID, cm));
+            string RetVal = (string)dbAccess.ExecuteScalar(string.Format(HiddenStrings.Get(122936), ID, cm));
             return RetVal;
         }
 
@@ -213,17 +213,17 @@ namespace Esnek.DAL
 
             string e;
             if (ViewMode == BLL.ViewMode.Preview)
-                e = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(123030) ;
+                e = HiddenStrings.Get(123030) ;
             else
                 e = "";
 
             string sql = e ;
             string strParentFilter = string.Empty;
-            if (ParentPageID != null) strParentFilter = string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(123322), sql, ParentPageID);
+            if (ParentPageID != null) strParentFilter = string.Format(HiddenStrings.Get(123322), sql, ParentPageID);
             else
             {
                 if (TranslationID == null) TranslationID = GetCurrentTranslationID();
-                strParentFilter = string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(123050), sql, TranslationID);
+                strParentFilter = string.Format(HiddenStrings.Get(123050), sql, TranslationID);
             }
 
             DataTable dt = dbAccess.ExecuteDataTable(strParentFilter);

@@ -20,14 +20,13 @@ using System.Runtime.CompilerServices;
 
 namespace Esnek.DAL
 {
-    using StringTable = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ;
 
     public partial class ContentDataAccess
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetSiteVersionID()
         {
-            string query = StringTable.d0CIq0oAG(7458);
+            string query = HiddenStrings.Get(7458);
             string result = (string)AdminDa.GetValue(query);
 
             if (string.IsNullOrEmpty(result))
@@ -37,7 +36,7 @@ namespace Esnek.DAL
                 long currentVersion = dtNow.Ticks;
 
                 result = currentVersion.ToString();
-                query = string.Format(StringTable.d0CIq0oAG(7618), result);
+                query = string.Format(HiddenStrings.Get(7618), result);
                 AdminDa.InsertData(query);
             }
 
@@ -54,7 +53,7 @@ namespace Esnek.DAL
 
             string versionID = currentVersion.ToString();
 
-            string query = string.Format(StringTable.d0CIq0oAG(7792), versionID);
+            string query = string.Format(HiddenStrings.Get(7792), versionID);
 
             AdminDa.InsertData(query);
         }
@@ -72,25 +71,25 @@ namespace Esnek.DAL
             if (UserName == null || UserName.Equals(""))
             {
                 SetPermission(userProfile, ViewMode.Published);
-                userProfile.Roles.Add(StringTable.d0CIq0oAG(8002), new HashSet<string>());
+                userProfile.Roles.Add(HiddenStrings.Get(8002), new HashSet<string>());
                 return userProfile;
             }
 
-            DataRow drUser = AdminDa.GetDataRow(string.Format(StringTable.d0CIq0oAG(8024), EscapeSqlText(UserName)));
+            DataRow drUser = AdminDa.GetDataRow(string.Format(HiddenStrings.Get(8024), EscapeSqlText(UserName)));
 
             if (drUser == null)
             {
                 SetPermission(userProfile, ViewMode.Published);
-                userProfile.Roles.Add(StringTable.d0CIq0oAG(8176), new HashSet<string>());
+                userProfile.Roles.Add(HiddenStrings.Get(8176), new HashSet<string>());
                 return userProfile;
             }
 
-            userProfile.UserSID = AdminDa.GetValue(drUser, StringTable.d0CIq0oAG(8198)).ToString();
+            userProfile.UserSID = AdminDa.GetValue(drUser, HiddenStrings.Get(8198)).ToString();
             userProfile.UserName = UserName;
-            userProfile.FullName = AdminDa.GetValue(drUser, StringTable.d0CIq0oAG(8206)).ToString();
-            userProfile.Email = AdminDa.GetValue(drUser, StringTable.d0CIq0oAG(8218)).ToString();
+            userProfile.FullName = AdminDa.GetValue(drUser, HiddenStrings.Get(8206)).ToString();
+            userProfile.Email = AdminDa.GetValue(drUser, HiddenStrings.Get(8218)).ToString();
 
-            if (ConfigurationManager.GetSection(StringTable.d0CIq0oAG(8236)) != null)
+            if (ConfigurationManager.GetSection(HiddenStrings.Get(8236)) != null)
             {
                 userProfile.Roles = GetUserRoles(userProfile.UserSID);
 
@@ -99,10 +98,10 @@ namespace Esnek.DAL
                     userProfile.Roles[role].UnionWith(GetRolePermissions(role));
                 }
 
-                if ((userProfile.Roles.ContainsKey(StringTable.d0CIq0oAG(8342))) ||
-                    (userProfile.Roles.ContainsKey(StringTable.d0CIq0oAG(8376))))
+                if ((userProfile.Roles.ContainsKey(HiddenStrings.Get(8342))) ||
+                    (userProfile.Roles.ContainsKey(HiddenStrings.Get(8376))))
                 {
-                    SetPermission(userProfile, (ViewMode)Enum.Parse(typeof(ViewMode), AdminDa.GetValue(drUser, StringTable.d0CIq0oAG(8400)).ToString()));
+                    SetPermission(userProfile, (ViewMode)Enum.Parse(typeof(ViewMode), AdminDa.GetValue(drUser, HiddenStrings.Get(8400)).ToString()));
                 }
                 else
                 {
@@ -113,10 +112,10 @@ namespace Esnek.DAL
             {
                 userProfile.Roles = GetUserRoles(userProfile.UserSID);
 
-                if ((userProfile.Roles.ContainsKey(StringTable.d0CIq0oAG(8264))) ||
-                    (userProfile.Roles.ContainsKey(StringTable.d0CIq0oAG(8298))))
+                if ((userProfile.Roles.ContainsKey(HiddenStrings.Get(8264))) ||
+                    (userProfile.Roles.ContainsKey(HiddenStrings.Get(8298))))
                 {
-                    SetPermission(userProfile, (ViewMode)Enum.Parse(typeof(ViewMode), AdminDa.GetValue(drUser, StringTable.d0CIq0oAG(8322)).ToString()));
+                    SetPermission(userProfile, (ViewMode)Enum.Parse(typeof(ViewMode), AdminDa.GetValue(drUser, HiddenStrings.Get(8322)).ToString()));
                 }
                 else
                 {
@@ -130,7 +129,7 @@ namespace Esnek.DAL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Dictionary<string, HashSet<string>> GetUserRoles(string UserID)
         {
-            string query = string.Format(StringTable.d0CIq0oAG(8420), EscapeSqlText(UserID));
+            string query = string.Format(HiddenStrings.Get(8420), EscapeSqlText(UserID));
 
             DataTable dtRoles = GetTabularData(query);
 
@@ -140,7 +139,7 @@ namespace Esnek.DAL
 
                 foreach(DataRow roleDR in dtRoles.Rows)
                 {
-                    _retVal.Add(roleDR[StringTable.d0CIq0oAG(8530)].ToString(), new HashSet<string>());
+                    _retVal.Add(roleDR[HiddenStrings.Get(8530)].ToString(), new HashSet<string>());
                 }
 
                 return _retVal;
@@ -152,7 +151,7 @@ namespace Esnek.DAL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HashSet<string> GetRolePermissions(string RoleName)
         {
-            string query = string.Format(StringTable.d0CIq0oAG(8542), EscapeSqlText(RoleName));
+            string query = string.Format(HiddenStrings.Get(8542), EscapeSqlText(RoleName));
 
             DataTable dtRolePermissions = GetTabularData(query);
 
@@ -162,7 +161,7 @@ namespace Esnek.DAL
 
                 foreach(DataRow drPermission in dtRolePermissions.Rows)
                 {
-                    _retVal.Add(drPermission[StringTable.d0CIq0oAG(8680)].ToString());
+                    _retVal.Add(drPermission[HiddenStrings.Get(8680)].ToString());
                 }
 
                 return _retVal;
@@ -181,16 +180,16 @@ namespace Esnek.DAL
 			switch (ObjectType)
 			{
 				case ObjectTypes.Page:
-					query = string.Format(StringTable.d0CIq0oAG(8704), EscapeSqlText(ObjectID));
+					query = string.Format(HiddenStrings.Get(8704), EscapeSqlText(ObjectID));
 					break;
 				case ObjectTypes.Zone:
-					query = string.Format(StringTable.d0CIq0oAG(8896), EscapeSqlText(ObjectID));
+					query = string.Format(HiddenStrings.Get(8896), EscapeSqlText(ObjectID));
 					break;
 				case ObjectTypes.Part:
-					query = string.Format(StringTable.d0CIq0oAG(9254), EscapeSqlText(ObjectID));
+					query = string.Format(HiddenStrings.Get(9254), EscapeSqlText(ObjectID));
 					break;
 				case ObjectTypes.User:
-					return StringTable.d0CIq0oAG(9788);
+					return HiddenStrings.Get(9788);
 			}
 
 			return (string)AdminDa.GetValue(query);
@@ -204,13 +203,13 @@ namespace Esnek.DAL
             switch (ObjectType)
             {
                 case ObjectTypes.Page:
-                    query = string.Format(StringTable.d0CIq0oAG(9794), EscapeSqlText(ObjectID));
+                    query = string.Format(HiddenStrings.Get(9794), EscapeSqlText(ObjectID));
                     break;
                 case ObjectTypes.Zone:
-                    query = string.Format(StringTable.d0CIq0oAG(10084), EscapeSqlText(ObjectID));
+                    query = string.Format(HiddenStrings.Get(10084), EscapeSqlText(ObjectID));
                     break;
                 case ObjectTypes.Part:
-                    query = string.Format(StringTable.d0CIq0oAG(10540), EscapeSqlText(ObjectID));
+                    query = string.Format(HiddenStrings.Get(10540), EscapeSqlText(ObjectID));
                     break;
                 case ObjectTypes.User:
                     return new ObjectAuthorizationData(null, null);
@@ -232,7 +231,7 @@ namespace Esnek.DAL
             switch (ObjectType)
             {
                 case ObjectTypes.Page:
-                    query = string.Format(StringTable.d0CIq0oAG(11172));
+                    query = string.Format(HiddenStrings.Get(11172));
                     break;
                 default:
                     return null;
@@ -248,13 +247,13 @@ namespace Esnek.DAL
 
 			string[] parameters = new string[7];
 
-			parameters[0] = StringTable.d0CIq0oAG(11668);
+			parameters[0] = HiddenStrings.Get(11668);
 			parameters[1] = ClipboardOperationType.ToString();
 			parameters[2] = EscapeSqlText(ObjectType);
 			parameters[3] = EscapeSqlText(ClipboardData);
-			parameters[4] = StringTable.d0CIq0oAG(11750);
+			parameters[4] = HiddenStrings.Get(11750);
 			parameters[5] = EscapeSqlText(UserName);
-			parameters[6] = StringTable.d0CIq0oAG(11794);
+			parameters[6] = HiddenStrings.Get(11794);
 
             query = string.Concat(parameters);
 

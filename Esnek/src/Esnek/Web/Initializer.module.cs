@@ -25,12 +25,12 @@ namespace Esnek.Web
                 dr = dt.NewRow();
                 // An empty PropertyID leaves the key column of the new row unset.
                 if (PropertyID != "")
-                    dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178234)] = PropertyID;
+                    dr[HiddenStrings.Get(178234)] = PropertyID;
                 dt.Rows.Add(dr);
             }
             else
             {
-                DataRow[] rows = dt.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178242) + PropertyID);
+                DataRow[] rows = dt.Select(HiddenStrings.Get(178242) + PropertyID);
                 // When no row matches, a new one is added without setting its property column,
                 // unlike the IsNew branch.
                 if (rows.Length <= 0)
@@ -39,7 +39,7 @@ namespace Esnek.Web
                     dt.Rows.Add(dr);
                 }
                 else
-                    dr = dt.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178256) + PropertyID)[0];
+                    dr = dt.Select(HiddenStrings.Get(178256) + PropertyID)[0];
             }
 
             string[] listedPropertyIDs = formValue.Split(',');
@@ -53,7 +53,7 @@ namespace Esnek.Web
                 if (tmp.Length == 1)
                 {
                     tmp[0] = tmp[0].Trim();
-                    if (tmp[0] == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178270))
+                    if (tmp[0] == HiddenStrings.Get(178270))
                     {
                         // A matching bare item hands the row to ju and ends the whole parse, so
                         // pairs after it in the list are never written.
@@ -74,27 +74,27 @@ namespace Esnek.Web
 
                     if (tmp[0] == "")
                     {
-                        dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178544)] = string.Empty;
+                        dr[HiddenStrings.Get(178544)] = string.Empty;
                         continue;
                     }
 
-                    tmp[0] = tmp[0].Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178288), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178302));
-                    tmp[0] = tmp[0].Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178308), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178322));
+                    tmp[0] = tmp[0].Replace(HiddenStrings.Get(178288), HiddenStrings.Get(178302));
+                    tmp[0] = tmp[0].Replace(HiddenStrings.Get(178308), HiddenStrings.Get(178322));
 
                     // Indexes position 1 of the split list, so a form value with no comma throws
                     // IndexOutOfRangeException if it reaches this check.
-                    if (listedPropertyIDs[1] == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178328)
-                        && !M0lLRs382rL08PZd6qV(pUOe003gynRO3iy218Z(HttpContext.Current), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178388))
-                        && dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178412)].ToString().IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178426)) >= 0
-                        && tmp[0].IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178450)) < 0)
+                    if (listedPropertyIDs[1] == HiddenStrings.Get(178328)
+                        && !M0lLRs382rL08PZd6qV(pUOe003gynRO3iy218Z(HttpContext.Current), HiddenStrings.Get(178388))
+                        && dr[HiddenStrings.Get(178412)].ToString().IndexOf(HiddenStrings.Get(178426)) >= 0
+                        && tmp[0].IndexOf(HiddenStrings.Get(178450)) < 0)
                     {
-                        if (tmp[0] == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178474))
-                            tmp[0] = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178480);
+                        if (tmp[0] == HiddenStrings.Get(178474))
+                            tmp[0] = HiddenStrings.Get(178480);
                         else if (tmp[0].Length > 0)
-                            tmp[0] = tmp[0] + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178504);
+                            tmp[0] = tmp[0] + HiddenStrings.Get(178504);
                     }
 
-                    dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178530)] = tmp[0];
+                    dr[HiddenStrings.Get(178530)] = tmp[0];
                     continue;
                 }
 
@@ -107,25 +107,25 @@ namespace Esnek.Web
                 if (vvalue == "")
                     continue;
 
-                if (newString == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178558))
+                if (newString == HiddenStrings.Get(178558))
                 {
                     bool haschr;
-                    if (vvalue.StartsWith(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178576)))
+                    if (vvalue.StartsWith(HiddenStrings.Get(178576)))
                         haschr = false;
-                    else if (!vvalue.StartsWith(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178590)))
+                    else if (!vvalue.StartsWith(HiddenStrings.Get(178590)))
                         haschr = true;
                     else
-                        haschr = !DQNVmwiOrymHFL5iwuJ(voZ2BtiAMseR2ohHl7d(huYZlX3DCXJaobgthYa(wIaBJLiX6Wp9kfdOdwI(HttpContext.Current)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178604)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178620));
+                        haschr = !DQNVmwiOrymHFL5iwuJ(voZ2BtiAMseR2ohHl7d(huYZlX3DCXJaobgthYa(wIaBJLiX6Wp9kfdOdwI(HttpContext.Current)), HiddenStrings.Get(178604)), HiddenStrings.Get(178620));
 
                     // The substring of 5 assumes the matched prefix is five characters long; a
                     // shorter value throws ArgumentOutOfRangeException.
                     if (haschr)
                     {
-                        if (vvalue.StartsWith(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178636)))
+                        if (vvalue.StartsWith(HiddenStrings.Get(178636)))
                             vvalue = vvalue.Substring(5);
                     }
                     else
-                        vvalue = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178630) + vvalue.Substring(5);
+                        vvalue = HiddenStrings.Get(178630) + vvalue.Substring(5);
                 }
 
                 // Still checked here because the prefix handling above can reduce the value to
@@ -148,17 +148,17 @@ namespace Esnek.Web
         {
             int length = IsNew ? 6 : 5;
 
-            if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178650)) >= 0)
+            if (formValue.IndexOf(HiddenStrings.Get(178650)) >= 0)
             {
                 // A failed prefix lookup, such as IndexOf returning -1, is swallowed and the form
                 // value passes through unchanged.
                 try
                 {
-                    String sechand = formValue.Substring(0, formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178676)));
+                    String sechand = formValue.Substring(0, formValue.IndexOf(HiddenStrings.Get(178676)));
                     if (sechand != "")
                     {
                         String first = sechand;
-                        sechand = sechand.Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178708), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178714));
+                        sechand = sechand.Replace(HiddenStrings.Get(178708), HiddenStrings.Get(178714));
                         // Replace acts on every occurrence of the prefix text, not only the
                         // leading one.
                         formValue = formValue.Replace(first, sechand);
@@ -177,43 +177,43 @@ namespace Esnek.Web
             {
                 if (conts.Length == length)
                 {
-                    if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178802)) >= 0)
+                    if (formValue.IndexOf(HiddenStrings.Get(178802)) >= 0)
                     {
-                        if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178830)) != 0)
-                            formValue = formValue.Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178906), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178942));
+                        if (formValue.IndexOf(HiddenStrings.Get(178830)) != 0)
+                            formValue = formValue.Replace(HiddenStrings.Get(178906), HiddenStrings.Get(178942));
                         else
-                            formValue = formValue.Insert(formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178860)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178890));
+                            formValue = formValue.Insert(formValue.IndexOf(HiddenStrings.Get(178860)), HiddenStrings.Get(178890));
                     }
                 }
                 else
                 {
                     // Here the lookup is outside any try, so a missing marker makes Substring
                     // throw.
-                    String sechand = formValue.Substring(0, formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178982)));
+                    String sechand = formValue.Substring(0, formValue.IndexOf(HiddenStrings.Get(178982)));
 
-                    if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179014)) < 0
-                        || sechand != KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179042))
+                    if (formValue.IndexOf(HiddenStrings.Get(179014)) < 0
+                        || sechand != HiddenStrings.Get(179042))
                     {
                         if (sechand != string.Empty)
                         {
                             String first = sechand;
-                            sechand = sechand.Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179180), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179186));
+                            sechand = sechand.Replace(HiddenStrings.Get(179180), HiddenStrings.Get(179186));
                             formValue = formValue.Replace(first, sechand);
                         }
                     }
-                    else if (sechand == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179050))
+                    else if (sechand == HiddenStrings.Get(179050))
                     {
-                        formValue = formValue.Replace(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179058), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179094));
+                        formValue = formValue.Replace(HiddenStrings.Get(179058), HiddenStrings.Get(179094));
                     }
                     else if (sechand == string.Empty)
                     {
-                        formValue = formValue.Insert(formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179134)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179164));
+                        formValue = formValue.Insert(formValue.IndexOf(HiddenStrings.Get(179134)), HiddenStrings.Get(179164));
                     }
                 }
             }
-            else if (formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178728)) >= 0)
+            else if (formValue.IndexOf(HiddenStrings.Get(178728)) >= 0)
             {
-                formValue = formValue.Insert(formValue.IndexOf(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178756)), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(178786));
+                formValue = formValue.Insert(formValue.IndexOf(HiddenStrings.Get(178756)), HiddenStrings.Get(178786));
             }
 
             return formValue;
@@ -237,16 +237,16 @@ namespace Esnek.Web
                 case ObjectTypes.Page:
                     {
                         // Select(...)[0] throws when PropertiesTable has no matching row.
-                        string valueRule = PropertiesTable.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179200))[0][
-                            KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179262)].ToString();
-                        string typeName = PropertiesTable.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179276))[0][
-                            KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179318)].ToString();
+                        string valueRule = PropertiesTable.Select(HiddenStrings.Get(179200))[0][
+                            HiddenStrings.Get(179262)].ToString();
+                        string typeName = PropertiesTable.Select(HiddenStrings.Get(179276))[0][
+                            HiddenStrings.Get(179318)].ToString();
                         ContentDataAccess da = new ContentDataAccess();
                         // Type.GetType returns null for an unknown name instead of throwing, so a
                         // bad name makes the method return null.
                         objectType = Type.GetType(
-                            H2n5qrQSd0K346TkylH(da, typeName, ObjectType) + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179332) +
-                            valueRule + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179350));
+                            H2n5qrQSd0K346TkylH(da, typeName, ObjectType) + HiddenStrings.Get(179332) +
+                            valueRule + HiddenStrings.Get(179350));
                         break;
                     }
                 case ObjectTypes.Zone:
@@ -254,12 +254,12 @@ namespace Esnek.Web
                     break;
                 case ObjectTypes.Part:
                     {
-                        string partName = PropertiesTable.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179364))[0][
-                            KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179418)].ToString();
+                        string partName = PropertiesTable.Select(HiddenStrings.Get(179364))[0][
+                            HiddenStrings.Get(179418)].ToString();
                         ContentDataAccess da = new ContentDataAccess();
                         objectType = Type.GetType(
-                            PDQguw36dPNOMOUNYwq(da) + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179432) +
-                            partName + KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(179450));
+                            PDQguw36dPNOMOUNYwq(da) + HiddenStrings.Get(179432) +
+                            partName + HiddenStrings.Get(179450));
                         break;
                     }
             }

@@ -52,7 +52,7 @@ namespace Esnek.BLL.WebControls
                 return;
             }
 
-            DataRow[] selectedItems = MenuItems.Select(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218550));
+            DataRow[] selectedItems = MenuItems.Select(HiddenStrings.Get(218550));
 
             string allowedLinks = string.Empty;
 
@@ -62,11 +62,11 @@ namespace Esnek.BLL.WebControls
             // twice when several roles match.
             foreach (DataRow dr in selectedItems)
             {
-                string roles = dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218618)].ToString();
+                string roles = dr[HiddenStrings.Get(218618)].ToString();
 
-                if (roles == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218632))
+                if (roles == HiddenStrings.Get(218632))
                 {
-                    allowedLinks = string.Concat(allowedLinks, dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218638)].ToString(), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218658));
+                    allowedLinks = string.Concat(allowedLinks, dr[HiddenStrings.Get(218638)].ToString(), HiddenStrings.Get(218658));
                     continue;
                 }
 
@@ -77,7 +77,7 @@ namespace Esnek.BLL.WebControls
                     de = entries[k];
                     if (Page.User.IsInRole(de))
                     {
-                        allowedLinks = string.Concat(allowedLinks, dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218664)].ToString(), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218684));
+                        allowedLinks = string.Concat(allowedLinks, dr[HiddenStrings.Get(218664)].ToString(), HiddenStrings.Get(218684));
                         break;
                     }
                 }
@@ -93,22 +93,22 @@ namespace Esnek.BLL.WebControls
             // the list is wrapped for use inside a Select filter. For example, "a,b," becomes
             // "a,b".
             allowedLinks = allowedLinks.TrimEnd(',');
-            allowedLinks = string.Concat(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218690), allowedLinks, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218718));
+            allowedLinks = string.Concat(HiddenStrings.Get(218690), allowedLinks, HiddenStrings.Get(218718));
 
             // An unset or empty RootPage falls back to a fixed default. After that, it is compared
             // with the value that selects the top-level branch.
             if (string.IsNullOrEmpty(RootPage))
             {
-                RootPage = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218724);
+                RootPage = HiddenStrings.Get(218724);
             }
 
-            if (RootPage == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218730))
+            if (RootPage == HiddenStrings.Get(218730))
             {
-                selectedItems = MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218736), allowedLinks));
+                selectedItems = MenuItems.Select(string.Format(HiddenStrings.Get(218736), allowedLinks));
             }
             else
             {
-                if (RootPage.EndsWith(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218806)))
+                if (RootPage.EndsWith(HiddenStrings.Get(218806)))
                 {
                     // When RootPage ends in the checked suffix, its last five characters are
                     // dropped before the page is looked up by path.
@@ -123,8 +123,8 @@ namespace Esnek.BLL.WebControls
                     return;
                 }
 
-                string parentName = ChildPage[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218820)].ToString();
-                selectedItems = MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218828), parentName, allowedLinks));
+                string parentName = ChildPage[HiddenStrings.Get(218820)].ToString();
+                selectedItems = MenuItems.Select(string.Format(HiddenStrings.Get(218828), parentName, allowedLinks));
             }
 
             List<DataRow> sortedRows = new List<DataRow>(selectedItems);
@@ -135,51 +135,51 @@ namespace Esnek.BLL.WebControls
             // with equal order values may come out in any order.
             sortedRows.Sort(delegate(DataRow row1, DataRow row2)
             {
-                int row1Compare = Convert.ToInt32(MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246378), row1[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246466)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246474)]);
-                int row2Compare = Convert.ToInt32(MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246488), row2[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246576)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246584)]);
+                int row1Compare = Convert.ToInt32(MenuItems.Select(string.Format(HiddenStrings.Get(246378), row1[HiddenStrings.Get(246466)].ToString()))[0][HiddenStrings.Get(246474)]);
+                int row2Compare = Convert.ToInt32(MenuItems.Select(string.Format(HiddenStrings.Get(246488), row2[HiddenStrings.Get(246576)].ToString()))[0][HiddenStrings.Get(246584)]);
 
                 return row1Compare.CompareTo(row2Compare);
             });
 
             selectedItems = sortedRows.ToArray();
 
-            HtmlGenericControl ul = new HtmlGenericControl(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218928));
-            ul.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218936)] = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218950);
+            HtmlGenericControl ul = new HtmlGenericControl(HiddenStrings.Get(218928));
+            ul.Attributes[HiddenStrings.Get(218936)] = HiddenStrings.Get(218950);
 
             foreach (DataRow dr in selectedItems)
             {
-                HtmlGenericControl li = new HtmlGenericControl(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218968));
+                HtmlGenericControl li = new HtmlGenericControl(HiddenStrings.Get(218968));
 
                 // The entry for the current page gets the marker attribute directly. For any other
                 // entry, its type decides whether its target page is resolved and compared with
                 // the current page instead.
-                if (Page.ID == dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218976)].ToString())
+                if (Page.ID == dr[HiddenStrings.Get(218976)].ToString())
                 {
-                    li.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218984)] = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(218998);
+                    li.Attributes[HiddenStrings.Get(218984)] = HiddenStrings.Get(218998);
                 }
                 else
                 {
-                    string pageType = MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219016), dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219116)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219124)].ToString();
+                    string pageType = MenuItems.Select(string.Format(HiddenStrings.Get(219016), dr[HiddenStrings.Get(219116)].ToString()))[0][HiddenStrings.Get(219124)].ToString();
 
-                    if (pageType == KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219138))
+                    if (pageType == HiddenStrings.Get(219138))
                     {
-                        string url = LD.GetPageID(MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219158), dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219256)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219264)].ToString());
+                        string url = LD.GetPageID(MenuItems.Select(string.Format(HiddenStrings.Get(219158), dr[HiddenStrings.Get(219256)].ToString()))[0][HiddenStrings.Get(219264)].ToString());
                         if (Page.ID == url)
                         {
-                            li.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219278)] = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219292);
+                            li.Attributes[HiddenStrings.Get(219278)] = HiddenStrings.Get(219292);
                         }
                     }
                 }
 
                 ul.Controls.Add(li);
 
-                HtmlGenericControl link = new HtmlGenericControl(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219310));
-                link.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219316)] = string.Concat(MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219328), dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219412)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219420)].ToString(), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219434));
+                HtmlGenericControl link = new HtmlGenericControl(HiddenStrings.Get(219310));
+                link.Attributes[HiddenStrings.Get(219316)] = string.Concat(MenuItems.Select(string.Format(HiddenStrings.Get(219328), dr[HiddenStrings.Get(219412)].ToString()))[0][HiddenStrings.Get(219420)].ToString(), HiddenStrings.Get(219434));
 
-                string name = MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219448), dr[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219534)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219542)].ToString();
+                string name = MenuItems.Select(string.Format(HiddenStrings.Get(219448), dr[HiddenStrings.Get(219534)].ToString()))[0][HiddenStrings.Get(219542)].ToString();
                 link.InnerText = name;
                 // The visible name is also copied into an attribute on the list item.
-                li.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219556)] = name;
+                li.Attributes[HiddenStrings.Get(219556)] = name;
 
                 li.Controls.Add(link);
 
@@ -201,12 +201,12 @@ namespace Esnek.BLL.WebControls
 
             // Children are limited to this item's key and to the allowed-links fragment, so hidden
             // entries never appear at deeper levels.
-            subSortedRows = new List<DataRow>(MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219570), item[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219670)].ToString(), RootPage)));
+            subSortedRows = new List<DataRow>(MenuItems.Select(string.Format(HiddenStrings.Get(219570), item[HiddenStrings.Get(219670)].ToString(), RootPage)));
 
             subSortedRows.Sort(delegate(DataRow row1, DataRow row2)
             {
-                int row1Compare = Convert.ToInt32(MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246598), row1[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246686)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246694)]);
-                int row2Compare = Convert.ToInt32(MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246708), row2[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246796)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(246804)]);
+                int row1Compare = Convert.ToInt32(MenuItems.Select(string.Format(HiddenStrings.Get(246598), row1[HiddenStrings.Get(246686)].ToString()))[0][HiddenStrings.Get(246694)]);
+                int row2Compare = Convert.ToInt32(MenuItems.Select(string.Format(HiddenStrings.Get(246708), row2[HiddenStrings.Get(246796)].ToString()))[0][HiddenStrings.Get(246804)]);
 
                 return row1Compare.CompareTo(row2Compare);
             });
@@ -216,29 +216,29 @@ namespace Esnek.BLL.WebControls
             // empty list.
             if (subParents.Length > 0)
             {
-                HtmlGenericControl subParentUl = new HtmlGenericControl(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219678));
+                HtmlGenericControl subParentUl = new HtmlGenericControl(HiddenStrings.Get(219678));
 
                 parent.Controls.Add(subParentUl);
 
                 for (int i = 0; i < subParents.Length; i++)
                 {
                     DataRow subRow = subParents[i];
-                    HtmlGenericControl li = new HtmlGenericControl(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219686));
+                    HtmlGenericControl li = new HtmlGenericControl(HiddenStrings.Get(219686));
 
-                    if (Page.ID == subRow[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219694)].ToString())
+                    if (Page.ID == subRow[HiddenStrings.Get(219694)].ToString())
                     {
-                        li.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219702)] = KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219716);
+                        li.Attributes[HiddenStrings.Get(219702)] = HiddenStrings.Get(219716);
                         // This appends to the parent item's existing attribute value rather than
                         // replacing it, so a class already set there is kept. Only the direct
                         // parent is marked here, not higher ancestors.
-                        parent.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219734)] = string.Concat(parent.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219748)], KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219762));
+                        parent.Attributes[HiddenStrings.Get(219734)] = string.Concat(parent.Attributes[HiddenStrings.Get(219748)], HiddenStrings.Get(219762));
                     }
 
                     subParentUl.Controls.Add(li);
 
-                    HtmlGenericControl link = new HtmlGenericControl(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219778));
-                    link.Attributes[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219784)] = string.Concat(MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219796), subRow[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219880)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219888)].ToString(), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219902));
-                    link.InnerText = MenuItems.Select(string.Format(KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(219916), subRow[KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(220002)].ToString()))[0][KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(220010)].ToString();
+                    HtmlGenericControl link = new HtmlGenericControl(HiddenStrings.Get(219778));
+                    link.Attributes[HiddenStrings.Get(219784)] = string.Concat(MenuItems.Select(string.Format(HiddenStrings.Get(219796), subRow[HiddenStrings.Get(219880)].ToString()))[0][HiddenStrings.Get(219888)].ToString(), HiddenStrings.Get(219902));
+                    link.InnerText = MenuItems.Select(string.Format(HiddenStrings.Get(219916), subRow[HiddenStrings.Get(220002)].ToString()))[0][HiddenStrings.Get(220010)].ToString();
 
                     li.Controls.Add(link);
 

@@ -14,21 +14,21 @@ namespace Esnek.Web.UI
 		{
 			// When this check is true, no attributes are written at all, not even name, method or
 			// action.
-			if (KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.VYk2dPDNc(668))
+			if (HiddenStrings.GetFlag(668))
 			{
 				return;
 			}
 			// Each value written directly is followed by removing a key from Attributes, so the
 			// collection rendered below cannot emit a second copy of an attribute already written.
-			WriteWriterAttribute(writer, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192540), GetFormName(this));
-			RemoveAttribute(GetAttributes(this), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192552));
-			WriteWriterAttribute(writer, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192564), GetFormMethod(this));
-			RemoveAttribute(GetAttributes(this), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192580));
+			WriteWriterAttribute(writer, HiddenStrings.Get(192540), GetFormName(this));
+			RemoveAttribute(GetAttributes(this), HiddenStrings.Get(192552));
+			WriteWriterAttribute(writer, HiddenStrings.Get(192564), GetFormMethod(this));
+			RemoveAttribute(GetAttributes(this), HiddenStrings.Get(192580));
 			// RawUrl is the path and query exactly as the visitor requested them, so a rewritten
 			// address posts back to itself rather than to the physical page. It is attribute-encoded,
 			// so "&" comes out as "&amp;" and a quote cannot end the attribute.
-			WriteWriterAttribute(writer, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192596), HttpUtility.HtmlAttributeEncode((string)GetRawUrl(GetRequest(GetCurrentContext()))));
-			RemoveAttribute(GetAttributes(this), KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192612));
+			WriteWriterAttribute(writer, HiddenStrings.Get(192596), HttpUtility.HtmlAttributeEncode((string)GetRawUrl(GetRequest(GetCurrentContext()))));
+			RemoveAttribute(GetAttributes(this), HiddenStrings.Get(192612));
 			// Remaining custom attributes are rendered only after the keys above are removed;
 			// moving this call earlier would let them be written twice.
 			RenderAttributeCollection(GetAttributes(this), writer);
@@ -36,7 +36,7 @@ namespace Esnek.Web.UI
 			// matches the naming-container prefix the page generates.
 			if (GetControlId(this) != null)
 			{
-				WriteWriterAttribute(writer, KH19QiBoCV3hAZ5mO5.EQ2oMY7mYVUla3QrdQ.d0CIq0oAG(192628), GetClientId(this));
+				WriteWriterAttribute(writer, HiddenStrings.Get(192628), GetClientId(this));
 			}
 		}
 		
