@@ -101,17 +101,17 @@ namespace Esnek.Admin
             this.ColumnName = ColumnName;
             this.Value = Value;
 
-            if (ComparisonType == "1") // Begins With
+            if (ComparisonType == Esnek.Admin.ComparisonType.BeginsWith)
             {
                 if (!object.Equals(this.Value, InitialValue))
                     this.Value = this.Value.ToString() + "%";
-                ComparisonType = " like ";
+                ComparisonType = Esnek.Admin.ComparisonType.Like;
             }
-            else if (ComparisonType == "2") // Contains
+            else if (ComparisonType == Esnek.Admin.ComparisonType.Contains)
             {
                 if (!object.Equals(this.Value, InitialValue))
                     this.Value = "%" + this.Value.ToString() + "%";
-                ComparisonType = " like ";
+                ComparisonType = Esnek.Admin.ComparisonType.Like;
             }
             this.ComparisonType = ComparisonType;
             this.DbType = DbType;
