@@ -92,31 +92,31 @@ namespace Esnek.Admin
                                 if (TemplatePermission.Contains(string.Format("${0}$", roleName)))
                                 {
                                     string roleRestriction = null;
-                                    string[] strings = TemplatePermission.Split(new string[] { roleName + "$" }, StringSplitOptions.RemoveEmptyEntries);
+                                    string[] roleParts = TemplatePermission.Split(new string[] { roleName + "$" }, StringSplitOptions.RemoveEmptyEntries);
 
-                                    if (strings.Length > 1)
+                                    if (roleParts.Length > 1)
                                     {
-                                        string s = strings[1];
-                                        if (s.StartsWith("["))
+                                        string rest = roleParts[1];
+                                        if (rest.StartsWith("["))
                                         {
-                                            s = s.Substring(1, s.IndexOf(']') - 1);
-                                            roleRestriction = s;
+                                            rest = rest.Substring(1, rest.IndexOf(']') - 1);
+                                            roleRestriction = rest;
                                         }
                                     }
                                     if (roleRestriction == null)
                                         result = true;
                                     else
                                     {
-                                        string t = actionType.Replace(objectType.ToString(), "");
-                                        if (t == "Edit")
+                                        string action = actionType.Replace(objectType.ToString(), "");
+                                        if (action == "Edit")
                                             result = roleRestriction.IndexOf('w') >= 0;
-                                        else if (t == "New")
+                                        else if (action == "New")
                                             result = roleRestriction.IndexOf('n') >= 0;
-                                        else if (t == "Delete")
+                                        else if (action == "Delete")
                                             result = roleRestriction.IndexOf('d') >= 0;
-                                        else if (t == "Publish")
+                                        else if (action == "Publish")
                                             result = roleRestriction.IndexOf('p') >= 0;
-                                        else if (t == "Unpublish")
+                                        else if (action == "Unpublish")
                                             result = roleRestriction.IndexOf('u') >= 0;
                                     }
 
@@ -152,31 +152,31 @@ namespace Esnek.Admin
                             if (TemplatePermission.Contains(string.Format("${0}$", roleName)))
                             {
                                 string roleRestriction = null;
-                                string[] strings = TemplatePermission.Split(new string[] { roleName + "$" }, StringSplitOptions.RemoveEmptyEntries);
+                                string[] roleParts = TemplatePermission.Split(new string[] { roleName + "$" }, StringSplitOptions.RemoveEmptyEntries);
 
-                                if (strings.Length > 1)
+                                if (roleParts.Length > 1)
                                 {
-                                    string s = strings[1];
-                                    if (s.StartsWith("["))
+                                    string rest = roleParts[1];
+                                    if (rest.StartsWith("["))
                                     {
-                                        s = s.Substring(1, s.IndexOf(']') - 1);
-                                        roleRestriction = s;
+                                        rest = rest.Substring(1, rest.IndexOf(']') - 1);
+                                        roleRestriction = rest;
                                     }
                                 }
                                 if (roleRestriction == null)
                                     result = true;
                                 else
                                 {
-                                    string t = actionType.Replace(objectType.ToString(), "");
-                                    if (t == "Edit")
+                                    string action = actionType.Replace(objectType.ToString(), "");
+                                    if (action == "Edit")
                                         result = roleRestriction.IndexOf('w') >= 0;
-                                    else if (t == "New")
+                                    else if (action == "New")
                                         result = roleRestriction.IndexOf('n') >= 0;
-                                    else if (t == "Delete")
+                                    else if (action == "Delete")
                                         result = roleRestriction.IndexOf('d') >= 0;
-                                    else if (t == "Publish")
+                                    else if (action == "Publish")
                                         result = roleRestriction.IndexOf('p') >= 0;
-                                    else if (t == "Unpublish")
+                                    else if (action == "Unpublish")
                                         result = roleRestriction.IndexOf('u') >= 0;
                                 }
 
