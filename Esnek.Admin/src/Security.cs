@@ -56,17 +56,17 @@ namespace Esnek.Admin
                 #endregion
                 #region Check Section or Template Specific Permission
                 // Check Section or Template Specific Permission
-                List<string> allowedActions = new List<string>();
+                List<string> allowedRoles = new List<string>();
                 foreach (string roleName in user.Roles.Keys)
                 {
                     if (user.Roles[roleName].Contains(actionType))
                     {
-                        allowedActions.Add(roleName);
+                        allowedRoles.Add(roleName);
                     }
                 }
-                if (allowedActions.Count > 0)
+                if (allowedRoles.Count > 0)
                 {
-                    allowedActions.Add("?");
+                    allowedRoles.Add("?");
                     ContentDataAccess access = new ContentDataAccess();
                     bool result = false;
                     if (!allObjectsSelected)
@@ -82,7 +82,7 @@ namespace Esnek.Admin
                             else
                                 data = access.GetObjectAuthorizationData(BLL.ObjectTypes.Page, pageID, templateName);
                             TemplatePermission = string.Format("${0}$", data.TemplateAuthorizationString);
-                            foreach (string roleName in allowedActions)
+                            foreach (string roleName in allowedRoles)
                             {
                                 if (TemplatePermission == "$$")
                                 {
@@ -128,7 +128,7 @@ namespace Esnek.Admin
                             {
                                 result = false;
                                 ObjectPermission = string.Format("${0}$", data.ObjectAuthorizationString);
-                                foreach (string roleName in allowedActions)
+                                foreach (string roleName in allowedRoles)
                                 {
                                     if (ObjectPermission.Contains(string.Format("${0}$", roleName)))
                                     {
@@ -147,7 +147,7 @@ namespace Esnek.Admin
                         string TemplatePermission = Esnek.BLL.Security.GetTemplateAuthorizationString(templateName);
                         if (TemplatePermission == string.Empty) // Herkesin Görmesine Açık Template
                             return true;
-                        foreach (string roleName in allowedActions)
+                        foreach (string roleName in allowedRoles)
                         {
                             if (TemplatePermission.Contains(string.Format("${0}$", roleName)))
                             {
