@@ -56,17 +56,17 @@ namespace Esnek.Admin
                 #endregion
                 #region Check Section or Template Specific Permission
                 // Check Section or Template Specific Permission
-                List<string> allowedActions = new List<string>();
+                List<string> allowedRoles = new List<string>();
                 foreach (string roleName in user.Roles.Keys)
                 {
                     if (user.Roles[roleName].Contains(actionType))
                     {
-                        allowedActions.Add(roleName);
+                        allowedRoles.Add(roleName);
                     }
                 }
-                if (allowedActions.Count > 0)
+                if (allowedRoles.Count > 0)
                 {
-                    allowedActions.Add("?");
+                    allowedRoles.Add("?");
                     ContentDataAccess access = new ContentDataAccess();
                     bool result = false;
                     if (!allObjectsSelected)
@@ -82,7 +82,7 @@ namespace Esnek.Admin
                             else
                                 data = access.GetObjectAuthorizationData(BLL.ObjectTypes.Page, pageID, templateName);
                             TemplatePermission = string.Format("${0}$", data.TemplateAuthorizationString);
-                            foreach (string roleName in allowedActions)
+                            foreach (string roleName in allowedRoles)
                             {
                                 if (TemplatePermission == "$$")
                                 {
@@ -92,31 +92,31 @@ namespace Esnek.Admin
                                 if (TemplatePermission.Contains(string.Format("${0}$", roleName)))
                                 {
                                     string roleRestriction = null;
-                                    string[] strings = TemplatePermission.Split(new string[] { roleName + "$" }, StringSplitOptions.RemoveEmptyEntries);
+                                    string[] roleParts = TemplatePermission.Split(new string[] { roleName + "$" }, StringSplitOptions.RemoveEmptyEntries);
 
-                                    if (strings.Length > 1)
+                                    if (roleParts.Length > 1)
                                     {
-                                        string s = strings[1];
-                                        if (s.StartsWith("["))
+                                        string rest = roleParts[1];
+                                        if (rest.StartsWith("["))
                                         {
-                                            s = s.Substring(1, s.IndexOf(']') - 1);
-                                            roleRestriction = s;
+                                            rest = rest.Substring(1, rest.IndexOf(']') - 1);
+                                            roleRestriction = rest;
                                         }
                                     }
                                     if (roleRestriction == null)
                                         result = true;
                                     else
                                     {
-                                        string t = actionType.Replace(objectType.ToString(), "");
-                                        if (t == "Edit")
+                                        string action = actionType.Replace(objectType.ToString(), "");
+                                        if (action == "Edit")
                                             result = roleRestriction.IndexOf('w') >= 0;
-                                        else if (t == "New")
+                                        else if (action == "New")
                                             result = roleRestriction.IndexOf('n') >= 0;
-                                        else if (t == "Delete")
+                                        else if (action == "Delete")
                                             result = roleRestriction.IndexOf('d') >= 0;
-                                        else if (t == "Publish")
+                                        else if (action == "Publish")
                                             result = roleRestriction.IndexOf('p') >= 0;
-                                        else if (t == "Unpublish")
+                                        else if (action == "Unpublish")
                                             result = roleRestriction.IndexOf('u') >= 0;
                                     }
 
@@ -128,7 +128,7 @@ namespace Esnek.Admin
                             {
                                 result = false;
                                 ObjectPermission = string.Format("${0}$", data.ObjectAuthorizationString);
-                                foreach (string roleName in allowedActions)
+                                foreach (string roleName in allowedRoles)
                                 {
                                     if (ObjectPermission.Contains(string.Format("${0}$", roleName)))
                                     {
@@ -147,36 +147,36 @@ namespace Esnek.Admin
                         string TemplatePermission = Esnek.BLL.Security.GetTemplateAuthorizationString(templateName);
                         if (TemplatePermission == string.Empty) // Herkesin Görmesine Açık Template
                             return true;
-                        foreach (string roleName in allowedActions)
+                        foreach (string roleName in allowedRoles)
                         {
                             if (TemplatePermission.Contains(string.Format("${0}$", roleName)))
                             {
                                 string roleRestriction = null;
-                                string[] strings = TemplatePermission.Split(new string[] { roleName + "$" }, StringSplitOptions.RemoveEmptyEntries);
+                                string[] roleParts = TemplatePermission.Split(new string[] { roleName + "$" }, StringSplitOptions.RemoveEmptyEntries);
 
-                                if (strings.Length > 1)
+                                if (roleParts.Length > 1)
                                 {
-                                    string s = strings[1];
-                                    if (s.StartsWith("["))
+                                    string rest = roleParts[1];
+                                    if (rest.StartsWith("["))
                                     {
-                                        s = s.Substring(1, s.IndexOf(']') - 1);
-                                        roleRestriction = s;
+                                        rest = rest.Substring(1, rest.IndexOf(']') - 1);
+                                        roleRestriction = rest;
                                     }
                                 }
                                 if (roleRestriction == null)
                                     result = true;
                                 else
                                 {
-                                    string t = actionType.Replace(objectType.ToString(), "");
-                                    if (t == "Edit")
+                                    string action = actionType.Replace(objectType.ToString(), "");
+                                    if (action == "Edit")
                                         result = roleRestriction.IndexOf('w') >= 0;
-                                    else if (t == "New")
+                                    else if (action == "New")
                                         result = roleRestriction.IndexOf('n') >= 0;
-                                    else if (t == "Delete")
+                                    else if (action == "Delete")
                                         result = roleRestriction.IndexOf('d') >= 0;
-                                    else if (t == "Publish")
+                                    else if (action == "Publish")
                                         result = roleRestriction.IndexOf('p') >= 0;
-                                    else if (t == "Unpublish")
+                                    else if (action == "Unpublish")
                                         result = roleRestriction.IndexOf('u') >= 0;
                                 }
 
