@@ -1,5 +1,5 @@
 // Stand-ins for the helpers an obfuscator left in Esnek.Web.InitializerModule
-// (Esnek/src/Esnek/Web/Initializer.module.cs). What each one called is not known: every call
+// (Esnek/src/Esnek/Web/InitializerModule.PropertyTable.cs). What each one called is not known: every call
 // sits behind a hidden string and works on its result. As with the decoders, the string ones
 // return an empty string, the bool ones false, the others null, and ju does nothing.
 using System.Data;
