@@ -18,7 +18,7 @@ namespace Esnek.Web
         private static object huYZlX3DCXJaobgthYa(object source) { return null; }
         private static object voZ2BtiAMseR2ohHl7d(object source, string key) { return null; }
         private static bool DQNVmwiOrymHFL5iwuJ(object value, string text) { return false; }
-        private static string H2n5qrQSd0K346TkylH(ContentDataAccess dataAccess, string typeName, ObjectTypes objectType) { return ""; }
-        private static string PDQguw36dPNOMOUNYwq(ContentDataAccess dataAccess) { return ""; }
+        private static string GetPageTypeNamePrefix(ContentDataAccess dataAccess, string typeName, ObjectTypes objectType) { return ""; }
+        private static string GetPartTypeNamePrefix(ContentDataAccess dataAccess) { return ""; }
     }
 }

@@ -245,7 +245,7 @@ namespace Esnek.Web
                         // Type.GetType returns null for an unknown name instead of throwing, so a
                         // bad name makes the method return null.
                         objectType = Type.GetType(
-                            H2n5qrQSd0K346TkylH(da, typeName, ObjectType) + HiddenStrings.Get(179332) +
+                            GetPageTypeNamePrefix(da, typeName, ObjectType) + HiddenStrings.Get(179332) +
                             valueRule + HiddenStrings.Get(179350));
                         break;
                     }
@@ -258,7 +258,7 @@ namespace Esnek.Web
                             HiddenStrings.Get(179418)].ToString();
                         ContentDataAccess da = new ContentDataAccess();
                         objectType = Type.GetType(
-                            PDQguw36dPNOMOUNYwq(da) + HiddenStrings.Get(179432) +
+                            GetPartTypeNamePrefix(da) + HiddenStrings.Get(179432) +
                             partName + HiddenStrings.Get(179450));
                         break;
                     }
