@@ -23,23 +23,23 @@ public class UNUSEDMethods
         Columns = "";
         Values = "";
 
-        List<string> Violations = new List<string>();
+        List<string> columnNames = new List<string>();
 
-        List<string> Their = new List<string>();
+        List<string> columnValues = new List<string>();
 
-        Violations.Add("OwnerID");
+        columnNames.Add("OwnerID");
 
         // Values are added in the same order as their columns so that the two lists line up
         // position by position.
-        Their.Add(Zone.OwnerID.ToString());
+        columnValues.Add(Zone.OwnerID.ToString());
 
-        Violations.Add("SortNo");
+        columnNames.Add("SortNo");
 
-        Their.Add(Zone.SortNo.ToString());
+        columnValues.Add(Zone.SortNo.ToString());
 
-        Columns = string.Join(",", Violations.ToArray());
+        Columns = string.Join(",", columnNames.ToArray());
 
-        Values = string.Join(",", Their.ToArray());
+        Values = string.Join(",", columnValues.ToArray());
     }
 
     public void PrepareInsert(System.Data.DataRow dr, ref string Columns, ref string Values)
@@ -47,23 +47,23 @@ public class UNUSEDMethods
         Columns = "";
         Values = "";
 
-        List<string> Violations = new List<string>();
+        List<string> columnNames = new List<string>();
 
-        List<string> Their = new List<string>();
+        List<string> columnValues = new List<string>();
 
         // Columns are listed by Caption and cells are read by Caption, so each caption must match
         // a column name.
         foreach (DataColumn colm in dr.Table.Columns)
         {
-            Violations.Add(colm.Caption);
+            columnNames.Add(colm.Caption);
             // DBNull becomes the text NULL; every other value goes in as its ToString text without
             // quotes.
-            Their.Add(dr[colm.Caption] is System.DBNull ? "NULL" : dr[colm.Caption].ToString());
+            columnValues.Add(dr[colm.Caption] is System.DBNull ? "NULL" : dr[colm.Caption].ToString());
         }
 
-        Columns = string.Join(",", Violations.ToArray());
+        Columns = string.Join(",", columnNames.ToArray());
 
-        Values = string.Join(",", Their.ToArray());
+        Values = string.Join(",", columnValues.ToArray());
     }
 
     public void ViewVersion(string VersionID)
