@@ -151,16 +151,16 @@ namespace Esnek.Web
 
                             ContentDataAccess dao = new ContentDataAccess();
                             string Path = ObjectID;
-                            string _NewValue = string.Empty;
+                            string zoneTitle = string.Empty;
                             //handle reflection bindings
                             if (PartAttribute.BoundObjectName == null)
                             {
-                                _NewValue = (string)dao.GetZoneTitle(PartAttribute.ZoneName);
+                                zoneTitle = dao.GetZoneTitle(PartAttribute.ZoneName);
                             }
                             else
                             {
-                                _NewValue = (string)dao.GetZoneTitle(PartAttribute.BoundObjectName);
-                                PartAttribute.Title = _NewValue;
+                                zoneTitle = dao.GetZoneTitle(PartAttribute.BoundObjectName);
+                                PartAttribute.Title = zoneTitle;
                             }
                             int actualID = Convert.ToInt32(PropertiesTable.Select(string.Format("PropertyName='{0}'", property.Name))[0]["DBValue"]);
 
@@ -168,8 +168,8 @@ namespace Esnek.Web
                             Zone zone = new Zone();
                             zone.Path = Path;
                             zone.Name = PartAttribute.ZoneName;
-                            zone.Title = _NewValue;
-                            zone.Description = _NewValue;
+                            zone.Title = zoneTitle;
+                            zone.Description = zoneTitle;
                             zone.Styles.Add(new CssStyle("display:block"));
                             zone.Inheritance = 0; // the zone doesn't get inherited from it's parents
                             zone.Width = new CssStyle("width:1");

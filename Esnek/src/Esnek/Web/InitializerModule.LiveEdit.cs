@@ -209,7 +209,7 @@ namespace Esnek.Web
 
             if (objectType == ObjectTypes.Page || objectType == ObjectTypes.Zone || objectType == ObjectTypes.Part)
             {
-                string tableName = (string)dal.GetTableName(objectType);
+                string tableName = dal.GetTableName(objectType);
 
                 result = dal.ExecuteDataTable(sql, tableName);
                 result.TableName = tableName;

@@ -58,19 +58,19 @@ namespace Esnek.Web
 
                         for (int i = 1; i < propertyKeys.Length; i++)
                         {
-                            string hie = propertyKeys[i];
+                            string segment = propertyKeys[i];
                             
                             // An existing segment that is not the last only descends into its
                             // "Source" map, so keys that share a path share nodes.
-                            if(dataItems.ContainsKey(hie) && i != propertyKeys.Length -1)
+                            if(dataItems.ContainsKey(segment) && i != propertyKeys.Length -1)
                             {
-                                dataItems = (dataItems[hie] as Dictionary<string, object>)["Source"] as Dictionary<string, object>;
+                                dataItems = (dataItems[segment] as Dictionary<string, object>)["Source"] as Dictionary<string, object>;
                                 continue;
                             }
 
                             Dictionary<string, object> lastDataProperty;
-                            if (dataItems.ContainsKey(hie))
-                                lastDataProperty = dataItems[hie] as Dictionary<string, object>;
+                            if (dataItems.ContainsKey(segment))
+                                lastDataProperty = dataItems[segment] as Dictionary<string, object>;
                             else
                                 lastDataProperty = new Dictionary<string, object>();
 
@@ -118,7 +118,7 @@ namespace Esnek.Web
                                 Dictionary<string, object> sourceItems = new Dictionary<string, object>();
                                 lastDataProperty.Add("Source", sourceItems);
                                 // Only nodes that had no "Source" yet are added to their parent.
-                                dataItems.Add(hie, lastDataProperty);
+                                dataItems.Add(segment, lastDataProperty);
                                 dataItems = sourceItems;
                             }
                         }

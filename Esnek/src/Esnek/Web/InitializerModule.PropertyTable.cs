@@ -100,14 +100,14 @@ namespace Esnek.Web
 
                 tmp[0] = tmp[0].Trim();
                 tmp[1] = tmp[1].Trim();
-                string newString = tmp[0];
+                string columnName = tmp[0];
                 string vvalue = tmp[1];
 
                 // An empty value after '=' leaves the column untouched rather than clearing it.
                 if (vvalue == "")
                     continue;
 
-                if (newString == HiddenStrings.Get(178558))
+                if (columnName == HiddenStrings.Get(178558))
                 {
                     bool haschr;
                     if (vvalue.StartsWith(HiddenStrings.Get(178576)))
@@ -131,9 +131,9 @@ namespace Esnek.Web
                 // Still checked here because the prefix handling above can reduce the value to
                 // empty; empty is stored as DBNull rather than as an empty string.
                 if (vvalue == "")
-                    dr[newString] = DBNull.Value;
+                    dr[columnName] = DBNull.Value;
                 else
-                    dr[newString] = vvalue;
+                    dr[columnName] = vvalue;
             }
         }
         #endregion
@@ -154,14 +154,14 @@ namespace Esnek.Web
                 // value passes through unchanged.
                 try
                 {
-                    String sechand = formValue.Substring(0, formValue.IndexOf(HiddenStrings.Get(178676)));
-                    if (sechand != "")
+                    String prefix = formValue.Substring(0, formValue.IndexOf(HiddenStrings.Get(178676)));
+                    if (prefix != "")
                     {
-                        String first = sechand;
-                        sechand = sechand.Replace(HiddenStrings.Get(178708), HiddenStrings.Get(178714));
+                        String first = prefix;
+                        prefix = prefix.Replace(HiddenStrings.Get(178708), HiddenStrings.Get(178714));
                         // Replace acts on every occurrence of the prefix text, not only the
                         // leading one.
-                        formValue = formValue.Replace(first, sechand);
+                        formValue = formValue.Replace(first, prefix);
                     }
                 }
                 catch
@@ -189,23 +189,23 @@ namespace Esnek.Web
                 {
                     // Here the lookup is outside any try, so a missing marker makes Substring
                     // throw.
-                    String sechand = formValue.Substring(0, formValue.IndexOf(HiddenStrings.Get(178982)));
+                    String prefix = formValue.Substring(0, formValue.IndexOf(HiddenStrings.Get(178982)));
 
                     if (formValue.IndexOf(HiddenStrings.Get(179014)) < 0
-                        || sechand != HiddenStrings.Get(179042))
+                        || prefix != HiddenStrings.Get(179042))
                     {
-                        if (sechand != string.Empty)
+                        if (prefix != string.Empty)
                         {
-                            String first = sechand;
-                            sechand = sechand.Replace(HiddenStrings.Get(179180), HiddenStrings.Get(179186));
-                            formValue = formValue.Replace(first, sechand);
+                            String first = prefix;
+                            prefix = prefix.Replace(HiddenStrings.Get(179180), HiddenStrings.Get(179186));
+                            formValue = formValue.Replace(first, prefix);
                         }
                     }
-                    else if (sechand == HiddenStrings.Get(179050))
+                    else if (prefix == HiddenStrings.Get(179050))
                     {
                         formValue = formValue.Replace(HiddenStrings.Get(179058), HiddenStrings.Get(179094));
                     }
-                    else if (sechand == string.Empty)
+                    else if (prefix == string.Empty)
                     {
                         formValue = formValue.Insert(formValue.IndexOf(HiddenStrings.Get(179134)), HiddenStrings.Get(179164));
                     }

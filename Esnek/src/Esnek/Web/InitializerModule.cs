@@ -164,13 +164,12 @@ namespace Esnek.Web
             var httprequest = context.Request;
             var cda = new ContentDataAccess();
             var pagename = (string)context.Session["filename"];
-            var actiontype = action;
-            if (actiontype == null)
+            if (action == null)
             {
                 return;
             }
             // ZONE EDIT
-            if (actiontype == "edit")
+            if (action == "edit")
             {
                 if (this.SaveObject(ObjectTypes.Zone, true))
                 {
@@ -179,7 +178,7 @@ namespace Esnek.Web
                 }
             }
             // ZONE DELETE
-            else if (actiontype == "delete")
+            else if (action == "delete")
             {
                 if (!Security.UserHasPermission(ActionTypes.ZoneDelete.ToString(), (UserProfile)context.Session["UserProfile"], ObjectTypes.Zone, pagename, querystring["zoneid"]))
                 {
@@ -193,7 +192,7 @@ namespace Esnek.Web
                 }
             }
             // ZONE CREATE
-            else if (actiontype == "add")
+            else if (action == "add")
             {
                 if (this.SaveObject(ObjectTypes.Zone, false))
                 {
