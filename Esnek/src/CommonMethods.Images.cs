@@ -202,17 +202,17 @@ public static partial class CommonMethods
                 extension = "image/bmp";
             // The matching is by substring, so for example "jpg2" still maps to image/jpeg. The
             // checks run in order and the first match wins.
-            if (extension.ToString().ToUpper().Contains("JPG") == true || extension.ToString().ToUpper().Contains("JPEG") == true)
+            if (extension.ToUpper().Contains("JPG") == true || extension.ToUpper().Contains("JPEG") == true)
                 extension = "image/jpeg";
-            else if (extension.ToString().ToUpper().Contains("BMP") == true || extension.ToString().ToUpper().Contains("BITMAP") == true)
+            else if (extension.ToUpper().Contains("BMP") == true || extension.ToUpper().Contains("BITMAP") == true)
                 extension = "image/bmp";
-            else if (extension.ToString().ToUpper().Contains("GIF") == true)
+            else if (extension.ToUpper().Contains("GIF") == true)
                 extension = "image/gif";
-            else if (extension.ToString().ToUpper().Contains("PNG") == true)
+            else if (extension.ToUpper().Contains("PNG") == true)
                 extension = "image/png";
-            else if (extension.ToString().ToUpper().Contains("ICO") == true)
+            else if (extension.ToUpper().Contains("ICO") == true)
                 extension = "image/icon";
-            else if (extension.ToString().ToUpper().Contains("TIF") == true)
+            else if (extension.ToUpper().Contains("TIF") == true)
                 extension = "image/tiff";
             else
                 extension = "image/bmp";
@@ -282,19 +282,13 @@ public static partial class CommonMethods
     }
     public static T ModifyValue<T>(object value)
     {
-        T Result;
-
         // A null provider means the current culture's formatting applies. Values that cannot be
         // converted throw, and null converts only to reference types.
-        Result = (T)System.Convert.ChangeType(value, typeof(T), null);
-
-        return Result;
+        return (T)System.Convert.ChangeType(value, typeof(T), null);
     }
     public static System.Web.UI.Control FindControlRecursive(Control Root, string ID)
     {
-        System.Web.UI.Control control;
         // Searches Root and every control below it by ID, and returns null when nothing matches.
-        control = FindControlRecursive(Root, ID, false);
-        return control;
+        return FindControlRecursive(Root, ID, false);
     }
 }

@@ -246,8 +246,7 @@ public static partial class CommonMethods
             throw new ApplicationException("Page not found: '" + pagePath + "'");
 
         // Sayfayı yüklüyoruz ilgili parametreleri yolluyoruz
-        Esnek.BLL.Page lpage = (Esnek.BLL.Page)Activator.CreateInstance(loadType);
-        return lpage;
+        return (Esnek.BLL.Page)Activator.CreateInstance(loadType);
     }
 
     /// <summary>
@@ -340,8 +339,7 @@ public static partial class CommonMethods
     public static string VirtualPathToPyhsical(string virtualPath)
     {
         // virtual path the physical one
-        string path = HttpContext.Current.Server.MapPath("~" + virtualPath);
-        return path;
+        return HttpContext.Current.Server.MapPath("~" + virtualPath);
     }
 
     /// <summary>
@@ -384,8 +382,6 @@ public static partial class CommonMethods
 
     public static string GetResizedImagePath(string originalPath, int width)
     {
-        string result = null;
-        result = CommonMethods.GetResizedImagePath(originalPath, width, 0, false);
-        return result;
+        return CommonMethods.GetResizedImagePath(originalPath, width, 0, false);
     }
 }

@@ -141,14 +141,13 @@ public static partial class CommonMethods
     public static int QueryStringInt(string Name)
     {
         string s;
-        int result;
         int i;
 
         s = QueryString(Name).Trim();
         // The TryParse result is ignored: an absent, empty or non-numeric value returns 0,
         // indistinguishable from a real 0.
         int.TryParse(s, out i);
-        return result = i;
+        return i;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -183,8 +183,7 @@ public static partial class CommonMethods
                 // CMYK frames, and files the WPF decoder cannot open at all, are rewritten as RGB
                 // in place on disk before GDI+ reads them. The original file is changed by this
                 // step.
-                bool decodeIssue = IsCmyk(inputStream);
-                if (decodeIssue)
+                if (IsCmyk(inputStream))
                 {
                     ConvertImageToRgb(inputAbsolutePath);
                     imageBytes = File.ReadAllBytes(inputAbsolutePath);
@@ -339,7 +338,6 @@ public static partial class CommonMethods
     {
         BitmapDecoder decoder = BitmapDecoder.Create(inputStream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.None);
         BitmapFrame firstFrame = decoder.Frames[0];
-        System.Windows.Media.PixelFormat pfKind = firstFrame.Format;
-        return (pfKind == PixelFormats.Cmyk32);
+        return firstFrame.Format == PixelFormats.Cmyk32;
     }
 }
