@@ -7,7 +7,7 @@ namespace TextMatching
     [SQLiteFunction(Name = "match", FuncType = FunctionType.Scalar, Arguments = 2)]
     class MatchFunction : SQLiteFunction
     {
-        private object culture = null;
+        private CultureInfo culture = null;
         public override object Invoke(object[] args)
         {
             bool found = false;
@@ -15,7 +15,7 @@ namespace TextMatching
 
             // HTML is stripped from the stored text before searching, so markup never counts as a
             // match.
-            args[1] = CommonMethods.StripHtmlTags((string)args[1].ToString());
+            args[1] = CommonMethods.StripHtmlTags(args[1].ToString());
 
             // With a space, every word must occur somewhere in the text; any missing word stops
             // the loop and gives false.
@@ -28,7 +28,7 @@ namespace TextMatching
 
                 foreach (string word in words)
                 {
-                    found = ((CultureInfo)culture).CompareInfo.IndexOf((string)args[1].ToString(), word, CompareOptions.IgnoreCase) > -1;
+                    found = culture.CompareInfo.IndexOf(args[1].ToString(), word, CompareOptions.IgnoreCase) > -1;
 
                     if (found == false)
                         break;
@@ -37,7 +37,7 @@ namespace TextMatching
             else
             {
                 // With no space, the whole term is matched as one substring.
-                found = ((CultureInfo)culture).CompareInfo.IndexOf((string)args[1].ToString(), (string)args[0].ToString(), CompareOptions.IgnoreCase) > -1;
+                found = culture.CompareInfo.IndexOf(args[1].ToString(), args[0].ToString(), CompareOptions.IgnoreCase) > -1;
             }
 
             return found;

@@ -11,13 +11,12 @@ namespace TurkishCollation
     [SQLiteFunction(Name = "turkish_insensitive", FuncType = FunctionType.Collation)]
     class TurkishInsensitiveCollation : SQLiteFunction
     {
-        private object culture = null;
+        private CultureInfo culture = null;
         public override int Compare(string a, string b)
         {
             // Case is ignored under Turkish rules, where dotted and dotless i have their own upper
             // and lower forms.
-            int result = String.Compare((string)a, (string)b, true, (CultureInfo)culture);
-            return result;
+            return String.Compare(a, b, true, culture);
         }
 
         public TurkishInsensitiveCollation()
