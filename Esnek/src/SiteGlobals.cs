@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 /// <summary>
 /// Process-wide caches shared by every request. Each dictionary is read and written under a lock
-/// on itself, and entries are never removed in the code shown.
+/// on itself; single entries are never removed, ContentDataAccess.ResetCache clears whole caches.
 /// </summary>
 public static class SiteGlobals
 {
