@@ -78,11 +78,11 @@ namespace Esnek.Web
 				else
 				{
 					List<Part> parts = dataAccess.GetPartBaseList((string)GetId(zone));
-					if (UWPcDQiL1 == null)
+					if (partComparison == null)
 					{
-						UWPcDQiL1 = new Comparison<Part>(CompareParts);
+						partComparison = new Comparison<Part>(CompareParts);
 					}
-					parts.Sort(UWPcDQiL1);
+					parts.Sort(partComparison);
 					List<Part> before = new List<Part>();
 					List<Part> after = new List<Part>();
 					// Blocks are split around the target: position 0 keeps the target in the
