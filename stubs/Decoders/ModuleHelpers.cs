@@ -1,5 +1,5 @@
 // Stand-ins for the helpers an obfuscator left in Esnek.Web.InitializerModule
-// (Esnek/src/Esnek/Web/Initializer.module.cs). What each one called is not known: every call
+// (Esnek/src/Esnek/Web/InitializerModule.PropertyTable.cs). What each one called is not known: every call
 // sits behind a hidden string and works on its result. As with the decoders, the string ones
 // return an empty string, the bool ones false, the others null, and ju does nothing.
 using System.Data;
@@ -18,7 +18,7 @@ namespace Esnek.Web
         private static object huYZlX3DCXJaobgthYa(object source) { return null; }
         private static object voZ2BtiAMseR2ohHl7d(object source, string key) { return null; }
         private static bool DQNVmwiOrymHFL5iwuJ(object value, string text) { return false; }
-        private static string H2n5qrQSd0K346TkylH(ContentDataAccess dataAccess, string typeName, ObjectTypes objectType) { return ""; }
-        private static string PDQguw36dPNOMOUNYwq(ContentDataAccess dataAccess) { return ""; }
+        private static string GetPageTypeNamePrefix(ContentDataAccess dataAccess, string typeName, ObjectTypes objectType) { return ""; }
+        private static string GetPartTypeNamePrefix(ContentDataAccess dataAccess) { return ""; }
     }
 }
