@@ -1,6 +1,0 @@
-using System.Web;
-
-namespace Esnek.BLL {
-	public partial class GenericHandler : IHttpHandler, IObjectHandler {
-	}
-}
