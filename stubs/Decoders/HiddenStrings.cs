@@ -39,6 +39,6 @@ namespace Esnek.BLL
     // GenericHandler reads its lock-command form keys through this decoder.
     public partial class GenericHandler
     {
-        private static string eq(string id) { return ""; }
+        private static string HiddenKey(string id) { return ""; }
     }
 }

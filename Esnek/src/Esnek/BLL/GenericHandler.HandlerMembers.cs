@@ -28,8 +28,8 @@ namespace Esnek.BLL
         public void ChangeZoneLockStatus(HttpContext context, System.Collections.Specialized.NameValueCollection QueryString)
         {
             string strLock, ZoneID;
-            strLock = QueryString[eq("eLv3xZkhd")];
-            ZoneID = QueryString[eq("9Z1X0zJ5G")];
+            strLock = QueryString[HiddenKey("eLv3xZkhd")];
+            ZoneID = QueryString[HiddenKey("9Z1X0zJ5G")];
             ft.ChangeZoneLockStatus(ZoneID, strLock);
         }
 
