@@ -7,42 +7,31 @@ namespace Esnek.BLL
 {
     public class MoveHandler : IHttpHandler, IObjectHandler
     {
-      private Stack<object> UserControlData_;
-         public Stack<object>
-            UserControlDataStack
+        private Stack<object> userControlDataStack;
+        public Stack<object> UserControlDataStack
         {
             get
             {
-                return
-                    UserControlData_;
+                return userControlDataStack;
             }
             set
             {
-                this
-                    .UserControlData_ = value;
+                this.userControlDataStack = value;
             }
         }
         public MoveHandler()
         {
-            this.UserControlData_ = new Stack<object>();
+            this.userControlDataStack = new Stack<object>();
         }
-        public void ProcessRequest(
-
-
-
-            HttpContext context)
+        public void ProcessRequest(HttpContext context)
         {
-            var request =
-                                    context.Response;
-            request.ContentType =
-            "text/plain";
-            var cache = request.Cache;
+            var response = context.Response;
+            response.ContentType = "text/plain";
             // No caching, so each drag-and-drop request reaches the server and its answer is never
             // reused.
-            cache.SetCacheability(HttpCacheability.NoCache);
+            response.Cache.SetCacheability(HttpCacheability.NoCache);
             // Users outside the Administrators role get an empty response body.
-            if (
-            context.User.IsInRole("Administrators"))
+            if (context.User.IsInRole("Administrators"))
             {
                 var qs = context.Request.QueryString;
                 var dal = new ContentDataAccess();
@@ -50,7 +39,7 @@ namespace Esnek.BLL
                 // instead.
                 if (qs["PartID"] == null)
                 {
-                    request.Write("false");
+                    response.Write("false");
                     return;
                 }
                 string itemType = qs["Type"];
@@ -63,16 +52,13 @@ namespace Esnek.BLL
                 string postPart;
                 if (itemType == "Zone")
                 {
-                    var zone = dal.
-                    GetZone(qs["ZoneID"]);
+                    var zone = dal.GetZone(qs["ZoneID"]);
                     string targetPartID = qs["TargetID"];
                     string position = qs["Position"];
                     string destinationZoneID = qs["DestID"];
                     // The destination ID from the query string is swapped for its container's ID
                     // in preview mode, and that container ID is what MoveZone receives.
-                    destinationZoneID =
-                                    dal.GetZoneContainerID(destinationZoneID,
-                            ViewMode.Preview);
+                    destinationZoneID = dal.GetZoneContainerID(destinationZoneID, ViewMode.Preview);
                     string afterPartID = qs["AfterID"];
                     int destination = 0;
                     // Position codes are After 0, Before 1, Inside 2, as the data layer reads them;
@@ -89,23 +75,18 @@ namespace Esnek.BLL
                             destination = 2;
                             break;
                     }
-                    dal.SetZoneLocation(targetPartID, destination, 
-                    
-                    out location
-                                                   , out postPart)
-                                           ;
+                    dal.SetZoneLocation(targetPartID, destination, out location, out postPart);
                     // A failed zone move throws instead of writing "false", so the client gets no
                     // plain-text answer for it.
                     if (!dal.MoveZone(zone, location, postPart, destinationZoneID, zone.PageID))
                     {
                         throw new Exception("404");
                     }
-                    request.Write("true");
+                    response.Write("true");
                 }
                 else if (itemType == "Part")
                 {
-                    var part1 = dal.
-                    GetPart(qs["PartID"]);
+                    var part = dal.GetPart(qs["PartID"]);
                     string targetPartID = qs["TargetID"];
                     string position = qs["Position"];
                     int destination = 0;
@@ -121,20 +102,17 @@ namespace Esnek.BLL
                             destination = 2;
                             break;
                     }
-                    dal.
-                    SetPartLocation(targetPartID, destination, out location, out postPart);
+                    dal.SetPartLocation(targetPartID, destination, out location, out postPart);
                     // The result of MovePart is not checked, so a part move always answers "true"
                     // once this line returns.
-                    dal.MovePart(part1, location, postPart);
-                    request.Write("true");
+                    dal.MovePart(part, location, postPart);
+                    response.Write("true");
                 }
             }
         }
         public Control LoadControl(string virtualPath)
         {
-            return
-                (Control)new UserControl().LoadControl(virtualPath)
-                ;
+            return new UserControl().LoadControl(virtualPath);
         }
         /// <summary>
         /// A new handler per request means the control stack is never shared between requests.
@@ -143,9 +121,7 @@ namespace Esnek.BLL
         {
             get
             {
-                return
-                    false
-                ;
+                return false;
             }
         }
     }
