@@ -14,15 +14,13 @@ namespace Esnek.BLL
 {
     public partial class GenericHandler : IHttpHandler, IObjectHandler
     {
-        // The names the other pieces give the data layer and the control stack of GenericHandler.cs.
-        private ContentDataAccess ft { get => contentAccess; set => contentAccess = value; }
+        // The name WrapZones gives the data layer of GenericHandler.cs.
         private ContentDataAccess repository => contentAccess;
-        private Stack<object> Ir12i2BVB { get => userControlDataStack; set => userControlDataStack = value; }
 
         public GenericHandler()
         {
-            Ir12i2BVB = new Stack<object>();
-            ft=new ContentDataAccess();
+            userControlDataStack = new Stack<object>();
+            contentAccess = new ContentDataAccess();
         }
 
         public void ChangeZoneLockStatus(HttpContext context, System.Collections.Specialized.NameValueCollection QueryString)
@@ -30,7 +28,7 @@ namespace Esnek.BLL
             string strLock, ZoneID;
             strLock = QueryString[HiddenKey("eLv3xZkhd")];
             ZoneID = QueryString[HiddenKey("9Z1X0zJ5G")];
-            ft.ChangeZoneLockStatus(ZoneID, strLock);
+            contentAccess.ChangeZoneLockStatus(ZoneID, strLock);
         }
 
         public System.Web.UI.Control LoadControl(string virtualPath)

@@ -64,7 +64,7 @@ namespace Esnek.BLL
 					}
 				}
 				WTZ wtz = new WTZ();
-				wtz.wt = (Zone)ft.GetZone(zoneKey);
+				wtz.wt = (Zone)contentAccess.GetZone(zoneKey);
 				wtz.y = y;
 				wtz.height = height;
 				wtz.transparency = transparency;
@@ -76,27 +76,27 @@ namespace Esnek.BLL
 			}
 
 			Zone orgZone = (Zone)wtzs[0].wt;
-			Zone parentZone = (Zone)ft.GetZone(orgZone.OwnerID, false);
+			Zone parentZone = (Zone)contentAccess.GetZone(orgZone.OwnerID, false);
 
 			for (i = 1; i < wtzs.Count; i++)
 			{
 				WTZ wtz = wtzs[i];
 				((Zone)wtz.wt).OwnerID = parentZone.ID;
-				ft.UpdateZoneOwner(wtz.wt);
+				contentAccess.UpdateZoneOwner(wtz.wt);
 				if (i != 1)
 				{
 					string left = null;
 					string top = null;
-					ft.SetZoneLocation((string)((Zone)wtzs[i - 1].wt).ID, 0, out left, out top);
-					ft.UpdateZoneSortNo(((Zone)wtz.wt).ID, Int32.Parse(top));
+					contentAccess.SetZoneLocation((string)((Zone)wtzs[i - 1].wt).ID, 0, out left, out top);
+					contentAccess.UpdateZoneSortNo(((Zone)wtz.wt).ID, Int32.Parse(top));
 				}
 				else
 				{
-					ft.UpdateZoneSortNo(((Zone)wtz.wt).ID, orgZone.SortNo);
+					contentAccess.UpdateZoneSortNo(((Zone)wtz.wt).ID, orgZone.SortNo);
 				}
 			}
 
-			ft.DeleteZone2(((Zone)wtzs[0].wt).ID, false, false);
+			contentAccess.DeleteZone2(((Zone)wtzs[0].wt).ID, false, false);
 
 			for (i = 1; i < wtzs.Count; i++)
 			{
@@ -114,7 +114,7 @@ namespace Esnek.BLL
 						yFound = true;
 						if (cs.StyleValue != wtz.y)
 						{
-							ft.UpdateControlFactoryProperty(cs.ID, "y", wtz.y);
+							contentAccess.UpdateControlFactoryProperty(cs.ID, "y", wtz.y);
 						}
 					}
 					else if (cs.StyleName == "height")
@@ -122,7 +122,7 @@ namespace Esnek.BLL
 						heightFound = true;
 						if (cs.StyleValue != wtz.height)
 						{
-							ft.UpdateControlFactoryProperty(cs.ID, "height", wtz.height);
+							contentAccess.UpdateControlFactoryProperty(cs.ID, "height", wtz.height);
 						}
 					}
 					else if (cs.StyleName == "transparency")
@@ -130,7 +130,7 @@ namespace Esnek.BLL
 						transparencyFound = true;
 						if (cs.StyleValue != wtz.transparency)
 						{
-							ft.UpdateControlFactoryProperty(cs.ID, "transparency", wtz.transparency);
+							contentAccess.UpdateControlFactoryProperty(cs.ID, "transparency", wtz.transparency);
 						}
 					}
 					else if (cs.StyleName == "cols")
@@ -138,52 +138,52 @@ namespace Esnek.BLL
 						colsFound = true;
 						if (cs.StyleValue != wtz.cols)
 						{
-							ft.UpdateControlFactoryProperty(cs.ID, "cols", wtz.cols);
+							contentAccess.UpdateControlFactoryProperty(cs.ID, "cols", wtz.cols);
 						}
 					}
 					else if (cs.StyleName == "width" && wtz.width != string.Empty && wtz.width != "default")
 					{
-						ft.RemoveControlFactoryProperty(cs.ID);
+						contentAccess.RemoveControlFactoryProperty(cs.ID);
 					}
 					else if (cs.StyleName == "rows" && wtz.rows != string.Empty)
 					{
-						ft.RemoveControlFactoryProperty(cs.ID);
+						contentAccess.RemoveControlFactoryProperty(cs.ID);
 					}
 				}
 
 				if (!yFound && wtz.y != "default")
 				{
-					ft.AddCssStyle(wtz.wt, zone.CssStyles.ID, "y", wtz.y);
+					contentAccess.AddCssStyle(wtz.wt, zone.CssStyles.ID, "y", wtz.y);
 				}
 				if (!heightFound && wtz.height != "default")
 				{
-					ft.AddCssStyle(wtz.wt, zone.CssStyles.ID, "height", wtz.height);
+					contentAccess.AddCssStyle(wtz.wt, zone.CssStyles.ID, "height", wtz.height);
 				}
 				if (!transparencyFound && wtz.transparency != "default")
 				{
-					ft.AddCssStyle(wtz.wt, zone.CssStyles.ID, "transparency", wtz.transparency);
+					contentAccess.AddCssStyle(wtz.wt, zone.CssStyles.ID, "transparency", wtz.transparency);
 				}
 				if (!colsFound && wtz.cols != "default")
 				{
-					ft.AddCssStyle(wtz.wt, zone.CssStyles.ID, "cols", wtz.cols);
+					contentAccess.AddCssStyle(wtz.wt, zone.CssStyles.ID, "cols", wtz.cols);
 				}
 
 				if (zone.Width.Value != wtz.width && wtz.width != "default" && wtz.width != string.Empty)
 				{
-					ft.UpdateObjectProperty(zone.ID, "width", String.Concat("width:", wtz.width), ObjectTypes.Zone);
+					contentAccess.UpdateObjectProperty(zone.ID, "width", String.Concat("width:", wtz.width), ObjectTypes.Zone);
 				}
 
 				if (zone.RowsProperty.Value != wtz.rows && wtz.rows != string.Empty)
 				{
 					try
 					{
-						ft.UpdateObjectProperty(zone.ID, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone);
+						contentAccess.UpdateObjectProperty(zone.ID, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone);
 					}
 					catch
 					{
-						if (!ft.ObjectPropertyExists(zone.ID, "rows", ObjectTypes.Zone))
+						if (!contentAccess.ObjectPropertyExists(zone.ID, "rows", ObjectTypes.Zone))
 						{
-							ft.InsertObjectProperty(zone.ID, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone, "Zone", zone.PageID, zone.ID);
+							contentAccess.InsertObjectProperty(zone.ID, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone, "Zone", zone.PageID, zone.ID);
 						}
 					}
 				}
