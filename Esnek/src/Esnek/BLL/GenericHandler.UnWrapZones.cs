@@ -23,10 +23,10 @@ namespace Esnek.BLL
 		public void UnWrapZones(HttpContext context, NameValueCollection QueryString)
 		{
 			int i = 0;
-			List<WTZ> wtzs = new List<WTZ>();
+			List<UnwrapZoneItem> items = new List<UnwrapZoneItem>();
 			while (QueryString[String.Concat("zone", i.ToString())] != null)
 			{
-				string param = (string)QueryString[String.Concat("param", i.ToString())];
+				string param = QueryString[String.Concat("param", i.ToString())];
 				string[] paramValues = param.Split(',');
 				string zoneKey = null;
 				string width = null;
@@ -63,45 +63,45 @@ namespace Esnek.BLL
 							break;
 					}
 				}
-				WTZ wtz = new WTZ();
-				wtz.wt = (Zone)contentAccess.GetZone(zoneKey);
-				wtz.y = y;
-				wtz.height = height;
-				wtz.transparency = transparency;
-				wtz.cols = cols;
-				wtz.width = width;
-				wtz.rows = rows;
-				wtzs.Add(wtz);
+				UnwrapZoneItem item = new UnwrapZoneItem();
+				item.Zone = contentAccess.GetZone(zoneKey);
+				item.y = y;
+				item.height = height;
+				item.transparency = transparency;
+				item.cols = cols;
+				item.width = width;
+				item.rows = rows;
+				items.Add(item);
 				i++;
 			}
 
-			Zone orgZone = (Zone)wtzs[0].wt;
-			Zone parentZone = (Zone)contentAccess.GetZone(orgZone.OwnerID, false);
+			Zone orgZone = items[0].Zone;
+			Zone parentZone = contentAccess.GetZone(orgZone.OwnerID, false);
 
-			for (i = 1; i < wtzs.Count; i++)
+			for (i = 1; i < items.Count; i++)
 			{
-				WTZ wtz = wtzs[i];
-				((Zone)wtz.wt).OwnerID = parentZone.ID;
-				contentAccess.UpdateZoneOwner(wtz.wt);
+				UnwrapZoneItem item = items[i];
+				item.Zone.OwnerID = parentZone.ID;
+				contentAccess.UpdateZoneOwner(item.Zone);
 				if (i != 1)
 				{
 					string left = null;
 					string top = null;
-					contentAccess.SetZoneLocation((string)((Zone)wtzs[i - 1].wt).ID, 0, out left, out top);
-					contentAccess.UpdateZoneSortNo(((Zone)wtz.wt).ID, Int32.Parse(top));
+					contentAccess.SetZoneLocation(items[i - 1].Zone.ID, 0, out left, out top);
+					contentAccess.UpdateZoneSortNo(item.Zone.ID, Int32.Parse(top));
 				}
 				else
 				{
-					contentAccess.UpdateZoneSortNo(((Zone)wtz.wt).ID, orgZone.SortNo);
+					contentAccess.UpdateZoneSortNo(item.Zone.ID, orgZone.SortNo);
 				}
 			}
 
-			contentAccess.DeleteZone2(((Zone)wtzs[0].wt).ID, false, false);
+			contentAccess.DeleteZone2(items[0].Zone.ID, false, false);
 
-			for (i = 1; i < wtzs.Count; i++)
+			for (i = 1; i < items.Count; i++)
 			{
-				WTZ wtz = wtzs[i];
-				Zone zone = (Zone)wtz.wt;
+				UnwrapZoneItem item = items[i];
+				Zone zone = item.Zone;
 				bool yFound = false;
 				bool heightFound = false;
 				bool transparencyFound = false;
@@ -112,78 +112,78 @@ namespace Esnek.BLL
 					if (cs.StyleName == "y")
 					{
 						yFound = true;
-						if (cs.StyleValue != wtz.y)
+						if (cs.StyleValue != item.y)
 						{
-							contentAccess.UpdateControlFactoryProperty(cs.ID, "y", wtz.y);
+							contentAccess.UpdateControlFactoryProperty(cs.ID, "y", item.y);
 						}
 					}
 					else if (cs.StyleName == "height")
 					{
 						heightFound = true;
-						if (cs.StyleValue != wtz.height)
+						if (cs.StyleValue != item.height)
 						{
-							contentAccess.UpdateControlFactoryProperty(cs.ID, "height", wtz.height);
+							contentAccess.UpdateControlFactoryProperty(cs.ID, "height", item.height);
 						}
 					}
 					else if (cs.StyleName == "transparency")
 					{
 						transparencyFound = true;
-						if (cs.StyleValue != wtz.transparency)
+						if (cs.StyleValue != item.transparency)
 						{
-							contentAccess.UpdateControlFactoryProperty(cs.ID, "transparency", wtz.transparency);
+							contentAccess.UpdateControlFactoryProperty(cs.ID, "transparency", item.transparency);
 						}
 					}
 					else if (cs.StyleName == "cols")
 					{
 						colsFound = true;
-						if (cs.StyleValue != wtz.cols)
+						if (cs.StyleValue != item.cols)
 						{
-							contentAccess.UpdateControlFactoryProperty(cs.ID, "cols", wtz.cols);
+							contentAccess.UpdateControlFactoryProperty(cs.ID, "cols", item.cols);
 						}
 					}
-					else if (cs.StyleName == "width" && wtz.width != string.Empty && wtz.width != "default")
+					else if (cs.StyleName == "width" && item.width != string.Empty && item.width != "default")
 					{
 						contentAccess.RemoveControlFactoryProperty(cs.ID);
 					}
-					else if (cs.StyleName == "rows" && wtz.rows != string.Empty)
+					else if (cs.StyleName == "rows" && item.rows != string.Empty)
 					{
 						contentAccess.RemoveControlFactoryProperty(cs.ID);
 					}
 				}
 
-				if (!yFound && wtz.y != "default")
+				if (!yFound && item.y != "default")
 				{
-					contentAccess.AddCssStyle(wtz.wt, zone.CssStyles.ID, "y", wtz.y);
+					contentAccess.AddCssStyle(item.Zone, zone.CssStyles.ID, "y", item.y);
 				}
-				if (!heightFound && wtz.height != "default")
+				if (!heightFound && item.height != "default")
 				{
-					contentAccess.AddCssStyle(wtz.wt, zone.CssStyles.ID, "height", wtz.height);
+					contentAccess.AddCssStyle(item.Zone, zone.CssStyles.ID, "height", item.height);
 				}
-				if (!transparencyFound && wtz.transparency != "default")
+				if (!transparencyFound && item.transparency != "default")
 				{
-					contentAccess.AddCssStyle(wtz.wt, zone.CssStyles.ID, "transparency", wtz.transparency);
+					contentAccess.AddCssStyle(item.Zone, zone.CssStyles.ID, "transparency", item.transparency);
 				}
-				if (!colsFound && wtz.cols != "default")
+				if (!colsFound && item.cols != "default")
 				{
-					contentAccess.AddCssStyle(wtz.wt, zone.CssStyles.ID, "cols", wtz.cols);
-				}
-
-				if (zone.Width.Value != wtz.width && wtz.width != "default" && wtz.width != string.Empty)
-				{
-					contentAccess.UpdateObjectProperty(zone.ID, "width", String.Concat("width:", wtz.width), ObjectTypes.Zone);
+					contentAccess.AddCssStyle(item.Zone, zone.CssStyles.ID, "cols", item.cols);
 				}
 
-				if (zone.RowsProperty.Value != wtz.rows && wtz.rows != string.Empty)
+				if (zone.Width.Value != item.width && item.width != "default" && item.width != string.Empty)
+				{
+					contentAccess.UpdateObjectProperty(zone.ID, "width", String.Concat("width:", item.width), ObjectTypes.Zone);
+				}
+
+				if (zone.RowsProperty.Value != item.rows && item.rows != string.Empty)
 				{
 					try
 					{
-						contentAccess.UpdateObjectProperty(zone.ID, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone);
+						contentAccess.UpdateObjectProperty(zone.ID, "rows", String.Concat("rows:", item.rows), ObjectTypes.Zone);
 					}
 					catch
 					{
 						if (!contentAccess.ObjectPropertyExists(zone.ID, "rows", ObjectTypes.Zone))
 						{
-							contentAccess.InsertObjectProperty(zone.ID, "rows", String.Concat("rows:", wtz.rows), ObjectTypes.Zone, "Zone", zone.PageID, zone.ID);
+							contentAccess.InsertObjectProperty(zone.ID, "rows", String.Concat("rows:", item.rows), ObjectTypes.Zone, "Zone", zone.PageID, zone.ID);
 						}
 					}
 				}

@@ -31,9 +31,9 @@ namespace Esnek.BLL
         /// <summary>
         /// One zone of an unwrap request and the styles asked for it.
         /// </summary>
-        private class WTZ
+        private class UnwrapZoneItem
         {
-            public Zone wt;
+            public Zone Zone;
             public string y;
             public string height;
             public string transparency;
