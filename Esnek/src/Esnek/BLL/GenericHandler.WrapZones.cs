@@ -12,7 +12,7 @@ namespace Esnek.BLL
             if (Sabit.Values.Flag(432)) return;
 
             Int32 index = 0;
-            List<ZoneItem> lt = new List<ZoneItem>();
+            List<ZoneItem> items = new List<ZoneItem>();
             NameValueCollection query = context.Request.QueryString;
 
             #region Fill Items
@@ -91,7 +91,7 @@ namespace Esnek.BLL
                 else
                     zone = repository.GetZone(zoneId);
 
-                lt.Add(new ZoneItem
+                items.Add(new ZoneItem
                 {
                     Zone = zone,
                     Width = width,
@@ -108,46 +108,46 @@ namespace Esnek.BLL
 
             #region Update Zones
             Int32 maxLevel = 0;
-            for (index = 1; index < lt.Count; index++)
+            for (index = 1; index < items.Count; index++)
             {
-                ZoneItem tb = lt[index];
+                ZoneItem item = items[index];
 
                 bool hasWidth = false;
                 bool hasHeight = false;
                 bool hasMargin = false;
                 bool hasPadding = false;
 
-                foreach (CssStyles cs in tb.Zone.CssStyles.Controls)
+                foreach (CssStyles cs in item.Zone.CssStyles.Controls)
                 {
                     if (cs.StyleName == Sabit.Values.Text(150934))
                     {
                         hasWidth = true;
-                        if (cs.StyleValue != tb.Width)
-                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(150958), tb.Width);
+                        if (cs.StyleValue != item.Width)
+                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(150958), item.Width);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(150982))
                     {
                         hasHeight = true;
-                        if (cs.StyleValue != tb.Height)
-                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151012), tb.Height);
+                        if (cs.StyleValue != item.Height)
+                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151012), item.Height);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(151036))
                     {
                         hasMargin = true;
-                        if (cs.StyleValue != tb.Margin)
-                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151062), tb.Margin);
+                        if (cs.StyleValue != item.Margin)
+                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151062), item.Margin);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(151086))
                     {
                         hasPadding = true;
-                        if (cs.StyleValue != tb.Padding)
-                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151114), tb.Padding);
+                        if (cs.StyleValue != item.Padding)
+                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151114), item.Padding);
                     }
-                    else if (cs.StyleName == Sabit.Values.Text(151138) && tb.CssClass != string.Empty && tb.CssClass != Sabit.Values.Text(151152))
+                    else if (cs.StyleName == Sabit.Values.Text(151138) && item.CssClass != string.Empty && item.CssClass != Sabit.Values.Text(151152))
                     {
                         repository.RemoveControlFactoryProperty(cs.ID);
                     }
-                    else if (cs.StyleName == Sabit.Values.Text(151158) && tb.Skin != string.Empty)
+                    else if (cs.StyleName == Sabit.Values.Text(151158) && item.Skin != string.Empty)
                     {
                         repository.RemoveControlFactoryProperty(cs.ID);
                     }
@@ -159,46 +159,46 @@ namespace Esnek.BLL
                     }
                 }
 
-                if (!hasWidth && tb.Width != Sabit.Values.Text(151200))
-                    repository.AddCssStyle(tb.Zone, tb.Zone.CssStyles.ID, Sabit.Values.Text(151206), tb.Width);
+                if (!hasWidth && item.Width != Sabit.Values.Text(151200))
+                    repository.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151206), item.Width);
 
-                if (!hasHeight && tb.Height != Sabit.Values.Text(151230))
-                    repository.AddCssStyle(tb.Zone, tb.Zone.CssStyles.ID, Sabit.Values.Text(151236), tb.Height);
+                if (!hasHeight && item.Height != Sabit.Values.Text(151230))
+                    repository.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151236), item.Height);
 
-                if (!hasMargin && tb.Margin != Sabit.Values.Text(151266))
-                    repository.AddCssStyle(tb.Zone, tb.Zone.CssStyles.ID, Sabit.Values.Text(151272), tb.Margin);
+                if (!hasMargin && item.Margin != Sabit.Values.Text(151266))
+                    repository.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151272), item.Margin);
 
-                if (!hasPadding && tb.Padding != Sabit.Values.Text(151298))
-                    repository.AddCssStyle(tb.Zone, tb.Zone.CssStyles.ID, Sabit.Values.Text(151304), tb.Padding);
+                if (!hasPadding && item.Padding != Sabit.Values.Text(151298))
+                    repository.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151304), item.Padding);
 
-                if (Convert.ToString(tb.Zone.CssClass) != tb.CssClass + Sabit.Values.Text(151332) && tb.CssClass != Sabit.Values.Text(151340) && tb.CssClass != string.Empty)
-                    repository.UpdateObjectProperty(tb.Zone.ID, Sabit.Values.Text(151346), Sabit.Values.Text(151360) + tb.CssClass, ObjectTypes.Zone);
+                if (Convert.ToString(item.Zone.CssClass) != item.CssClass + Sabit.Values.Text(151332) && item.CssClass != Sabit.Values.Text(151340) && item.CssClass != string.Empty)
+                    repository.UpdateObjectProperty(item.Zone.ID, Sabit.Values.Text(151346), Sabit.Values.Text(151360) + item.CssClass, ObjectTypes.Zone);
 
-                if (Convert.ToString(tb.Zone.Skin) != tb.Skin && tb.Skin != string.Empty)
+                if (Convert.ToString(item.Zone.Skin) != item.Skin && item.Skin != string.Empty)
                 {
                     try
                     {
-                        repository.UpdateObjectProperty(tb.Zone.ID, Sabit.Values.Text(151376), Sabit.Values.Text(151398) + tb.Skin, ObjectTypes.Zone);
+                        repository.UpdateObjectProperty(item.Zone.ID, Sabit.Values.Text(151376), Sabit.Values.Text(151398) + item.Skin, ObjectTypes.Zone);
                     }
                     catch
                     {
-                        if (!repository.ObjectPropertyExists(tb.Zone.ID, Sabit.Values.Text(151424), ObjectTypes.Zone))
-                            repository.InsertObjectProperty(tb.Zone.ID, Sabit.Values.Text(151446), Sabit.Values.Text(151468) + tb.Skin, ObjectTypes.Zone, Sabit.Values.Text(151494), tb.Zone.PageID, tb.Zone.ID);
+                        if (!repository.ObjectPropertyExists(item.Zone.ID, Sabit.Values.Text(151424), ObjectTypes.Zone))
+                            repository.InsertObjectProperty(item.Zone.ID, Sabit.Values.Text(151446), Sabit.Values.Text(151468) + item.Skin, ObjectTypes.Zone, Sabit.Values.Text(151494), item.Zone.PageID, item.Zone.ID);
                     }
                 }
             }
             #endregion
 
             #region Set Zone
-            ZoneItem wrapper = lt[0];
-            ZoneItem first = lt[1];
+            ZoneItem wrapper = items[0];
+            ZoneItem first = items[1];
 
             wrapper.Zone = new Zone();
             wrapper.Zone.OwnerID = first.Zone.OwnerID;
             wrapper.Zone.PageID = first.Zone.PageID;
             wrapper.Zone.BlockName = first.Zone.BlockName;
             wrapper.Zone.SortNo = first.Zone.SortNo;
-            ((ZoneBase)wrapper.Zone).Inheritance = ((ZoneBase)first.Zone).Inheritance;
+            wrapper.Zone.Inheritance = first.Zone.Inheritance;
             wrapper.Zone.ZoneContainerID = first.Zone.ZoneContainerID;
             wrapper.Zone.IsSystem = false;
             wrapper.Zone.IsActive = true;
@@ -243,11 +243,11 @@ namespace Esnek.BLL
             repository.AddZone(wrapper.Zone);
             #endregion
 
-            for (index = 1; index < lt.Count; index++)
+            for (index = 1; index < items.Count; index++)
             {
-                ZoneItem tbCopy = lt[index];
-                tbCopy.Zone.OwnerID = wrapper.Zone.ID;
-                repository.UpdateZoneOwner(tbCopy.Zone);
+                ZoneItem item = items[index];
+                item.Zone.OwnerID = wrapper.Zone.ID;
+                repository.UpdateZoneOwner(item.Zone);
             }
 
             context.Response.Write(Sabit.Values.Text(151670));
