@@ -33,8 +33,7 @@ namespace Esnek.BLL
 
         public System.Web.UI.Control LoadControl(string virtualPath)
         {
-            System.Web.UI.Control c = new System.Web.UI.UserControl().LoadControl(virtualPath);
-            return c;
+            return new System.Web.UI.UserControl().LoadControl(virtualPath);
         }
 
         #region Request Handler

@@ -183,7 +183,7 @@ namespace Esnek.BLL
 
             string allStyle = context.Request.Form["all_style"];
 
-            Zone zon = (Zone)this.contentAccess.GetZone(allStyle);
+            Zone zon = this.contentAccess.GetZone(allStyle);
 
             if (!ConvertTo.Equals("img_cms"))
             {
