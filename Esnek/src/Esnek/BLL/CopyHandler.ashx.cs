@@ -16,21 +16,21 @@ namespace Esnek.BLL
             // untouched.
             if (context.User.IsInRole("Administrator"))
             {
-                NameValueCollection q = context.Request.QueryString;
+                NameValueCollection query = context.Request.QueryString;
                 ContentDataAccess dataAccess = new ContentDataAccess();
 
                 // Only destination is checked; source is passed on as given.
-                if (q["destination"] == null)
+                if (query["destination"] == null)
                 {
                     context.Response.Write("Yetki Gerekliyor!.");
                 }
                 else
                 {
-                    string path = (string)q["source"];
+                    string path = query["source"];
 
                     // The copy is recorded under the caller's user name, and "OK" is written only
                     // after this call returns.
-                    dataAccess.SetClipboardData(context.User.Identity.Name, path, (string)q["destination"], ClipboardOperationTypes.Copy);
+                    dataAccess.SetClipboardData(context.User.Identity.Name, path, query["destination"], ClipboardOperationTypes.Copy);
 
                     context.Response.Write("OK");
                 }

@@ -19,7 +19,7 @@ namespace Esnek.BLL
             if (!context.User.IsInRole("Management"))
                 return;
 
-            NameValueCollection QueryString = (NameValueCollection)context.Request.QueryString;
+            NameValueCollection QueryString = context.Request.QueryString;
 
             ContentDataAccess contentDataAccess = new ContentDataAccess();
 
@@ -29,14 +29,14 @@ namespace Esnek.BLL
                 return;
             }
 
-            string operation = (string)QueryString["action"];
+            string operation = QueryString["action"];
 
             // Whatever the action parameter holds is stored, possibly null, and the clipboard
             // entry is always marked Cut.
             contentDataAccess.SetClipboardData(
                 context.User.Identity.Name, 
                 operation, 
-                (string)QueryString["path"], 
+                QueryString["path"], 
                 ClipboardOperationTypes.Cut
                 );
 

@@ -21,7 +21,7 @@ namespace Esnek.BLL
             if (!context.User.IsInRole("Management"))
                 return;
 
-            NameValueCollection QueryString = (NameValueCollection)context.Request.QueryString;
+            NameValueCollection QueryString = context.Request.QueryString;
             // A missing path is refused for every action, including save, which never reads it.
             if (QueryString["path"] == null)
             {
@@ -29,7 +29,7 @@ namespace Esnek.BLL
                 return;
             }
 
-            string operation = (string)QueryString["action"];
+            string operation = QueryString["action"];
 
             if (operation == "delete")
             {

@@ -27,8 +27,7 @@ namespace Esnek.BLL
             context.Response.ContentType = "text/html; charset=UTF-8";
             context.Response.Cache.SetCacheability(HttpCacheability.NoCache);
             // Only Administrators are served; anyone else gets an empty response with no error.
-            bool isUserLoggedIn = (context.User.IsInRole("Administrators"));
-            if (!isUserLoggedIn)
+            if (!context.User.IsInRole("Administrators"))
             {
                 return;
             }
@@ -175,7 +174,7 @@ namespace Esnek.BLL
                 if (securedAttrib != null)
                 {
                     ContentDataAccess db = new ContentDataAccess();
-                    UserProfile profile = (UserProfile)db.GetUserProfile(System.Web.HttpContext.Current.User.Identity.Name);
+                    UserProfile profile = db.GetUserProfile(System.Web.HttpContext.Current.User.Identity.Name);
                     // Pages and users pass no parent page ID; zones and parts look up the page
                     // that holds them before the permission check.
                     bool isGroupAuthorized = Security.UserHasPermission(securedAttrib.ActionType, profile, PropertyOwner.ObjectType, PropertyOwner.ObjectType == ObjectTypes.Page || PropertyOwner.ObjectType == ObjectTypes.User ? null : PropertyOwner.ObjectType == ObjectTypes.Zone ? db.GetPageIDByZoneID(PropertyOwner.ID) : db.GetPageIDByPartID(PropertyOwner.ID), PropertyOwner.ID);

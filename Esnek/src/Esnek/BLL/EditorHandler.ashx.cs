@@ -32,11 +32,11 @@ namespace Esnek.BLL
 			if (context.Request.QueryString["id"] == null)
 				return;
 
-			partid = (string) context.Request.QueryString["id"];	// part ID
+			partid = context.Request.QueryString["id"];	// part ID
 
 			switch (context.Request.QueryString["mode"]) {
 				case "p":	// load part text
-					text = (string) da.GetPartText(partid);
+					text = da.GetPartText(partid);
 
 					if (!string.IsNullOrEmpty(text))
 						context.Response.Write(text);
@@ -52,7 +52,7 @@ namespace Esnek.BLL
 						return;
 					}
 
-					text = (string) context.Request.Form["code"];
+					text = context.Request.Form["code"];
 
 					text = da.SavePartText(partid, text, context);
 

@@ -24,9 +24,9 @@ namespace Esnek.BLL
 
             NameValueCollection qs = context.Request.QueryString;
 
-            string t = (string)qs["t"];
-            string p = (string)qs["p"];
-            string o = (string)qs["o"];
+            string t = qs["t"];
+            string p = qs["p"];
+            string o = qs["o"];
 
             // "t" selects the tree to render; an unknown or missing value also writes nothing.
             if (ObjectTypes.Page.ToString() == t)
@@ -48,14 +48,14 @@ namespace Esnek.BLL
             {
                 // Enum.Parse throws when "lt" is missing or names no ObjectTypes member, so this
                 // branch needs a valid "lt".
-                ObjectTypes linkType = (ObjectTypes)Enum.Parse(typeof(ObjectTypes), (string)qs["lt"]);
+                ObjectTypes linkType = (ObjectTypes)Enum.Parse(typeof(ObjectTypes), qs["lt"]);
 
                 LinksTreeView ltv = new LinksTreeView(p, linkType);
                 context.Response.Write(CommonMethods.RenderControl(ltv));
             }
             else if ("file" == t)
             {
-                FilesTreeView ftv = new FilesTreeView((string)qs["fn"], (string)qs["tn"]);
+                FilesTreeView ftv = new FilesTreeView(qs["fn"], qs["tn"]);
                 context.Response.Write(CommonMethods.RenderControl(ftv));
             }
         }

@@ -136,8 +136,7 @@ namespace Esnek.BLL
 
 				CreateForm(newPage, tabs);
 
-				string html = null;
-				html = CommonMethods.RenderControl(tabs);
+				string html = CommonMethods.RenderControl(tabs);
 				// The new page ID is written out in a hidden input so client script can read it;
 				// it is attribute-encoded because it comes from the query.
 				html = html + string.Format("<input type=\"hidden\" id=\"newPageID\" value=\"{0}\" />", HttpUtility.HtmlAttributeEncode(newPage.ID));
@@ -208,7 +207,7 @@ namespace Esnek.BLL
 				if (!string.IsNullOrWhiteSpace(zoneID))
 				{
 					(part as PartWithZones).ZoneID = zoneID;
-					Zone parentZone = (Zone)contentDataAccess.GetZone(zoneID, true, true);
+					Zone parentZone = contentDataAccess.GetZone(zoneID, true, true);
 					Zone contentZone = null;
 					// Searches the zone tree depth-first for the zone whose PartRole is "Content".
 					FindContentZone(parentZone, ref contentZone);
@@ -263,7 +262,7 @@ namespace Esnek.BLL
 			else if (mode == "mapping")
 			{
 				// The mapping form has no tab of its own for location.
-				Mapping mapping = (Mapping)contentDataAccess.GetMappedPart("Mapping");
+				Mapping mapping = contentDataAccess.GetMappedPart("Mapping");
 				CreateForm(mapping, tabs);
 
 				// A single tab only renders the General tab's content, with no tab strip.
@@ -274,27 +273,27 @@ namespace Esnek.BLL
 			}
 			else if (mode == "documents")
 			{
-				LinksTreeView linksTreeView = new LinksTreeView((string)null, ObjectTypes.Part, new string[] { "Document", "File" });
+				LinksTreeView linksTreeView = new LinksTreeView(null, ObjectTypes.Part, new string[] { "Document", "File" });
 				context.Response.Write(CommonMethods.RenderControl(linksTreeView));
 			}
 			else if (mode == "images")
 			{
-				LinksTreeView linksTreeView = new LinksTreeView((string)null, ObjectTypes.Part, new string[] { "Image" });
+				LinksTreeView linksTreeView = new LinksTreeView(null, ObjectTypes.Part, new string[] { "Image" });
 				context.Response.Write(CommonMethods.RenderControl(linksTreeView));
 			}
 			else if (mode == "flash")
 			{
-				LinksTreeView linksTreeView = new LinksTreeView((string)null, ObjectTypes.Part, new string[] { "Flash" });
+				LinksTreeView linksTreeView = new LinksTreeView(null, ObjectTypes.Part, new string[] { "Flash" });
 				context.Response.Write(CommonMethods.RenderControl(linksTreeView));
 			}
 			else if (mode == "media" || mode == "videos")
 			{
-				LinksTreeView linksTreeView = new LinksTreeView((string)null, ObjectTypes.Part, new string[] { "Video", "Audio" });
+				LinksTreeView linksTreeView = new LinksTreeView(null, ObjectTypes.Part, new string[] { "Video", "Audio" });
 				context.Response.Write(CommonMethods.RenderControl(linksTreeView));
 			}
 			else if (mode == "links")
 			{
-				LinksTreeView linksTreeView = new LinksTreeView((string)null, ObjectTypes.Page);
+				LinksTreeView linksTreeView = new LinksTreeView(null, ObjectTypes.Page);
 				context.Response.Write(CommonMethods.RenderControl(linksTreeView));
 			}
 	#endregion
@@ -544,11 +543,9 @@ namespace Esnek.BLL
 
 		public Control LoadControl(string virtualPath)
 		{
-			Control control;
 			// LoadControl is called on a throwaway UserControl because a handler has no Page or
 			// TemplateControl of its own.
-			control = (Control)new UserControl().LoadControl(virtualPath);
-			return control;
+			return new UserControl().LoadControl(virtualPath);
 		}
 		
 		public bool IsReusable

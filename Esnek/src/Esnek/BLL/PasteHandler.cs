@@ -525,8 +525,7 @@ namespace Esnek.BLL
 
         public Control LoadControl(string virtualPath)
         {
-            Control control = new UserControl().LoadControl(virtualPath);
-            return control;
+            return new UserControl().LoadControl(virtualPath);
         }
 
         public bool IsReusable

@@ -25,11 +25,11 @@ namespace Esnek.BLL
             if (!context.User.IsInRole("Users"))
                 return;
 
-            var controlType = (string)queryString["ControlType"];
-            var customFormType = (string)queryString["CustomFormType"];
-            var controlInstanceID = (string)queryString["ControlInstanceID"];
-            var controlStyle = (string)queryString["ControlStyle"];
-            var counter = Convert.ToInt32((string)queryString["ControlClassID"]);
+            var controlType = queryString["ControlType"];
+            var customFormType = queryString["CustomFormType"];
+            var controlInstanceID = queryString["ControlInstanceID"];
+            var controlStyle = queryString["ControlStyle"];
+            var counter = Convert.ToInt32(queryString["ControlClassID"]);
 
             Type type = Type.GetType(string.Concat("Esnek.BLL.", controlType));
             if (type == null)
@@ -65,9 +65,9 @@ namespace Esnek.BLL
 
             for (int i = 0; i < propertyInfos.Length; i++)
             {
-                var pInfo = (PropertyInfo)propertyInfos[i];
+                var pInfo = propertyInfos[i];
 
-                object[] dpAttributes = (object[])pInfo.GetCustomAttributes(typeof(DisplayablePropertyAttribute), false);
+                object[] dpAttributes = pInfo.GetCustomAttributes(typeof(DisplayablePropertyAttribute), false);
                 foreach (var attr in dpAttributes)
                 {
                     ObjectProperty objectProperty = new ObjectProperty();
@@ -94,7 +94,7 @@ namespace Esnek.BLL
                 {
                     var user = HttpContext.Current.User;
                     bool isRoleAuthorized = false;
-                    string[] roles = (string[])dbm.AuthorizedRoles;
+                    string[] roles = dbm.AuthorizedRoles;
 
                     for (int j = 0; j < roles.Length; j++)
                     {
@@ -122,7 +122,7 @@ namespace Esnek.BLL
                     htmlParams["Value"] = propValue;
 
                     IHasInputProperties hip = dbm as IHasInputProperties;
-                    string[] propNames = (string[])hip.InputProperties;
+                    string[] propNames = hip.InputProperties;
 
                     for (int j = 0; j < propNames.Length; j++)
                     {
@@ -141,7 +141,7 @@ namespace Esnek.BLL
                 {
                     IDisplayable dsp = dbm as IDisplayable;
 
-                    controlBox.Controls.Add((Control)dsp.CreateControl(output, propValue, fullPropName));
+                    controlBox.Controls.Add(dsp.CreateControl(output, propValue, fullPropName));
 
                     var hidPropType = new HiddenField();
                     hidPropType.ID = fullPropName;

@@ -40,7 +40,7 @@ namespace Esnek.BLL
             NameValueCollection collection = context.Request.QueryString;
             ContentDataAccess dac = new ContentDataAccess();
 
-            string task = (string)collection["task"];
+            string task = collection["task"];
             string result = "";
 
             // Trash tree
@@ -66,10 +66,10 @@ namespace Esnek.BLL
                 return;
             }
 
-            string trashID = (string)collection["TrashID"];
+            string trashID = collection["TrashID"];
             // ObjectType is parsed for every task except trashtree; a missing or unknown value
             // makes Enum.Parse throw before any task is handled.
-            ObjectTypes type = (ObjectTypes)Enum.Parse(typeof(ObjectTypes), (string)collection["ObjectType"]);
+            ObjectTypes type = (ObjectTypes)Enum.Parse(typeof(ObjectTypes), collection["ObjectType"]);
 
             UserProfile profile;
 
@@ -77,7 +77,7 @@ namespace Esnek.BLL
             {
                 // A trash ID builds the subtree under that item, where the full tree passes null.
                 TrashTreeView view = new TrashTreeView(trashID, type);
-                result = (string)CommonMethods.RenderControl(view);
+                result = CommonMethods.RenderControl(view);
                 context.Response.Write(result);
             }
             else if (task == "restore") // restore
@@ -140,7 +140,7 @@ namespace Esnek.BLL
 
                 // Reached only after permission, parent and name checks have all passed; the reply
                 // has the form "restored:<value>;".
-                result = (string)dac.RestoreTrashItem(trashID, type);
+                result = dac.RestoreTrashItem(trashID, type);
                 context.Response.Write("restored:" + result + ";");
             }
             else if (task == "delete") // delete permanently
