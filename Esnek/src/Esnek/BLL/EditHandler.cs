@@ -134,10 +134,10 @@ namespace Esnek.BLL
             });
 
             // Her PropertyInfo bir ObjectProperty objesi.
-            foreach (ObjectProperty dt in orderedProperties)
+            foreach (ObjectProperty objectProperty in orderedProperties)
             {
-                var attributeSet = dt.DBProperty;   // Attribute set of current object property
-                string dtName = dt.Property.Name;
+                var attributeSet = objectProperty.DBProperty;   // Attribute set of current object property
+                string propertyName = objectProperty.Property.Name;
 
                 #region Authorize
                 if (attributeSet.AuthorizedRoles != null)
@@ -197,10 +197,10 @@ namespace Esnek.BLL
 
                 // value will be used to fill the prop field.
                 // It is retrieved by using reflection.
-                object value = dt.Property.GetValue(PropertyOwner, null);
+                object value = objectProperty.Property.GetValue(PropertyOwner, null);
 
                 // The type of the property
-                Type propType = dt.Property.PropertyType;
+                Type propType = objectProperty.Property.PropertyType;
                 // The type of the value is used at client side to create a proper control.
                 string tplabel = propType.Name;
                 bool hasItemType = false;
@@ -221,11 +221,11 @@ namespace Esnek.BLL
                 }
 
                 string fieldID;
-                if (PropertyOwner.PropertyIDs.ContainsKey(dtName))
+                if (PropertyOwner.PropertyIDs.ContainsKey(propertyName))
                 {
                     // Properties already stored use their database ID; those without one get a
                     // temporary "newprop_" ID.
-                    fieldID = "prop_" + PropertyOwner.PropertyIDs[dtName].ToString();
+                    fieldID = "prop_" + PropertyOwner.PropertyIDs[propertyName].ToString();
                 }
                 else
                 {
@@ -238,11 +238,11 @@ namespace Esnek.BLL
                 {
                     if (attributeSet.BoundPropertyName == null)
                     {
-                        fieldID = string.Format("{0}", dtName);
+                        fieldID = string.Format("{0}", propertyName);
                     }
                     else
                     {
-                        fieldID = string.Format("{0}.{1}", attributeSet.BoundPropertyName, dtName);
+                        fieldID = string.Format("{0}.{1}", attributeSet.BoundPropertyName, propertyName);
                     }
 
                     if (control != null)
@@ -279,7 +279,7 @@ namespace Esnek.BLL
                     label.ID = fieldID;
                     // The hidden value follows the pattern "name:containerID:type:objectID"; a
                     // value added later follows a pipe.
-                    label.Value = string.Format("{0}:{1}:{2}:{3}", dtName, PropertyOwner.ContainerID, tplabel, PropertyOwner.ID);
+                    label.Value = string.Format("{0}:{1}:{2}:{3}", propertyName, PropertyOwner.ContainerID, tplabel, PropertyOwner.ID);
 
                     if (control != null)
                     {
@@ -300,7 +300,7 @@ namespace Esnek.BLL
                         HiddenField itemLabel = new HiddenField();
                         // Collections get an extra field carrying the item type so the client can
                         // create items of the right type.
-                        itemLabel.ID = string.Format("{0}_itemtype", dtName);
+                        itemLabel.ID = string.Format("{0}_itemtype", propertyName);
                         Type itemType = propType.GetGenericArguments()[0];
                         itemLabel.Value = string.Format("{0}, {1}", itemType.FullName.Replace(":", "%3A").Replace("|", "%7C"), itemType.Assembly.GetName().Name);
                         // Falls back to the General tab when the property has no display control

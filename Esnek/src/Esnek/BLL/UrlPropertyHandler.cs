@@ -12,7 +12,7 @@ namespace Esnek.BLL
         /// </summary>
         public void ProcessRequest(HttpContext context)
         {
-            NameValueCollection formCollection;
+            NameValueCollection query;
             string fileFullName, fileUrlName, rootUrl, callback, outputHtml;
             WebControls.Tabs tabs;
             WebControls.LinksTreeView lkTreeViewPages;
@@ -31,10 +31,10 @@ namespace Esnek.BLL
                 return;
             }
 
-            formCollection = context.Request.QueryString;
-            callback = formCollection["callback"];
-            fileUrlName = formCollection["RootFileUrlName"];
-            rootUrl = formCollection["strRootUrl"];
+            query = context.Request.QueryString;
+            callback = query["callback"];
+            fileUrlName = query["RootFileUrlName"];
+            rootUrl = query["strRootUrl"];
 
             //Builds the tabs with the page level tree and an empty file level tree.
             if (callback == "clearObjectContent")
@@ -66,7 +66,7 @@ namespace Esnek.BLL
             {
                 // Enum.Parse throws when currentType is missing or is not an ObjectTypes name, so
                 // the request fails.
-                selectedTypeOfObject = (ObjectTypes)Enum.Parse(typeof(ObjectTypes), formCollection["currentType"]);
+                selectedTypeOfObject = (ObjectTypes)Enum.Parse(typeof(ObjectTypes), query["currentType"]);
 
                 lkTreeViewTypes = new Esnek.BLL.WebControls.LinksTreeView(fileUrlName, selectedTypeOfObject);
 
@@ -79,9 +79,9 @@ namespace Esnek.BLL
             //This is the callback method for the file level tab.
             if (callback == "getPages")
             {
-                fileFullName = formCollection["RootFileNameWithPath"];
+                fileFullName = query["RootFileNameWithPath"];
                 // Reads RootFileUrlName again, the same value already held in fileUrlName.
-                fileUrlName = formCollection["RootFileUrlName"];
+                fileUrlName = query["RootFileUrlName"];
                 filesTreeView = new Esnek.BLL.WebControls.FilesTreeView(fileFullName, fileUrlName);
 
                 outputHtml = CommonMethods.RenderControl(filesTreeView);

@@ -17,7 +17,7 @@ namespace Esnek.BLL
         /// </summary>
         public void ProcessRequest(HttpContext context)
         {
-            NameValueCollection formCollection;
+            NameValueCollection query;
             string contentId;
             ContentDataAccess data;
             DataTable dt;
@@ -31,10 +31,10 @@ namespace Esnek.BLL
             //Only administrators get the list of versions.
             if (context.User.IsInRole("Administrator"))
             {
-                formCollection = context.Request.QueryString;
+                query = context.Request.QueryString;
                 StringBuilder outputHtml = new StringBuilder();
 
-                contentId = formCollection["ContentID"];
+                contentId = query["ContentID"];
 
                 litVersions = new Literal();
 
