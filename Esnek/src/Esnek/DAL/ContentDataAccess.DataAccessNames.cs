@@ -11,7 +11,8 @@ namespace Esnek.DAL
 {
     /// <summary>
     /// The fields set by the static constructor, and the data-access names the other pieces call,
-    /// each handing on to the SQLite helpers of pieces .26 and .27.
+    /// each handing on to the SQLite helpers of ContentDataAccess.SqlHelpers.cs and
+    /// ContentDataAccess.TableUpdates.cs.
     /// </summary>
     public partial class ContentDataAccess
     {

@@ -8,8 +8,9 @@ using Esnek.BLL;
 namespace Esnek.DAL
 {
     /// <summary>
-    /// Members the part pieces (.17, .18) call, each handing on to the SQLite helpers of .26/.27
-    /// through the names of .29.
+    /// Members that ContentDataAccess.ZoneStylesAndParts.cs and ContentDataAccess.PartMoveCopy.cs
+    /// call, each handing on to the SQLite helpers of ContentDataAccess.SqlHelpers.cs and
+    /// ContentDataAccess.TableUpdates.cs through the names of ContentDataAccess.DataAccessNames.cs.
     /// </summary>
     public partial class ContentDataAccess
     {

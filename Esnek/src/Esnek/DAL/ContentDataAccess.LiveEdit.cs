@@ -5,7 +5,8 @@ namespace Esnek.DAL
 {
     /// <summary>
     /// Members the live-edit actions of Esnek.Web.InitializerModule call, on the SQLite helpers of
-    /// .26/.27 through the names of .29. Parts are the rows of the parts table that DeletePart
+    /// ContentDataAccess.SqlHelpers.cs and ContentDataAccess.TableUpdates.cs through the names of
+    /// ContentDataAccess.DataAccessNames.cs. Parts are the rows of the parts table that DeletePart
     /// keeps: a set trashDate sends a row to the trash; the rows of one CollectionKey are the
     /// versions of one part.
     /// </summary>

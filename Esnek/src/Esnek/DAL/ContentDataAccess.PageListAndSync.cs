@@ -7,7 +7,8 @@ using Esnek.BLL;
 namespace Esnek.DAL
 {
     /// <summary>
-    /// Members GenericHandler calls, on the SQLite layer of .26/.27 through the names of .29.
+    /// Members GenericHandler calls, on the SQLite layer of ContentDataAccess.SqlHelpers.cs and
+    /// ContentDataAccess.TableUpdates.cs through the names of ContentDataAccess.DataAccessNames.cs.
     /// </summary>
     public partial class ContentDataAccess
     {
