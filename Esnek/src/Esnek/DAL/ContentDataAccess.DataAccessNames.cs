@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
 using System.Data.SQLite;
 using System.Text.RegularExpressions;
@@ -16,12 +15,12 @@ namespace Esnek.DAL
     /// </summary>
     public partial class ContentDataAccess
     {
-        private static string DFxvRqmZ6;
+        private static string connectionString;
         private static string cm;
         private static string kmRevP9jN;
-        private static string seFxKQw4h;
-        private static string OyIiwxtat;
-        private static string i1bY3Rr90;
+        private static string zoneTablePrefix;
+        private static string publishedZoneContainerTable;
+        private static string draftZoneContainerTable;
 
         private static readonly SqlCalls AdminDa = new SqlCalls();
         private static readonly SqlCalls DataAccess = AdminDa;
@@ -33,15 +32,8 @@ namespace Esnek.DAL
 
         private static class DALSettings
         {
-            public static string ConnectionString { get { return DFxvRqmZ6; } }
+            public static string ConnectionString { get { return connectionString; } }
         }
-
-        private static object W7CdZoR1gigq8VCXkPO() => ConfigurationManager.ConnectionStrings;
-
-        private static object dy(object connectionStrings, string name) =>
-            ((ConnectionStringSettingsCollection)connectionStrings)[name];
-
-        private static int cw(object value) => Convert.ToInt32(value);
 
         private static DataTable GetDataTable(string query) => AdminDa.GetData(query);
 
@@ -174,7 +166,7 @@ namespace Esnek.DAL
             public DataTable Query(string query, params object[] args)
             {
                 DataTable table = new DataTable();
-                using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+                using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
                 {
                     cnn.Open();
                     using (SQLiteDataAdapter adapter = new SQLiteDataAdapter(CreateCommand(cnn, query, args)))
@@ -185,7 +177,7 @@ namespace Esnek.DAL
 
             public object QueryScalar(string query, params object[] args)
             {
-                using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+                using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
                 {
                     cnn.Open();
                     return CreateCommand(cnn, query, args).ExecuteScalar();
@@ -194,7 +186,7 @@ namespace Esnek.DAL
 
             public void Execute(string query, params object[] args)
             {
-                using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+                using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
                 {
                     cnn.Open();
                     CreateCommand(cnn, query, args).ExecuteNonQuery();

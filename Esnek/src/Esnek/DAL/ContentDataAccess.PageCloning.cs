@@ -38,7 +38,7 @@ namespace Esnek.DAL
             string[] propertyIDs = Array.ConvertAll<int, string>(propertyIDList.ToArray(), Convert.ToString);
             string whereClause = "(PropertyID IN (" + String.Join(",", propertyIDs) + ") OR PageID=" + page.PageID + ")";
             string tableName = GetTableName(page.WebPageTypeID);
-            SQLiteConnection conn = new SQLiteConnection(DFxvRqmZ6);
+            SQLiteConnection conn = new SQLiteConnection(connectionString);
             try
             {
                 conn.Open();

@@ -106,7 +106,7 @@ namespace Esnek.DAL {
         }
 
         public string GetZoneContainerID(string HtmlID, ViewMode viewMode) {
-            string tableName = viewMode == ViewMode.Published ? OyIiwxtat : i1bY3Rr90;
+            string tableName = viewMode == ViewMode.Published ? publishedZoneContainerTable : draftZoneContainerTable;
             string containerID = (string)DataAccess.ExecuteScalar(string.Format("", tableName, HtmlID));
 
             if (containerID == "")
@@ -120,7 +120,7 @@ namespace Esnek.DAL {
             string containerID = string.Empty;
 
             if (!int.TryParse(ChildID, out childNo))
-                containerID = (string)DataAccess.ExecuteScalar(string.Format("", i1bY3Rr90, ChildID));
+                containerID = (string)DataAccess.ExecuteScalar(string.Format("", draftZoneContainerTable, ChildID));
             else
                 containerID = (string)DataAccess.ExecuteScalar(string.Format("", childNo.ToString()));
 

@@ -194,7 +194,7 @@ namespace Esnek.DAL
             string[] vs = new string[] { "SELECT * FROM ", TableName, " WHERE ID IN (", "@PartID", ",", "'" + String.Join("','", ids) + "')" };
             string sql = string.Concat(vs);
 
-            using (SQLiteConnection conn = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
                 conn.Open();
                 using (SQLiteDataAdapter dAdapter = new SQLiteDataAdapter(sql, conn))

@@ -186,7 +186,7 @@ namespace Esnek.DAL
 		{
 			DataTable Output = new DataTable();
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				using (SQLiteDataAdapter Adapter = new SQLiteDataAdapter(query, cnn)) {
@@ -203,7 +203,7 @@ namespace Esnek.DAL
 		private static DataRow ReturnIndependendSingleRowSQLOperation(object query)
 		{
 			DataTable Output = new DataTable();
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				using (SQLiteDataAdapter Adapter = new SQLiteDataAdapter((string)query, cnn))
@@ -219,7 +219,7 @@ namespace Esnek.DAL
 		// Independend sql readwrite operation; fails when no row was affected
 		private static void ExecuteIndependendSingleSQLOperation(object query)
 		{
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
@@ -239,7 +239,7 @@ namespace Esnek.DAL
 		{
 			string o;
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
@@ -268,7 +268,7 @@ namespace Esnek.DAL
 				return;
 			}
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
@@ -290,7 +290,7 @@ namespace Esnek.DAL
 		private static string ExecuteIndependendSingleSQLScalar(object query)
 		{
 			object o;
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
@@ -317,7 +317,7 @@ namespace Esnek.DAL
 
 			DataTable DataView = new DataTable();
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				using (SQLiteDataAdapter Adapter = new SQLiteDataAdapter(query, cnn))
@@ -341,7 +341,7 @@ namespace Esnek.DAL
 
 			DataTable DataView = new DataTable();
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				using (SQLiteDataAdapter Adapter = new SQLiteDataAdapter(query, cnn))

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data;
 using System.Data.SQLite;
 
@@ -8,12 +9,12 @@ namespace Esnek.DAL
     {
         static ContentDataAccess()
         {
-            DFxvRqmZ6 = dy(W7CdZoR1gigq8VCXkPO(), "").ToString();
+            connectionString = ConfigurationManager.ConnectionStrings[""].ToString();
             cm = "";
             kmRevP9jN = "";
-            seFxKQw4h = "";
-            OyIiwxtat = "";
-            i1bY3Rr90 = "";
+            zoneTablePrefix = "";
+            publishedZoneContainerTable = "";
+            draftZoneContainerTable = "";
         }
 
         public ContentDataAccess()
@@ -23,7 +24,7 @@ namespace Esnek.DAL
         private static void UpdateTableInTransaction(DataTable table, string tableName)
         {
             // Each call opens its own connection and closes it on exit, even if Update throws.
-            using (SQLiteConnection connection = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection connection = new SQLiteConnection(connectionString))
             {
                 connection.Open();
                 using (SQLiteDataAdapter adapter = new SQLiteDataAdapter("" + tableName, connection))
@@ -51,7 +52,7 @@ namespace Esnek.DAL
 
         private static void UpdateTable(DataTable table, string tableName)
         {
-            using (SQLiteConnection connection = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection connection = new SQLiteConnection(connectionString))
             {
                 connection.Open();
                 using (SQLiteDataAdapter adapter = new SQLiteDataAdapter("" + tableName, connection))
@@ -66,7 +67,7 @@ namespace Esnek.DAL
 
         public string ExecuteInsert(DataRow dr, string tableName)
         {
-            using (SQLiteConnection connection = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection connection = new SQLiteConnection(connectionString))
             {
                 connection.Open();
                 using (SQLiteDataAdapter adapter = new SQLiteDataAdapter("" + tableName + "", connection))

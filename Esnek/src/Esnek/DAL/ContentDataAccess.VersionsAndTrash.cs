@@ -121,7 +121,7 @@ namespace Esnek.DAL
             xml += string.Format("CopyPageAsVersion", NextVersionName);
             xml += string.Format("CopyPartsAsVersion", NextVersionName);
 
-            using (SQLiteConnection dbcon = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection dbcon = new SQLiteConnection(connectionString))
             {
                 dbcon.Open();
 

@@ -16,7 +16,7 @@ namespace Esnek.DAL
             // Offset that moves the root zone number to one past LastID; e.g. ZoneID "40", LastID
             // "57" gives 57 + 1 - 40 = 18, so zone 40 becomes 58 and each child shifts by the same
             // amount, keeping parent links consistent.
-            int difference = cw(LastID) + 1 - cw(ZoneID);
+            int difference = Convert.ToInt32(LastID) + 1 - Convert.ToInt32(ZoneID);
 
             int i = 0;
 
@@ -50,7 +50,7 @@ namespace Esnek.DAL
                 {
                     if (dr["parentID"].ToString() != "0")
                     {
-                        dr["parentID"] = (cw(dr["parentID"]) + difference).ToString();
+                        dr["parentID"] = (Convert.ToInt32(dr["parentID"]) + difference).ToString();
                     }
 
 
@@ -60,13 +60,13 @@ namespace Esnek.DAL
                         dr["zoneContainerID"] = ZoneContainerID;
                     }
 
-                    dr["zoneID"] = cw(dr["zoneID"]) + difference;
+                    dr["zoneID"] = Convert.ToInt32(dr["zoneID"]) + difference;
 
                     // Values 0 and 1 are not shifted, because 1 marks the top level, as set on the
                     // layout row below.
-                    if (cw(dr["parentZoneID"]) > 1)
+                    if (Convert.ToInt32(dr["parentZoneID"]) > 1)
                     {
-                        dr["parentZoneID"] = cw(dr["parentZoneID"]) + difference;
+                        dr["parentZoneID"] = Convert.ToInt32(dr["parentZoneID"]) + difference;
                     }
 
 
@@ -82,20 +82,20 @@ namespace Esnek.DAL
                         else
                         {
 
-                            dr["PageID"] = cw(dr["PageID"]) + difference;
+                            dr["PageID"] = Convert.ToInt32(dr["PageID"]) + difference;
                         }
                     else
                     {
                         dr["PageID"] = PageID;
                     }
                     dr["SortNo"] = SortNo;
-                    dr["ID"] = cw(dr["ID"]) + difference;
+                    dr["ID"] = Convert.ToInt32(dr["ID"]) + difference;
                 }
                 else
                 {
                     // The layout row (zoneID 0) gets an ID equal to ZoneID plus the row count, and
                     // it hangs under the original ZoneID.
-                    dr["ID"] = cw(ZoneID) + drs.Length;
+                    dr["ID"] = Convert.ToInt32(ZoneID) + drs.Length;
 
                     // Layout zones, zonetype -100, keep their own PageID.
                     if (dr["zonetype"].ToString() != "-100") //layout zone'u ise, pageid aynen alınmalı
@@ -142,15 +142,15 @@ namespace Esnek.DAL
                     {
                         if (dr["parentID"].ToString() != "0")
                         {
-                            dr["parentID"] = cw(dr["parentID"]) + DifferenceZone;
+                            dr["parentID"] = Convert.ToInt32(dr["parentID"]) + DifferenceZone;
                         }
                     }
 
-                    dr["zoneID"] = cw(dr["zoneID"]) + DifferenceZone;
+                    dr["zoneID"] = Convert.ToInt32(dr["zoneID"]) + DifferenceZone;
 
-                    if (cw(dr["parentZoneID"]) > 1)
+                    if (Convert.ToInt32(dr["parentZoneID"]) > 1)
                     {
-                        dr["parentZoneID"] = cw(dr["parentZoneID"]) + DifferenceZone;
+                        dr["parentZoneID"] = Convert.ToInt32(dr["parentZoneID"]) + DifferenceZone;
                     }
 
                     if (dr["HasDifferentPage"] != null && dr["HasDifferentPage"] != DBNull.Value)
@@ -160,7 +160,7 @@ namespace Esnek.DAL
                         }
                         else
                         {
-                            dr["PageID"] = cw(dr["PageID"]) + DifferencePage;
+                            dr["PageID"] = Convert.ToInt32(dr["PageID"]) + DifferencePage;
                         }
                     else if (PageID != null)
                     {
@@ -171,12 +171,12 @@ namespace Esnek.DAL
 
                     if (OwnerID != null)
                     {
-                        dr["OwnerID"] = cw(OwnerID) + DifferenceZone;
+                        dr["OwnerID"] = Convert.ToInt32(OwnerID) + DifferenceZone;
                     }
                 }
                 else
                 {
-                    dr["zoneID"] = cw(ZoneContainerID);
+                    dr["zoneID"] = Convert.ToInt32(ZoneContainerID);
                     // A null PageID writes a null parentID here.
                     dr["parentID"] = PageID;
 
@@ -194,7 +194,7 @@ namespace Esnek.DAL
                 }
 
                 // Unlike CloneZone, every row's ID is shifted, including the layout row.
-                dr["ID"] = cw(dr["ID"]) + DifferenceZone;
+                dr["ID"] = Convert.ToInt32(dr["ID"]) + DifferenceZone;
 
                 dr["ContentID"] = 0;
             }

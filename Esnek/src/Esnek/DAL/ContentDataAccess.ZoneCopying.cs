@@ -53,7 +53,7 @@ namespace Esnek.DAL
 
             string strTableName = this.GetTableName((zone.TypeDefinition));
 
-            using (SQLiteConnection conn = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
                 conn.Open();
 

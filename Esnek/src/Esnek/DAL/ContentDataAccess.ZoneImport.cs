@@ -15,7 +15,7 @@ namespace Esnek.DAL
             // Declared outside the first connection block because the part import below reuses the
             // same category offset.
             int category = 0;
-            using (SQLiteConnection dbconn = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection dbconn = new SQLiteConnection(connectionString))
             {
                 dbconn.Open();
                 // Single quotes in the path are doubled so the path stays one SQL string literal
@@ -102,7 +102,7 @@ namespace Esnek.DAL
 
             // An attachment lasts only for its connection, and the first connection is closed, so
             // the file is attached again here.
-            using (SQLiteConnection importedConn = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection importedConn = new SQLiteConnection(connectionString))
             {
                 importedConn.Open();
                 string sql = @"ATTACH DATABASE '" + FilePath.Replace("'", "''") + @"' AS ImportDb";

@@ -368,7 +368,7 @@ namespace Esnek.DAL
             {
                 string SelectQuery = "SELECT * FROM {0}" +
                 "Zone WHERE ParentPageID={1} AND ParentPageContainerID={2} {3} ORDER BY RowIndex ASC";
-                string Query = string.Format(SelectQuery, seFxKQw4h, ToSqlInteger(PageID), ToSqlInteger(ContainerID), BoundPagesFilter);
+                string Query = string.Format(SelectQuery, zoneTablePrefix, ToSqlInteger(PageID), ToSqlInteger(ContainerID), BoundPagesFilter);
 
                 ZonesBoundToPageTable = GetTabularData(Query);
                 if (ZonesBoundToPageTable == null)
