@@ -34,12 +34,17 @@ namespace Esnek.DAL.Membership
             ConnectionString = ConfigurationManager.ConnectionStrings["SqlServices"].ConnectionString.ToString();
         }
 
-        public static string UserContainerName { get { return UserContainerName_Field; } set { UserContainerName_Field = value; } }
+        public static string UserContainerName
+        {
+            get { return UserContainerName_Field; }
+            set { UserContainerName_Field = value; }
+        }
         public static string[] DefaultRoles
         {
             get
             {
-                string[] result; DataTable dt;
+                string[] result;
+                DataTable dt;
                 if (CommonMethods.GetGlobalResource("UseDatabaseRoles") != null)
                 {
                     dt = ExecuteTable(@"SELECT Roles.[title] FROM Roles") ?? new DataTable();
@@ -63,7 +68,10 @@ namespace Esnek.DAL.Membership
         //Users
         public  static Esnek.DAL.Membership.Items.User CreateUser(string username, string password, string email, string passwordQuestion, string passwordAnswer, bool isApproved, object providerUserKey)
         {
-            DateTime ts = DateTime.Now; Esnek.DAL.Membership.Items.User item; List<SQLiteParameter> parameters = new List<SQLiteParameter>(); string queryStr;
+            DateTime ts = DateTime.Now;
+            Esnek.DAL.Membership.Items.User item;
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            string queryStr;
             if (CheckForDBExistence(username))
             {
                 throw new ArgumentException("The user name is not valid.", "username");
@@ -96,7 +104,10 @@ namespace Esnek.DAL.Membership
         }
         public static Esnek.DAL.Membership.Items.User GetUser(string username, bool userIsOnline)
         {
-            Esnek.DAL.Membership.Items.User item; List<SQLiteParameter> parameters = new List<SQLiteParameter>(); string queryStr; DataRow dr;
+            Esnek.DAL.Membership.Items.User item;
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            string queryStr;
+            DataRow dr;
             queryStr = string.Empty;
             parameters.Add(new SQLiteParameter("@username", username));
             if (userIsOnline)
@@ -139,7 +150,10 @@ namespace Esnek.DAL.Membership
         }
         public static Esnek.DAL.Membership.Items.User GetUser(int _userId)
         {
-            Esnek.DAL.Membership.Items.User item; List<SQLiteParameter> parameters = new List<SQLiteParameter>(); string queryStr; DataRow dr;
+            Esnek.DAL.Membership.Items.User item;
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            string queryStr;
+            DataRow dr;
             queryStr = @"SELECT Users.* FROM Users WHERE Users.[id]=@_userId";
             parameters.Add(new SQLiteParameter("@_userId", _userId.ToString()));
             dr = ExecuteRow(queryStr, parameters);
@@ -207,7 +221,9 @@ namespace Esnek.DAL.Membership
         public static MembershipUserCollection GetAllUsers(string providerName)
         {
             MembershipUserCollection users;
-            string queryStr; DataTable dt; List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            string queryStr;
+            DataTable dt;
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
             queryStr = @"SELECT Users.id, Users.name, Users.user_name,Users.IsApproved, Users.comment,
 LastLoginDate, LastActivityDate, CreationDate, [password], Email,Users.lastlockoutdate FROM Users WHERE Users.[title]=@containerUserName or (Users.[title]='britero_admins')";
             parameters.Add(new SQLiteParameter("@containerUserName", UserContainerName));
@@ -233,7 +249,11 @@ LastLoginDate, LastActivityDate, CreationDate, [password], Email,Users.lastlocko
         }
         public static string[] GetRolesForUser(string username)
         {
-            List<string> item; string queryStr; DataTable dt; string[] list; List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            List<string> item;
+            string queryStr;
+            DataTable dt;
+            string[] list;
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
             item = new List<string>();
             queryStr = @"SELECT Users.user_name, Users.password, Roles.title AS RoleTitle
 FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN Users ON Users.id = UsersInRoles.memberID WHERE Users.user_name =@_username And (Users.[title]=@containerUserName Or (Users.[title]='britero_admins'))";
@@ -252,7 +272,11 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         }
         public static string[] GetUsersInRole(string roleName)
         {
-            List<string> item; string queryStr; string[] list; DataTable dt; List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            List<string> item;
+            string queryStr;
+            string[] list;
+            DataTable dt;
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
             item = new List<string>();
             queryStr = @"SELECT Users.user_name FROM UsersInRoles INNER JOIN Roles ON Roles.ID = UsersInRoles.roleid INNER JOIN Users ON Users.ID = UsersInRoles.memberid WHERE ((Roles.title =@roleName)) AND ((Users.[title]=@containerUserName) OR ((Users.[title]='britero_admins')))";
             parameters.Add(new SQLiteParameter("@roleName", roleName));
@@ -277,7 +301,8 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         }
         public static void Delete(Esnek.DAL.Membership.Items.User user)
         {
-            string queryStr; List<SQLiteParameter> parameters;
+            string queryStr;
+            List<SQLiteParameter> parameters;
             queryStr = @"DELETE FROM Users WHERE id = @id;";
             parameters = new List<SQLiteParameter>();
             parameters.Add(new SQLiteParameter("@id", user.ID));
@@ -289,7 +314,9 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         }
         public static void SaveUserData(Esnek.DAL.Membership.Items.User item)
         {
-            List<SQLiteParameter> parameters = new List<SQLiteParameter>(); string queryStr; Regex r;
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            string queryStr;
+            Regex r;
             r = new Regex(@"^[0-9a-fA-F]{32}$");
             if (!r.IsMatch(item.Password))
             {
@@ -313,7 +340,10 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         //Roles
         public static void SaveUserRoles(Esnek.DAL.Membership.Items.User item)
         {
-            string queryStr; IList<string> roleNames; List<SQLiteParameter> parameters; int i = 0;
+            string queryStr;
+            IList<string> roleNames;
+            List<SQLiteParameter> parameters;
+            int i = 0;
             queryStr = "DELETE FROM UsersInRoles WHERE memberid = @id";
             parameters = new List<SQLiteParameter>();
             parameters.Add(new SQLiteParameter("@id", item.ID));
@@ -351,7 +381,11 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         }
         public static void RemoveUsersFromRoles(string[] usernames, string[] roleNames)
         {
-            StringBuilder sb; StringBuilder sw; string queryStr; List<SQLiteParameter> parameters; int i;
+            StringBuilder sb;
+            StringBuilder sw;
+            string queryStr;
+            List<SQLiteParameter> parameters;
+            int i;
             if (usernames.Length != 0 && roleNames.Length != 0)
             {
                 parameters = new List<SQLiteParameter>();
@@ -381,7 +415,8 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         //helper methods
         public static String HashStringSHA1(String plainText)
         {
-            byte[] b; String result;
+            byte[] b;
+            String result;
             HashAlgorithm hash = new SHA1CryptoServiceProvider();
             b = Encoding.UTF8.GetBytes(plainText);
             b = hash.ComputeHash(b);
@@ -390,7 +425,8 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
         }
         public static String HashStringSHA256(String plainText)
         {
-            byte[] b; String result;
+            byte[] b;
+            String result;
             HashAlgorithm hash = new SHA256Managed();
             b = Encoding.UTF8.GetBytes(plainText);
             b = hash.ComputeHash(b);
