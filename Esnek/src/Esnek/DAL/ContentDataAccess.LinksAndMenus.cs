@@ -17,9 +17,7 @@ namespace Esnek.DAL
 
         public DataTable GetLinksTreeViewItems(string ParentPageID, string[] PageTypesFilter)
         {
-            var dt = GetLinksTreeViewItems(ParentPageID, PageTypesFilter, null);
-
-            return dt;
+            return GetLinksTreeViewItems(ParentPageID, PageTypesFilter, null);
         }
 
         public DataTable GetLinksTreeViewItems(string ParentPageID, string[] PageTypesFilter, string TranslationID)
@@ -73,14 +71,12 @@ namespace Esnek.DAL
                 query = string.Format(@"{0} WHERE bwContents.TranslationID = '{1}'{2}", strQuery, EscapeSqlValue(TranslationID), strFilter);
             }
 
-            var dtreturn = GetDataTable(query);
-            return dtreturn;
+            return GetDataTable(query);
         }
 
         public bool PageHasChildren(string PageID)
         {
-            var boolreturn = PageHasChildren(PageID, null);
-            return boolreturn;
+            return PageHasChildren(PageID, null);
         }
 
         public bool PageHasChildren(string PageID, string[] PageTypes)
@@ -93,9 +89,7 @@ namespace Esnek.DAL
 
                 sbCondition.Append(@" AND bwContents.PageType IN (SELECT bwPageTypes.PageID FROM bwPageTypes WHERE ");
 
-                var arrPageType = PageTypes;
-
-                foreach (var pageType in arrPageType)
+                foreach (var pageType in PageTypes)
                 {
                     sbCondition.AppendFormat(@"bwPageTypes.PageTypeName = '{0}' OR ", EscapeSqlValue(pageType));
                 }
@@ -115,8 +109,7 @@ namespace Esnek.DAL
             }
 
             // A non-empty scalar means at least one matching child row was found.
-            var boolreturn = GetScalar(strQuery).ToString() != "";
-            return boolreturn;
+            return GetScalar(strQuery).ToString() != "";
         }
 
         public DataTable GetMenuItems(string MenuID, ViewMode ViewMode)
@@ -150,8 +143,7 @@ namespace Esnek.DAL
             {
             }
 
-            var result = dt;
-            return result;
+            return dt;
         }
 
         public DataTable GetMenuItemsEx(string MenuID, ViewMode ViewMode)
@@ -182,23 +174,18 @@ namespace Esnek.DAL
             {
             }
 
-            var result = dt;
-            return result;
+            return dt;
         }
 
         public DataTable GetMenuItemsByRootPage(string RootPage, ViewMode ViewMode)
         {
-            var dt = GetMenuItemsByRootPage(RootPage, ViewMode, false);
-
-            return dt;
+            return GetMenuItemsByRootPage(RootPage, ViewMode, false);
         }
 
         public DataTable GetMenuItemsByRootPage(string RootPage, ViewMode ViewMode, bool IncludeRootPage)
         {
             // -1 means no depth limit, because only 1 to 49 add a PageID filter.
-            DataTable dt = GetMenuItemsByRootPage(RootPage, ViewMode, IncludeRootPage, -1);
-
-            return dt;
+            return GetMenuItemsByRootPage(RootPage, ViewMode, IncludeRootPage, -1);
         }
 
         public DataTable GetMenuItemsByRootPage(string RootPage, ViewMode ViewMode, bool IncludeRootPage, int DepthLevel)
@@ -283,8 +270,7 @@ namespace Esnek.DAL
             {
             }
 
-            var dtreturn = dt;
-            return dtreturn;
+            return dt;
         }
 
     }

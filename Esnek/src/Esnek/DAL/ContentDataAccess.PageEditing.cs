@@ -23,7 +23,7 @@ namespace Esnek.DAL
             DataTable dt = GetTable(null, tableName);
             // AddObject supplies the ID, and every row below is keyed by it, so it must run before
             // the loop.
-            page.ID = AddObject(Esnek.BLL.ObjectTypes.Page, null, (string)page.ID);
+            page.ID = AddObject(Esnek.BLL.ObjectTypes.Page, null, page.ID);
             // A new page starts with its modified date equal to its creation date.
             page.DateModified = page.Date;
             DataRow r2;

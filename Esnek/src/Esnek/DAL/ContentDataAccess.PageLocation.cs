@@ -14,7 +14,7 @@ namespace Esnek.DAL
 			string sql = string.Empty;
 			string ownerID = string.Empty;
 			string referenceSortNo = string.Empty;
-			string siteID = (string)GetCurrentSite().ID;
+			string siteID = GetCurrentSite().ID;
 			SortNo = null;
 			OwnerID = null;
 			DataTable pages = new DataTable();

@@ -87,9 +87,7 @@ namespace Esnek.DAL
 
         public string GetPartText(string ID)
         {
-            string partText = (string)dbAccess.ExecuteScalar("Part.Text.ID=" + ID);
-
-            return partText;
+            return (string)dbAccess.ExecuteScalar("Part.Text.ID=" + ID);
         }
 
         public string SaveBase64String(string ObjectID, Esnek.BLL.ObjectTypes ObjectType, string Text, HttpContext context, out bool hasChanges)

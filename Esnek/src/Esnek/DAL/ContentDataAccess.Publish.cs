@@ -38,8 +38,7 @@ namespace Esnek.DAL
             SetViewMode(ViewMode.Published, new UserProfile(null, UserID));
             // The same PageID comes back unchanged; callers get no new identifier from this
             // overload.
-            var _newPageID = PageID;
-            return _newPageID;
+            return PageID;
         }
     }
 }

@@ -73,8 +73,7 @@ namespace Esnek.DAL
                 ChangePageStatus(PageID, 2);
             }
 
-            string RetVal = (string)dbAccess.ExecuteScalar(string.Format(HiddenStrings.Get(120952), ID, cm));
-            return RetVal;
+            return (string)dbAccess.ExecuteScalar(string.Format(HiddenStrings.Get(120952), ID, cm));
 
         }
 
@@ -174,8 +173,7 @@ namespace Esnek.DAL
                 }
             }
 
-            string RetVal = (string)dbAccess.ExecuteScalar(string.Format(HiddenStrings.Get(122936), ID, cm));
-            return RetVal;
+            return (string)dbAccess.ExecuteScalar(string.Format(HiddenStrings.Get(122936), ID, cm));
         }
 
         /// <summary>
@@ -226,8 +224,7 @@ namespace Esnek.DAL
                 strParentFilter = string.Format(HiddenStrings.Get(123050), sql, TranslationID);
             }
 
-            DataTable dt = dbAccess.ExecuteDataTable(strParentFilter);
-            return dt;
+            return dbAccess.ExecuteDataTable(strParentFilter);
 
 
         }
@@ -238,8 +235,7 @@ namespace Esnek.DAL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DataTable GetLinksTreeViewItems(string ParentPageID)
         {
-            DataTable dt = GetLinksTreeViewItems(ParentPageID, null);
-            return dt;
+            return GetLinksTreeViewItems(ParentPageID, null);
         }
 
         

@@ -101,15 +101,13 @@ namespace Esnek.DAL
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public string GetTemplatesPath()
         {
-            var templatesPath = GetTemplatesPath(GetCurrentSite());
-            return templatesPath;
+            return GetTemplatesPath(GetCurrentSite());
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public string GetTemplatesPath(string requestedUrl)
         {
-            var templatesPath = GetTemplatesPath(GetCurrentSite(requestedUrl));
-            return templatesPath;
+            return GetTemplatesPath(GetCurrentSite(requestedUrl));
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -216,8 +214,7 @@ namespace Esnek.DAL
             var sites = GetSites();
 
             //Process and Return
-            Site result = sites.Single(siteItem => siteItem.ID == siteID);
-            return result;
+            return sites.Single(siteItem => siteItem.ID == siteID);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -241,8 +238,7 @@ namespace Esnek.DAL
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string GetCurrentTranslationID()
         {
-            var result = GetCurrentTranslation().ID;
-            return result;
+            return GetCurrentTranslation().ID;
 
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -296,8 +292,7 @@ namespace Esnek.DAL
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string GetPagePath(string PageID)
         {
-            var result = Convert.ToString(SQLiteHelper.ExecuteScalar(String.Format("SELECT DataPath FROM PageZone WHERE ID = '{0}'{1}", EscapeSqlValue(PageID), cm)));
-            return result;
+            return Convert.ToString(SQLiteHelper.ExecuteScalar(String.Format("SELECT DataPath FROM PageZone WHERE ID = '{0}'{1}", EscapeSqlValue(PageID), cm)));
 
         }
 

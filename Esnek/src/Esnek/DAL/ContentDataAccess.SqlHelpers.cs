@@ -49,16 +49,14 @@ namespace Esnek.DAL
 
 		public List<int> GetBoundIDs(int ObjectID, ObjectTypes ObjectType, BoundIDDirection Direction, ViewMode ViewMode)
 		{
-			List<int> IDs = GetBoundIDs(new List<int>(new int[] { ObjectID }), ObjectType, Direction, ViewMode);
-			return IDs;
+			return GetBoundIDs(new List<int>(new int[] { ObjectID }), ObjectType, Direction, ViewMode);
 		}
 
 		public List<int> GetBoundIDs(List<string> ObjectIDs, ObjectTypes ObjectType, BoundIDDirection Direction, ViewMode ViewMode)
 		{
 			// A non-numeric string throws FormatException, and a null string converts to 0.
 			List<int> ObjectIDList = ObjectIDs.ConvertAll<int>(System.Convert.ToInt32);
-			List<int> IDs = GetBoundIDs(ObjectIDList, ObjectType, Direction, ViewMode);
-			return IDs;
+			return GetBoundIDs(ObjectIDList, ObjectType, Direction, ViewMode);
 		}
 
 		public List<int> GetBoundIDs(List<int> ObjectIDs, ObjectTypes ObjectType, BoundIDDirection Direction, ViewMode ViewMode)
@@ -305,8 +303,7 @@ namespace Esnek.DAL
 		public string GetTableName(ObjectTypes ObjectType)
 		{
 			// The table name is the enum member's name with the prefix "Mc".
-			string tableName = "Mc" + ObjectType.ToString();
-			return tableName;
+			return "Mc" + ObjectType.ToString();
 		}
 
 		// Create an empty db handle

@@ -49,14 +49,12 @@ namespace Esnek.DAL
 
         public DataTable GetPartTemplates()
         {
-            DataTable drp = (DataTable)ExecuteDataTable("GetPartTemplates");
-            return drp;
+            return (DataTable)ExecuteDataTable("GetPartTemplates");
         }
 
         public Mapping GetMappedPart(string MappingType)
         {
-            Mapping mapping = GetMappedPart(null, MappingType);
-            return mapping;
+            return GetMappedPart(null, MappingType);
         }
 
         public Mapping GetMappedPart(string MappingID, string MappingType)
@@ -154,15 +152,13 @@ namespace Esnek.DAL
 
         public DataTable GetVersions(string PageID)
         {
-            DataTable drp = (DataTable)ExecuteDataTable(string.Format("GetVersions", PageID));
-            return drp;
+            return (DataTable)ExecuteDataTable(string.Format("GetVersions", PageID));
         }
 
         public bool IsTrashItem(string ID, ObjectTypes ObjectType)
         {
             // An item is in the trash only when the scalar's text is exactly "1".
-            bool drp = ExecuteScalar(string.Format("IsTrashItem", ObjectType.ToString().ToLower(), ID)).ToString() == "1";
-            return drp;
+            return ExecuteScalar(string.Format("IsTrashItem", ObjectType.ToString().ToLower(), ID)).ToString() == "1";
         }
 
         public DataTable GetTrashItems(string rootID, ObjectTypes ObjectType)

@@ -20,8 +20,7 @@ namespace Esnek.DAL
                 (ZoneContainerID == null ? "NULL" : ("'" + SqlQuote(ZoneContainerID) + "'")),
                 SqlQuote(SortNo) });
 
-            string InfoText = ExecuteSProc(SPRocString);
-            return InfoText;
+            return ExecuteSProc(SPRocString);
         }
 
         private static string SqlQuote(string value)

@@ -37,8 +37,8 @@ namespace Esnek.DAL
             for (int i = 0; i < props.Length; i++)
             {
                 PropertyInfo prop = props[i];
-                mappedName = (string)prop.Name;
-                object[] property = (object[])prop.GetCustomAttributes(typeof(IDatabaseMappedProperty), false);
+                mappedName = prop.Name;
+                object[] property = prop.GetCustomAttributes(typeof(IDatabaseMappedProperty), false);
                 // Only properties marked with IDatabaseMappedProperty are saved; a property with
                 // several such attributes adds one row per attribute.
                 foreach (IDatabaseMappedProperty identifier in property)
@@ -115,8 +115,8 @@ namespace Esnek.DAL
             PropertyInfo[] properties = ControlFactoryOutputBase.GetType().GetProperties();
             foreach (PropertyInfo p in properties)
             {
-                string mappedName = (string)p.Name;
-                object[] property = (object[])p.GetCustomAttributes(typeof(IDatabaseMappedProperty), false);
+                string mappedName = p.Name;
+                object[] property = p.GetCustomAttributes(typeof(IDatabaseMappedProperty), false);
                 foreach (IDatabaseMappedProperty identifier in property)
                 {
                     object value = p.GetValue(ControlFactoryOutputBase, null);

@@ -194,10 +194,10 @@ namespace Esnek.DAL
             // * Eleman "Update" edilirse ve eleman henüz veritabanına eklenmemişse
             // propertyleri kaydedemiyor. Bu metot, o hatayı engeleyen yeni bir Insert metodudur.
 
-            UpdateObjectProperty(ObjectID, PropertyName, Value, (ObjectTypes)ObjectType);
+            UpdateObjectProperty(ObjectID, PropertyName, Value, ObjectType);
 
             // Bu noktada bu özelliğin var olup olmadığını kontrol edelim
-            bool isExists = ObjectPropertyExists(ObjectID, PropertyName, (ObjectTypes)ObjectType);
+            bool isExists = ObjectPropertyExists(ObjectID, PropertyName, ObjectType);
             if (isExists == false) // Eğer bu özellik yoksa
             {
                 // Eğer ContainerID ve OwnerID değeri girilmemişse otomatik olarak hesapla
@@ -210,7 +210,7 @@ namespace Esnek.DAL
                     OwnerID = dr["OwnerID"].ToString();
                 }
 
-                InsertObjectProperty(ObjectID, PropertyName, Value, (ObjectTypes)ObjectType, DataType, ContainerID, OwnerID);
+                InsertObjectProperty(ObjectID, PropertyName, Value, ObjectType, DataType, ContainerID, OwnerID);
             }
         }
 

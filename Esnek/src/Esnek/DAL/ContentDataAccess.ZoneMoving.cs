@@ -107,8 +107,7 @@ namespace Esnek.DAL
         public string GetZoneIDByPartID(string PartID)
         {
             string sqlquery = string.Format(DatabaseFields.PartFieldName, EscapeSqlValue(PartID));
-            string zoneID = DataService.ExecuteScalar(new QueryCommand(sqlquery, SiteGlobals.ProviderName))?.ToString();
-            return zoneID;
+            return DataService.ExecuteScalar(new QueryCommand(sqlquery, SiteGlobals.ProviderName))?.ToString();
         }
 
 
@@ -285,8 +284,7 @@ namespace Esnek.DAL
         public string CopyZone(Zone zone, string ContainerID, string SortNo, string ZoneContainerID, string PageID)
         {
 
-            string zoneCopyId = CopyZone(zone, ContainerID, SortNo, ZoneContainerID, PageID, true);
-            return zoneCopyId;
+            return CopyZone(zone, ContainerID, SortNo, ZoneContainerID, PageID, true);
         }
 
         /// <summary>
@@ -301,8 +299,7 @@ namespace Esnek.DAL
         public string CopyZone(Zone zone, string ContainerID, string SortNo, string ZoneContainerID, string PageID, bool IgnoreInheritance)
         {
             Dictionary<string, string> dictParentToChildZoneMapping = null;
-            string zoneCopyId = CopyZone(zone, ContainerID, SortNo, ZoneContainerID, PageID, IgnoreInheritance, ref dictParentToChildZoneMapping);
-            return zoneCopyId;
+            return CopyZone(zone, ContainerID, SortNo, ZoneContainerID, PageID, IgnoreInheritance, ref dictParentToChildZoneMapping);
         }
 
 

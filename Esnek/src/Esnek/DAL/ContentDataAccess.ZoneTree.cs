@@ -317,9 +317,7 @@ namespace Esnek.DAL
 
             }
 
-            System.Collections.Generic.List<Zone> Zones = CreateZonesTree(rowsLevelN, zonesTableList, partsTableList, PartsTable, ViewMode);
-
-            return Zones;
+            return CreateZonesTree(rowsLevelN, zonesTableList, partsTableList, PartsTable, ViewMode);
 
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -446,9 +444,7 @@ namespace Esnek.DAL
                 });
             }
 
-            System.Collections.Generic.List<Zone> Zones = CreateZonesTree(rowsLevelN, zonesTableList, partsTableList, PartsTable, ViewMode);
-            
-            return Zones;
+            return CreateZonesTree(rowsLevelN, zonesTableList, partsTableList, PartsTable, ViewMode);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -215,9 +215,7 @@ namespace Esnek.DAL
                     return new ObjectAuthorizationData(null, null);
             }
 
-            ObjectAuthorizationData _retVal = new ObjectAuthorizationData(AdminDa.GetData(query), TemplateName);
-
-            return _retVal;
+            return new ObjectAuthorizationData(AdminDa.GetData(query), TemplateName);
         }
         #endregion
 

@@ -91,29 +91,28 @@ namespace Esnek.DAL
             // repository calls need a compile-time T. The instance's type must satisfy the
             // constraints on AddObj.
             MethodInfo meth = typeof(DBMapper).GetMethod("AddObj");
-            meth = (MethodInfo)meth.MakeGenericMethod(new Type[] { instance.GetType() });
-            int val = (int)meth.Invoke(null, new object[] { instance });
-            return val;
+            meth = meth.MakeGenericMethod(new Type[] { instance.GetType() });
+            return (int)meth.Invoke(null, new object[] { instance });
         }
 
         public static object GetObject(Type tp, int ID)
         {
             MethodInfo meth = typeof(DBMapper).GetMethod("GetObj");
-            meth = (MethodInfo)meth.MakeGenericMethod(new Type[] { tp });
+            meth = meth.MakeGenericMethod(new Type[] { tp });
             return meth.Invoke(null, new object[] { ID });
         }
 
         public static void UpdateObject(object instance)
         {
             MethodInfo meth = typeof(DBMapper).GetMethod("UpdateObj");
-            meth = (MethodInfo)meth.MakeGenericMethod(new Type[] { instance.GetType() });
+            meth = meth.MakeGenericMethod(new Type[] { instance.GetType() });
             meth.Invoke(null, new object[] { instance });
         }
 
         public static void DeleteObject(object instance)
         {
             MethodInfo meth = typeof(DBMapper).GetMethod("DeleteObj");
-            meth = (MethodInfo)meth.MakeGenericMethod(new Type[] { instance.GetType() });
+            meth = meth.MakeGenericMethod(new Type[] { instance.GetType() });
             meth.Invoke(null, new object[] { instance });
         }
 

@@ -99,8 +99,7 @@ namespace Esnek.DAL.Membership
         }
         public static Esnek.DAL.Membership.Items.User GetUser(string username)
         {
-            Esnek.DAL.Membership.Items.User item = GetUser(username, true);
-            return item;
+            return GetUser(username, true);
         }
         public static Esnek.DAL.Membership.Items.User GetUser(string username, bool userIsOnline)
         {
