@@ -26,18 +26,17 @@ namespace Esnek.DAL
             page.ID = AddObject(Esnek.BLL.ObjectTypes.Page, null, page.ID);
             // A new page starts with its modified date equal to its creation date.
             page.DateModified = page.Date;
-            DataRow r2;
+            DataRow row;
 
             PropertyInfo[] properties = page.GetType().GetProperties();
-            PropertyInfo[] array = properties;
-            for (int j = 0; j < array.Length; j++)
+            for (int j = 0; j < properties.Length; j++)
             {
-                PropertyInfo mappedProperty = array[j];
+                PropertyInfo mappedProperty = properties[j];
                 string propertyName = mappedProperty.Name;
-                object[] objArray2 = mappedProperty.GetCustomAttributes(typeof(IDatabaseMappedProperty), false);
-                for (int i = 0; i < objArray2.Length; i++)
+                object[] attributes = mappedProperty.GetCustomAttributes(typeof(IDatabaseMappedProperty), false);
+                for (int i = 0; i < attributes.Length; i++)
                 {
-                    IDatabaseMappedProperty property = (IDatabaseMappedProperty)objArray2[i];
+                    IDatabaseMappedProperty property = (IDatabaseMappedProperty)attributes[i];
                     // Properties filled from query results are read back, never stored, so they
                     // get no row.
                     if (property.DatabaseResultProperty != null)
@@ -58,14 +57,14 @@ namespace Esnek.DAL
                             dataType = "IPage";
                     }
 
-                    r2 = dt.NewRow();
-                    r2["PropertyName"] = propertyName;
-                    r2["PropertyValue"] = pageObject;
-                    r2["DataType"] = dataType;
-                    r2["PageID"] = page.ID;
-                    r2["Date"] = page.Date;
-                    r2["DateModified"] = page.Date;
-                    dt.Rows.Add(r2);
+                    row = dt.NewRow();
+                    row["PropertyName"] = propertyName;
+                    row["PropertyValue"] = pageObject;
+                    row["DataType"] = dataType;
+                    row["PageID"] = page.ID;
+                    row["Date"] = page.Date;
+                    row["DateModified"] = page.Date;
+                    dt.Rows.Add(row);
                 }
             }
 

@@ -89,7 +89,7 @@ namespace Esnek.DAL
         {
             // An empty part type writes nothing.
             if (PartType != string.Empty) { 
-                string s = (string)BusinessController.CreateSettingName("PartType", ZoneID, PartType);
+                string s = BusinessController.CreateSettingName("PartType", ZoneID, PartType);
                 BusinessController.UpdateModuleSetting(s, SerializeObject.doSerializeObject());
 
             }
@@ -104,9 +104,9 @@ namespace Esnek.DAL
             // Authenticated requests read a module-level setting name; anonymous requests read the
             // plain setting name.
             if (HttpContext.Current.Request.IsAuthenticated){
-                name = (string)BusinessController.CreateModuleSettingName("ZonePart", PartType);
+                name = BusinessController.CreateModuleSettingName("ZonePart", PartType);
             }else{
-                name = (string)BusinessController.CreateSettingName("ZonePart", PartType);
+                name = BusinessController.CreateSettingName("ZonePart", PartType);
             }
             try
             {
@@ -120,8 +120,9 @@ namespace Esnek.DAL
                 string Tmp = "PartTypeTempZoneDefaultCache";
                 if ((string)HttpRuntime.Cache.Get(Tmp) == string.Empty)
                 {
-                  string s = (string)BusinessController.CreateSettingName("PartTypeTempZoneDefaultCache");
-                  s = (string)SerializeObject.doSerializeObject(); BusinessController.UpdateSetting(s);
+                  string s = BusinessController.CreateSettingName("PartTypeTempZoneDefaultCache");
+                  s = SerializeObject.doSerializeObject();
+                  BusinessController.UpdateSetting(s);
                 }
             }
             return string.Empty;

@@ -165,15 +165,15 @@ namespace Esnek.DAL
                 System.Collections.Generic.List<System.Data.DataRow> rowsLevelNList = new System.Collections.Generic.List<System.Data.DataRow>();
                 bool found = false;
 
-                int someBreakingPoint;
+                int startIndex;
 
                 // The result is the index just past the last matching row, or -1. With -1 the loop
                 // does not run and the zone is built from no rows.
-                someBreakingPoint = BinarySearch(Zones, "ID", System.Convert.ToInt32(ZoneID));
+                startIndex = BinarySearch(Zones, "ID", System.Convert.ToInt32(ZoneID));
                 
                 // Scans downward from the search result. The starting row may be the first
                 // non-matching one, which is skipped because found is still false.
-                for (int index = someBreakingPoint; index >= 0; index--)
+                for (int index = startIndex; index >= 0; index--)
                 {
                     System.Data.DataRow row = Zones[index];
                     if (row["ID"].ToString() == ZoneID)
