@@ -128,7 +128,7 @@ namespace Esnek.DAL
             bFlag = RootPage.EndsWith(Constants.PAGE_NAME);
             if (bFlag == true)
             {
-                RootPage = RootPage.Substring(0, RootPage.Length - 5);
+                RootPage = RootPage.Substring(0, RootPage.Length - Constants.PAGE_NAME.Length);
             }
 
             sPath = (RootPage == Constants.STORE_ROOT_PATH) ? RootPage : (RootPage + Constants.SLASH);
@@ -177,7 +177,7 @@ namespace Esnek.DAL
             bFlag = RootPage.EndsWith(Constants.PAGE_NAME);
             if (bFlag == true)
             {
-                RootPage = RootPage.Substring(0, RootPage.Length - 5);
+                RootPage = RootPage.Substring(0, RootPage.Length - Constants.PAGE_NAME.Length);
             }
             
             sPath = RootPage;

@@ -220,7 +220,7 @@ namespace Esnek.DAL
                     {
                         table.Rows.Add(row.ItemArray);
                     }
-                    SQLiteCommand cmdBuilder = (SQLiteCommand)conn.CreateCommand();
+                    SQLiteCommand cmdBuilder = conn.CreateCommand();
 
                     cmdBuilder.CommandText = String.Concat("SELECT NewPartID FROM ", TableName, " WHERE ID = @PartID");
                     cmdBuilder.Parameters.AddWithValue("@PartID", part.PartID);

@@ -220,7 +220,7 @@ namespace Esnek.DAL
 			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
-				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
+				System.Data.SQLite.SQLiteCommand qry = cnn.CreateCommand();
 				qry.CommandText = (string)query;
 				// At least one row must change. Zero affected rows throws SQLiteException.
 				bool Affected = qry.ExecuteNonQuery() >= 1;
@@ -240,7 +240,7 @@ namespace Esnek.DAL
 			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
-				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
+				System.Data.SQLite.SQLiteCommand qry = cnn.CreateCommand();
 				// Passing an empty array trims whitespace. Trailing semicolons are then removed so
 				// exactly one separator comes before the appended SELECT.
 				query = query.TrimEnd(new char[0]);
@@ -269,7 +269,7 @@ namespace Esnek.DAL
 			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
-				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
+				System.Data.SQLite.SQLiteCommand qry = cnn.CreateCommand();
 				qry.CommandText = (string)Query;
 				try
 				{
@@ -291,7 +291,7 @@ namespace Esnek.DAL
 			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
-				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
+				System.Data.SQLite.SQLiteCommand qry = cnn.CreateCommand();
 				qry.CommandText = (string)query;
 				o = qry.ExecuteScalar();
 				cnn.Close();

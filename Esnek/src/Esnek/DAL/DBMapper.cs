@@ -125,8 +125,7 @@ namespace Esnek.DAL
 
             // The ID is read back from the item after Add, which relies on the repository filling
             // it in.
-            int ID = item.ID;
-            return ID;
+            return item.ID;
         }
 
         public static void UpdateObj<T>(T item) where T : class, Esnek.BLL.IGuestObject, new()
