@@ -111,7 +111,7 @@ namespace Esnek.DAL
         private static string GetPagePathFromUrl(string Url)
         {
             string path = new Uri(new Uri("http://localhost/"), Url).AbsolutePath;
-            return path.EndsWith(".aspx", StringComparison.OrdinalIgnoreCase) ? path.Substring(0, path.Length - 5) : path;
+            return path.EndsWith(Constants.PAGE_NAME, StringComparison.OrdinalIgnoreCase) ? path.Substring(0, path.Length - Constants.PAGE_NAME.Length) : path;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Esnek.DAL
                     query = "Part.ID=" + ReferenceID;
                     ContainerID = dbAccess.ExecuteScalar(query).ToString();
                     query = "ContainerID=.." + ContainerID;
-                    objectParts = (DataTable)dbAccess.ExecuteDataTable(query);
+                    objectParts = dbAccess.ExecuteDataTable(query);
                     DataRow referencePart = objectParts.Select("ID=" + ReferenceID)[0];
                     parentSortNo = referencePart["SortNumber"].ToString();
                     break;
@@ -81,8 +81,7 @@ namespace Esnek.DAL
             {
                 throw new Exception("Argument is not valid.");
             }
-            string[] paths = path.Split('/');
-            return paths;
+            return path.Split('/');
         }
 
         public string GetPartText(string ID)

@@ -39,7 +39,7 @@ namespace Esnek.DAL.Membership {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool ChangePassword(string username, string oldPassword, string newPassword) {
-            User user = (User)BriteroMembershipDataAccess.GetUser(username);
+            User user = BriteroMembershipDataAccess.GetUser(username);
             bool result;
 
             if (user != null)
@@ -71,7 +71,7 @@ namespace Esnek.DAL.Membership {
             User user;
             bool result;
 
-            user = (User)BriteroMembershipDataAccess.GetUser(oldUsername);
+            user = BriteroMembershipDataAccess.GetUser(oldUsername);
 
             if (user != null)
                 result = user.Password == FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5");
@@ -92,7 +92,7 @@ namespace Esnek.DAL.Membership {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool ChangePasswordQuestionAndAnswer(string username, string password, string newPasswordQuestion, string newPasswordAnswer) {
-            User user = (User)BriteroMembershipDataAccess.GetUser(username);
+            User user = BriteroMembershipDataAccess.GetUser(username);
             bool result;
 
             if (user != null)
@@ -118,7 +118,7 @@ namespace Esnek.DAL.Membership {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override MembershipUser CreateUser(string username, string password, string email, string passwordQuestion, string passwordAnswer, bool isApproved, object providerUserKey, out MembershipCreateStatus status) {
-            User user = (User)BriteroMembershipDataAccess.GetUser(username);
+            User user = BriteroMembershipDataAccess.GetUser(username);
             MembershipUser member;
 
             bool gecersizmi;
@@ -133,7 +133,7 @@ namespace Esnek.DAL.Membership {
                     {
                         status = MembershipCreateStatus.Success;
                         // create user
-                        user = (User)BriteroMembershipDataAccess.CreateUser(username, password, email, passwordQuestion, passwordAnswer, isApproved, providerUserKey);
+                        user = BriteroMembershipDataAccess.CreateUser(username, password, email, passwordQuestion, passwordAnswer, isApproved, providerUserKey);
                         member = user.GetMembershipUser(this.Name);
                     }
                     else
@@ -158,7 +158,7 @@ namespace Esnek.DAL.Membership {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool DeleteUser(string username, bool deleteAllRelatedData) {
-            User user = (User)BriteroMembershipDataAccess.GetUser(username);
+            User user = BriteroMembershipDataAccess.GetUser(username);
             bool result;
 
             if (user != null)
@@ -206,7 +206,7 @@ namespace Esnek.DAL.Membership {
         public override MembershipUserCollection FindUsersByName(string usernameToMatch, int pageIndex, int pageSize, out int totalRecords) {
             MembershipUserCollection users = new MembershipUserCollection();
 
-            User user = (User)BriteroMembershipDataAccess.GetUser(usernameToMatch);
+            User user = BriteroMembershipDataAccess.GetUser(usernameToMatch);
             if (user != null)
             {
                 totalRecords = 1;
@@ -268,7 +268,7 @@ namespace Esnek.DAL.Membership {
         public override string GetPassword(string username, string answer) {
             if (!EnablePasswordRetrieval)
                 throw new NotSupportedException("Password retrieval is not enabled.");
-            User user = (User)BriteroMembershipDataAccess.GetUser(username);
+            User user = BriteroMembershipDataAccess.GetUser(username);
             string password;
             bool result;
 
@@ -291,7 +291,7 @@ namespace Esnek.DAL.Membership {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override MembershipUser GetUser(string username, bool userIsOnline) {
-            User user = (User)BriteroMembershipDataAccess.GetUser(username, userIsOnline);
+            User user = BriteroMembershipDataAccess.GetUser(username, userIsOnline);
 
             MembershipUser _member;
 
@@ -327,7 +327,7 @@ namespace Esnek.DAL.Membership {
             MembershipUser returnUser;
 
             // Get user
-            User user = (User)BriteroMembershipDataAccess.GetUser(_userId);
+            User user = BriteroMembershipDataAccess.GetUser(_userId);
             if (user != null)
                 returnUser = user.GetMembershipUser(this.Name);
             else
@@ -390,7 +390,7 @@ namespace Esnek.DAL.Membership {
         public override string ResetPassword(string username, string answer) {
             if (!EnablePasswordReset)
                 throw new NotSupportedException("Password reset is not enabled.");
-            User user = (User)BriteroMembershipDataAccess.GetUser(username);
+            User user = BriteroMembershipDataAccess.GetUser(username);
             string password;
             if (user != null)
             {
@@ -406,7 +406,7 @@ namespace Esnek.DAL.Membership {
         public override bool UnlockUser(string userName) {
             User user;
             bool result;
-            user = (User)BriteroMembershipDataAccess.GetUser(userName);
+            user = BriteroMembershipDataAccess.GetUser(userName);
             if (user != null)
             {
                 result = false;
@@ -422,7 +422,7 @@ namespace Esnek.DAL.Membership {
             if (user == null)
                 throw new ArgumentNullException("User cannot be null");
 
-            User existingUser = (User)BriteroMembershipDataAccess.GetUser(user.UserName);
+            User existingUser = BriteroMembershipDataAccess.GetUser(user.UserName);
             if (existingUser == null)
                 throw new Exception("User '" + user.UserName + "' cannot be updated because a user with that name doesn't exist.");
 
@@ -433,7 +433,7 @@ namespace Esnek.DAL.Membership {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool ValidateUser(string username, string password) {
             User user;
-            user = (User)BriteroMembershipDataAccess.GetUser(username);
+            user = BriteroMembershipDataAccess.GetUser(username);
 
             bool result;
             if (user != null)

@@ -39,7 +39,7 @@ namespace Esnek.DAL.Membership
 			string userName = (string)context[Constant.USER];
 			if (!String.IsNullOrEmpty(userName))
 			{
-				result = (User)BriteroMembershipDataAccess.GetUser(userName);
+				result = BriteroMembershipDataAccess.GetUser(userName);
 				if (null == result)
 				{
 					// A missing user is created only when the context marks the visitor as
@@ -50,7 +50,7 @@ namespace Esnek.DAL.Membership
 					{
 						// Creates the user with empty password, email, question and answer, not
 						// approved, and a null provider key.
-						result = (User)BriteroMembershipDataAccess.CreateUser(userName, String.Empty, String.Empty, String.Empty, String.Empty, false, null);
+						result = BriteroMembershipDataAccess.CreateUser(userName, String.Empty, String.Empty, String.Empty, String.Empty, false, null);
 					}
 				}
 			}
@@ -124,8 +124,7 @@ namespace Esnek.DAL.Membership
 		public override int DeleteInactiveProfiles(ProfileAuthenticationOption authenticationOption, DateTime userInactiveSinceDate)
 		{
 			Trace.TraceWarning(Resources.METODA_NEIMPLEMENTATA);
-			int result = 0;
-			return result;
+			return 0;
 		}
 
 		public override int DeleteProfiles(string[] usernames)
@@ -134,7 +133,7 @@ namespace Esnek.DAL.Membership
 			for (int i = 0; i < usernames.Length; i++)
 			{
 				String userName = usernames[i];
-				User user = (User)BriteroMembershipDataAccess.GetUser(userName);
+				User user = BriteroMembershipDataAccess.GetUser(userName);
 
 				if (null != user)
 				{
@@ -155,8 +154,7 @@ namespace Esnek.DAL.Membership
 			{
 				usernames[i++] = item.UserName;
 			}
-			int result = DeleteProfiles(usernames);
-			return result;
+			return DeleteProfiles(usernames);
 		}
 
 		public override ProfileInfoCollection FindInactiveProfilesByUserName(ProfileAuthenticationOption authenticationOption, string usernameToMatch, DateTime userInactiveSinceDate, int pageIndex, int pageSize, out int totalRecords)
@@ -172,8 +170,7 @@ namespace Esnek.DAL.Membership
 		{
 			User user = (User)o;
 			// Not anonymous and size zero, since the user record does not track either.
-			ProfileInfo result = new ProfileInfo(user.Name, false, user.LastActivityDate, user.Updated, 0);
-			return result;
+			return new ProfileInfo(user.Name, false, user.LastActivityDate, user.Updated, 0);
 		}
 
 		public override ProfileInfoCollection FindProfilesByUserName(ProfileAuthenticationOption authenticationOption, string usernameToMatch, int pageIndex, int pageSize, out int totalRecords)
@@ -181,7 +178,7 @@ namespace Esnek.DAL.Membership
 			ProfileInfoCollection result = new ProfileInfoCollection();
 			// The match string is used as an exact user name, so at most one profile is ever
 			// found.
-			User user = (User)BriteroMembershipDataAccess.GetUser(usernameToMatch);
+			User user = BriteroMembershipDataAccess.GetUser(usernameToMatch);
 			if(null == user)
 			{
 				totalRecords = 0;
@@ -220,8 +217,7 @@ namespace Esnek.DAL.Membership
 		public override int GetNumberOfInactiveProfiles(ProfileAuthenticationOption authenticationOption, DateTime userInactiveSinceDate)
 		{
 			Trace.TraceWarning(Resources.METODA_NEIMPLEMENTATA);
-			int result = 0;
-			return result;
+			return 0;
 		}
 		#endregion
 	}
