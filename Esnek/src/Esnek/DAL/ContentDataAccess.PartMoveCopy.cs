@@ -26,8 +26,6 @@ namespace Esnek.DAL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<Part> GetParts2(string ZoneID, ViewMode ViewMode)
         {
-            string ActivePublicationState = ViewMode == ViewMode.Presentation ? String.Empty : "";
-
             DataTable dt = null;
             if (dt == null) return null;
 
@@ -167,8 +165,8 @@ namespace Esnek.DAL
         public void CopyPart(Part part, string ContainerID, string SortNo)
         {
             var SourcePartID = Convert.ToString(part.PartID);
-            string voidRet = NewPartRecursive(SourcePartID, ContainerID, SortNo);
-            string newPartID = GetNewPartID(SourcePartID);
+            NewPartRecursive(SourcePartID, ContainerID, SortNo);
+            GetNewPartID(SourcePartID);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -187,8 +187,7 @@ namespace Esnek.DAL.Membership
         }
         public static IList<Esnek.DAL.Membership.Items.User> GetUsers(string username)
         {
-            IList<Esnek.DAL.Membership.Items.User> list = null;
-            return list;
+            return null;
         }
         public static IList<Esnek.DAL.Membership.Items.User> GetUsersByEmail(string email)
         {
