@@ -26,8 +26,6 @@ namespace Esnek.DAL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<Part> GetParts2(string ZoneID, ViewMode ViewMode)
         {
-            string ActivePublicationState = ViewMode == ViewMode.Presentation ? String.Empty : "";
-
             DataTable dt = null;
             if (dt == null) return null;
 
@@ -167,8 +165,8 @@ namespace Esnek.DAL
         public void CopyPart(Part part, string ContainerID, string SortNo)
         {
             var SourcePartID = Convert.ToString(part.PartID);
-            string voidRet = NewPartRecursive(SourcePartID, ContainerID, SortNo);
-            string newPartID = GetNewPartID(SourcePartID);
+            NewPartRecursive(SourcePartID, ContainerID, SortNo);
+            GetNewPartID(SourcePartID);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -194,7 +192,7 @@ namespace Esnek.DAL
             string[] vs = new string[] { "SELECT * FROM ", TableName, " WHERE ID IN (", "@PartID", ",", "'" + String.Join("','", ids) + "')" };
             string sql = string.Concat(vs);
 
-            using (SQLiteConnection conn = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
                 conn.Open();
                 using (SQLiteDataAdapter dAdapter = new SQLiteDataAdapter(sql, conn))
@@ -220,7 +218,7 @@ namespace Esnek.DAL
                     {
                         table.Rows.Add(row.ItemArray);
                     }
-                    SQLiteCommand cmdBuilder = (SQLiteCommand)conn.CreateCommand();
+                    SQLiteCommand cmdBuilder = conn.CreateCommand();
 
                     cmdBuilder.CommandText = String.Concat("SELECT NewPartID FROM ", TableName, " WHERE ID = @PartID");
                     cmdBuilder.Parameters.AddWithValue("@PartID", part.PartID);

@@ -20,8 +20,7 @@ namespace Esnek.DAL
                 (ZoneContainerID == null ? "NULL" : ("'" + SqlQuote(ZoneContainerID) + "'")),
                 SqlQuote(SortNo) });
 
-            string InfoText = ExecuteSProc(SPRocString);
-            return InfoText;
+            return ExecuteSProc(SPRocString);
         }
 
         private static string SqlQuote(string value)
@@ -53,7 +52,7 @@ namespace Esnek.DAL
 
             string strTableName = this.GetTableName((zone.TypeDefinition));
 
-            using (SQLiteConnection conn = new SQLiteConnection(DFxvRqmZ6))
+            using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
                 conn.Open();
 

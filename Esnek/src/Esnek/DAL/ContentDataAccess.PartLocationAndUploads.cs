@@ -27,7 +27,7 @@ namespace Esnek.DAL
                     query = "Part.ID=" + ReferenceID;
                     ContainerID = dbAccess.ExecuteScalar(query).ToString();
                     query = "ContainerID=.." + ContainerID;
-                    objectParts = (DataTable)dbAccess.ExecuteDataTable(query);
+                    objectParts = dbAccess.ExecuteDataTable(query);
                     DataRow referencePart = objectParts.Select("ID=" + ReferenceID)[0];
                     parentSortNo = referencePart["SortNumber"].ToString();
                     break;
@@ -81,15 +81,12 @@ namespace Esnek.DAL
             {
                 throw new Exception("Argument is not valid.");
             }
-            string[] paths = path.Split('/');
-            return paths;
+            return path.Split('/');
         }
 
         public string GetPartText(string ID)
         {
-            string partText = (string)dbAccess.ExecuteScalar("Part.Text.ID=" + ID);
-
-            return partText;
+            return (string)dbAccess.ExecuteScalar("Part.Text.ID=" + ID);
         }
 
         public string SaveBase64String(string ObjectID, Esnek.BLL.ObjectTypes ObjectType, string Text, HttpContext context, out bool hasChanges)

@@ -49,16 +49,14 @@ namespace Esnek.DAL
 
 		public List<int> GetBoundIDs(int ObjectID, ObjectTypes ObjectType, BoundIDDirection Direction, ViewMode ViewMode)
 		{
-			List<int> IDs = GetBoundIDs(new List<int>(new int[] { ObjectID }), ObjectType, Direction, ViewMode);
-			return IDs;
+			return GetBoundIDs(new List<int>(new int[] { ObjectID }), ObjectType, Direction, ViewMode);
 		}
 
 		public List<int> GetBoundIDs(List<string> ObjectIDs, ObjectTypes ObjectType, BoundIDDirection Direction, ViewMode ViewMode)
 		{
 			// A non-numeric string throws FormatException, and a null string converts to 0.
 			List<int> ObjectIDList = ObjectIDs.ConvertAll<int>(System.Convert.ToInt32);
-			List<int> IDs = GetBoundIDs(ObjectIDList, ObjectType, Direction, ViewMode);
-			return IDs;
+			return GetBoundIDs(ObjectIDList, ObjectType, Direction, ViewMode);
 		}
 
 		public List<int> GetBoundIDs(List<int> ObjectIDs, ObjectTypes ObjectType, BoundIDDirection Direction, ViewMode ViewMode)
@@ -186,7 +184,7 @@ namespace Esnek.DAL
 		{
 			DataTable Output = new DataTable();
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				using (SQLiteDataAdapter Adapter = new SQLiteDataAdapter(query, cnn)) {
@@ -203,7 +201,7 @@ namespace Esnek.DAL
 		private static DataRow ReturnIndependendSingleRowSQLOperation(object query)
 		{
 			DataTable Output = new DataTable();
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				using (SQLiteDataAdapter Adapter = new SQLiteDataAdapter((string)query, cnn))
@@ -219,10 +217,10 @@ namespace Esnek.DAL
 		// Independend sql readwrite operation; fails when no row was affected
 		private static void ExecuteIndependendSingleSQLOperation(object query)
 		{
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
-				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
+				System.Data.SQLite.SQLiteCommand qry = cnn.CreateCommand();
 				qry.CommandText = (string)query;
 				// At least one row must change. Zero affected rows throws SQLiteException.
 				bool Affected = qry.ExecuteNonQuery() >= 1;
@@ -239,10 +237,10 @@ namespace Esnek.DAL
 		{
 			string o;
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
-				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
+				System.Data.SQLite.SQLiteCommand qry = cnn.CreateCommand();
 				// Passing an empty array trims whitespace. Trailing semicolons are then removed so
 				// exactly one separator comes before the appended SELECT.
 				query = query.TrimEnd(new char[0]);
@@ -268,10 +266,10 @@ namespace Esnek.DAL
 				return;
 			}
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
-				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
+				System.Data.SQLite.SQLiteCommand qry = cnn.CreateCommand();
 				qry.CommandText = (string)Query;
 				try
 				{
@@ -290,10 +288,10 @@ namespace Esnek.DAL
 		private static string ExecuteIndependendSingleSQLScalar(object query)
 		{
 			object o;
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
-				System.Data.SQLite.SQLiteCommand qry = (System.Data.SQLite.SQLiteCommand)cnn.CreateCommand();
+				System.Data.SQLite.SQLiteCommand qry = cnn.CreateCommand();
 				qry.CommandText = (string)query;
 				o = qry.ExecuteScalar();
 				cnn.Close();
@@ -305,8 +303,7 @@ namespace Esnek.DAL
 		public string GetTableName(ObjectTypes ObjectType)
 		{
 			// The table name is the enum member's name with the prefix "Mc".
-			string tableName = "Mc" + ObjectType.ToString();
-			return tableName;
+			return "Mc" + ObjectType.ToString();
 		}
 
 		// Create an empty db handle
@@ -317,7 +314,7 @@ namespace Esnek.DAL
 
 			DataTable DataView = new DataTable();
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				using (SQLiteDataAdapter Adapter = new SQLiteDataAdapter(query, cnn))
@@ -341,7 +338,7 @@ namespace Esnek.DAL
 
 			DataTable DataView = new DataTable();
 
-			using (SQLiteConnection cnn = new SQLiteConnection(DFxvRqmZ6))
+			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
 				cnn.Open();
 				using (SQLiteDataAdapter Adapter = new SQLiteDataAdapter(query, cnn))
