@@ -1,7 +1,19 @@
 namespace Esnek.BLL
-{using System.Reflection; public partial class ObjectProperty{public PropertyInfo Property;
-/// <summary>
-/// Fields are public and are set directly by callers.
-/// </summary>
-public IDatabaseMappedProperty DBProperty; public int SortNo; public ObjectProperty
-(){Tu1HjI4DqQNBCbaWYr.opy9hufcGmkRdNZV6o.NadmSwYzgvvvf();}}}
+{
+    using System.Reflection;
+
+    /// <summary>
+    /// Fields are public and are set directly by callers.
+    /// </summary>
+    public partial class ObjectProperty
+    {
+        public PropertyInfo Property;
+        public IDatabaseMappedProperty DBProperty;
+        public int SortNo;
+
+        public ObjectProperty()
+        {
+            Tu1HjI4DqQNBCbaWYr.opy9hufcGmkRdNZV6o.NadmSwYzgvvvf();
+        }
+    }
+}
