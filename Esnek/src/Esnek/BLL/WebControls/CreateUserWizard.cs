@@ -24,90 +24,90 @@ namespace Esnek.BLL.WebControls
         {
             // Each component setter also adds the value to Container, so assigning the same
             // property again adds a second component instead of replacing the first.
-            get { return Back; }
+            get { return mUserName; }
             set {
                 Container.Add(value);
-                Back = value;
+                mUserName = value;
             }
-        } private UserNameComponent Back;
+        } private UserNameComponent mUserName;
 
         [
         PersistenceMode(PersistenceMode.InnerProperty)
         ]
         public UserNameComponent Name
         {
-            get { return Forename; }
+            get { return mName; }
             set {
                 Container.Add(value);
-                Forename = value;
+                mName = value;
             }
-        } private UserNameComponent Forename;
+        } private UserNameComponent mName;
 
         [
         PersistenceMode(PersistenceMode.InnerProperty)
         ]
         public UserNameComponent Surname
         {
-            get { return Surnam; }
+            get { return mSurname; }
             set {
                 Container.Add(value);
-                Surnam = value;
+                mSurname = value;
             }
-        } private UserNameComponent Surnam;
+        } private UserNameComponent mSurname;
 
         [
         PersistenceMode(PersistenceMode.InnerProperty)
         ]
         public EmailComponent Email
         {
-            get { return Emai; }
+            get { return mEmail; }
             set {
                 Container.Add(value);
-                Emai = value;
+                mEmail = value;
             }
-        } private EmailComponent Emai;
+        } private EmailComponent mEmail;
         
         [
         PersistenceMode(PersistenceMode.InnerProperty)
         ]
         public PasswordComponent Password
         {
-            get { return Passwor; }
+            get { return mPassword; }
             set {
                 Container.Add(value);
-                Passwor = value;
+                mPassword = value;
             }
-        } private PasswordComponent Passwor;
+        } private PasswordComponent mPassword;
         
         [
         PersistenceMode(PersistenceMode.InnerProperty)
         ]
         public SubmitButtonComponent SubmitButton
         {
-            get { return SubmitButto; }
+            get { return mSubmitButton; }
             set {
                 Container.Add(value);
-                SubmitButto = value;
+                mSubmitButton = value;
             }
-        } private SubmitButtonComponent SubmitButto;
+        } private SubmitButtonComponent mSubmitButton;
         
         [
         PersistenceMode(PersistenceMode.InnerProperty)
         ]
         public UserRolesComponent UserRoles
         {
-            get { return UserRole; }
+            get { return mUserRoles; }
             set {
                 Container.Add(value);
-                UserRole = value;
+                mUserRoles = value;
             }
-        } private UserRolesComponent UserRole;
+        } private UserRolesComponent mUserRoles;
 
         public string ErrorMessageControlID
         {
-            get { return ErrorMessage; }
-            set { ErrorMessage = value; }
-        } private string ErrorMessage;
+            get { return mErrorMessageControlID; }
+            set { mErrorMessageControlID = value; }
+        } private string mErrorMessageControlID;
 
         // Constructor
         public CreateUserWizard()
@@ -164,13 +164,13 @@ namespace Esnek.BLL.WebControls
             else
             {
                 // Otherwise, create user
-                Membership.CreateUser((string)UserName.Value, (string)Password.Value, (string)Email.Value, null, null, true, out Status);
+                Membership.CreateUser(UserName.Value, Password.Value, Email.Value, null, null, true, out Status);
                 // Roles are added only after a successful create; any other status is passed on
                 // unchanged and no roles are touched.
                 if (Status == MembershipCreateStatus.Success)
                 {
                     // Creation succeeded, provision roles
-                    Roles.AddUserToRoles((string)UserName.Value, UserRoles.SelectedRoles);
+                    Roles.AddUserToRoles(UserName.Value, UserRoles.SelectedRoles);
                 }
             }
 
