@@ -17,22 +17,19 @@ namespace Esnek.BLL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool UserHasPermission(string actionType, UserProfile user, ObjectTypes objectType, string pageID, string objectID)
         {
-            bool flag1 = UserHasPermission(actionType, user, objectType, pageID, new string[] { objectID }, null);
-            return flag1;
+            return UserHasPermission(actionType, user, objectType, pageID, new string[] { objectID }, null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool UserHasPermission(string actionType, UserProfile user, ObjectTypes objectType, string pageID, string objectID, string templateName)
         {
-            bool flag1 = UserHasPermission(actionType, user, objectType, pageID, new string[] { objectID }, templateName);
-            return flag1;
+            return UserHasPermission(actionType, user, objectType, pageID, new string[] { objectID }, templateName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool UserHasPermission(string actionType, UserProfile user, ObjectTypes objectType, string pageID, string[] objectIDs)
         {
-            bool flag1 = UserHasPermission(actionType, user, objectType, pageID, objectIDs, null);
-            return flag1;
+            return UserHasPermission(actionType, user, objectType, pageID, objectIDs, null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -74,18 +71,18 @@ namespace Esnek.BLL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetTemplateAuthorizationString(string TemplateName)
         {
-            string text1 = string.Empty;
+            string allowedRoles = string.Empty;
             IDictionary items = HttpContext.Current.Items;
 
             if (items[GlobalResources.SecurityAllowedTemplateRolesDictionary] == null)
             {
                 items[GlobalResources.SecurityAllowedTemplateRolesDictionary] = new Dictionary<string, string>();
             }
-            Dictionary<string, string> p1 = (Dictionary<string, string>) items[GlobalResources.SecurityAllowedTemplateRolesDictionary];
+            Dictionary<string, string> templateRoles = (Dictionary<string, string>) items[GlobalResources.SecurityAllowedTemplateRolesDictionary];
 
-            if (p1.ContainsKey(GlobalResources.SecurityAllowedTemplateRolesCacheKeyPrefix + TemplateName))
+            if (templateRoles.ContainsKey(GlobalResources.SecurityAllowedTemplateRolesCacheKeyPrefix + TemplateName))
             {
-                return p1[GlobalResources.SecurityAllowedTemplateRolesCacheKeyPrefix + TemplateName];
+                return templateRoles[GlobalResources.SecurityAllowedTemplateRolesCacheKeyPrefix + TemplateName];
             }
 
             if (items[CurrentSiteKey] == null)
@@ -94,19 +91,19 @@ namespace Esnek.BLL
             }
             string templatePath = (items[CurrentSiteKey] as Site).TemplatesPath + "Core\\AuthorizationStrings\\" + TemplateName + ".txt";
 
-            System.Type type1 = BuildManager.GetCompiledType(templatePath);
-            object[] objArray1 = type1.GetCustomAttributes(typeof(PageTemplateAttribute), true);
-            if (objArray1.Length > 0)
+            System.Type templateType = BuildManager.GetCompiledType(templatePath);
+            object[] attributes = templateType.GetCustomAttributes(typeof(PageTemplateAttribute), true);
+            if (attributes.Length > 0)
             {
-                PageTemplateAttribute attribute1 = objArray1[0] as PageTemplateAttribute;
-                if (attribute1.AllowedRoles != null && attribute1.AllowedRoles.Length > 0)
+                PageTemplateAttribute attribute = attributes[0] as PageTemplateAttribute;
+                if (attribute.AllowedRoles != null && attribute.AllowedRoles.Length > 0)
                 {
-                    text1 = string.Join(",", attribute1.AllowedRoles);
+                    allowedRoles = string.Join(",", attribute.AllowedRoles);
                 }
             }
 
-            p1[GlobalResources.SecurityAllowedTemplateRolesCacheKeyPrefix + TemplateName] = text1;
-            return text1;
+            templateRoles[GlobalResources.SecurityAllowedTemplateRolesCacheKeyPrefix + TemplateName] = allowedRoles;
+            return allowedRoles;
         }
     }
 
@@ -134,8 +131,7 @@ namespace Esnek.BLL
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                string text1 = this.title;
-                return text1;
+                return this.title;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -150,8 +146,7 @@ namespace Esnek.BLL
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                string text1 = this.fileUrl;
-                return text1;
+                return this.fileUrl;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -166,8 +161,7 @@ namespace Esnek.BLL
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                string text1 = this.text;
-                return text1;
+                return this.text;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -182,8 +176,7 @@ namespace Esnek.BLL
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                int num1 = this.sortNo;
-                return num1;
+                return this.sortNo;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
