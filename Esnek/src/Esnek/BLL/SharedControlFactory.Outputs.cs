@@ -6,19 +6,19 @@ namespace Esnek.BLL
     public partial class SharedControlFactory
     {
         /// <summary>
-        /// The outputs handed to this factory; InitializeCustomAttributes places them in Controls.
+        /// The outputs handed to this factory; AddOutputsToControls places them in Controls.
         /// </summary>
-        public List<IControlFactoryOutput> ParameterInfo { get; set; }
+        public List<IControlFactoryOutput> Outputs { get; set; }
 
         /// <summary>
-        /// Adds the outputs of ParameterInfo to Controls: those that are not sortable first, in
+        /// Adds the Outputs to Controls: those that are not sortable first, in
         /// list order, then the sortable ones by ascending SortNo, as ControlFactory does.
         /// </summary>
-        private void InitializeCustomAttributes()
+        private void AddOutputsToControls()
         {
             List<ISortableControlFactoryOutput> sortable = new List<ISortableControlFactoryOutput>();
 
-            foreach (IControlFactoryOutput output in ParameterInfo)
+            foreach (IControlFactoryOutput output in Outputs)
             {
                 if (output is ISortableControlFactoryOutput)
                     sortable.Add((ISortableControlFactoryOutput)output);

@@ -18,9 +18,9 @@ namespace Esnek.BLL
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SharedControlFactory() 
         {
-            ParameterInfo = new List<IControlFactoryOutput>();
+            Outputs = new List<IControlFactoryOutput>();
 
-            InitializeCustomAttributes();
+            AddOutputsToControls();
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Esnek.BLL
         /// List.Sort is not stable.
         /// </summary>
         private static Comparison<ISortableControlFactoryOutput> _sort = delegate(ISortableControlFactoryOutput a, ISortableControlFactoryOutput b) 
-        { return ((ISortableControlFactoryOutput)a).SortNo.CompareTo(((ISortableControlFactoryOutput)b).SortNo); };
+        { return a.SortNo.CompareTo(b.SortNo); };
     }
 
 	/// <summary>
