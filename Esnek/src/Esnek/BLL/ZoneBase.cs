@@ -48,7 +48,7 @@ namespace Esnek.BLL
             {
                 if (Properties[item] is CssStyle)
                 {
-                    string styleValue = (string)((CssStyle)Properties[item]).Value;
+                    string styleValue = ((CssStyle)Properties[item]).Value;
                     // A style value that already ends in ";" is appended as is; otherwise one is
                     // added. For example, "color:red" and "margin:0;" become
                     // "color:red;margin:0;".
@@ -103,28 +103,28 @@ namespace Esnek.BLL
                     if (Page != null && (Page as Page).TemplateName == "DrageZoneControl" && item.PartType == "BasicContent" &&
                         (this as Zone).FormatText != null)
                     {
-                        Zone parts = this as Zone;
+                        Zone zone = this as Zone;
                         // ContentText is read by reflection, so any part reaching this branch must
                         // expose a string ContentText property. Its HTML tags are stripped before
                         // insertion.
                         string contentText = CommonMethods.StripHtmlTags((string)item.GetType().GetProperty("ContentText").GetValue(item, null));
-                        string circoType = parts.FormatText;
+                        string formatText = zone.FormatText;
                         string openTag = string.Empty;
                         // Only the first "<%..." match is used. Replace then substitutes every
                         // occurrence of that exact text in FormatText with the content.
-                        MatchCollection matches = Regex.Matches(circoType, "<%(.[^>|%]*)");
+                        MatchCollection matches = Regex.Matches(formatText, "<%(.[^>|%]*)");
                         foreach (Match capture in matches)
                         {
-                            openTag = parts.FormatText.Replace(capture.Value, contentText);
+                            openTag = zone.FormatText.Replace(capture.Value, contentText);
                             break;
                         }
                         if (openTag == string.Empty)
                         {
                             // This is a fallback for a placeholder written as # id="<%...".
-                            matches = Regex.Matches(circoType, "# id=\"<%(.[^>|%]*)\"");
+                            matches = Regex.Matches(formatText, "# id=\"<%(.[^>|%]*)\"");
                             foreach (Match mt in matches)
                             {
-                                openTag = parts.FormatText.Replace(mt.Value, contentText);
+                                openTag = zone.FormatText.Replace(mt.Value, contentText);
                                 break;
                             }
                         }
@@ -134,7 +134,7 @@ namespace Esnek.BLL
                         if (openTag == string.Empty)
                         {
                             var htmlDoc = new HtmlAgilityPack.HtmlDocument();
-                            htmlDoc.LoadHtml(circoType);
+                            htmlDoc.LoadHtml(formatText);
                             if (htmlDoc.DocumentNode.FirstChild != null)
                             {
                                 openTag = string.Format(@"<td style='width:20px;' valign=""top""><div id='{0}' componentRow='{0}h' ContainerID='{0}'>{1}</div>",
@@ -220,7 +220,7 @@ namespace Esnek.BLL
         }
         #endregion
 
-        [InheritanceOptions(DefaultOption = 0, OptionsStructName = "InheritanceOptions", SortNo = 50)]
+        [InheritanceOptions(DefaultOption = InheritanceOptions.NoneInherit, OptionsStructName = "InheritanceOptions", SortNo = 50)]
         public int? Inheritance
         {
             get { return GetPropertyValue<int?>("Inheritance"); }
@@ -232,20 +232,16 @@ namespace Esnek.BLL
         {
             // A missing key yields default(T), such as null or 0. A stored value of another type
             // makes the cast throw.
-            object Property = this.Properties.ContainsKey(PropertyName)
+            return this.Properties.ContainsKey(PropertyName)
                               ? (T)this.Properties[PropertyName]
                               : default(T);
-
-            return (T)Property;
         }
 
         protected T GetPropertyValue<T>(string PropertyName, T DefaultValue)
         {
-            object Property = this.Properties.ContainsKey(PropertyName)
+            return this.Properties.ContainsKey(PropertyName)
                               ? (T)this.Properties[PropertyName]
                               : DefaultValue;
-
-            return (T)Property;
         }
 
         protected void SetPropertyValue<T>(string PropertyName, T value)
