@@ -156,9 +156,9 @@ namespace Esnek.BLL.WebControls
             menu.Attributes["class"] = "menu";
             menu.Attributes["id"] = "adminmenu";
 
-            for (int iXYZ = 0; iXYZ < rows.Length; iXYZ++)
+            for (int i = 0; i < rows.Length; i++)
             {
-                DataRow dr = rows[iXYZ];
+                DataRow dr = rows[i];
                 HtmlGenericControl hgc = new HtmlGenericControl("li");
 
                 if (this.Page.ID == dr["X3"].ToString())
@@ -229,13 +229,13 @@ namespace Esnek.BLL.WebControls
                     hgc.Controls.Add(right);
                 }
 
-                having(hgc, dr, dt, XValue);
+                AddChildItems(hgc, dr, dt, XValue);
             }
 
             this.Controls.Add(menu);
         }
 
-        private void having(HtmlGenericControl hgc, DataRow dr, DataTable dt, string XValue)
+        private void AddChildItems(HtmlGenericControl hgc, DataRow dr, DataTable dt, string XValue)
         {
             // Children are the rows whose X1 equals this row's X3. This recurses once per level,
             // so menu depth follows the data.
@@ -243,25 +243,25 @@ namespace Esnek.BLL.WebControls
 
             if (rows.Length > 0)
             {
-                List<DataRow> flexicode = new List<DataRow>(rows);
-                flexicode.Sort(delegate(DataRow a, DataRow b) 
+                List<DataRow> sortedRows = new List<DataRow>(rows);
+                sortedRows.Sort(delegate(DataRow a, DataRow b) 
                 {
-                    int cy = Convert.ToInt32(a["X2"].ToString());
-                    int dk = Convert.ToInt32(b["X2"].ToString());
-                    return cy.CompareTo(dk);
+                    int AX2 = Convert.ToInt32(a["X2"].ToString());
+                    int BX2 = Convert.ToInt32(b["X2"].ToString());
+                    return AX2.CompareTo(BX2);
                 });
 
-                rows = flexicode.ToArray();
+                rows = sortedRows.ToArray();
 
                 // The nested list is added only when children exist, so leaf items carry no empty
                 // <ul>.
-                HtmlGenericControl wrpdiv = new HtmlGenericControl("ul");
-                wrpdiv.Attributes["class"] = "menugrp";
-                hgc.Controls.Add(wrpdiv);
+                HtmlGenericControl menuGroup = new HtmlGenericControl("ul");
+                menuGroup.Attributes["class"] = "menugrp";
+                hgc.Controls.Add(menuGroup);
 
-                for (int kt = 0; kt < rows.Length; kt++)
+                for (int i = 0; i < rows.Length; i++)
                 {
-                    DataRow cell = rows[kt];
+                    DataRow cell = rows[i];
                     HtmlGenericControl wrpli = new HtmlGenericControl("li");
 
                     if (this.Page.ID == cell["X3"].ToString())
@@ -283,7 +283,7 @@ namespace Esnek.BLL.WebControls
                         }
                     }
 
-                    wrpdiv.Controls.Add(wrpli);
+                    menuGroup.Controls.Add(wrpli);
 
                     if (BackgroundElements)
                     {
@@ -315,7 +315,7 @@ namespace Esnek.BLL.WebControls
                         wrpli.Controls.Add(right);
                     }
 
-                    having(wrpli, cell, dt, XValue);
+                    AddChildItems(wrpli, cell, dt, XValue);
                 }
             }
         }
