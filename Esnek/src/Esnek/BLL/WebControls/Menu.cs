@@ -53,13 +53,13 @@ namespace Esnek.BLL.WebControls
                         // PagePath holds role keys joined by '$'; one matching role in the profile
                         // is enough. For example "Editors$Admins" keeps the row for a visitor
                         // holding only Admins.
-                        string[] nodes = pagePath.Split('$');
+                        string[] roleKeys = pagePath.Split('$');
                         bool isAllowed = false;
-                        foreach (string itm in nodes)
+                        foreach (string roleKey in roleKeys)
                         {
                             // With no profile no role can match, so every checked row that is not
                             // "*" is dropped for anonymous visitors.
-                            if (profile != null && profile.Roles.ContainsKey(itm))
+                            if (profile != null && profile.Roles.ContainsKey(roleKey))
                             {
                                 isAllowed = true;
                                 break;
@@ -103,17 +103,17 @@ namespace Esnek.BLL.WebControls
             // Rank sorts ascending; a DBNull Rank counts as 0.
             drCol.Sort(new Comparison<DataRow>(delegate(DataRow a, DataRow b)
             {
-                int f = 0;
-                int g = 0;
+                int aRank = 0;
+                int bRank = 0;
                 if (a["Rank"] == DBNull.Value)
-                    f = 0;
+                    aRank = 0;
                 else
-                    f = Convert.ToInt32(a["Rank"].ToString());
+                    aRank = Convert.ToInt32(a["Rank"].ToString());
                 if (b["Rank"] == DBNull.Value)
-                    g = 0;
+                    bRank = 0;
                 else
-                    g = Convert.ToInt32(b["Rank"].ToString());
-                return (f.CompareTo(g));
+                    bRank = Convert.ToInt32(b["Rank"].ToString());
+                return (aRank.CompareTo(bRank));
             }
             ));
             drs = drCol.ToArray();
@@ -143,14 +143,14 @@ namespace Esnek.BLL.WebControls
                 }
                 root.Controls.Add(leaf);
 
-                HtmlGenericControl imgTagLiink = new HtmlGenericControl("a");
+                HtmlGenericControl link = new HtmlGenericControl("a");
                 // Stored paths have no extension, so ".aspx" is appended here; "/about" becomes
                 // "/about.aspx".
-                imgTagLiink.Attributes["href"] = dr["Path"].ToString() + ".aspx";
+                link.Attributes["href"] = dr["Path"].ToString() + ".aspx";
                 string text = dr["Text"].ToString();
                 if (dr["Note"] == DBNull.Value)
                 {
-                    imgTagLiink.InnerText = text;
+                    link.InnerText = text;
                 }
                 else
                 {
@@ -158,7 +158,7 @@ namespace Esnek.BLL.WebControls
                     Literal ltrl = new Literal();
                     // Text is HTML-encoded, but Note is written as raw markup after it.
                     ltrl.Text = "<span class=\"smltxt\">" + HttpUtility.HtmlEncode(text) + "</span>" + note;
-                    imgTagLiink.Controls.Add(ltrl);
+                    link.Controls.Add(ltrl);
                 }
 
                 // Only the presence of HasImage is tested, not its value; any non-null value adds
@@ -179,13 +179,13 @@ namespace Esnek.BLL.WebControls
                 // the link.
                 if (!BackgroundElements)
                 {
-                    leaf.Controls.Add(imgTagLiink);
+                    leaf.Controls.Add(link);
                 }
                 else if (BackgroundElementsAsParents)
                 {
                     HtmlGenericControl innerSpan = new HtmlGenericControl("span");
                     innerSpan.Attributes["class"] = "bg-left";
-                    innerSpan.Controls.Add(imgTagLiink);
+                    innerSpan.Controls.Add(link);
                     HtmlGenericControl outerSpan = new HtmlGenericControl("span");
                     outerSpan.Attributes["class"] = "bg-right";
                     outerSpan.Controls.Add(innerSpan);
@@ -196,7 +196,7 @@ namespace Esnek.BLL.WebControls
                     HtmlGenericControl leftSpan = new HtmlGenericControl("span");
                     leftSpan.Attributes["class"] = "bg-left";
                     leaf.Controls.Add(leftSpan);
-                    leaf.Controls.Add(imgTagLiink);
+                    leaf.Controls.Add(link);
                     HtmlGenericControl rightSpan = new HtmlGenericControl("span");
                     rightSpan.Attributes["class"] = "bg-right";
                     leaf.Controls.Add(rightSpan);
@@ -217,28 +217,28 @@ namespace Esnek.BLL.WebControls
         /// </summary>
         private void AddChildren(HtmlGenericControl parentItem, DataRow pDr, DataTable tbl, string rootPage)
         {
-            DataRow[] chidrens = tbl.Select(string.Format("ParentID='{0}'", pDr["ID"].ToString()));
-            if (chidrens.Length <= 0)
+            DataRow[] children = tbl.Select(string.Format("ParentID='{0}'", pDr["ID"].ToString()));
+            if (children.Length <= 0)
                 return;
 
-            List<DataRow> dList = new List<DataRow>(chidrens);
+            List<DataRow> dList = new List<DataRow>(children);
 
             dList.Sort(new Comparison<DataRow>(delegate(DataRow a, DataRow b)
             {
-                int f = 0;
-                int g = 0;
+                int aRank = 0;
+                int bRank = 0;
                 if (a["Rank"] == DBNull.Value)
-                    f = 0;
+                    aRank = 0;
                 else
-                    f = Convert.ToInt32(a["Rank"].ToString());
+                    aRank = Convert.ToInt32(a["Rank"].ToString());
                 if (b["Rank"] == DBNull.Value)
-                    g = 0;
+                    bRank = 0;
                 else
-                    g = Convert.ToInt32(b["Rank"].ToString());
-                return (f.CompareTo(g));
+                    bRank = Convert.ToInt32(b["Rank"].ToString());
+                return (aRank.CompareTo(bRank));
             }
             ));
-            chidrens = (dList).ToArray();
+            children = (dList).ToArray();
 
             HtmlGenericControl childTag = new HtmlGenericControl("ul");
             childTag.Attributes["class"] = "submenu";
@@ -246,9 +246,9 @@ namespace Esnek.BLL.WebControls
 
             int i = 0;
 
-            while (i < chidrens.Length)
+            while (i < children.Length)
             {
-                DataRow dr = chidrens[i];
+                DataRow dr = children[i];
 
                 HtmlGenericControl package = new HtmlGenericControl("li");
                 if (this.Page.ID == dr["ID"].ToString())
@@ -268,28 +268,28 @@ namespace Esnek.BLL.WebControls
 
                 if (!BackgroundElements)
                 {
-                    HtmlGenericControl imgTagLiink = new HtmlGenericControl("a");
-                    imgTagLiink.Attributes["href"] = dr["Path"].ToString() + ".aspx";
+                    HtmlGenericControl link = new HtmlGenericControl("a");
+                    link.Attributes["href"] = dr["Path"].ToString() + ".aspx";
                     string text = dr["Text"].ToString();
-                    package.Controls.Add(imgTagLiink);
+                    package.Controls.Add(link);
                     if (dr["Note"] == DBNull.Value)
                     {
-                        imgTagLiink.InnerText = text;
+                        link.InnerText = text;
                     }
                     else
                     {
                         string note = dr["Note"].ToString();
                         Literal ltrl = new Literal();
                         ltrl.Text = "<span class=\"smltxt\">" + HttpUtility.HtmlEncode(text) + "</span>" + note;
-                        imgTagLiink.Controls.Add(ltrl);
+                        link.Controls.Add(ltrl);
                     }
                 }
                 else if (BackgroundElementsAsParents)
                 {
-                    HtmlGenericControl imgTagLiink = new HtmlGenericControl("a");
-                    imgTagLiink.Attributes["href"] = dr["Path"].ToString() + ".aspx";
+                    HtmlGenericControl link = new HtmlGenericControl("a");
+                    link.Attributes["href"] = dr["Path"].ToString() + ".aspx";
                     string text = dr["Text"].ToString();
-                    package.Controls.Add(imgTagLiink);
+                    package.Controls.Add(link);
                     if (dr["Note"] != DBNull.Value)
                     {
                         string note = dr["Note"].ToString();
@@ -297,13 +297,13 @@ namespace Esnek.BLL.WebControls
                         text = "<span class=\"smltxt\">" + HttpUtility.HtmlEncode(text) + "</span>" + note;
                     }
                     if (dr["Note"] == DBNull.Value)
-                        imgTagLiink.InnerText = text;
+                        link.InnerText = text;
                     else
-                        imgTagLiink.InnerHtml = text;
+                        link.InnerHtml = text;
 
                     HtmlGenericControl innerSpan = new HtmlGenericControl("span");
                     innerSpan.Attributes["class"] = "bg-left";
-                    innerSpan.Controls.Add(imgTagLiink);
+                    innerSpan.Controls.Add(link);
                     HtmlGenericControl outerSpan = new HtmlGenericControl("span");
                     outerSpan.Attributes["class"] = "bg-right";
                     outerSpan.Controls.Add(innerSpan);
@@ -314,19 +314,19 @@ namespace Esnek.BLL.WebControls
                     HtmlGenericControl leftSpan = new HtmlGenericControl("span");
                     leftSpan.Attributes["class"] = "bg-left";
                     package.Controls.Add(leftSpan);
-                    HtmlGenericControl imgTagLiink = new HtmlGenericControl("a");
-                    imgTagLiink.Attributes["href"] = dr["Path"].ToString() + ".aspx";
+                    HtmlGenericControl link = new HtmlGenericControl("a");
+                    link.Attributes["href"] = dr["Path"].ToString() + ".aspx";
                     string text = dr["Text"].ToString();
-                    package.Controls.Add(imgTagLiink);
+                    package.Controls.Add(link);
                     if (dr["Note"] != DBNull.Value)
                     {
                         string note = dr["Note"].ToString();
                         text = "<span class=\"smltxt\">" + HttpUtility.HtmlEncode(text) + "</span>" + note;
                     }
                     if (dr["Note"] == DBNull.Value)
-                        imgTagLiink.InnerText = text;
+                        link.InnerText = text;
                     else
-                        imgTagLiink.InnerHtml = text;
+                        link.InnerHtml = text;
 
                     HtmlGenericControl rightSpan = new HtmlGenericControl("span");
                     rightSpan.Attributes["class"] = "bg-right";
