@@ -18,25 +18,25 @@ namespace Esnek.BLL.WebControls
         {
 				// Every instance starts with these seventeen entries, added in this order. Their
 				// position in the collection follows the order of these calls.
-				AddElement(this, new PatternValueElement("DESC", "Daha Büyükten Küçüğe (Z-S)", "", true));
-				AddElement(this, new PatternValueElement("ASC", "İsme göre A'dan Z'ye", "first_letter", true));
-				AddElement(this, new PatternValueElement("DESC", "İsme göre Z'den A'ya", "last_letter", true));
-				AddElement(this, new PatternValueElement("DESC", "Son oluşturulma tarihine göre (Önce yeniler).", "max_date_added", true));
-				AddElement(this, new PatternValueElement("ASC", "Sayıya göre: Küçükten Büyüğe", "active_count_and_total", true));
-				AddElement(this, new PatternValueElement("DESC", "Sayıya göre: Büyükten Küçüğe", "active_count_total_desc", true));
-				AddElement(this, new PatternValueElement("DESC", "Daha Büyükten Küçüğe (99-0).", "pattern_integer_desc", true));
-				AddElement(this, new PatternValueElement("DESC", "Fiyata göre Büyükten Küçüğe", "default_price_desc", true));
-				AddElement(this, new PatternValueElement("DESC", "Yayınlanma tarihine göre (Önce yeniler).", "MAX_PUBLISH_TIME", true));
-				AddElement(this, new PatternValueElement("ASC", "Fiyata göre Küçükten Büyüğe", "min_default_price", true));
-				AddElement(this, new PatternValueElement("DESC", "Markaya göre Büyükten Küçüğe (Z-A)", "brand_desc", true));
-				AddElement(this, new PatternValueElement("ASC", "Modele göre Küçükten Büyüğe (A-Z)", "pattern", true));
-				AddElement(this, new PatternValueElement("DESC", "Modele göre Büyükten Küçüğe (Z-A)", "pattern_desc", true));
-				AddElement(this, new PatternValueElement("ASC", "Markaya göre Küçükten Büyüğe (A-Z)", "brand", true));
-				AddElement(this, new PatternValueElement("ASC", "Daha Fazla Stok Olan", "active_count", true));
-				AddElement(this, new PatternValueElement("DESC", "Toplam / Aktif Stok Oranı", "total_count", true));
+				BaseAdd(new PatternValueElement("DESC", "Daha Büyükten Küçüğe (Z-S)", "", true));
+				BaseAdd(new PatternValueElement("ASC", "İsme göre A'dan Z'ye", "first_letter", true));
+				BaseAdd(new PatternValueElement("DESC", "İsme göre Z'den A'ya", "last_letter", true));
+				BaseAdd(new PatternValueElement("DESC", "Son oluşturulma tarihine göre (Önce yeniler).", "max_date_added", true));
+				BaseAdd(new PatternValueElement("ASC", "Sayıya göre: Küçükten Büyüğe", "active_count_and_total", true));
+				BaseAdd(new PatternValueElement("DESC", "Sayıya göre: Büyükten Küçüğe", "active_count_total_desc", true));
+				BaseAdd(new PatternValueElement("DESC", "Daha Büyükten Küçüğe (99-0).", "pattern_integer_desc", true));
+				BaseAdd(new PatternValueElement("DESC", "Fiyata göre Büyükten Küçüğe", "default_price_desc", true));
+				BaseAdd(new PatternValueElement("DESC", "Yayınlanma tarihine göre (Önce yeniler).", "MAX_PUBLISH_TIME", true));
+				BaseAdd(new PatternValueElement("ASC", "Fiyata göre Küçükten Büyüğe", "min_default_price", true));
+				BaseAdd(new PatternValueElement("DESC", "Markaya göre Büyükten Küçüğe (Z-A)", "brand_desc", true));
+				BaseAdd(new PatternValueElement("ASC", "Modele göre Küçükten Büyüğe (A-Z)", "pattern", true));
+				BaseAdd(new PatternValueElement("DESC", "Modele göre Büyükten Küçüğe (Z-A)", "pattern_desc", true));
+				BaseAdd(new PatternValueElement("ASC", "Markaya göre Küçükten Büyüğe (A-Z)", "brand", true));
+				BaseAdd(new PatternValueElement("ASC", "Daha Fazla Stok Olan", "active_count", true));
+				BaseAdd(new PatternValueElement("DESC", "Toplam / Aktif Stok Oranı", "total_count", true));
 				// Unlike the rest, this entry repeats one text in its first two arguments and
 				// passes an empty third argument.
-				AddElement(this, new PatternValueElement("Bizim Sıra", "Bizim Sıra", "", true));
+				BaseAdd(new PatternValueElement("Bizim Sıra", "Bizim Sıra", "", true));
 		}
         
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -53,12 +53,6 @@ protected override object GetElementKey(ConfigurationElement element)
             // Name is the lookup key, so two elements with the same Name count as the same entry.
             return ((PatternValueElement)element).Name;
         }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-internal static void AddElement(object collection, object element)
-        {
-            ((PatternValueCollection)collection).BaseAdd((ConfigurationElement)element);
-		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
 internal static object GetElementName(object element)
