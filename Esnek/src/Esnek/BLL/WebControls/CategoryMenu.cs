@@ -45,11 +45,11 @@ namespace Esnek.BLL.WebControls
 
                 // Roles are '$'-separated. One matching role is enough, so the loop stops at the
                 // first match and the ID is added once.
-                String[] depths = roles.Split('$');
-                for (int i = 0; i < depths.Length; i++)
+                String[] roleNames = roles.Split('$');
+                for (int i = 0; i < roleNames.Length; i++)
                 {
-                    String dep = depths[i];
-                    if (!this.Page.User.IsInRole(dep))
+                    String roleName = roleNames[i];
+                    if (!this.Page.User.IsInRole(roleName))
                         continue;
 
                     ids = ids + dr["ID"].ToString() + ",";
@@ -93,11 +93,10 @@ namespace Esnek.BLL.WebControls
             List<DataRow> menuItem = new List<DataRow>(drows);
             menuItem.Sort(delegate(DataRow dr1, DataRow dr2)
             {
-                int q = 0, q2 = 0, d = 0;
-                q = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr1["ID"]))[0]["ID"]);
-                q2 = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr2["ID"]))[0]["ID"]);
-                d = q.CompareTo(q2);
-                return d;
+                int firstID = 0, secondID = 0;
+                firstID = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr1["ID"]))[0]["ID"]);
+                secondID = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr2["ID"]))[0]["ID"]);
+                return firstID.CompareTo(secondID);
             });
             drows = menuItem.ToArray();
 
@@ -151,11 +150,10 @@ namespace Esnek.BLL.WebControls
             List<DataRow> subMenu = new List<DataRow>(drows);
             subMenu.Sort(delegate(DataRow dr1, DataRow dr2)
             {
-                int q = 0, q2 = 0, d = 0;
-                q = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr1["ID"]))[0]["ID"]);
-                q2 = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr2["ID"]))[0]["ID"]);
-                d = q.CompareTo(q2);
-                return d;
+                int firstID = 0, secondID = 0;
+                firstID = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr1["ID"]))[0]["ID"]);
+                secondID = Convert.ToInt32(menuItems.Select(string.Format("ID='{0}'", dr2["ID"]))[0]["ID"]);
+                return firstID.CompareTo(secondID);
             });
             drows = subMenu.ToArray();
 
