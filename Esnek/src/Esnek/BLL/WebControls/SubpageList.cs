@@ -30,21 +30,21 @@ namespace Esnek.BLL.WebControls
         {
             base.OnInit(e);
 
-            ContentDataAccess LD = new ContentDataAccess();
+            ContentDataAccess dataAccess = new ContentDataAccess();
             ViewMode Mode = ViewMode.Published;
             // Without a profile, only published content is read.
-            UserProfile UC = (Page as Page).UserProfile;
+            UserProfile profile = (Page as Page).UserProfile;
 
-            if (UC != null)
+            if (profile != null)
             {
-                Mode = UC.ViewMode;
+                Mode = profile.ViewMode;
             }
 
             // Convert.ToInt32 gives 0 for a null DepthLevel and throws FormatException for
             // non-numeric text.
             int DepthLevelNumber = Convert.ToInt32(DepthLevel);
 
-            DataTable MenuItems = LD.GetSubpageListItems(RootPage, DepthLevelNumber, Mode);
+            DataTable MenuItems = dataAccess.GetSubpageListItems(RootPage, DepthLevelNumber, Mode);
 
             // With no table, the control renders nothing.
             if (MenuItems == null)
@@ -56,7 +56,7 @@ namespace Esnek.BLL.WebControls
 
             string allowedLinks = string.Empty;
 
-            string de;
+            string role;
             // A row is allowed when its roles value equals the fixed marker, or when the visitor
             // holds any one of its '$'-separated roles. The break stops a row from being added
             // twice when several roles match.
@@ -74,8 +74,8 @@ namespace Esnek.BLL.WebControls
 
                 for (int k = 0; k < entries.Length; k++)
                 {
-                    de = entries[k];
-                    if (Page.User.IsInRole(de))
+                    role = entries[k];
+                    if (Page.User.IsInRole(role))
                     {
                         allowedLinks = string.Concat(allowedLinks, dr[HiddenStrings.Get(218664)].ToString(), HiddenStrings.Get(218684));
                         break;
@@ -115,15 +115,15 @@ namespace Esnek.BLL.WebControls
                     RootPage = RootPage.Substring(0, RootPage.Length - 5);
                 }
 
-                DataRow ChildPage = LD.GetPageByPath(RootPage, Mode);
+                DataRow rootPageRow = dataAccess.GetPageByPath(RootPage, Mode);
 
                 // If the root page cannot be found in this view mode, nothing is rendered.
-                if (ChildPage == null)
+                if (rootPageRow == null)
                 {
                     return;
                 }
 
-                string parentName = ChildPage[HiddenStrings.Get(218820)].ToString();
+                string parentName = rootPageRow[HiddenStrings.Get(218820)].ToString();
                 selectedItems = MenuItems.Select(string.Format(HiddenStrings.Get(218828), parentName, allowedLinks));
             }
 
@@ -163,8 +163,8 @@ namespace Esnek.BLL.WebControls
 
                     if (pageType == HiddenStrings.Get(219138))
                     {
-                        string url = LD.GetPageID(MenuItems.Select(string.Format(HiddenStrings.Get(219158), dr[HiddenStrings.Get(219256)].ToString()))[0][HiddenStrings.Get(219264)].ToString());
-                        if (Page.ID == url)
+                        string pageID = dataAccess.GetPageID(MenuItems.Select(string.Format(HiddenStrings.Get(219158), dr[HiddenStrings.Get(219256)].ToString()))[0][HiddenStrings.Get(219264)].ToString());
+                        if (Page.ID == pageID)
                         {
                             li.Attributes[HiddenStrings.Get(219278)] = HiddenStrings.Get(219292);
                         }
