@@ -11,12 +11,12 @@ namespace Esnek.BLL
         public const int Reset = (int)ZoneInheritance.Reset;
         public static string Text
         {
-            get { return (string)CommonMethods.GetGlobalResource("InheritanceView_AttributeName_InheritanceOption"); }
+            get { return CommonMethods.GetGlobalResource("InheritanceView_AttributeName_InheritanceOption"); }
         }
 
         public string GetText(int OptionValue)
         {
-            return (string)CommonMethods.GetGlobalResource("InheritanceView_" + OptionValue.ToString());
+            return CommonMethods.GetGlobalResource("InheritanceView_" + OptionValue.ToString());
         }
     }
 }

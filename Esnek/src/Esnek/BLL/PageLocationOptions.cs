@@ -12,12 +12,12 @@ namespace Esnek.BLL
 
         public static string Text
         {
-            get { return (string)CommonMethods.GetGlobalResource("PageLocationView_AttributeName_PageLocationOption"); }
+            get { return CommonMethods.GetGlobalResource("PageLocationView_AttributeName_PageLocationOption"); }
         }
 
         public string GetText(int OptionValue)
         {
-            return (string)CommonMethods.GetGlobalResource("PageLocationView_" + OptionValue.ToString());
+            return CommonMethods.GetGlobalResource("PageLocationView_" + OptionValue.ToString());
         }
     }
 }

@@ -131,7 +131,7 @@ namespace Esnek.BLL
             UserProfile profile = (UserProfile)HttpContext.Current.Items["UserProfile"];
             vm = profile.ViewMode;
 
-            string limiters = (string)this.Attributes["Limiters"];
+            string limiters = this.Attributes["Limiters"];
             if (limiters != null)
             {
                 limiters = limiters.Trim();

@@ -8,13 +8,13 @@ namespace Esnek.BLL
 
         public static string Text
         {
-            get { return (string)CommonMethods.GetGlobalResource("PartLocationView_AttributeName_PartLocationOption"); }
+            get { return CommonMethods.GetGlobalResource("PartLocationView_AttributeName_PartLocationOption"); }
         }
         public string GetText(int OptionValue)
         {
             // The resource key is built from the numeric option, so Before gives
             // "PartLocationView_1"; new constants need matching resources.
-            return (string)CommonMethods.GetGlobalResource("PartLocationView_" + OptionValue.ToString());
+            return CommonMethods.GetGlobalResource("PartLocationView_" + OptionValue.ToString());
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Esnek.BLL
             foreach (System.Reflection.PropertyInfo piPage in properties)
             {
                 // PropertyInfo'nun Custom Attribute'larını al.
-                attributes = (object[])piPage.GetCustomAttributes(typeof(DBPropertyAttribute), false);
+                attributes = piPage.GetCustomAttributes(typeof(DBPropertyAttribute), false);
 
                 foreach (object attribute in attributes)
                 {

@@ -7,14 +7,14 @@ namespace Esnek.BLL
         public const int Below = 2;
         public static string Text
         {
-            get { return (string)CommonMethods.GetGlobalResource("ZoneLocationView_AttributeName_ZoneLocationOption"); }
+            get { return CommonMethods.GetGlobalResource("ZoneLocationView_AttributeName_ZoneLocationOption"); }
         }
 
         public string GetText(int OptionValue)
         {
             // The resource key is built from the numeric option, so After gives
             // "ZoneLocationView_0"; new constants need matching resources.
-            return (string)CommonMethods.GetGlobalResource("ZoneLocationView_" + OptionValue.ToString());
+            return CommonMethods.GetGlobalResource("ZoneLocationView_" + OptionValue.ToString());
         }
     }
 }

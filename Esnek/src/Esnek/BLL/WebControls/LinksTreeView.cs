@@ -68,7 +68,7 @@ namespace Esnek.BLL.WebControls
             ContentDataAccess dac = new ContentDataAccess();
             // The query runs when OnInit is called, so RootID, PageTypes and TranslationID must
             // already be set by then; the constructors that take a root call OnInit themselves.
-            DataTable dtMenuItems = (DataTable)dac.GetLinksTreeViewItems(_rootID, this._pageTypesFilter, this.TranslationID);
+            DataTable dtMenuItems = dac.GetLinksTreeViewItems(_rootID, this._pageTypesFilter, this.TranslationID);
             // A null table renders nothing, not even the host link.
             if (dtMenuItems == null)
                 return;
@@ -208,7 +208,7 @@ namespace Esnek.BLL.WebControls
             }
             set
             {
-                _rootID = (string)value;
+                _rootID = value;
             }
         }
 
@@ -221,8 +221,7 @@ namespace Esnek.BLL.WebControls
             get
             {
                 // With no filter set the list is empty.
-                string output = (string)String.Join(",", this._pageTypesFilter ?? new string[0]);
-                return output;
+                return String.Join(",", this._pageTypesFilter ?? new string[0]);
             }
             set
             {
@@ -230,7 +229,7 @@ namespace Esnek.BLL.WebControls
                 // becomes two names.
                 this._pageTypesFilter = value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < _pageTypesFilter.Length; i++)
-                    _pageTypesFilter[i] = (string)_pageTypesFilter[i].Trim();
+                    _pageTypesFilter[i] = _pageTypesFilter[i].Trim();
 
             }
         }
@@ -247,7 +246,7 @@ namespace Esnek.BLL.WebControls
             }
             set
             {
-                _translationID = (string)value;
+                _translationID = value;
             }
         }
 
@@ -263,7 +262,7 @@ namespace Esnek.BLL.WebControls
             }
             set
             {
-                _objectType = (ObjectTypes)value;
+                _objectType = value;
             }
         }
 

@@ -170,7 +170,7 @@ namespace Esnek.BLL.WebControls
                 return aValue.CompareTo(bValue);
             });
 
-            rowPages_ChildOf = (DataRow[])sortedPages.ToArray();
+            rowPages_ChildOf = sortedPages.ToArray();
 
             for (int l = 0; l < rowPages_ChildOf.Length; l++)
             {
