@@ -51,12 +51,12 @@ namespace Esnek.BLL
                 object ojValue;
                 string propertyType = dr[DBTables.PROPERTYTYPES.F_TYPE_NAME].ToString();
                 string propertyValue = dr[DBTables.OBJECTSPROPERTIES.F_VALUE].ToString();
-                string methodName = (dr[DBTables.OBJECTSPROPERTIES.F_PROPERTIES_NAME]).ToString();
+                string propertyName = (dr[DBTables.OBJECTSPROPERTIES.F_PROPERTIES_NAME]).ToString();
                 int iTypeId = Convert.ToInt32(dr[DBTables.OBJECTSPROPERTIES.F_PROPERYTYPE_ID]);
 
                 // A property name appearing twice in the row set makes Add throw, aborting
                 // construction.
-                PropertyIDs.Add(methodName, iTypeId);
+                PropertyIDs.Add(propertyName, iTypeId);
 
                 // Names matching a TypeCode member, such as Int32 or String, go through
                 // ChangeType; anything else is resolved as a type name.
@@ -89,9 +89,9 @@ namespace Esnek.BLL
 
                 // Rows naming no public property on the concrete type are skipped silently, yet
                 // stay recorded in PropertyIDs.
-                PropertyInfo methodToSet = this.GetType().GetProperty(methodName);
-                if (methodToSet != null)
-                    methodToSet.SetValue(this, ojValue, null);
+                PropertyInfo property = this.GetType().GetProperty(propertyName);
+                if (property != null)
+                    property.SetValue(this, ojValue, null);
             }
         }
         #endregion
