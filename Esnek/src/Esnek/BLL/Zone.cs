@@ -180,8 +180,8 @@ namespace Esnek.BLL
                     // Throws if the container has no "class" attribute, because IndexOf is called
                     // on a null string. Zones whose class contains "region" get no editor
                     // identifiers.
-                    int ptnr = Container.Attributes["class"].IndexOf("region");
-                    if (ptnr < 0)
+                    int regionIndex = Container.Attributes["class"].IndexOf("region");
+                    if (regionIndex < 0)
                     {
                         Container.Attributes.Add("zoneid", this.ID);
                         Container.Attributes.Add("pageid", this.PageID);
@@ -233,8 +233,8 @@ namespace Esnek.BLL
                 // later declaration wins in CSS.
                 foreach (Esnek.BLL.CssStyles style in this.CssStyles.Controls)
                 {
-                    string Csss = string.Concat(style.StyleName, ":", style.StyleValue, ";");
-                    Container.Attributes["style"] = Container.Attributes["style"] + Csss;
+                    string css = string.Concat(style.StyleName, ":", style.StyleValue, ";");
+                    Container.Attributes["style"] = Container.Attributes["style"] + css;
                 }
             }
 
