@@ -64,17 +64,17 @@ namespace Esnek.BLL
             divTitle.InnerText = Title;
             parentContainer.Controls.Add(divTitle);
 
-            var step1 = new HtmlGenericControl("div");
-            step1.ID = "outputs_" + name;
-            step1.Attributes["class"] = "outputlist";
+            var outputList = new HtmlGenericControl("div");
+            outputList.ID = "outputs_" + name;
+            outputList.Attributes["class"] = "outputlist";
 
             if (this.IsRequired)
             {
-                step1.Attributes["class"] = step1.Attributes["class"] + " required";
+                outputList.Attributes["class"] = outputList.Attributes["class"] + " required";
 
                 var lblTitle = new Literal();
-                lblTitle.Text = string.Format("<span id=\"{0}_title\">{1}</span>", step1.ID, Title);
-                step1.Controls.Add(lblTitle);
+                lblTitle.Text = string.Format("<span id=\"{0}_title\">{1}</span>", outputList.ID, Title);
+                outputList.Controls.Add(lblTitle);
             }
 
             foreach (ISharedControlFactoryOutput output in sharedControl.Controls)
@@ -183,17 +183,17 @@ namespace Esnek.BLL
 
                 // Always true, since the hidden type field was added above.
                 if (itemContainer.Controls.Count > 0)
-                    step1.Controls.Add(itemContainer);
+                    outputList.Controls.Add(itemContainer);
             }
 
-            parentContainer.Controls.Add(step1);
+            parentContainer.Controls.Add(outputList);
 
             // OutputTypes must be set and non-empty. A null array throws here, and the add button
             // below uses only the first entry.
-            var ll = new List<string>(OutputTypes);
+            var outputTypes = new List<string>(OutputTypes);
             var addEnabled = true;
 
-            if (ll.IndexOf("Menubar") >= 0)
+            if (outputTypes.IndexOf("Menubar") >= 0)
             {
                 var menuDataAccess = new Esnek.DAL.ContentDataAccess();
                 // PropertyOwner must be a Control that is already placed on a Page.
@@ -202,7 +202,7 @@ namespace Esnek.BLL
                 // The add button is switched off only when the menu row count exactly equals the
                 // child count of the output list. When IsRequired is set, the title span is one of
                 // those children, so three outputs plus the title count as four.
-                if (menus == null || menus.Rows.Count == step1.Controls.Count)
+                if (menus == null || menus.Rows.Count == outputList.Controls.Count)
                     addEnabled = false;
             }
 
@@ -218,7 +218,7 @@ namespace Esnek.BLL
                 btnAdd.Enabled = false;
 
             btnAdd.Attributes["onclick"] = string.Format("addSharedControlOutput('{0}', '{1}', '{2}', '{3}', '{4}'); return false;",
-                step1.ID, OutputTypes[0], name, name, (PropertyOwner as IObjectType).ID);
+                outputList.ID, OutputTypes[0], name, name, (PropertyOwner as IObjectType).ID);
             divButtons.Controls.Add(btnAdd);
 
             var divClear = new HtmlGenericControl("div");
