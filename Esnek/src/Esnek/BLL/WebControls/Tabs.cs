@@ -29,23 +29,23 @@ namespace Esnek.BLL.WebControls
         {
             // A new tab is only stored after the control is added, so one call both creates the
             // tab and fills it.
-            Tab dummy;
+            Tab tab;
             bool IsItemsKeyPresent = Items.ContainsKey(TabName);
             if(IsItemsKeyPresent == false)
             {
-                dummy = new Tab();
-                dummy.TabCaption = new HtmlGenericControl("caption:");
-                dummy.TabCaption.InnerText = TabName.GetTranslation();
-                dummy.TabContent = new HtmlGenericControl("div");
+                tab = new Tab();
+                tab.TabCaption = new HtmlGenericControl("caption:");
+                tab.TabCaption.InnerText = TabName.GetTranslation();
+                tab.TabContent = new HtmlGenericControl("div");
             }
             else
             {
-                dummy = Items[TabName];                
+                tab = Items[TabName];                
             }
-            dummy.TabContent.Controls.Add(control);
+            tab.TabContent.Controls.Add(control);
             if (IsItemsKeyPresent == false)
             {
-                Items.Add(TabName, dummy);
+                Items.Add(TabName, tab);
             }
         }
 
@@ -61,14 +61,14 @@ namespace Esnek.BLL.WebControls
                     // Tabs controls on a page need distinct IDs.
                     string id = this.ID + "_" + ((int)TabName).ToString();
                     HtmlGenericControl LabelContainer = new HtmlGenericControl("label");
-                    Tab DummyTab = Items[TabName];
-                    DummyTab.TabCaption.Attributes["for"]  = "#" + id;
-                    DummyTab.TabContent.ID = id;
-                    LabelContainer.Controls.Add(DummyTab.TabCaption);
+                    Tab tab = Items[TabName];
+                    tab.TabCaption.Attributes["for"]  = "#" + id;
+                    tab.TabContent.ID = id;
+                    LabelContainer.Controls.Add(tab.TabCaption);
                     TabsContainer.Controls.Add(LabelContainer);
                     // Panels are added to Controls during Render, so each render appends them
                     // again; rendering twice duplicates output.
-                    this.Controls.Add(DummyTab.TabContent);
+                    this.Controls.Add(tab.TabContent);
                 }
             }
             writer.Write("<div id=\"" + this.ID + "\">");
