@@ -14,9 +14,6 @@ namespace Esnek.BLL
 {
     public partial class GenericHandler : IHttpHandler, IObjectHandler
     {
-        // The name WrapZones gives the data layer of GenericHandler.cs.
-        private ContentDataAccess repository => contentAccess;
-
         public GenericHandler()
         {
             userControlDataStack = new Stack<object>();

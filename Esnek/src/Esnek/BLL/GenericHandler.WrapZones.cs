@@ -36,17 +36,17 @@ namespace Esnek.BLL
                     #region Set Dictionary Object
                     if (Cache.ZoneKeys == null)
                     {
-                        Dictionary<string, int> dct = new Dictionary<string, int>(7);
+                        Dictionary<string, int> zoneKeys = new Dictionary<string, int>(7);
 
-                        dct.Add(Sabit.Values.Text(150874), 0);
-                        dct.Add(Sabit.Values.Text(150882), 1);
-                        dct.Add(Sabit.Values.Text(150888), 2);
-                        dct.Add(Sabit.Values.Text(150896), 3);
-                        dct.Add(Sabit.Values.Text(150904), 4);
-                        dct.Add(Sabit.Values.Text(150912), 5);
-                        dct.Add(Sabit.Values.Text(150920), 6);
+                        zoneKeys.Add(Sabit.Values.Text(150874), 0);
+                        zoneKeys.Add(Sabit.Values.Text(150882), 1);
+                        zoneKeys.Add(Sabit.Values.Text(150888), 2);
+                        zoneKeys.Add(Sabit.Values.Text(150896), 3);
+                        zoneKeys.Add(Sabit.Values.Text(150904), 4);
+                        zoneKeys.Add(Sabit.Values.Text(150912), 5);
+                        zoneKeys.Add(Sabit.Values.Text(150920), 6);
 
-                        Cache.ZoneKeys = dct;
+                        Cache.ZoneKeys = zoneKeys;
                     }
                     #endregion
 
@@ -89,7 +89,7 @@ namespace Esnek.BLL
                 if (index <= 0)
                     zone = new Zone();
                 else
-                    zone = repository.GetZone(zoneId);
+                    zone = contentAccess.GetZone(zoneId);
 
                 items.Add(new ZoneItem
                 {
@@ -123,33 +123,33 @@ namespace Esnek.BLL
                     {
                         hasWidth = true;
                         if (cs.StyleValue != item.Width)
-                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(150958), item.Width);
+                            contentAccess.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(150958), item.Width);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(150982))
                     {
                         hasHeight = true;
                         if (cs.StyleValue != item.Height)
-                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151012), item.Height);
+                            contentAccess.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151012), item.Height);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(151036))
                     {
                         hasMargin = true;
                         if (cs.StyleValue != item.Margin)
-                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151062), item.Margin);
+                            contentAccess.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151062), item.Margin);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(151086))
                     {
                         hasPadding = true;
                         if (cs.StyleValue != item.Padding)
-                            repository.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151114), item.Padding);
+                            contentAccess.UpdateControlFactoryProperty(cs.ID, Sabit.Values.Text(151114), item.Padding);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(151138) && item.CssClass != string.Empty && item.CssClass != Sabit.Values.Text(151152))
                     {
-                        repository.RemoveControlFactoryProperty(cs.ID);
+                        contentAccess.RemoveControlFactoryProperty(cs.ID);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(151158) && item.Skin != string.Empty)
                     {
-                        repository.RemoveControlFactoryProperty(cs.ID);
+                        contentAccess.RemoveControlFactoryProperty(cs.ID);
                     }
                     else if (cs.StyleName == Sabit.Values.Text(151182))
                     {
@@ -160,30 +160,30 @@ namespace Esnek.BLL
                 }
 
                 if (!hasWidth && item.Width != Sabit.Values.Text(151200))
-                    repository.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151206), item.Width);
+                    contentAccess.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151206), item.Width);
 
                 if (!hasHeight && item.Height != Sabit.Values.Text(151230))
-                    repository.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151236), item.Height);
+                    contentAccess.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151236), item.Height);
 
                 if (!hasMargin && item.Margin != Sabit.Values.Text(151266))
-                    repository.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151272), item.Margin);
+                    contentAccess.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151272), item.Margin);
 
                 if (!hasPadding && item.Padding != Sabit.Values.Text(151298))
-                    repository.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151304), item.Padding);
+                    contentAccess.AddCssStyle(item.Zone, item.Zone.CssStyles.ID, Sabit.Values.Text(151304), item.Padding);
 
                 if (Convert.ToString(item.Zone.CssClass) != item.CssClass + Sabit.Values.Text(151332) && item.CssClass != Sabit.Values.Text(151340) && item.CssClass != string.Empty)
-                    repository.UpdateObjectProperty(item.Zone.ID, Sabit.Values.Text(151346), Sabit.Values.Text(151360) + item.CssClass, ObjectTypes.Zone);
+                    contentAccess.UpdateObjectProperty(item.Zone.ID, Sabit.Values.Text(151346), Sabit.Values.Text(151360) + item.CssClass, ObjectTypes.Zone);
 
                 if (Convert.ToString(item.Zone.Skin) != item.Skin && item.Skin != string.Empty)
                 {
                     try
                     {
-                        repository.UpdateObjectProperty(item.Zone.ID, Sabit.Values.Text(151376), Sabit.Values.Text(151398) + item.Skin, ObjectTypes.Zone);
+                        contentAccess.UpdateObjectProperty(item.Zone.ID, Sabit.Values.Text(151376), Sabit.Values.Text(151398) + item.Skin, ObjectTypes.Zone);
                     }
                     catch
                     {
-                        if (!repository.ObjectPropertyExists(item.Zone.ID, Sabit.Values.Text(151424), ObjectTypes.Zone))
-                            repository.InsertObjectProperty(item.Zone.ID, Sabit.Values.Text(151446), Sabit.Values.Text(151468) + item.Skin, ObjectTypes.Zone, Sabit.Values.Text(151494), item.Zone.PageID, item.Zone.ID);
+                        if (!contentAccess.ObjectPropertyExists(item.Zone.ID, Sabit.Values.Text(151424), ObjectTypes.Zone))
+                            contentAccess.InsertObjectProperty(item.Zone.ID, Sabit.Values.Text(151446), Sabit.Values.Text(151468) + item.Skin, ObjectTypes.Zone, Sabit.Values.Text(151494), item.Zone.PageID, item.Zone.ID);
                     }
                 }
             }
@@ -240,14 +240,14 @@ namespace Esnek.BLL
             wrapper.Zone.CssClass = Sabit.Values.Text(151628) + wrapper.CssClass;
             wrapper.Zone.Skin = Sabit.Values.Text(151644) + wrapper.Skin;
 
-            repository.AddZone(wrapper.Zone);
+            contentAccess.AddZone(wrapper.Zone);
             #endregion
 
             for (index = 1; index < items.Count; index++)
             {
                 ZoneItem item = items[index];
                 item.Zone.OwnerID = wrapper.Zone.ID;
-                repository.UpdateZoneOwner(item.Zone);
+                contentAccess.UpdateZoneOwner(item.Zone);
             }
 
             context.Response.Write(Sabit.Values.Text(151670));
