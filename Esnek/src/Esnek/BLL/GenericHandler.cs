@@ -183,56 +183,56 @@ namespace Esnek.BLL
 
             string allStyle = context.Request.Form["all_style"];
 
-            Zone zon = this.contentAccess.GetZone(allStyle);
+            Zone zone = this.contentAccess.GetZone(allStyle);
 
             if (!ConvertTo.Equals("img_cms"))
             {
                 return;
             }
 
-            BoxedImage inst = new Esnek.BLL.Conversion.BoxedImage();
-            inst.PartType = "image";
+            BoxedImage image = new Esnek.BLL.Conversion.BoxedImage();
+            image.PartType = "image";
 
             int width = 0;
             // Height must be a whole pixel value; " 120px" gives 120, and any other unit makes
             // int.Parse throw.
-            int hght = int.Parse(zon.MinHeight.ToString().Replace("px", "").Replace(" ", ""));
+            int height = int.Parse(zone.MinHeight.ToString().Replace("px", "").Replace(" ", ""));
 
             string src = null;
 
-            foreach (object contI in zon.CssStyles.Controls)
+            foreach (object control in zone.CssStyles.Controls)
             {
                 // Every control in the box is assumed to be a CssStyles; any other type throws
                 // here.
-                CssStyles cssString = (CssStyles)contI;
-                if (cssString.StyleName.Equals("width"))
+                CssStyles cssStyle = (CssStyles)control;
+                if (cssStyle.StyleName.Equals("width"))
                 {
                     // Splitting on "px" keeps the leading number, so "300px" gives 300.
-                    width = int.Parse(cssString.StyleValue.Split(new[] { "px" }, StringSplitOptions.RemoveEmptyEntries)[0]);
+                    width = int.Parse(cssStyle.StyleValue.Split(new[] { "px" }, StringSplitOptions.RemoveEmptyEntries)[0]);
                 }
-                else if (cssString.StyleName.Equals("background-image"))
+                else if (cssStyle.StyleName.Equals("background-image"))
                 {
                     // Takes the text between the first pair of single quotes, so url('img/a.png')
                     // gives img/a.png; a value without quotes throws.
-                    src = cssString.StyleValue.Split('\'')[1];
-                    this.contentAccess.RemoveControlFactoryProperty(cssString.ID);
+                    src = cssStyle.StyleValue.Split('\'')[1];
+                    this.contentAccess.RemoveControlFactoryProperty(cssStyle.ID);
                 }
             }
 
             // With no "width" style, or one of 0, the zone's own width is used.
             if (width == 0)
             {
-                width = int.Parse(zon.Width.ToString().Replace("px", "").Replace(" ", ""));
+                width = int.Parse(zone.Width.ToString().Replace("px", "").Replace(" ", ""));
             }
 
-            inst.ImageWidth = width.ToString();
-            inst.ImageHeight = hght.ToString();
+            image.ImageWidth = width.ToString();
+            image.ImageHeight = height.ToString();
 
-            inst.ImageUrl = src;
-            inst.ContainerID = allStyle;
-            inst.Boundaries = "0";
+            image.ImageUrl = src;
+            image.ContainerID = allStyle;
+            image.Boundaries = "0";
 
-            this.contentAccess.AddPart(inst);
+            this.contentAccess.AddPart(image);
 
         }
 
