@@ -43,7 +43,7 @@ namespace Esnek.BLL
             string[] GuidList = GuidListValue.Split(',');
             string Message = "Success";
 
-            UserProfile oCP = oContent.GetUserProfile(HttpContext.Current.User.Identity.Name);
+            UserProfile oProfile = oContent.GetUserProfile(HttpContext.Current.User.Identity.Name);
 
             if (NewSelection == "ActiveFilePageDelete")
             {
@@ -56,7 +56,7 @@ namespace Esnek.BLL
                     GuidList[i] = GuidList[i].Replace("hdnTree_", "");
                 }
 
-                if (!Security.UserHasPermission(ActionTypes.PageDelete.ToString(), oCP, ObjectTypes.Page, null, GuidList))
+                if (!Security.UserHasPermission(ActionTypes.PageDelete.ToString(), oProfile, ObjectTypes.Page, null, GuidList))
                 {
                     context.Response.Write("You are not authorized to delete the selected pages.");
                     return;
@@ -104,17 +104,17 @@ namespace Esnek.BLL
                     if (ItemGuid.StartsWith("Page"))
                     {
                         ItemID = ItemGuid.Remove(0, 4);
-                        IsAuthorized = Security.UserHasPermission(ActionTypes.PageDelete.ToString(), oCP, ObjectTypes.Page, null, ItemID);
+                        IsAuthorized = Security.UserHasPermission(ActionTypes.PageDelete.ToString(), oProfile, ObjectTypes.Page, null, ItemID);
                     }
                     else if (ItemGuid.StartsWith("Zone"))
                     {
                         ItemID = ItemGuid.Remove(0, 4);
-                        IsAuthorized = Security.UserHasPermission(ActionTypes.ZoneDelete.ToString(), oCP, ObjectTypes.Zone, oContent.GetPageIDByZoneID(ItemID), ItemID);
+                        IsAuthorized = Security.UserHasPermission(ActionTypes.ZoneDelete.ToString(), oProfile, ObjectTypes.Zone, oContent.GetPageIDByZoneID(ItemID), ItemID);
                     }
                     else if (ItemGuid.StartsWith("Part"))
                     {
                         ItemID = ItemGuid.Remove(0, 4);
-                        IsAuthorized = Security.UserHasPermission(ActionTypes.PartDelete.ToString(), oCP, ObjectTypes.Part, oContent.GetPageIDByPartID(ItemID), ItemID);
+                        IsAuthorized = Security.UserHasPermission(ActionTypes.PartDelete.ToString(), oProfile, ObjectTypes.Part, oContent.GetPageIDByPartID(ItemID), ItemID);
                     }
 
                     if (!IsAuthorized)
@@ -176,7 +176,7 @@ namespace Esnek.BLL
                     PageIDs[i] = PageIDs[i].Replace("hdnTree_", "").Split('-')[0];
                 }
 
-                if (!Security.UserHasPermission(ActionTypes.PagePublish.ToString(), oCP, ObjectTypes.Page, null, PageIDs))
+                if (!Security.UserHasPermission(ActionTypes.PagePublish.ToString(), oProfile, ObjectTypes.Page, null, PageIDs))
                 {
                     context.Response.Write("You are not authorized to publish the selected pages.");
                     return;
@@ -213,7 +213,7 @@ namespace Esnek.BLL
                     PageIDs[i] = PageIDs[i].Replace("hdnTree_", "");
                 }
 
-                if (!Security.UserHasPermission(ActionTypes.PageUnpublish.ToString(), oCP, ObjectTypes.Page, null, PageIDs))
+                if (!Security.UserHasPermission(ActionTypes.PageUnpublish.ToString(), oProfile, ObjectTypes.Page, null, PageIDs))
                 {
                     context.Response.Write("You are not authorized to unpublish the selected pages.");
                     return;
