@@ -78,8 +78,8 @@ namespace Esnek.BLL
                     // Compiles each layout control to read its attribute, so every .ascx in the
                     // folder has to compile and carry the attribute.
                     Type type = BuildManager.GetCompiledType(templatesPath + "\\" + o.Name);
-                    var pat = type.GetCustomAttributes(typeof(PageTemplateAttribute), true);
-                    PageTemplateAttribute attribute = ((PageTemplateAttribute)pat[0]);
+                    var attributes = type.GetCustomAttributes(typeof(PageTemplateAttribute), true);
+                    PageTemplateAttribute attribute = ((PageTemplateAttribute)attributes[0]);
 
                     // Layouts that name no roles are open to every editor; the user profile is
                     // loaded only when roles have to be checked.
@@ -161,7 +161,7 @@ namespace Esnek.BLL
             if (list == "part")
             {
                 string template = query["template"];
-                var bl = new ButtonList();
+                var templateList = new ButtonList();
 
                 string templatesPath = db.GetTemplatesPath(template) + "\\Parts";
 
@@ -176,8 +176,8 @@ namespace Esnek.BLL
                 {
                     if (o.Name.EndsWith(".ascx") == false) continue;
                     Type type = BuildManager.GetCompiledType(templatesPath + "\\" + o.Name);
-                    var pat = type.GetCustomAttributes(typeof(PartTemplateAttribute), true);
-                    PartTemplateAttribute attribute = ((PartTemplateAttribute)pat[0]);
+                    var attributes = type.GetCustomAttributes(typeof(PartTemplateAttribute), true);
+                    PartTemplateAttribute attribute = ((PartTemplateAttribute)attributes[0]);
 
                     // Disabled block layouts stay visible to users in the "template" role so they
                     // can still be worked on.
@@ -195,7 +195,7 @@ namespace Esnek.BLL
 
                 foreach (var o in partTemplateAttributeList)
                 {
-                    bl.Add(new ButtonListItem(o.Name, "", "cmsEdit", o.TemplateName)
+                    templateList.Add(new ButtonListItem(o.Name, "", "cmsEdit", o.TemplateName)
                            { ButtonUrl = "addpuc.aspx?addPart=" + o.TemplateName });
                 }
 
@@ -205,7 +205,7 @@ namespace Esnek.BLL
 
                 foreach (DataRow part in dt.Rows)
                 {
-                    bl.Add(new ButtonListItem(part["Name"].ToString(), "",
+                    templateList.Add(new ButtonListItem(part["Name"].ToString(), "",
                                         "cmsEdit", part["NodeName"].ToString() + "," + part["PartGuid"].ToString())
                            { ButtonUrl = "addpuc.aspx?addPart=" + part["NodeName"].ToString() });
                 }
@@ -214,7 +214,7 @@ namespace Esnek.BLL
                 StringWriter stringWriter1 = new StringWriter(stringBuilderPart);
                 HtmlTextWriter htmlTextWriter1 = new HtmlTextWriter(stringWriter1);
 
-                bl.RenderControl(htmlTextWriter1);
+                templateList.RenderControl(htmlTextWriter1);
 
                 context.Response.Write(stringBuilderPart.ToString());
             }
