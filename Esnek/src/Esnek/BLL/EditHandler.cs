@@ -324,9 +324,9 @@ namespace Esnek.BLL
             script.Text = scrs + "<script type=\"text/javascript\">editForm.scripts = ['" + string.Join("', '", scriptBag.ToArray()) + "'];</script>";
             Tabs.Add(script);
 
-            Literal jsd = new Literal();
-            jsd.Text = string.Format("<script type=\"text/javascript\">editForm.objectType = '{0}';</script>", PropertyOwner.ObjectType.ToString().ToLower());
-            Tabs.Add(jsd);
+            Literal objectTypeScript = new Literal();
+            objectTypeScript.Text = string.Format("<script type=\"text/javascript\">editForm.objectType = '{0}';</script>", PropertyOwner.ObjectType.ToString().ToLower());
+            Tabs.Add(objectTypeScript);
         }
 
         /// <summary>
