@@ -43,19 +43,19 @@ namespace Esnek.BLL
 
             var controlBox = new HtmlGenericControl("div");
 
-            var hidCI = new HiddenField();
+            var hidControlInstance = new HiddenField();
 
-            hidCI.ID = string.Format("hidCI_{0}_{1}", controlInstanceID, counter);
+            hidControlInstance.ID = string.Format("hidCI_{0}_{1}", controlInstanceID, counter);
 
-            hidCI.Value = string.Format("{0}, {1}",
+            hidControlInstance.Value = string.Format("{0}, {1}",
                                         type.FullName.Replace("`", "_").Replace("+", "."),
                                         type.Assembly.GetName().Name);
 
-            controlBox.ID = string.Concat("controlBox_", hidCI.ID);
+            controlBox.ID = string.Concat("controlBox_", hidControlInstance.ID);
 
             controlBox.Attributes["class"] = "controlBox";
 
-            controlBox.Controls.Add(hidCI);
+            controlBox.Controls.Add(hidControlInstance);
 
             List<string> scriptBag = new List<string>();
 
@@ -135,7 +135,7 @@ namespace Esnek.BLL
                     propValue = htmlParams;
                 }
 
-                var fullPropName = string.Format("{0}_{1}", hidCI.ID, pInfo.Name);
+                var fullPropName = string.Format("{0}_{1}", hidControlInstance.ID, pInfo.Name);
 
                 if (dbm is IDisplayable)
                 {
