@@ -25,7 +25,7 @@ namespace Esnek.BLL
             NameValueCollection qs = context.Request.QueryString;
 
             string t = qs["t"];
-            string p = qs["p"];
+            string rootID = qs["p"];
             string o = qs["o"];
 
             // "t" selects the tree to render; an unknown or missing value also writes nothing.
@@ -36,7 +36,7 @@ namespace Esnek.BLL
                 // the rendered markup.
                 tabs.ID = o;
 
-                LinksTreeView ltv = new LinksTreeView(p, ObjectTypes.Page);
+                LinksTreeView ltv = new LinksTreeView(rootID, ObjectTypes.Page);
                 tabs.Add(ltv, TabNames.Pages);
 
                 FilesTreeView ftv = new FilesTreeView();
@@ -50,7 +50,7 @@ namespace Esnek.BLL
                 // branch needs a valid "lt".
                 ObjectTypes linkType = (ObjectTypes)Enum.Parse(typeof(ObjectTypes), qs["lt"]);
 
-                LinksTreeView ltv = new LinksTreeView(p, linkType);
+                LinksTreeView ltv = new LinksTreeView(rootID, linkType);
                 context.Response.Write(CommonMethods.RenderControl(ltv));
             }
             else if ("file" == t)
