@@ -24,21 +24,21 @@ namespace Esnek.DAL
         /// <param name="StyleValue"></param>
         public void AddCssStyle(Zone zn, string ControlFactoryID, string StyleName, string StyleValue)
         {
-            string fp = "";
+            string query = "";
             int PropertiesId = -1;
 
             IList<Templates> tpList = Esnek.BLL.ObjectHandlerFactory.CreateTemplateHandler().LoadCollectionByQuery("SELECT * FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "')");
             if (tpList.Count == 0)
             {
                 // if page doesn't have the control -> zone controller 
-                fp = @"SELECT * FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(ControlFactoryID) + "') AND PARENTID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.ZoneCssClass) + "') AND ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT PARENTID FROM TEMPLATES WHERE id in (SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT parentid FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "'))))))";
+                query = @"SELECT * FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(ControlFactoryID) + "') AND PARENTID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.ZoneCssClass) + "') AND ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT PARENTID FROM TEMPLATES WHERE id in (SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT parentid FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "'))))))";
             }
             else
             {
                 // if page have the control
-                fp = @"SELECT * FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.ZoneCssClass) + "') AND PARENTID IN (SELECT id FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(ControlFactoryID) + "')) AND ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT PARENTID FROM TEMPLATES WHERE id in (SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT parentid FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "'))))))";
+                query = @"SELECT * FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.ZoneCssClass) + "') AND PARENTID IN (SELECT id FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(ControlFactoryID) + "')) AND ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT PARENTID FROM TEMPLATES WHERE id in (SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT parentid FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "'))))))";
             }
-            IList<Templates> ztp = Esnek.BLL.ObjectHandlerFactory.CreateTemplateHandler().LoadCollectionByQuery(fp);
+            IList<Templates> ztp = Esnek.BLL.ObjectHandlerFactory.CreateTemplateHandler().LoadCollectionByQuery(query);
             if (ztp.Count == 0)
             {
                 string newProperties = "INSERT INTO PROPERTIES(PROPERTIESTYPEID,PROPERTIERSNAME,VALUE) VALUES(4,'Css','" + EscapeSql(StyleName) + ":" + EscapeSql(StyleValue) + ";')";
@@ -46,14 +46,14 @@ namespace Esnek.DAL
             }
             else
             {
-                fp = @"SELECT * FROM PROPERTIES WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].ParentID.ToString() + "') AND ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].PageID.ToString() + "') AND ID IN(SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].SiteID.ToString() + "')";
-                DataTable controlProp = DataAccessLayer.ExecuteQueryDataTable(fp);
+                query = @"SELECT * FROM PROPERTIES WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].ParentID.ToString() + "') AND ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].PageID.ToString() + "') AND ID IN(SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].SiteID.ToString() + "')";
+                DataTable controlProp = DataAccessLayer.ExecuteQueryDataTable(query);
                 if (controlProp.Rows.Count == 0)
                 {
                     // like <span class="subMenu" >
                     // this control is not in the template
-                    fp = @"SELECT * FROM PROPERTIES WHERE VALUE =  '" + EscapeSql(ControlFactoryID) + "'";
-                    controlProp = DataAccessLayer.ExecuteQueryDataTable(fp);
+                    query = @"SELECT * FROM PROPERTIES WHERE VALUE =  '" + EscapeSql(ControlFactoryID) + "'";
+                    controlProp = DataAccessLayer.ExecuteQueryDataTable(query);
                     // get control id of the properties
                     string controlPropId = controlProp.Rows[0]["ID"].ToString();
                     // insert new properties
@@ -67,12 +67,12 @@ namespace Esnek.DAL
                 }
                 else
                 {
-                    fp = @"SELECT * FROM TEMPLATES WHERE PARENTID = '" + ztp[0].ParentID.ToString() + "' AND PAGEID = '" + ztp[0].PageID.ToString() + "' AND SITEID = '" + ztp[0].SiteID.ToString() + "' AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE LIKE '" + EscapeSql(StyleName) + "%')";
-                    DataTable styleProp = DataAccessLayer.ExecuteQueryDataTable(fp);
+                    query = @"SELECT * FROM TEMPLATES WHERE PARENTID = '" + ztp[0].ParentID.ToString() + "' AND PAGEID = '" + ztp[0].PageID.ToString() + "' AND SITEID = '" + ztp[0].SiteID.ToString() + "' AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE LIKE '" + EscapeSql(StyleName) + "%')";
+                    DataTable styleProp = DataAccessLayer.ExecuteQueryDataTable(query);
                     if (styleProp.Rows.Count == 0)
                     {
-                        fp = @"SELECT * FROM PROPERTIES WHERE ID = '" + controlProp.Rows[0]["ID"].ToString() + "'";
-                        controlProp = DataAccessLayer.ExecuteQueryDataTable(fp);
+                        query = @"SELECT * FROM PROPERTIES WHERE ID = '" + controlProp.Rows[0]["ID"].ToString() + "'";
+                        controlProp = DataAccessLayer.ExecuteQueryDataTable(query);
                         // get control id of the properties
                         string controlPropId = controlProp.Rows[0]["ID"].ToString();
                         // insert new properties
@@ -110,7 +110,7 @@ namespace Esnek.DAL
         /// <param name="NewStatus">on/off</param>
         public void ChangeZoneLockStatus(string ZoneID, string NewStatus)
         {
-            string fp = "";
+            string query = "";
             bool is_on = false;
             if (NewStatus.IndexOf("of") >= 0)
             {
@@ -123,8 +123,8 @@ namespace Esnek.DAL
                 is_on = false;
             }
 
-            fp = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) AND PROPERTIESID IN (SELECT id FROM PROPERTIES WHERE PROPERTIERSNAME = 'lock') AND ID IN (SELECT PARENTID FROM TEMPLATES WHERE  PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID ='" + EscapeSql(ZoneID) + "') AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(NewStatus) + "')));";
-            DataAccessLayer.ExecuteNonQuery(fp);
+            query = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) AND PROPERTIESID IN (SELECT id FROM PROPERTIES WHERE PROPERTIERSNAME = 'lock') AND ID IN (SELECT PARENTID FROM TEMPLATES WHERE  PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID ='" + EscapeSql(ZoneID) + "') AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(NewStatus) + "')));";
+            DataAccessLayer.ExecuteNonQuery(query);
             // handle code below
             // if zone lock on than all layer of controls in zone must be locked on
 
@@ -137,22 +137,22 @@ namespace Esnek.DAL
                 NewStatus = "on";
             }
 
-            fp = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID IN (SELECT ID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "' AND PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) ) AND PROPERTIESID NOT IN (SELECT id FROM PROPERTIES WHERE PROPERTIERSNAME = 'lock')));";
-            DataAccessLayer.ExecuteNonQuery(fp);
+            query = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID IN (SELECT ID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "' AND PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) ) AND PROPERTIESID NOT IN (SELECT id FROM PROPERTIES WHERE PROPERTIERSNAME = 'lock')));";
+            DataAccessLayer.ExecuteNonQuery(query);
 
-            fp = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID IN( SELECT ID FROM TEMPLATES WHERE PARENTID IN( SELECT ID FROM TEMPLATES WHERE ID IN(SELECT ID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "' AND PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) ) AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(NewStatus) + "')))));";
-            DataAccessLayer.ExecuteNonQuery(fp);
+            query = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID IN( SELECT ID FROM TEMPLATES WHERE PARENTID IN( SELECT ID FROM TEMPLATES WHERE ID IN(SELECT ID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "' AND PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) ) AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(NewStatus) + "')))));";
+            DataAccessLayer.ExecuteNonQuery(query);
 
-            fp = @"SELECT width, height, left, top FROM PROPERTIES WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'))";
-            DataTable dt = DataAccessLayer.ExecuteQueryDataTable(fp);
+            query = @"SELECT width, height, left, top FROM PROPERTIES WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'))";
+            DataTable dt = DataAccessLayer.ExecuteQueryDataTable(query);
             int i = 0;
             int j = 0;
             if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
                 string OurStyle = @"width:" + dr["width"].ToString() + ";height:" + dr["height"].ToString() + ";left:" + dr["left"].ToString() + ";top:" + dr["top"].ToString() + ";";
-                fp = @"SELECT VALUE,ID FROM PROPERTIES WHERE PROPERTIERSNAME = 'Style' AND ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'))";
-                dt = DataAccessLayer.ExecuteQueryDataTable(fp);
+                query = @"SELECT VALUE,ID FROM PROPERTIES WHERE PROPERTIERSNAME = 'Style' AND ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'))";
+                dt = DataAccessLayer.ExecuteQueryDataTable(query);
                 if (dt != null)
                 {
                     if (dt.Rows.Count > 0)
@@ -211,11 +211,11 @@ namespace Esnek.DAL
                             TheStyleLine = TheStyleLine.Replace(TheOldStyle, "");
                         }
                         OurStyle += "" + TheStyleLine;
-                        fp = "UPDATE PROPERTIES SET VALUE = '" + EscapeSql(OurStyle) + "' WHERE ID = '" + EscapeSql(targetID) + "'";
+                        query = "UPDATE PROPERTIES SET VALUE = '" + EscapeSql(OurStyle) + "' WHERE ID = '" + EscapeSql(targetID) + "'";
                     }
 
                 }
-                DataAccessLayer.ExecuteNonQuery(fp);
+                DataAccessLayer.ExecuteNonQuery(query);
 
             }
         }
@@ -226,8 +226,8 @@ namespace Esnek.DAL
         /// <param name="SortNo"></param>
         public void UpdateZoneSortNo(string ZoneID, int SortNo)
         {
-            string fp = "UPDATE TEMPLATES SET SORT = " + SortNo.ToString() + " WHERE ID = '" + EscapeSql(ZoneID) + "'";
-            DataAccessLayer.ExecuteQueryDataTable(fp);
+            string query = "UPDATE TEMPLATES SET SORT = " + SortNo.ToString() + " WHERE ID = '" + EscapeSql(ZoneID) + "'";
+            DataAccessLayer.ExecuteQueryDataTable(query);
 
             DataTable dt = DataAccessLayer.ExecuteQueryDataTable(@"SELECT * FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'");
             DataAccessLayer.UpdateDataCache(dt, "ID");
