@@ -251,7 +251,7 @@ namespace Esnek.DAL
 
         public Part GetPart_PH(string PartID)
         {
-            Part res = null;
+            Part part = null;
 
             string containerID = GetZoneIDByPartID(PartID);
 
@@ -271,20 +271,20 @@ namespace Esnek.DAL
             dt = GetTabularData("GetPart " + containerID + "," + PartID);
             DataRow[] rows = dt.Select("[ID] = '" + EscapeSql(PartID) + "'");
 
-            Dictionary<string, int> pp;
-            Dictionary<string, object> p;
+            Dictionary<string, int> propertyIDs;
+            Dictionary<string, object> propertyValues;
 
-            p = LoadProperties(rows, out pp);
-            obj.UserControlDataStack.Push(p);
-            obj.UserControlDataStack.Push(pp);
-            res = (Part)GetPartObject(p);
+            propertyValues = LoadProperties(rows, out propertyIDs);
+            obj.UserControlDataStack.Push(propertyValues);
+            obj.UserControlDataStack.Push(propertyIDs);
+            part = (Part)GetPartObject(propertyValues);
 
-            return res;
+            return part;
         }
 
         public Part GetPart_Site(string PartID)
         {
-            Part res = null;
+            Part part = null;
 
             string containerID = GetZoneIDByPartID(PartID);
 
@@ -302,53 +302,53 @@ namespace Esnek.DAL
             dt = GetTabularData("tpl://" + GetCurrentSite().ID + "/Controls/Part.SelectOne&PartId=" + PartID);
             DataRow[] rows = dt.Select("[ID] = '" + EscapeSql(PartID) + "'");
 
-            Dictionary<string, int> pp;
-            Dictionary<string, object> p;
+            Dictionary<string, int> propertyIDs;
+            Dictionary<string, object> propertyValues;
 
-            p = LoadProperties(rows, out pp);
-            obj.UserControlDataStack.Push(p);
-            obj.UserControlDataStack.Push(pp);
-            res = (Part)GetPartObject(p);
+            propertyValues = LoadProperties(rows, out propertyIDs);
+            obj.UserControlDataStack.Push(propertyValues);
+            obj.UserControlDataStack.Push(propertyIDs);
+            part = (Part)GetPartObject(propertyValues);
 
-            return res;
+            return part;
         }
 
         public Part GetPartBase(string PartID)
         {
-            Part res = null;
+            Part part = null;
             DataTable dt = GetTabularData("CALL.Controls.Part.SelectOneBasic", "PartID", PartID);
             string type = "";
             foreach (DataRow dr in dt.Rows)
             {
-                if (res == null)
+                if (part == null)
                 {
                     type = dr["Type"].ToString();
                     Type partType = Type.GetType("BLL.Part," + type);
                     if (partType != null)
                     {
-                        res = System.Activator.CreateInstance(partType) as Part;
+                        part = System.Activator.CreateInstance(partType) as Part;
                     }
-                    if (res == null)
+                    if (part == null)
                     {
-                        res = new Part();
+                        part = new Part();
                     }
-                    res.ID = PartID;
+                    part.ID = PartID;
                 }
                 if (type != dr["Type"].ToString())
                 {
-                    res.SortNo = Convert.ToInt32(dr["Sort"]);
+                    part.SortNo = Convert.ToInt32(dr["Sort"]);
                 }
                 else
                 {
-                    res.OwnerID = dr["Owner"].ToString();
+                    part.OwnerID = dr["Owner"].ToString();
                 }
             }
-            return res;
+            return part;
         }
 
         public List<Part> GetPartBaseList(string ZoneID)
         {
-            List<Part> res = new List<Part>();
+            List<Part> parts = new List<Part>();
             string q = string.Format("CALL.Controls.Part.SelectByOwner={0}", ZoneID);
             DataTable dt = GetTabularData(q);
             DataRow[] rows = dt.Select("[Type] = '38'"); //ChildsType
@@ -375,10 +375,10 @@ namespace Esnek.DAL
                         pr.SortNo = Convert.ToInt32(dr["ChildID"]);
                     }
                 }
-                res.Add(pr);
+                parts.Add(pr);
             }
 
-            return res;
+            return parts;
         }
 
         public void MovePartBase(Part part, string containerID, int sortNo)
@@ -465,7 +465,7 @@ namespace Esnek.DAL
 
             //Start collecting Parts
 
-            List<Part> res = new List<Part>();
+            List<Part> parts = new List<Part>();
 
             //Now we are creating a Part instance for every row in rows2
 
@@ -527,23 +527,21 @@ namespace Esnek.DAL
                     continue;
                 }
 
-                Dictionary<string, int> pp;
+                Dictionary<string, int> propertyIDs;
 
-                //p += => Propeties, why only "p" ? String = Value(For now), Object = Whatever it means.
+                Dictionary<string, object> propertyValues = LoadProperties(rows3, out propertyIDs);
 
-                Dictionary<string, object> p = LoadProperties(rows3, out pp);
-
-                c.UserControlDataStack.Push(pp);
-                c.UserControlDataStack.Push(p);
-                res.Add((Part)c.LoadControl(GetTemplatesPath()
+                c.UserControlDataStack.Push(propertyIDs);
+                c.UserControlDataStack.Push(propertyValues);
+                parts.Add((Part)c.LoadControl(GetTemplatesPath()
                     + @"/"
-                    + p["Factories_BLL_Part_Type"]
+                    + propertyValues["Factories_BLL_Part_Type"]
                     + @".ascx"));
             }
 
-            res.Sort((Part p1, Part p2) => (p1.SortNo.CompareTo(p2.SortNo)));
+            parts.Sort((Part p1, Part p2) => (p1.SortNo.CompareTo(p2.SortNo)));
 
-            return res;
+            return parts;
 
             #endregion
         }
