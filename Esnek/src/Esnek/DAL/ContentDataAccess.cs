@@ -135,14 +135,14 @@ namespace Esnek.DAL
 
             if (dtRoles != null && dtRoles.Rows.Count > 0)
             {
-                Dictionary<string, HashSet<string>> _retVal = new Dictionary<string, HashSet<string>>();
+                Dictionary<string, HashSet<string>> roles = new Dictionary<string, HashSet<string>>();
 
                 foreach(DataRow roleDR in dtRoles.Rows)
                 {
-                    _retVal.Add(roleDR[HiddenStrings.Get(8530)].ToString(), new HashSet<string>());
+                    roles.Add(roleDR[HiddenStrings.Get(8530)].ToString(), new HashSet<string>());
                 }
 
-                return _retVal;
+                return roles;
             }
 
             return new Dictionary<string, HashSet<string>>();
@@ -157,14 +157,14 @@ namespace Esnek.DAL
 
             if (dtRolePermissions != null && dtRolePermissions.Rows.Count > 0)
             {
-                HashSet<string> _retVal = new HashSet<string>();
+                HashSet<string> permissions = new HashSet<string>();
 
                 foreach(DataRow drPermission in dtRolePermissions.Rows)
                 {
-                    _retVal.Add(drPermission[HiddenStrings.Get(8680)].ToString());
+                    permissions.Add(drPermission[HiddenStrings.Get(8680)].ToString());
                 }
 
-                return _retVal;
+                return permissions;
             }
 
             return new HashSet<string>();
