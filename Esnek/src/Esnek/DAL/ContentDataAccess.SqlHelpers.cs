@@ -235,7 +235,7 @@ namespace Esnek.DAL
 		// Independend sql insert (with return of lastrowid)
 		private string ExecuteIndependendSingleSQLInsert(string query)
 		{
-			string o;
+			string lastRowID;
 
 			using (SQLiteConnection cnn = new SQLiteConnection(connectionString))
 			{
@@ -249,10 +249,10 @@ namespace Esnek.DAL
 				// connection as the insert.
 				query = query + "; SELECT LAST_INSERT_ROWID();";
 				qry.CommandText = query;
-				o = qry.ExecuteScalar().ToString();
+				lastRowID = qry.ExecuteScalar().ToString();
 				cnn.Close();
 			}
-			return o;
+			return lastRowID;
 		}
 
 		// Execute an update directly, or as a checked operation when no refresh is asked for
