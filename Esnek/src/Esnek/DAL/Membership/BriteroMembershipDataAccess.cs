@@ -247,12 +247,12 @@ LastLoginDate, LastActivityDate, CreationDate, [password], Email,Users.lastlocko
         }
         public static string[] GetRolesForUser(string username)
         {
-            List<string> item;
+            List<string> roles;
             string queryStr;
             DataTable dt;
             string[] list;
             List<SQLiteParameter> parameters = new List<SQLiteParameter>();
-            item = new List<string>();
+            roles = new List<string>();
             queryStr = @"SELECT Users.user_name, Users.password, Roles.title AS RoleTitle
 FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN Users ON Users.id = UsersInRoles.memberID WHERE Users.user_name =@_username And (Users.[title]=@containerUserName Or (Users.[title]='britero_admins'))";
             parameters.Add(new SQLiteParameter("@_username", username));
@@ -262,20 +262,20 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
             {
                 foreach (DataRow drTmp in dt.Rows)
                 {
-                    item.Add(drTmp["RoleTitle"].ToString());
+                    roles.Add(drTmp["RoleTitle"].ToString());
                 }
             }
-            list = item.ToArray();
+            list = roles.ToArray();
             return list;
         }
         public static string[] GetUsersInRole(string roleName)
         {
-            List<string> item;
+            List<string> userNames;
             string queryStr;
             string[] list;
             DataTable dt;
             List<SQLiteParameter> parameters = new List<SQLiteParameter>();
-            item = new List<string>();
+            userNames = new List<string>();
             queryStr = @"SELECT Users.user_name FROM UsersInRoles INNER JOIN Roles ON Roles.ID = UsersInRoles.roleid INNER JOIN Users ON Users.ID = UsersInRoles.memberid WHERE ((Roles.title =@roleName)) AND ((Users.[title]=@containerUserName) OR ((Users.[title]='britero_admins')))";
             parameters.Add(new SQLiteParameter("@roleName", roleName));
             parameters.Add(new SQLiteParameter("@containerUserName", UserContainerName));
@@ -284,16 +284,16 @@ FROM UsersInRoles INNER JOIN Roles ON Roles.id = UsersInRoles.roleID INNER JOIN 
             {
                 foreach (DataRow drTmp in dt.Rows)
                 {
-                    item.Add(drTmp["user_name"].ToString());
+                    userNames.Add(drTmp["user_name"].ToString());
                 }
             }
-            if(item.Count==0)
+            if(userNames.Count==0)
             {
                 list = new string[0];
             }
             else
             {
-                list = item.ToArray();
+                list = userNames.ToArray();
             }
             return list;
         }
