@@ -24,21 +24,21 @@ namespace Esnek.DAL
         /// <param name="StyleValue"></param>
         public void AddCssStyle(Zone zn, string ControlFactoryID, string StyleName, string StyleValue)
         {
-            string fp = "";
+            string query = "";
             int PropertiesId = -1;
 
             IList<Templates> tpList = Esnek.BLL.ObjectHandlerFactory.CreateTemplateHandler().LoadCollectionByQuery("SELECT * FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "')");
             if (tpList.Count == 0)
             {
                 // if page doesn't have the control -> zone controller 
-                fp = @"SELECT * FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(ControlFactoryID) + "') AND PARENTID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.ZoneCssClass) + "') AND ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT PARENTID FROM TEMPLATES WHERE id in (SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT parentid FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "'))))))";
+                query = @"SELECT * FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(ControlFactoryID) + "') AND PARENTID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.ZoneCssClass) + "') AND ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT PARENTID FROM TEMPLATES WHERE id in (SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT parentid FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "'))))))";
             }
             else
             {
                 // if page have the control
-                fp = @"SELECT * FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.ZoneCssClass) + "') AND PARENTID IN (SELECT id FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(ControlFactoryID) + "')) AND ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT PARENTID FROM TEMPLATES WHERE id in (SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT parentid FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "'))))))";
+                query = @"SELECT * FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.ZoneCssClass) + "') AND PARENTID IN (SELECT id FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(ControlFactoryID) + "')) AND ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN ( SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT PARENTID FROM TEMPLATES WHERE id in (SELECT PARENTID FROM TEMPLATES WHERE ID IN (SELECT parentid FROM TEMPLATES WHERE PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(zn.PageCssClass) + "'))))))";
             }
-            IList<Templates> ztp = Esnek.BLL.ObjectHandlerFactory.CreateTemplateHandler().LoadCollectionByQuery(fp);
+            IList<Templates> ztp = Esnek.BLL.ObjectHandlerFactory.CreateTemplateHandler().LoadCollectionByQuery(query);
             if (ztp.Count == 0)
             {
                 string newProperties = "INSERT INTO PROPERTIES(PROPERTIESTYPEID,PROPERTIERSNAME,VALUE) VALUES(4,'Css','" + EscapeSql(StyleName) + ":" + EscapeSql(StyleValue) + ";')";
@@ -46,14 +46,14 @@ namespace Esnek.DAL
             }
             else
             {
-                fp = @"SELECT * FROM PROPERTIES WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].ParentID.ToString() + "') AND ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].PageID.ToString() + "') AND ID IN(SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].SiteID.ToString() + "')";
-                DataTable controlProp = DataAccessLayer.ExecuteQueryDataTable(fp);
+                query = @"SELECT * FROM PROPERTIES WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].ParentID.ToString() + "') AND ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].PageID.ToString() + "') AND ID IN(SELECT PROPERTIESID FROM TEMPLATES WHERE ID = '" + ztp[0].SiteID.ToString() + "')";
+                DataTable controlProp = DataAccessLayer.ExecuteQueryDataTable(query);
                 if (controlProp.Rows.Count == 0)
                 {
                     // like <span class="subMenu" >
                     // this control is not in the template
-                    fp = @"SELECT * FROM PROPERTIES WHERE VALUE =  '" + EscapeSql(ControlFactoryID) + "'";
-                    controlProp = DataAccessLayer.ExecuteQueryDataTable(fp);
+                    query = @"SELECT * FROM PROPERTIES WHERE VALUE =  '" + EscapeSql(ControlFactoryID) + "'";
+                    controlProp = DataAccessLayer.ExecuteQueryDataTable(query);
                     // get control id of the properties
                     string controlPropId = controlProp.Rows[0]["ID"].ToString();
                     // insert new properties
@@ -67,12 +67,12 @@ namespace Esnek.DAL
                 }
                 else
                 {
-                    fp = @"SELECT * FROM TEMPLATES WHERE PARENTID = '" + ztp[0].ParentID.ToString() + "' AND PAGEID = '" + ztp[0].PageID.ToString() + "' AND SITEID = '" + ztp[0].SiteID.ToString() + "' AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE LIKE '" + EscapeSql(StyleName) + "%')";
-                    DataTable styleProp = DataAccessLayer.ExecuteQueryDataTable(fp);
+                    query = @"SELECT * FROM TEMPLATES WHERE PARENTID = '" + ztp[0].ParentID.ToString() + "' AND PAGEID = '" + ztp[0].PageID.ToString() + "' AND SITEID = '" + ztp[0].SiteID.ToString() + "' AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE LIKE '" + EscapeSql(StyleName) + "%')";
+                    DataTable styleProp = DataAccessLayer.ExecuteQueryDataTable(query);
                     if (styleProp.Rows.Count == 0)
                     {
-                        fp = @"SELECT * FROM PROPERTIES WHERE ID = '" + controlProp.Rows[0]["ID"].ToString() + "'";
-                        controlProp = DataAccessLayer.ExecuteQueryDataTable(fp);
+                        query = @"SELECT * FROM PROPERTIES WHERE ID = '" + controlProp.Rows[0]["ID"].ToString() + "'";
+                        controlProp = DataAccessLayer.ExecuteQueryDataTable(query);
                         // get control id of the properties
                         string controlPropId = controlProp.Rows[0]["ID"].ToString();
                         // insert new properties
@@ -110,7 +110,7 @@ namespace Esnek.DAL
         /// <param name="NewStatus">on/off</param>
         public void ChangeZoneLockStatus(string ZoneID, string NewStatus)
         {
-            string fp = "";
+            string query = "";
             bool is_on = false;
             if (NewStatus.IndexOf("of") >= 0)
             {
@@ -123,8 +123,8 @@ namespace Esnek.DAL
                 is_on = false;
             }
 
-            fp = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) AND PROPERTIESID IN (SELECT id FROM PROPERTIES WHERE PROPERTIERSNAME = 'lock') AND ID IN (SELECT PARENTID FROM TEMPLATES WHERE  PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID ='" + EscapeSql(ZoneID) + "') AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(NewStatus) + "')));";
-            DataAccessLayer.ExecuteNonQuery(fp);
+            query = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) AND PROPERTIESID IN (SELECT id FROM PROPERTIES WHERE PROPERTIERSNAME = 'lock') AND ID IN (SELECT PARENTID FROM TEMPLATES WHERE  PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID ='" + EscapeSql(ZoneID) + "') AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(NewStatus) + "')));";
+            DataAccessLayer.ExecuteNonQuery(query);
             // handle code below
             // if zone lock on than all layer of controls in zone must be locked on
 
@@ -137,22 +137,22 @@ namespace Esnek.DAL
                 NewStatus = "on";
             }
 
-            fp = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID IN (SELECT ID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "' AND PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) ) AND PROPERTIESID NOT IN (SELECT id FROM PROPERTIES WHERE PROPERTIERSNAME = 'lock')));";
-            DataAccessLayer.ExecuteNonQuery(fp);
+            query = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID IN (SELECT ID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "' AND PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) ) AND PROPERTIESID NOT IN (SELECT id FROM PROPERTIES WHERE PROPERTIERSNAME = 'lock')));";
+            DataAccessLayer.ExecuteNonQuery(query);
 
-            fp = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID IN( SELECT ID FROM TEMPLATES WHERE PARENTID IN( SELECT ID FROM TEMPLATES WHERE ID IN(SELECT ID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "' AND PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) ) AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(NewStatus) + "')))));";
-            DataAccessLayer.ExecuteNonQuery(fp);
+            query = @"UPDATE PROPERTIES SET VALUE = '" + EscapeSql(NewStatus) + "'  WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE ID IN( SELECT ID FROM TEMPLATES WHERE PARENTID IN( SELECT ID FROM TEMPLATES WHERE ID IN(SELECT ID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "' AND PROPERTIESID NOT IN (SELECT ID FROM PROPERTIES WHERE PROPERTIESTYPEID = 1 ) ) AND PROPERTIESID IN (SELECT ID FROM PROPERTIES WHERE VALUE = '" + EscapeSql(NewStatus) + "')))));";
+            DataAccessLayer.ExecuteNonQuery(query);
 
-            fp = @"SELECT width, height, left, top FROM PROPERTIES WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'))";
-            DataTable dt = DataAccessLayer.ExecuteQueryDataTable(fp);
+            query = @"SELECT width, height, left, top FROM PROPERTIES WHERE ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'))";
+            DataTable dt = DataAccessLayer.ExecuteQueryDataTable(query);
             int i = 0;
             int j = 0;
             if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
                 string OurStyle = @"width:" + dr["width"].ToString() + ";height:" + dr["height"].ToString() + ";left:" + dr["left"].ToString() + ";top:" + dr["top"].ToString() + ";";
-                fp = @"SELECT VALUE,ID FROM PROPERTIES WHERE PROPERTIERSNAME = 'Style' AND ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'))";
-                dt = DataAccessLayer.ExecuteQueryDataTable(fp);
+                query = @"SELECT VALUE,ID FROM PROPERTIES WHERE PROPERTIERSNAME = 'Style' AND ID IN (SELECT PROPERTIESID FROM TEMPLATES WHERE PARENTID IN (SELECT ID FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'))";
+                dt = DataAccessLayer.ExecuteQueryDataTable(query);
                 if (dt != null)
                 {
                     if (dt.Rows.Count > 0)
@@ -211,11 +211,11 @@ namespace Esnek.DAL
                             TheStyleLine = TheStyleLine.Replace(TheOldStyle, "");
                         }
                         OurStyle += "" + TheStyleLine;
-                        fp = "UPDATE PROPERTIES SET VALUE = '" + EscapeSql(OurStyle) + "' WHERE ID = '" + EscapeSql(targetID) + "'";
+                        query = "UPDATE PROPERTIES SET VALUE = '" + EscapeSql(OurStyle) + "' WHERE ID = '" + EscapeSql(targetID) + "'";
                     }
 
                 }
-                DataAccessLayer.ExecuteNonQuery(fp);
+                DataAccessLayer.ExecuteNonQuery(query);
 
             }
         }
@@ -226,8 +226,8 @@ namespace Esnek.DAL
         /// <param name="SortNo"></param>
         public void UpdateZoneSortNo(string ZoneID, int SortNo)
         {
-            string fp = "UPDATE TEMPLATES SET SORT = " + SortNo.ToString() + " WHERE ID = '" + EscapeSql(ZoneID) + "'";
-            DataAccessLayer.ExecuteQueryDataTable(fp);
+            string query = "UPDATE TEMPLATES SET SORT = " + SortNo.ToString() + " WHERE ID = '" + EscapeSql(ZoneID) + "'";
+            DataAccessLayer.ExecuteQueryDataTable(query);
 
             DataTable dt = DataAccessLayer.ExecuteQueryDataTable(@"SELECT * FROM TEMPLATES WHERE ID = '" + EscapeSql(ZoneID) + "'");
             DataAccessLayer.UpdateDataCache(dt, "ID");
@@ -251,7 +251,7 @@ namespace Esnek.DAL
 
         public Part GetPart_PH(string PartID)
         {
-            Part res = null;
+            Part part = null;
 
             string containerID = GetZoneIDByPartID(PartID);
 
@@ -271,20 +271,20 @@ namespace Esnek.DAL
             dt = GetTabularData("GetPart " + containerID + "," + PartID);
             DataRow[] rows = dt.Select("[ID] = '" + EscapeSql(PartID) + "'");
 
-            Dictionary<string, int> pp;
-            Dictionary<string, object> p;
+            Dictionary<string, int> propertyIDs;
+            Dictionary<string, object> propertyValues;
 
-            p = LoadProperties(rows, out pp);
-            obj.UserControlDataStack.Push(p);
-            obj.UserControlDataStack.Push(pp);
-            res = (Part)GetPartObject(p);
+            propertyValues = LoadProperties(rows, out propertyIDs);
+            obj.UserControlDataStack.Push(propertyValues);
+            obj.UserControlDataStack.Push(propertyIDs);
+            part = (Part)GetPartObject(propertyValues);
 
-            return res;
+            return part;
         }
 
         public Part GetPart_Site(string PartID)
         {
-            Part res = null;
+            Part part = null;
 
             string containerID = GetZoneIDByPartID(PartID);
 
@@ -302,53 +302,53 @@ namespace Esnek.DAL
             dt = GetTabularData("tpl://" + GetCurrentSite().ID + "/Controls/Part.SelectOne&PartId=" + PartID);
             DataRow[] rows = dt.Select("[ID] = '" + EscapeSql(PartID) + "'");
 
-            Dictionary<string, int> pp;
-            Dictionary<string, object> p;
+            Dictionary<string, int> propertyIDs;
+            Dictionary<string, object> propertyValues;
 
-            p = LoadProperties(rows, out pp);
-            obj.UserControlDataStack.Push(p);
-            obj.UserControlDataStack.Push(pp);
-            res = (Part)GetPartObject(p);
+            propertyValues = LoadProperties(rows, out propertyIDs);
+            obj.UserControlDataStack.Push(propertyValues);
+            obj.UserControlDataStack.Push(propertyIDs);
+            part = (Part)GetPartObject(propertyValues);
 
-            return res;
+            return part;
         }
 
         public Part GetPartBase(string PartID)
         {
-            Part res = null;
+            Part part = null;
             DataTable dt = GetTabularData("CALL.Controls.Part.SelectOneBasic", "PartID", PartID);
             string type = "";
             foreach (DataRow dr in dt.Rows)
             {
-                if (res == null)
+                if (part == null)
                 {
                     type = dr["Type"].ToString();
                     Type partType = Type.GetType("BLL.Part," + type);
                     if (partType != null)
                     {
-                        res = System.Activator.CreateInstance(partType) as Part;
+                        part = System.Activator.CreateInstance(partType) as Part;
                     }
-                    if (res == null)
+                    if (part == null)
                     {
-                        res = new Part();
+                        part = new Part();
                     }
-                    res.ID = PartID;
+                    part.ID = PartID;
                 }
                 if (type != dr["Type"].ToString())
                 {
-                    res.SortNo = Convert.ToInt32(dr["Sort"]);
+                    part.SortNo = Convert.ToInt32(dr["Sort"]);
                 }
                 else
                 {
-                    res.OwnerID = dr["Owner"].ToString();
+                    part.OwnerID = dr["Owner"].ToString();
                 }
             }
-            return res;
+            return part;
         }
 
         public List<Part> GetPartBaseList(string ZoneID)
         {
-            List<Part> res = new List<Part>();
+            List<Part> parts = new List<Part>();
             string q = string.Format("CALL.Controls.Part.SelectByOwner={0}", ZoneID);
             DataTable dt = GetTabularData(q);
             DataRow[] rows = dt.Select("[Type] = '38'"); //ChildsType
@@ -375,10 +375,10 @@ namespace Esnek.DAL
                         pr.SortNo = Convert.ToInt32(dr["ChildID"]);
                     }
                 }
-                res.Add(pr);
+                parts.Add(pr);
             }
 
-            return res;
+            return parts;
         }
 
         public void MovePartBase(Part part, string containerID, int sortNo)
@@ -465,7 +465,7 @@ namespace Esnek.DAL
 
             //Start collecting Parts
 
-            List<Part> res = new List<Part>();
+            List<Part> parts = new List<Part>();
 
             //Now we are creating a Part instance for every row in rows2
 
@@ -527,23 +527,21 @@ namespace Esnek.DAL
                     continue;
                 }
 
-                Dictionary<string, int> pp;
+                Dictionary<string, int> propertyIDs;
 
-                //p += => Propeties, why only "p" ? String = Value(For now), Object = Whatever it means.
+                Dictionary<string, object> propertyValues = LoadProperties(rows3, out propertyIDs);
 
-                Dictionary<string, object> p = LoadProperties(rows3, out pp);
-
-                c.UserControlDataStack.Push(pp);
-                c.UserControlDataStack.Push(p);
-                res.Add((Part)c.LoadControl(GetTemplatesPath()
+                c.UserControlDataStack.Push(propertyIDs);
+                c.UserControlDataStack.Push(propertyValues);
+                parts.Add((Part)c.LoadControl(GetTemplatesPath()
                     + @"/"
-                    + p["Factories_BLL_Part_Type"]
+                    + propertyValues["Factories_BLL_Part_Type"]
                     + @".ascx"));
             }
 
-            res.Sort((Part p1, Part p2) => (p1.SortNo.CompareTo(p2.SortNo)));
+            parts.Sort((Part p1, Part p2) => (p1.SortNo.CompareTo(p2.SortNo)));
 
-            return res;
+            return parts;
 
             #endregion
         }
