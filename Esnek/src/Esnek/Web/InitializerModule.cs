@@ -13,7 +13,7 @@ namespace Esnek.Web
         protected void HandlePage(string action)
         {
             var httpcontext = HttpContext.Current;
-            var httprequest1 = HttpContext.Current.Request;
+            var httprequest = HttpContext.Current.Request;
             var httpresponse = HttpContext.Current.Response;
             var cda = new ContentDataAccess();
             var pagename = string.Empty;
@@ -21,15 +21,15 @@ namespace Esnek.Web
             {
                 if (this.SaveObject(ObjectTypes.Page, true))
                 {
-                    if (httprequest1.QueryString["returnurl"] != null)
+                    if (httprequest.QueryString["returnurl"] != null)
                     {
-                        httpresponse.Write(this.GetReturnUrl(httprequest1));
+                        httpresponse.Write(this.GetReturnUrl(httprequest));
                     }
                     else
                     {
                         var sessionpage = httpcontext.Session["filename"] as string + ".aspx";
                         var sessionpagename = cda.GetPageName(sessionpage);
-                        var referrer = httprequest1.UrlReferrer.ToString();
+                        var referrer = httprequest.UrlReferrer.ToString();
                         var referrerpagename = cda.GetPageName(referrer);
                         if (sessionpagename == referrerpagename)
                         {
@@ -41,13 +41,13 @@ namespace Esnek.Web
             if (string.Equals(action, "close", StringComparison.InvariantCultureIgnoreCase))
             {
                 pagename = string.Empty;
-                if (httprequest1.QueryString["filename"] == null)
+                if (httprequest.QueryString["filename"] == null)
                 {
                     pagename = (string)httpcontext.Session["filename"];
                 }
                 else
                 {
-                    pagename = httprequest1.QueryString["filename"];
+                    pagename = httprequest.QueryString["filename"];
                 }
                 if (pagename != "default")
                 {
@@ -61,20 +61,20 @@ namespace Esnek.Web
                         cda.DeleteView(pagename, ViewMode.Preview, true);
                         cda.DeleteOrphanZones();
                         cda.ResetCache();
-                        if (httprequest1.QueryString["returnurl"] != null)
+                        if (httprequest.QueryString["returnurl"] != null)
                         {
-                            httpresponse.Write(this.GetReturnUrl(httprequest1));
+                            httpresponse.Write(this.GetReturnUrl(httprequest));
                         }
                         else
                         {
                             var redirecturl = string.Empty;
-                            if (!cda.PageExists(httprequest1.UrlReferrer.ToString()))
+                            if (!cda.PageExists(httprequest.UrlReferrer.ToString()))
                             {
                                 redirecturl = "/";
                             }
                             else
                             {
-                                redirecturl = httprequest1.UrlReferrer.ToString();
+                                redirecturl = httprequest.UrlReferrer.ToString();
                             }
                             httpresponse.Write(redirecturl);
                         }
@@ -93,7 +93,7 @@ namespace Esnek.Web
                     httpcontext.Session["page"] = cda.GetPage((string)httpcontext.Session["filename"], true);
                     cda.Publish(pagename);
                     cda.ResetCache();
-                    httpresponse.Write(httprequest1.UrlReferrer.ToString());
+                    httpresponse.Write(httprequest.UrlReferrer.ToString());
                 }
             }
             if (string.Equals(action, "unpublish", StringComparison.InvariantCultureIgnoreCase))
@@ -108,7 +108,7 @@ namespace Esnek.Web
                     cda.DeletePage((string)httpcontext.Session["filename"], ViewMode.Published, true, false, false);
                     cda.ChangePageStatus((string)httpcontext.Session["filename"], 0);
                     cda.ResetCache();
-                    httpresponse.Write(httprequest1.UrlReferrer.ToString());
+                    httpresponse.Write(httprequest.UrlReferrer.ToString());
                 }
             }
             if (string.Equals(action, "open", StringComparison.InvariantCultureIgnoreCase))
@@ -116,22 +116,22 @@ namespace Esnek.Web
                 if (this.SaveObject(ObjectTypes.Page, false))
                 {
                     pagename = string.Empty;
-                    if (httprequest1.QueryString["filename"] == null)
+                    if (httprequest.QueryString["filename"] == null)
                     {
                         pagename = (string)httpcontext.Session["filename"];
                     }
                     else
                     {
-                        pagename = httprequest1.QueryString["filename"];
+                        pagename = httprequest.QueryString["filename"];
                     }
                     cda.ChangePageStatus(pagename, 2);
-                    if (httprequest1.QueryString["returnurl"] != null)
+                    if (httprequest.QueryString["returnurl"] != null)
                     {
-                        httpresponse.Write(this.GetReturnUrl(httprequest1));
+                        httpresponse.Write(this.GetReturnUrl(httprequest));
                     }
                     else
                     {
-                        var referrer = httprequest1.UrlReferrer.PathAndQuery;
+                        var referrer = httprequest.UrlReferrer.PathAndQuery;
                         var targeturl = referrer.Contains("?") ? referrer.Substring(0, referrer.IndexOf("?")) : referrer;
                         if (targeturl == "/")
                         {
