@@ -48,12 +48,12 @@ namespace Esnek.Web
             {
                 // Each comma-separated item is either a bare value (one part) or a column=value
                 // pair; an item with several '=' keeps only the first two parts.
-                String[] tmp = propertyItem.Split(new char[] { '=' });
+                String[] parts = propertyItem.Split(new char[] { '=' });
 
-                if (tmp.Length == 1)
+                if (parts.Length == 1)
                 {
-                    tmp[0] = tmp[0].Trim();
-                    if (tmp[0] == HiddenStrings.Get(178270))
+                    parts[0] = parts[0].Trim();
+                    if (parts[0] == HiddenStrings.Get(178270))
                     {
                         // A matching bare item hands the row to ju and ends the whole parse, so
                         // pairs after it in the list are never written.
@@ -72,68 +72,68 @@ namespace Esnek.Web
                     if (Array.IndexOf<string>(listedPropertyIDs, propertyItem) > 0)
                         continue;
 
-                    if (tmp[0] == "")
+                    if (parts[0] == "")
                     {
                         dr[HiddenStrings.Get(178544)] = string.Empty;
                         continue;
                     }
 
-                    tmp[0] = tmp[0].Replace(HiddenStrings.Get(178288), HiddenStrings.Get(178302));
-                    tmp[0] = tmp[0].Replace(HiddenStrings.Get(178308), HiddenStrings.Get(178322));
+                    parts[0] = parts[0].Replace(HiddenStrings.Get(178288), HiddenStrings.Get(178302));
+                    parts[0] = parts[0].Replace(HiddenStrings.Get(178308), HiddenStrings.Get(178322));
 
                     // Indexes position 1 of the split list, so a form value with no comma throws
                     // IndexOutOfRangeException if it reaches this check.
                     if (listedPropertyIDs[1] == HiddenStrings.Get(178328)
                         && !M0lLRs382rL08PZd6qV(pUOe003gynRO3iy218Z(HttpContext.Current), HiddenStrings.Get(178388))
                         && dr[HiddenStrings.Get(178412)].ToString().IndexOf(HiddenStrings.Get(178426)) >= 0
-                        && tmp[0].IndexOf(HiddenStrings.Get(178450)) < 0)
+                        && parts[0].IndexOf(HiddenStrings.Get(178450)) < 0)
                     {
-                        if (tmp[0] == HiddenStrings.Get(178474))
-                            tmp[0] = HiddenStrings.Get(178480);
-                        else if (tmp[0].Length > 0)
-                            tmp[0] = tmp[0] + HiddenStrings.Get(178504);
+                        if (parts[0] == HiddenStrings.Get(178474))
+                            parts[0] = HiddenStrings.Get(178480);
+                        else if (parts[0].Length > 0)
+                            parts[0] = parts[0] + HiddenStrings.Get(178504);
                     }
 
-                    dr[HiddenStrings.Get(178530)] = tmp[0];
+                    dr[HiddenStrings.Get(178530)] = parts[0];
                     continue;
                 }
 
-                tmp[0] = tmp[0].Trim();
-                tmp[1] = tmp[1].Trim();
-                string columnName = tmp[0];
-                string vvalue = tmp[1];
+                parts[0] = parts[0].Trim();
+                parts[1] = parts[1].Trim();
+                string columnName = parts[0];
+                string value = parts[1];
 
                 // An empty value after '=' leaves the column untouched rather than clearing it.
-                if (vvalue == "")
+                if (value == "")
                     continue;
 
                 if (columnName == HiddenStrings.Get(178558))
                 {
-                    bool haschr;
-                    if (vvalue.StartsWith(HiddenStrings.Get(178576)))
-                        haschr = false;
-                    else if (!vvalue.StartsWith(HiddenStrings.Get(178590)))
-                        haschr = true;
+                    bool stripPrefix;
+                    if (value.StartsWith(HiddenStrings.Get(178576)))
+                        stripPrefix = false;
+                    else if (!value.StartsWith(HiddenStrings.Get(178590)))
+                        stripPrefix = true;
                     else
-                        haschr = !DQNVmwiOrymHFL5iwuJ(voZ2BtiAMseR2ohHl7d(huYZlX3DCXJaobgthYa(wIaBJLiX6Wp9kfdOdwI(HttpContext.Current)), HiddenStrings.Get(178604)), HiddenStrings.Get(178620));
+                        stripPrefix = !DQNVmwiOrymHFL5iwuJ(voZ2BtiAMseR2ohHl7d(huYZlX3DCXJaobgthYa(wIaBJLiX6Wp9kfdOdwI(HttpContext.Current)), HiddenStrings.Get(178604)), HiddenStrings.Get(178620));
 
                     // The substring of 5 assumes the matched prefix is five characters long; a
                     // shorter value throws ArgumentOutOfRangeException.
-                    if (haschr)
+                    if (stripPrefix)
                     {
-                        if (vvalue.StartsWith(HiddenStrings.Get(178636)))
-                            vvalue = vvalue.Substring(5);
+                        if (value.StartsWith(HiddenStrings.Get(178636)))
+                            value = value.Substring(5);
                     }
                     else
-                        vvalue = HiddenStrings.Get(178630) + vvalue.Substring(5);
+                        value = HiddenStrings.Get(178630) + value.Substring(5);
                 }
 
                 // Still checked here because the prefix handling above can reduce the value to
                 // empty; empty is stored as DBNull rather than as an empty string.
-                if (vvalue == "")
+                if (value == "")
                     dr[columnName] = DBNull.Value;
                 else
-                    dr[columnName] = vvalue;
+                    dr[columnName] = value;
             }
         }
         #endregion
@@ -157,11 +157,11 @@ namespace Esnek.Web
                     String prefix = formValue.Substring(0, formValue.IndexOf(HiddenStrings.Get(178676)));
                     if (prefix != "")
                     {
-                        String first = prefix;
+                        String originalPrefix = prefix;
                         prefix = prefix.Replace(HiddenStrings.Get(178708), HiddenStrings.Get(178714));
                         // Replace acts on every occurrence of the prefix text, not only the
                         // leading one.
-                        formValue = formValue.Replace(first, prefix);
+                        formValue = formValue.Replace(originalPrefix, prefix);
                     }
                 }
                 catch
@@ -169,13 +169,13 @@ namespace Esnek.Web
                 }
             }
 
-            String[] conts = formValue.Split(new char[] { ',' });
+            String[] items = formValue.Split(new char[] { ',' });
 
             // Fewer items than expected only get an insertion when the marker checked below is
             // present; otherwise the text is returned as is.
-            if (conts.Length >= length)
+            if (items.Length >= length)
             {
-                if (conts.Length == length)
+                if (items.Length == length)
                 {
                     if (formValue.IndexOf(HiddenStrings.Get(178802)) >= 0)
                     {
@@ -196,9 +196,9 @@ namespace Esnek.Web
                     {
                         if (prefix != string.Empty)
                         {
-                            String first = prefix;
+                            String originalPrefix = prefix;
                             prefix = prefix.Replace(HiddenStrings.Get(179180), HiddenStrings.Get(179186));
-                            formValue = formValue.Replace(first, prefix);
+                            formValue = formValue.Replace(originalPrefix, prefix);
                         }
                     }
                     else if (prefix == HiddenStrings.Get(179050))
