@@ -336,7 +336,7 @@ public static partial class CommonMethods
     }
 
     // Sanal yolu fiziksele baz!!!
-    public static string VirtualPathToPyhsical(string virtualPath)
+    public static string VirtualPathToPhysical(string virtualPath)
     {
         // virtual path the physical one
         return HttpContext.Current.Server.MapPath("~" + virtualPath);
@@ -347,7 +347,7 @@ public static partial class CommonMethods
     /// </summary>
     public static void DeleteFile(string virtualPath)
     {
-        File.Delete(VirtualPathToPyhsical(virtualPath));
+        File.Delete(VirtualPathToPhysical(virtualPath));
     }
 
     /// <summary>
@@ -355,7 +355,7 @@ public static partial class CommonMethods
     /// </summary>
     public static void MoveFile(string sourceVirtualPath, string targetVirtualPath)
     {
-        File.Move(VirtualPathToPyhsical(sourceVirtualPath), VirtualPathToPyhsical(targetVirtualPath));
+        File.Move(VirtualPathToPhysical(sourceVirtualPath), VirtualPathToPhysical(targetVirtualPath));
     }
 
     /// <summary>
