@@ -24,7 +24,7 @@ namespace Esnek.Web
             HttpRequest request = HttpContext.Current.Request;
             HttpResponse response = HttpContext.Current.Response;
 
-            NameValueCollection requestParams = request.QueryString;
+            NameValueCollection query = request.QueryString;
 
             ContentDataAccess dal = new ContentDataAccess();
 
@@ -41,7 +41,7 @@ namespace Esnek.Web
             }
             else if (action == ActionTypes.PartDelete.ToString())
             {
-                bool ok = Security.UserHasPermission(ActionTypes.PartDelete.ToString(), (UserProfile)HttpContext.Current.Session["UserProfile"], ObjectTypes.Part, userName, requestParams[PartsTable.Name.CollectionKey]);
+                bool ok = Security.UserHasPermission(ActionTypes.PartDelete.ToString(), (UserProfile)HttpContext.Current.Session["UserProfile"], ObjectTypes.Part, userName, query[PartsTable.Name.CollectionKey]);
 
                 if (!ok)
                 {
@@ -180,30 +180,30 @@ namespace Esnek.Web
         #region private methods
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private DataTable GetRequestData(ContentDataAccess dal, ObjectTypes objectType, bool isExisting, NameValueCollection requestParams)
+        private DataTable GetRequestData(ContentDataAccess dal, ObjectTypes objectType, bool isExisting, NameValueCollection form)
         {
             string sql = string.Empty;
             DataTable result = null;
 
             if (!isExisting)
             {
-                List<string> temp = new List<string>();
+                List<string> columns = new List<string>();
 
-                foreach (string key in requestParams.Keys)
+                foreach (string key in form.Keys)
                 {
                     if (key.StartsWith("PF-") || key.StartsWith("UP-"))
                     {
                         string column = key.Substring(3);
                         if (Regex.IsMatch(column, @"^\w+$"))
                         {
-                            temp.Add(column);
+                            columns.Add(column);
                         }
                     }
                 }
 
-                if (temp.Count > 0)
+                if (columns.Count > 0)
                 {
-                    sql = string.Concat("SELECT ", String.Join(",", temp.ToArray()), " ");
+                    sql = string.Concat("SELECT ", String.Join(",", columns.ToArray()), " ");
                 }
             }
 
