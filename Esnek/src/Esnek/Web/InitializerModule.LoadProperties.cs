@@ -14,7 +14,7 @@ namespace Esnek.Web
         /// the nested guest map, then writes every control, added and custom property into
         /// dtContent in that order.
         /// </summary>
-        private void LoadProperties(DataTable dtContent, ObjectTypes _object, bool isFormData, NameValueCollection nameValues, Dictionary<string, string> CustomProperties, Dictionary<string, string> ControlFactoryProperties, Dictionary<string, string> AddedProperties, Dictionary<string, object> GuestProperties)
+        private void LoadProperties(DataTable dtContent, ObjectTypes objectType, bool isFormData, NameValueCollection nameValues, Dictionary<string, string> CustomProperties, Dictionary<string, string> ControlFactoryProperties, Dictionary<string, string> AddedProperties, Dictionary<string, object> GuestProperties)
         {
             for (int f = 0; f < nameValues.Keys.Count; f++)
             {
@@ -130,18 +130,18 @@ namespace Esnek.Web
 
             foreach (var keyValue in ControlFactoryProperties.Keys)
             {
-                LoadTableData(dtContent, ControlFactoryProperties[keyValue], keyValue, isFormData, false, _object);
+                LoadTableData(dtContent, ControlFactoryProperties[keyValue], keyValue, isFormData, false, objectType);
             }
 
             foreach (var keyValue in AddedProperties.Keys)
             {
                 // Added properties are always written with true for the isFormData argument.
-                LoadTableData(dtContent, AddedProperties[keyValue], keyValue, true, false, _object);
+                LoadTableData(dtContent, AddedProperties[keyValue], keyValue, true, false, objectType);
             }
 
             foreach (var keyValue in CustomProperties.Keys)
             {
-                LoadTableData(dtContent, CustomProperties[keyValue], keyValue, isFormData, false, _object);
+                LoadTableData(dtContent, CustomProperties[keyValue], keyValue, isFormData, false, objectType);
             }
         }
     }
