@@ -229,8 +229,8 @@ namespace Esnek.Web
                 {
                     PropertyInfo currentPasswordProperty = guestObjectType.GetProperty("Password");
                     string currentPassword = (string)currentPasswordProperty.GetValue(instance, null);
-                    PropertyInfo newPasswortProperty = guestObjectType.GetProperty("UnformattedPassword");
-                    string newPassword = (string)newPasswortProperty.GetValue(instance, null);
+                    PropertyInfo newPasswordProperty = guestObjectType.GetProperty("UnformattedPassword");
+                    string newPassword = (string)newPasswordProperty.GetValue(instance, null);
                     if (currentPassword != newPassword)
                     {
                         HttpContext.Current.Items["PasswordChanged"] = true;
