@@ -30,12 +30,12 @@ public static partial class CommonMethods
             // lets the save below overwrite the same path.
             ms = new System.IO.MemoryStream(byteBuffer);
             System.Drawing.Bitmap bmPhoto = new System.Drawing.Bitmap(ms);
-            System.Drawing.Bitmap bmPhoto1;
+            System.Drawing.Bitmap newImage;
             System.Drawing.Graphics grPhoto;
             System.Drawing.Size dimension;
             dimension = bmPhoto.Size;
-            bmPhoto1 = new System.Drawing.Bitmap(dimension.Width, dimension.Height);
-            grPhoto = System.Drawing.Graphics.FromImage(bmPhoto1);
+            newImage = new System.Drawing.Bitmap(dimension.Width, dimension.Height);
+            grPhoto = System.Drawing.Graphics.FromImage(newImage);
             //Fields Improves the quality of image
             grPhoto.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             grPhoto.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
@@ -44,14 +44,14 @@ public static partial class CommonMethods
             grPhoto.DrawImage(bmPhoto, 0, 0, bmPhoto.Width, bmPhoto.Height);
 
             //Saves the image with the specific encoder and param
-            System.Drawing.Imaging.ImageCodecInfo jpegEncoder = GetCodecInfo(dImage);
-            System.Drawing.Imaging.EncoderParameters params2;
-            params2 = new System.Drawing.Imaging.EncoderParameters();
-            params2.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
+            System.Drawing.Imaging.ImageCodecInfo imageCodecInfo = GetCodecInfo(dImage);
+            System.Drawing.Imaging.EncoderParameters encoderParams;
+            encoderParams = new System.Drawing.Imaging.EncoderParameters();
+            encoderParams.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
             // This overwrites the source file in place at the same pixel size. Quality 100 is the
             // encoder's highest setting.
-            bmPhoto1.Save(dImage.ToString(), jpegEncoder, params2);
-            bmPhoto1.Dispose();
+            newImage.Save(dImage.ToString(), imageCodecInfo, encoderParams);
+            newImage.Dispose();
             bmPhoto.Dispose();
         }
         finally
@@ -73,7 +73,7 @@ public static partial class CommonMethods
             System.Drawing.Bitmap bmPhoto = new System.Drawing.Bitmap(ms);
             System.Drawing.Graphics grPhoto;
             System.Drawing.Size aspect;
-            System.Drawing.Bitmap bmPhoto1;
+            System.Drawing.Bitmap newImage;
             // With both limits positive the result fits the box on the limiting side, e.g. 800x600
             // into 400x400 gives 400x300. With no positive limit the size comes back as 0x0, which
             // the two checks below raise to 1x1.
@@ -82,8 +82,8 @@ public static partial class CommonMethods
                 aspect.Width = 1;
             if (aspect.Height < 1)
                 aspect.Height = 1;
-            bmPhoto1 = new System.Drawing.Bitmap(aspect.Width, aspect.Height);
-            grPhoto = System.Drawing.Graphics.FromImage(bmPhoto1);
+            newImage = new System.Drawing.Bitmap(aspect.Width, aspect.Height);
+            grPhoto = System.Drawing.Graphics.FromImage(newImage);
             //Fields Improves the quality of image
             grPhoto.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             grPhoto.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
@@ -92,12 +92,12 @@ public static partial class CommonMethods
             grPhoto.DrawImage(bmPhoto, 0, 0, aspect.Width, aspect.Height);
 
             //Saves the image with the specific encoder and param
-            System.Drawing.Imaging.ImageCodecInfo jpegEncoder = GetCodecInfo(dImage);
-            System.Drawing.Imaging.EncoderParameters params2;
-            params2 = new System.Drawing.Imaging.EncoderParameters();
-            params2.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
-            bmPhoto1.Save(dImage.ToString(), jpegEncoder, params2);
-            bmPhoto1.Dispose();
+            System.Drawing.Imaging.ImageCodecInfo imageCodecInfo = GetCodecInfo(dImage);
+            System.Drawing.Imaging.EncoderParameters encoderParams;
+            encoderParams = new System.Drawing.Imaging.EncoderParameters();
+            encoderParams.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 100L);
+            newImage.Save(dImage.ToString(), imageCodecInfo, encoderParams);
+            newImage.Dispose();
             bmPhoto.Dispose();
         }
         finally
