@@ -97,19 +97,19 @@ public static partial class CommonMethods
     public static bool IsUserInRole(string UserID, string Role)
     {
         IDataProvider provider;
-        string s;
+        string sql;
         QueryCommand cmd;
         object result;
 
         provider = ProviderFactory.GetProvider("sitesqlprovider");
-        s = @"select count(*) 
+        sql = @"select count(*) 
                 from [User] 
                 inner join UserRole on [User].UserID = UserRole.UserID
                 inner join Role on UserRole.RoleID = Role.RoleID
                 where [User].UserID = @userID
                 and Role.Value = @value";
 
-        cmd = new QueryCommand(s, provider);
+        cmd = new QueryCommand(sql, provider);
         // UserID is sent as an Int32 parameter, so a value that is not a valid integer fails when
         // the command is run rather than returning false.
         cmd.AddParameter("userID", UserID, DbType.Int32, ParameterDirection.Input);
