@@ -53,12 +53,12 @@ public class UNUSEDMethods
 
         // Columns are listed by Caption and cells are read by Caption, so each caption must match
         // a column name.
-        foreach (DataColumn colm in dr.Table.Columns)
+        foreach (DataColumn column in dr.Table.Columns)
         {
-            columnNames.Add(colm.Caption);
+            columnNames.Add(column.Caption);
             // DBNull becomes the text NULL; every other value goes in as its ToString text without
             // quotes.
-            columnValues.Add(dr[colm.Caption] is System.DBNull ? "NULL" : dr[colm.Caption].ToString());
+            columnValues.Add(dr[column.Caption] is System.DBNull ? "NULL" : dr[column.Caption].ToString());
         }
 
         Columns = string.Join(",", columnNames.ToArray());
