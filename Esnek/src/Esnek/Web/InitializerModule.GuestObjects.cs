@@ -206,19 +206,19 @@ namespace Esnek.Web
             {
                 // Create the instance and initialize it with values
                 Type guestObjectType = Type.GetType((GuestProperties[guid] as Dictionary<string, object>)["Type"] as string);
-                object actualObject = null;
+                object actualID = null;
                 if (PropertiesTable != null)
                 {
-                    actualObject = PropertiesTable.Select(string.Format("PropertyName='{0}'", guid))[0]["DBValue"];
+                    actualID = PropertiesTable.Select(string.Format("PropertyName='{0}'", guid))[0]["DBValue"];
                 }
                 else
                 {
-                    actualObject = (GuestProperties[guid] as Dictionary<string, object>)["ActualID"];
+                    actualID = (GuestProperties[guid] as Dictionary<string, object>)["ActualID"];
                 }
                 object instance;
-                if (actualObject != null && actualObject != DBNull.Value && actualObject.ToString().Trim() != string.Empty && actualObject.ToString() != "-1")
+                if (actualID != null && actualID != DBNull.Value && actualID.ToString().Trim() != string.Empty && actualID.ToString() != "-1")
                 {
-                    instance = DBMapper.GetObject(guestObjectType, Convert.ToInt32(actualObject));
+                    instance = DBMapper.GetObject(guestObjectType, Convert.ToInt32(actualID));
                 }
                 else
                 {
