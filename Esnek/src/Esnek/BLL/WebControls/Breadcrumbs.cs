@@ -25,12 +25,12 @@ namespace Esnek.BLL.WebControls
 
             ContentDataAccess Da = new ContentDataAccess();
             DataTable Breadcrumbs = null;
-            HtmlGenericControl div = null;
+            HtmlGenericControl item = null;
             HtmlGenericControl separator = null;
             HtmlGenericControl link = null;
             string Title = "";
             ViewMode ViewMode;
-            HtmlGenericControl ul = null;
+            HtmlGenericControl list = null;
             DataRow[] Rows;
 
             // Visitors without a profile see the published view; signed-in users see their own
@@ -75,29 +75,29 @@ namespace Esnek.BLL.WebControls
 
                 Rows = Sorted.ToArray();
 
-                ul = new HtmlGenericControl("ol");
-                ul.Attributes["class"] = "breadcrumb";
+                list = new HtmlGenericControl("ol");
+                list.Attributes["class"] = "breadcrumb";
 
                 foreach (DataRow Row in Rows)
                 {
-                    div = new HtmlGenericControl("li");
+                    item = new HtmlGenericControl("li");
 
                     // Hide counts down once for each skipped entry and changes the public
                     // property, so with Hide 2 and five entries only the last three show and Hide
                     // ends at 0.
                     if (Hide <= 0)
                     {
-                        ul.Controls.Add(div);
+                        list.Controls.Add(item);
 
                         // The first shown entry gets no separator; each later entry gets a divider
                         // li nested inside its own li.
-                        if (ul.Controls.Count > 1)
+                        if (list.Controls.Count > 1)
                         {
                             separator = new HtmlGenericControl("li");
                             separator.InnerText = Seperator;
                             separator.Attributes["class"] = "divider";
 
-                            div.Controls.Add(separator);
+                            item.Controls.Add(separator);
                         }
 
                         link = new HtmlGenericControl("a");
@@ -110,9 +110,9 @@ namespace Esnek.BLL.WebControls
                             string.Format("Rank = '{0}'", Row["Rank"].ToString()))[0]["Title"].ToString();
 
                         link.InnerText = Title;
-                        div.Attributes["title"] = Title;
+                        item.Attributes["title"] = Title;
 
-                        div.Controls.Add(link);
+                        item.Controls.Add(link);
                     }
                     else
                     {
@@ -120,7 +120,7 @@ namespace Esnek.BLL.WebControls
                     }
                 }
 
-                this.Controls.Add(ul);
+                this.Controls.Add(list);
             }
         }
 
