@@ -250,28 +250,28 @@ namespace Esnek.BLL.WebControls
             {
                 DataRow dr = children[i];
 
-                HtmlGenericControl package = new HtmlGenericControl("li");
+                HtmlGenericControl item = new HtmlGenericControl("li");
                 if (this.Page.ID == dr["ID"].ToString())
                 {
-                    package.Attributes["class"] = "current";
+                    item.Attributes["class"] = "current";
                     // Marks only the direct parent li as "open"; ancestors further up are not
                     // marked.
                     parentItem.Attributes["class"] = parentItem.Attributes["class"] + " open";
                 }
                 else if (dr["PageType"].ToString() == "Category")
                 {
-                    package.Attributes["class"] = package.Attributes["class"] + " parent";
+                    item.Attributes["class"] = item.Attributes["class"] + " parent";
                     if (dr["IsLink"] != DBNull.Value && dr["IsLink"].ToString() == "True")
-                        package.Attributes["class"] = package.Attributes["class"] + " linked";
+                        item.Attributes["class"] = item.Attributes["class"] + " linked";
                 }
-                childTag.Controls.Add(package);
+                childTag.Controls.Add(item);
 
                 if (!BackgroundElements)
                 {
                     HtmlGenericControl link = new HtmlGenericControl("a");
                     link.Attributes["href"] = dr["Path"].ToString() + ".aspx";
                     string text = dr["Text"].ToString();
-                    package.Controls.Add(link);
+                    item.Controls.Add(link);
                     if (dr["Note"] == DBNull.Value)
                     {
                         link.InnerText = text;
@@ -289,7 +289,7 @@ namespace Esnek.BLL.WebControls
                     HtmlGenericControl link = new HtmlGenericControl("a");
                     link.Attributes["href"] = dr["Path"].ToString() + ".aspx";
                     string text = dr["Text"].ToString();
-                    package.Controls.Add(link);
+                    item.Controls.Add(link);
                     if (dr["Note"] != DBNull.Value)
                     {
                         string note = dr["Note"].ToString();
@@ -307,17 +307,17 @@ namespace Esnek.BLL.WebControls
                     HtmlGenericControl outerSpan = new HtmlGenericControl("span");
                     outerSpan.Attributes["class"] = "bg-right";
                     outerSpan.Controls.Add(innerSpan);
-                    package.Controls.Add(outerSpan);
+                    item.Controls.Add(outerSpan);
                 }
                 else
                 {
                     HtmlGenericControl leftSpan = new HtmlGenericControl("span");
                     leftSpan.Attributes["class"] = "bg-left";
-                    package.Controls.Add(leftSpan);
+                    item.Controls.Add(leftSpan);
                     HtmlGenericControl link = new HtmlGenericControl("a");
                     link.Attributes["href"] = dr["Path"].ToString() + ".aspx";
                     string text = dr["Text"].ToString();
-                    package.Controls.Add(link);
+                    item.Controls.Add(link);
                     if (dr["Note"] != DBNull.Value)
                     {
                         string note = dr["Note"].ToString();
@@ -330,12 +330,12 @@ namespace Esnek.BLL.WebControls
 
                     HtmlGenericControl rightSpan = new HtmlGenericControl("span");
                     rightSpan.Attributes["class"] = "bg-right";
-                    package.Controls.Add(rightSpan);
+                    item.Controls.Add(rightSpan);
                 }
 
                 // Depth-first: each child's subtree is built before its next sibling, so nested
                 // lists follow the sibling order.
-                AddChildren(package, dr, tbl, rootPage);
+                AddChildren(item, dr, tbl, rootPage);
 
                 i++;
             }
