@@ -261,47 +261,47 @@ namespace Esnek.BLL.WebControls
 
                 for (int i = 0; i < rows.Length; i++)
                 {
-                    DataRow cell = rows[i];
-                    HtmlGenericControl wrpli = new HtmlGenericControl("li");
+                    DataRow childRow = rows[i];
+                    HtmlGenericControl childItem = new HtmlGenericControl("li");
 
-                    if (this.Page.ID == cell["X3"].ToString())
+                    if (this.Page.ID == childRow["X3"].ToString())
                     {
-                        wrpli.Attributes["class"] = "selected";
+                        childItem.Attributes["class"] = "selected";
                         // A selected child sets the parent's class to exactly "open", replacing
                         // any "open parent" or "selected" value set earlier.
                         hgc.Attributes["class"] = "open";
                     }
                     else
                     {
-                        string state = cell["X4"].ToString();
+                        string state = childRow["X4"].ToString();
                         if (state == "1")
                         {
-                            wrpli.Attributes["class"] = wrpli.Attributes["class"] + " open";
+                            childItem.Attributes["class"] = childItem.Attributes["class"] + " open";
 
-                            if (cell["rootPage"] != DBNull.Value && cell["rootPage"].ToString() == "")
-                                wrpli.Attributes["class"] = wrpli.Attributes["class"] + " parent";
+                            if (childRow["rootPage"] != DBNull.Value && childRow["rootPage"].ToString() == "")
+                                childItem.Attributes["class"] = childItem.Attributes["class"] + " parent";
                         }
                     }
 
-                    menuGroup.Controls.Add(wrpli);
+                    menuGroup.Controls.Add(childItem);
 
                     if (BackgroundElements)
                     {
                         HtmlGenericControl left = new HtmlGenericControl("span");
                         left.Attributes["class"] = "left";
-                        wrpli.Controls.Add(left);
+                        childItem.Controls.Add(left);
                     }
 
                     HtmlGenericControl a = new HtmlGenericControl("a");
                     a.Attributes["class"] = "text";
-                    a.Attributes["href"] = cell["rootPage"].ToString() + ".aspx";
+                    a.Attributes["href"] = childRow["rootPage"].ToString() + ".aspx";
 
-                    string text = cell["cell1"].ToString();
-                    wrpli.Controls.Add(a);
+                    string text = childRow["cell1"].ToString();
+                    childItem.Controls.Add(a);
 
-                    if (cell["cell2"] != DBNull.Value)
+                    if (childRow["cell2"] != DBNull.Value)
                     {
-                        string subTitle = cell["cell2"].ToString();
+                        string subTitle = childRow["cell2"].ToString();
                         text = "<span class='title'>" + text + "</span>" + subTitle;
                     }
 
@@ -312,10 +312,10 @@ namespace Esnek.BLL.WebControls
                     {
                         HtmlGenericControl right = new HtmlGenericControl("span");
                         right.Attributes["class"] = "right";
-                        wrpli.Controls.Add(right);
+                        childItem.Controls.Add(right);
                     }
 
-                    AddChildItems(wrpli, cell, dt, XValue);
+                    AddChildItems(childItem, childRow, dt, XValue);
                 }
             }
         }
