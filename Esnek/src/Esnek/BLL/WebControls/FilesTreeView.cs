@@ -14,7 +14,7 @@ namespace Esnek.BLL.WebControls
         /// <summary>
         /// Eğer hangi klasör altındaki ağaçı göstereceğini belirtmek istiyorsanı kullanırken FolderName özelliğini ayarla
         /// </summary>
-        private string _floderName;
+        private string _folderName;
         /// <summary>
         /// Ağaçta seçili olarak işaretlenecek dosya yada klasör
         /// </summary>
@@ -70,14 +70,14 @@ namespace Esnek.BLL.WebControls
                 isSorted = true;
             }
             //hangi klasörlerin olduğunun tespiti
-            DirectoryInfo []list = rootDirectory.GetDirectories();
-            List<DirectoryInfo> result1 = new List<DirectoryInfo>(list);
-            result1.Sort((a,b)=> a.Name.CompareTo(b.Name));
-            list = result1.ToArray();
+            DirectoryInfo []directories = rootDirectory.GetDirectories();
+            List<DirectoryInfo> sortedDirectories = new List<DirectoryInfo>(directories);
+            sortedDirectories.Sort((a,b)=> a.Name.CompareTo(b.Name));
+            directories = sortedDirectories.ToArray();
             //bütün klasörleri dolaşır
-            for (int i = 0; i < list.Length; i++)
+            for (int i = 0; i < directories.Length; i++)
             {
-                DirectoryInfo directory = list[i];
+                DirectoryInfo directory = directories[i];
                 HtmlGenericControl folderBranch = new HtmlGenericControl("div");
                 HtmlGenericControl icon = new HtmlGenericControl("span");
                 folderBranch.Controls.Add(icon);
@@ -119,9 +119,9 @@ namespace Esnek.BLL.WebControls
             //Seçili klasörün dosyaları alınır
             FileInfo[] subFiles = rootDirectory.GetFiles();
             //dosyalar adlarına göre sıralanır
-            List<FileInfo> result2 = new List<FileInfo>(subFiles);
-            result2.Sort((a,b)=> a.Name.CompareTo(b.Name));
-            subFiles = result2.ToArray();
+            List<FileInfo> sortedFiles = new List<FileInfo>(subFiles);
+            sortedFiles.Sort((a,b)=> a.Name.CompareTo(b.Name));
+            subFiles = sortedFiles.ToArray();
             for (int k = 0; k < subFiles.Length; k++)
             {
                 FileInfo subFile = subFiles[k];
@@ -165,11 +165,11 @@ namespace Esnek.BLL.WebControls
         {
             get
             {
-                return this._floderName;
+                return this._folderName;
             }
             set
             {
-                this._floderName = value;
+                this._folderName = value;
             }
         }
         /// <summary>
