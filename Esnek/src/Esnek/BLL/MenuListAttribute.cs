@@ -26,9 +26,9 @@ namespace Esnek.BLL
 
             // The script literal is added after the base children, so index 0 is still the
             // dropdown.
-            DropDownList dr = (DropDownList)result.Controls[0];
-            dr.Attributes["class"] = dr.Attributes["class"] + "hidden-menu-list";
-            dr.Attributes.Add("data-role", "menu-list");
+            DropDownList dropDown = (DropDownList)result.Controls[0];
+            dropDown.Attributes["class"] = dropDown.Attributes["class"] + "hidden-menu-list";
+            dropDown.Attributes.Add("data-role", "menu-list");
 
             return result;
         }
