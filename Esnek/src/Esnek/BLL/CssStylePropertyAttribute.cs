@@ -8,12 +8,12 @@ namespace Esnek.BLL
 {
     public class CssStylePropertyAttribute : TitledTextBoxAttribute
     {
-        string name;
+        string cssStyleName;
 
         public string CssStyleName
         {
-            get { return name; }
-            set { name = value; }
+            get { return cssStyleName; }
+            set { cssStyleName = value; }
         }
 
         public override Control CreateControl(object PropertyOwner, object value, string name)
