@@ -23,7 +23,7 @@ namespace Esnek.BLL
 
         private T _guestObject;
         private int _id;
-        private int? _userId;
+        private int? _ownerId;
 
         public T Get { [MethodImpl(MethodImplOptions.NoInlining)] get { return _guestObject; } }
 
@@ -37,7 +37,7 @@ namespace Esnek.BLL
 
         public int ID { [MethodImpl(MethodImplOptions.NoInlining)]get { return _id; } [MethodImpl(MethodImplOptions.NoInlining)]set { _id = value; } }
 
-        public int? OwnerID { [MethodImpl(MethodImplOptions.NoInlining)]get { return _userId; } [MethodImpl(MethodImplOptions.NoInlining)]set { _userId = value; } }
+        public int? OwnerID { [MethodImpl(MethodImplOptions.NoInlining)]get { return _ownerId; } [MethodImpl(MethodImplOptions.NoInlining)]set { _ownerId = value; } }
 
         /// <summary>
         /// As a property value this wrapper stands for its ID alone; the wrapped object is not part
