@@ -64,12 +64,12 @@ namespace Esnek.BLL
             ele.ToLower = true;
 
             StringBuilder callbackScript = new StringBuilder("GetScriptEditor().getService().getPageEditButton(");
-            foreach (PatternValueElement i in ele.Replacements)
+            foreach (PatternValueElement replacement in ele.Replacements)
             {
                 // A comma goes before every pair but the first, which follows the call's "(".
                 if (callbackScript[callbackScript.Length - 1] != '(')
                     callbackScript.Append(",");
-                callbackScript.AppendFormat("'{0}','{1}'", i.Pattern, i.Value);
+                callbackScript.AppendFormat("'{0}','{1}'", replacement.Pattern, replacement.Value);
             }
             callbackScript.Append(")");
 
