@@ -123,9 +123,9 @@ namespace Esnek.BLL
                 }
                 else
                 {
-                    string FileName = outputType.Assembly.FullName.Split(new char[] { ',' })[0];
+                    string AssemblyName = outputType.Assembly.FullName.Split(new char[] { ',' })[0];
                     string ClassNameWithNamespace = outputType.FullName;
-                    string FullName = string.Concat(ClassNameWithNamespace, ", ", FileName);
+                    string FullName = string.Concat(ClassNameWithNamespace, ", ", AssemblyName);
                     hfVal.Value = string.Format("{0}|{1}|{2}|{3}", FullName, cf.ContainerID, output.OwnerID, (PropertyOwner as IObjectType).ID);
                 }
 
@@ -173,24 +173,24 @@ namespace Esnek.BLL
                         type = pi.PropertyType.GetGenericArguments()[0].Name;
                     }
 
-                    string sPropValue = null;
+                    string fieldName = null;
                     if (dbProp is IDisplayable)
                     {
                         // The rendered control and its hidden field share the name "prop" plus the
                         // property ID. For example, ID 12 gives "prop12".
-                        sPropValue = string.Concat("prop", output.PropertyIDs[propName].ToString());
-                        divBox.Controls.Add((dbProp as IDisplayable).CreateControl(output, propValue, sPropValue));
+                        fieldName = string.Concat("prop", output.PropertyIDs[propName].ToString());
+                        divBox.Controls.Add((dbProp as IDisplayable).CreateControl(output, propValue, fieldName));
 
                         hfWrapper = new System.Web.UI.WebControls.HiddenField();
-                        hfWrapper.ID = sPropValue;
+                        hfWrapper.ID = fieldName;
                         hfWrapper.Value = string.Format("{0}|{1}|{2}|{3}|{4}", propName, cf.ContainerID, type, output.ID, (PropertyOwner as IObjectType).ID);
                         divBox.Controls.Add(hfWrapper);
                     }
                     else
                     {
                         hfWrapper = new System.Web.UI.WebControls.HiddenField();
-                        sPropValue = string.Concat("prop", output.PropertyIDs[propName].ToString());
-                        hfWrapper.ID = sPropValue;
+                        fieldName = string.Concat("prop", output.PropertyIDs[propName].ToString());
+                        hfWrapper.ID = fieldName;
                         // Non-displayable properties carry six fields, with the value first.
                         // Displayable ones carry five fields and no value. The client tells the
                         // two layouts apart by this field order.
