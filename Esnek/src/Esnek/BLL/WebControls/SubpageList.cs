@@ -195,13 +195,13 @@ namespace Esnek.BLL.WebControls
         /// This builds one nested list per level. It recurses for every child and stops only when a
         /// row has no matching children in MenuItems.
         /// </summary>
-        private void AddSubItems(HtmlGenericControl parent, DataRow item, DataTable MenuItems, string RootPage)
+        private void AddSubItems(HtmlGenericControl parent, DataRow item, DataTable MenuItems, string allowedLinks)
         {
             List<DataRow> subSortedRows;
 
             // Children are limited to this item's key and to the allowed-links fragment, so hidden
             // entries never appear at deeper levels.
-            subSortedRows = new List<DataRow>(MenuItems.Select(string.Format(HiddenStrings.Get(219570), item[HiddenStrings.Get(219670)].ToString(), RootPage)));
+            subSortedRows = new List<DataRow>(MenuItems.Select(string.Format(HiddenStrings.Get(219570), item[HiddenStrings.Get(219670)].ToString(), allowedLinks)));
 
             subSortedRows.Sort(delegate(DataRow row1, DataRow row2)
             {
@@ -242,7 +242,7 @@ namespace Esnek.BLL.WebControls
 
                     li.Controls.Add(link);
 
-                    AddSubItems(li, subRow, MenuItems, RootPage);
+                    AddSubItems(li, subRow, MenuItems, allowedLinks);
                 }
             }
         }
