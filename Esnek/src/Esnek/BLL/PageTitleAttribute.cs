@@ -15,20 +15,20 @@ namespace Esnek.BLL
 
       public override Control CreateControl(object PropertyOwner, object value, string name)
       {
-         Control currentValue;
+         Control control;
          TextBox textBox;
          Literal literal;
 
          // The base control must contain a TextBox whose ID equals name, or the cast gives null
          // and the next line throws.
-         currentValue = base.CreateControl(PropertyOwner, value, name);
-         textBox = (TextBox) CommonMethods.FindControlRecursive(currentValue, name);
+         control = base.CreateControl(PropertyOwner, value, name);
+         textBox = (TextBox) CommonMethods.FindControlRecursive(control, name);
          // Empty input leaves the edit link's text unchanged.
          textBox.Attributes["onkeyup"] = "if($(this).val())$('#editLink').html($(this).val());";
          literal = new Literal();
          literal.Text = string.Format("{0}_link", textBox.ID);
-         currentValue.Controls.Add(literal);
-         return currentValue;
+         control.Controls.Add(literal);
+         return control;
       }
    }
 }
