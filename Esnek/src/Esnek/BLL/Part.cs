@@ -111,11 +111,11 @@ namespace Esnek.BLL
                 }
                 else if (h != null && h is IObjectHandler)
                 {
-                    IObjectHandler pg = (IObjectHandler)h;
-                    if (pg.UserControlDataStack.Count > 0)
+                    IObjectHandler objectHandler = (IObjectHandler)h;
+                    if (objectHandler.UserControlDataStack.Count > 0)
                     {
-                        this.Properties = pg.UserControlDataStack.Pop() as Dictionary<string, object>;
-                        this.PropertyIDs = pg.UserControlDataStack.Pop() as Dictionary<string, int>;
+                        this.Properties = objectHandler.UserControlDataStack.Pop() as Dictionary<string, object>;
+                        this.PropertyIDs = objectHandler.UserControlDataStack.Pop() as Dictionary<string, int>;
 
                     }
                 }
