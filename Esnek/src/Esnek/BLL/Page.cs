@@ -31,7 +31,7 @@ namespace Esnek.BLL
         public Page()
         {
             ContentDataAccess db;
-            bool isAdmin = false;
+            bool servedByObjectHandler = false;
 
             if (Context != null)
             {
@@ -41,10 +41,10 @@ namespace Esnek.BLL
                 this._Url = (string)Context.Items["PageUrl"];
                 // Only requests served by an object handler take the editing path, which reuses
                 // its handed-over data or loads from the database.
-                isAdmin = (HttpContext.Current.CurrentHandler is IObjectHandler);
+                servedByObjectHandler = (HttpContext.Current.CurrentHandler is IObjectHandler);
             }
 
-            if (!isAdmin)
+            if (!servedByObjectHandler)
             {
                 db = new ContentDataAccess();
                 // With no visitor profile, a page whose ID is "NewPage" is not loaded, so its bag
