@@ -90,7 +90,7 @@ namespace Esnek.BLL.WebControls
             // Hidden is compared as the text 'true', so rows with any other value stay in the
             // list.
             drMenuItems = dtMenuItems.Select("Hidden <> 'true'");
-            string output = string.Empty;
+            string allowedIDs = string.Empty;
             for (int i = 0; i < drMenuItems.Length; i++)
             {
                 DataRow dr = drMenuItems[i];
@@ -98,7 +98,7 @@ namespace Esnek.BLL.WebControls
                 // An empty RolesString means the row is open to every user.
                 if (current_RolesString == "")
                 {
-                    output = output + dr["ID"].ToString() + ",";
+                    allowedIDs = allowedIDs + dr["ID"].ToString() + ",";
                     continue;
                 }
 
@@ -111,21 +111,21 @@ namespace Esnek.BLL.WebControls
                 {
                     if (p.IsInRole(role))
                     {
-                        output = output + dr["ID"].ToString() + ",";
+                        allowedIDs = allowedIDs + dr["ID"].ToString() + ",";
                         break;
                     }
                 }
             }
 
             // When no row is allowed, no nodes and no trailing line break are written.
-            if (output.Length <= 0)
+            if (allowedIDs.Length <= 0)
                 return;
 
-            output = output.TrimEnd(new char[] { ',' });
+            allowedIDs = allowedIDs.TrimEnd(new char[] { ',' });
             // The allowed IDs become a filter list for DataTable.Select, for example "(3,7,12)";
             // the IDs are written without quotes, so they must be numeric.
-            output = "(" + output + ")";
-            drMenuItems = dtMenuItems.Select(string.Format("ID In {0}", output));
+            allowedIDs = "(" + allowedIDs + ")";
+            drMenuItems = dtMenuItems.Select(string.Format("ID In {0}", allowedIDs));
 
             List<DataRow> drMenuItemsList = new List<DataRow>(drMenuItems);
             // Rows are ordered by ascending Location; each comparison looks the row up again by ID
@@ -141,15 +141,15 @@ namespace Esnek.BLL.WebControls
             for (int i = 0; i < drMenuItems.Length; i++)
             {
                 DataRow dr = drMenuItems[i];
-                HtmlGenericControl li = new HtmlGenericControl("div");
+                HtmlGenericControl node = new HtmlGenericControl("div");
                 string current_ID = dr["ID"].ToString();
                 // The node is added to the control tree before its children are built, so controls
                 // added later still land inside it.
-                this.Controls.Add(li);
+                this.Controls.Add(node);
 
                 HtmlGenericControl zone = new HtmlGenericControl("span");
                 zone.Attributes["class"] = "zone-" + dtMenuItems.Select(string.Format("ID={0}", current_ID))[0]["Zone"].ToString();
-                li.Controls.Add(zone);
+                node.Controls.Add(zone);
 
                 HtmlGenericControl spn = new HtmlGenericControl("span");
                 spn.Attributes["class"] = "links-node";
@@ -169,7 +169,7 @@ namespace Esnek.BLL.WebControls
                     spn.InnerText = this.ObjectType.ToString() + " " + current_ID;
                 }
 
-                li.Controls.Add(spn);
+                node.Controls.Add(spn);
 
                 // Only nodes with children get a nested list; the filter passed here is the same
                 // page type filter used for the main query.
@@ -185,7 +185,7 @@ namespace Esnek.BLL.WebControls
                 ul.Attributes["class"] = "links-children";
                 ul.InnerHtml = string.Concat("<li class=\"loading\" parent=\"", current_ID, "\" type=\"", this.ObjectType.ToString(), "\"></li>");
                 body.Controls.Add(ul);
-                li.Controls.Add(body);
+                node.Controls.Add(body);
             }
 
             if (_rootID == null)
