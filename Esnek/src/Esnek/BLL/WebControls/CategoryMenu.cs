@@ -157,12 +157,12 @@ namespace Esnek.BLL.WebControls
             });
             drows = subMenu.ToArray();
 
-            HtmlGenericControl span = new HtmlGenericControl("div");
-            span.Attributes["class"] = "CategoryItemWithChild";
+            HtmlGenericControl childWrapper = new HtmlGenericControl("div");
+            childWrapper.Attributes["class"] = "CategoryItemWithChild";
             HtmlGenericControl ul = new HtmlGenericControl("ul");
             ul.Attributes["class"] = "CategoryItemNormal";
-            span.Controls.Add(ul);
-            li.Controls.Add(span);
+            childWrapper.Controls.Add(ul);
+            li.Controls.Add(childWrapper);
 
             for (int r = 0; r < drows.Length; r++)
             {
