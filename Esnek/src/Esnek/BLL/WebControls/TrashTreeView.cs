@@ -66,26 +66,26 @@ namespace Esnek.BLL.WebControls
                 // checks must stay in step.
                 if (RootID == null)
                 {
-                    string zoneLink = string.Empty;
+                    string title = string.Empty;
 
                     if (ObjectType == ObjectTypes.Page)
                     {
-                        zoneLink = "pages";
+                        title = "pages";
                     }
                     else if (ObjectType == ObjectTypes.Zone)
                     {
-                        zoneLink = "zones";
+                        title = "zones";
                     }
                     else if (ObjectType == ObjectTypes.Part)
                     {
-                        zoneLink = "parts";
+                        title = "parts";
                     }
 
-                    Literal TDLiteralControl = new Literal();
+                    Literal OpenLiteral = new Literal();
                     // For Page this writes id="trashpage" and title="pages". An ObjectType not
                     // handled above gets an empty title.
-                    TDLiteralControl.Text = string.Format("<ol class=\"trashTree\" id=\"trash{0}\" title=\"{1}\">", ObjectType.ToString().ToLower(), zoneLink);
-                    Controls.Add(TDLiteralControl);
+                    OpenLiteral.Text = string.Format("<ol class=\"trashTree\" id=\"trash{0}\" title=\"{1}\">", ObjectType.ToString().ToLower(), title);
+                    Controls.Add(OpenLiteral);
                 }
 
                 // Only rows whose parentid is '0' become entries. Other rows in the table are used
