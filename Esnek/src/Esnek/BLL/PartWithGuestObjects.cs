@@ -32,8 +32,8 @@ namespace Esnek.BLL
         public virtual void UpdateReflectedProperties(Page page)
         {
             Type pageType = null;
-            object value = null;
-            object objValue = null;
+            object boundObject = null;
+            object reflectedValue = null;
 
             System.Reflection.PropertyInfo[] properties = null;
             DBPropertyAttribute dbp = null;
@@ -62,22 +62,22 @@ namespace Esnek.BLL
                         continue;
 
                     // ReflectedPropertyName isimli özelliğin değerini reflection ile al.
-                    objValue = pageType.GetProperty(dbp.ReflectedPropertyName).GetValue(page, null);
+                    reflectedValue = pageType.GetProperty(dbp.ReflectedPropertyName).GetValue(page, null);
 
                     // Bağlı özelliğin taşıdığı nesneyi al.
-                    value = pageType.GetProperty(dbp.BoundPropertyName).GetValue(page, null);
+                    boundObject = pageType.GetProperty(dbp.BoundPropertyName).GetValue(page, null);
                     // The bound object is unwrapped through its PropertyNamePlaceholder property,
                     // so the value written below lands on that inner object rather than on the
                     // page's property itself.
-                    value = value.GetType().GetProperty("PropertyNamePlaceholder").GetValue(value, null);
+                    boundObject = boundObject.GetType().GetProperty("PropertyNamePlaceholder").GetValue(boundObject, null);
 
                     // Alınan değeri nesneye ata.
-                    dbp.MemberOf.GetProperty(piPage.Name).SetValue(value, objValue, null);
+                    dbp.MemberOf.GetProperty(piPage.Name).SetValue(boundObject, reflectedValue, null);
 
                     // The first object seen for a bound name is kept, so several mapped properties
                     // sharing one bound object cause only one save for it.
                     if (!cache.ContainsKey(dbp.BoundPropertyName))
-                        cache[dbp.BoundPropertyName] = value;
+                        cache[dbp.BoundPropertyName] = boundObject;
                 }
             }
 
