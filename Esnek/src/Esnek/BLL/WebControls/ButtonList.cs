@@ -34,9 +34,9 @@ namespace Esnek.BLL.WebControls
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void Add(ButtonListItem control)
+		public void Add(ButtonListItem item)
 		{
-			Items.Add(control);
+			Items.Add(item);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
