@@ -183,8 +183,8 @@ namespace Esnek.BLL.WebControls
 
                 li.Controls.Add(link);
 
-                // The fourth argument carries the allowed-links filter fragment built above, not a
-                // page path, so nested items pass the same role check as top-level ones.
+                // The fourth argument carries the allowed-links filter fragment built above, so
+                // nested items pass the same role check as top-level ones.
                 AddSubItems(li, dr, MenuItems, allowedLinks);
             }
 
