@@ -138,12 +138,12 @@ namespace Esnek.BLL.WebControls
         }
 
         /// <summary>
-        /// Recurses through descendants of cp. Only rows passing the dp filter are shown, and an
-        /// item with no such children gets no nested list.
+        /// Recurses through descendants of parentRow. Only rows passing the ids filter are shown,
+        /// and an item with no such children gets no nested list.
         /// </summary>
-        private void AddChildItems(HtmlGenericControl li, DataRow cp, DataTable menuItems, String dp)
+        private void AddChildItems(HtmlGenericControl li, DataRow parentRow, DataTable menuItems, String ids)
         {
-            DataRow[] drows = menuItems.Select(string.Format("ParentID='{0}' AND {1}", cp["ID"].ToString(), dp));
+            DataRow[] drows = menuItems.Select(string.Format("ParentID='{0}' AND {1}", parentRow["ID"].ToString(), ids));
             if (drows.Length <= 0)
                 return;
 
@@ -182,7 +182,7 @@ namespace Esnek.BLL.WebControls
                 a.InnerText = menuItems.Select(string.Format("ID='{0}'", dr["ID"].ToString()))[0]["MenuTitle"].ToString();
                 li2.Controls.Add(a);
 
-                AddChildItems(li2, dr, menuItems, dp);
+                AddChildItems(li2, dr, menuItems, ids);
             }
         }
 
